@@ -1,0 +1,20 @@
+using DataAccessLayer.MainReports;
+using Model.Helper;
+using Model.MainReports;
+using Model.Security;
+using Model.Settings;
+using Model.User;
+using Serialization;
+
+namespace BusinessLogicLayer
+{
+    /// <summary>
+    /// Holds no members; it only has an empty constructor.
+    /// </summary>
+    public class bllCommonFunction
+    {
+         public bllCommonFunction()
+        {
+        }
+    }
+}
