@@ -2,6 +2,7 @@ using System;
 using Model;
 using System.Reflection;
 using System.IO;
+using MODEL_SETTINGS = Model.Settings;
 
 namespace BusinessLogicLayer
 {

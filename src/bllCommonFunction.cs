@@ -1,7 +1,4 @@
-using DataAccessLayer.MainReports;
 using Model.Helper;
-using Model.MainReports;
-using Model.Security;
 using Model.Settings;
 using Model.User;
 using Serialization;

@@ -71,6 +71,7 @@ namespace BusinessLogicLayer
                 string content = string.Empty;
                 WebClient client = new WebClient();
                 NetworkCredential networdCredintials = getNetworkCredintials(vPath);
+                client.Credentials = networdCredintials;
                 Uri url = new Uri(vPath);
                 content = client.DownloadString(url);
                 return content;
@@ -141,7 +142,7 @@ namespace BusinessLogicLayer
                     bScannedImage = GetImage(dr),
                 }).ToList();
             }
-            if (ds.Tables.Count == 3)
+            if (ds.Tables.Count >= 3 && ds.Tables[2].TableName != "tblAuthoSign")
                 if (ds.Tables[2].Rows.Count != 0)
                 {
                     images = ds.Tables[2].Rows.Cast<DataRow>().Select(dr => new Model.Transactions.InstructionScan

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Model
+{
+    /// <summary>
+    /// The entries of one result, read by the client by position; with AllowIndexing a keyed entry
+    /// also records its position in Indexer.
+    /// </summary>
+    [Serializable]
+    public class ListContainer : List<object>
+    {
+        public bool AllowIndexing { get; set; }
+        public Dictionary<string, int> Indexer { get; set; } = new Dictionary<string, int>();
+
+        public void Add(string vKey, object vValue)
+        {
+            if (AllowIndexing)
+                Indexer[vKey] = Count;
+            Add(vValue);
+        }
+
+        /// <summary>
+        /// Each argument is one entry.
+        /// </summary>
+        public void AddCollection(params object[] vValues)
+        {
+            AddRange(vValues);
+        }
+
+        /// <summary>
+        /// The entry of type T that comes vOccurrence-th (from 0) among the entries of that type.
+        /// </summary>
+        public T GetSourceOfType<T>(int vOccurrence)
+        {
+            return this.OfType<T>().ElementAtOrDefault(vOccurrence);
+        }
+    }
+}

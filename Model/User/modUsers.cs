@@ -1,0 +1,26 @@
+namespace Model.User
+{
+    /// <summary>
+    /// The logged-in user, as the service host builds it after login; every bll and dal class is
+    /// constructed with it.
+    /// </summary>
+    [System.Serializable]
+    public class modUsers
+    {
+        public string LoginName { get; set; }
+        public bool IsBranchLogin { get; set; }
+        public int FirmNumber { get; set; }
+        public string FinancialYear { get; set; }
+        public string DPID { get; set; }
+        public string GSTPREFIX { get; set; }
+        public bool IsDisableMask { get; set; }
+        public string COUTPUTFOLDERPATH { get; set; }
+        public string CLDCONNECTIONSTRING { get; set; }
+        public string CDOMAINNAME { get; set; }
+        public string DBServerUserName { get; set; }
+        public string DBServerPassword { get; set; }
+        public bool isFTPUpload { get; set; }
+        public string CFTPDBUSERNAME { get; set; }
+        public string CFTPDBPASSWORD { get; set; }
+    }
+}
