@@ -1,5 +1,5 @@
-using System;
 using System.Configuration;
+using System;
 using System.Data;
 using Model.User;
 using Npgsql;
@@ -83,6 +83,51 @@ namespace DataAccessLayer
                 T result = work(connection, transaction);
                 transaction.Commit();
                 return result;
+            }
+        }
+
+        /// <summary>
+        /// One page (rows after CurrentRowNo) of a master list with its NROWNO and TOTALCOUNT,
+        /// filtered on one of the listed fields with one of the listed operators.
+        /// </summary>
+        protected DataTable GetPage(string tableName, string selectSql, string orderBy, string[] fields, int CurrentRowNo, string ConditionField, string ConditionString, string CondotionValue)
+        {
+            string filter = string.Empty;
+            if (!string.IsNullOrWhiteSpace(ConditionField) && !string.IsNullOrWhiteSpace(ConditionString))
+            {
+                string field = Array.Find(fields, f => f == ConditionField.Trim().ToUpper());
+                string op = Array.Find(new[] { "=", "<>", "LIKE", "NOT LIKE", ">", "<", ">=", "<=" }, o => o == ConditionString.Trim().ToUpper());
+                if (field == null || op == null)
+                    return new DataTable(tableName);
+                filter = string.Format(" WHERE UPPER(CAST({0} AS TEXT)) {1} UPPER(@p1)", field, op);
+            }
+            return GetDataTable(tableName, string.Format(
+                "SELECT * FROM (SELECT Q.*, ROW_NUMBER() OVER (ORDER BY {0}) AS NROWNO, COUNT(*) OVER () AS TOTALCOUNT FROM ({1}) Q{2}) P WHERE NROWNO > @p0 ORDER BY NROWNO LIMIT {3}",
+                orderBy, selectSql, filter, PageSize), CurrentRowNo, CondotionValue);
+        }
+
+        public const int PageSize = 100;
+
+        /// <summary>
+        /// EntryCode "A" adds the row, any other code edits it; "99" and the message on success.
+        /// </summary>
+        protected string SaveByEntryCode(string EntryCode, string insertSql, string updateSql, string what, params object[] values)
+        {
+            try
+            {
+                if (EntryCode == "A")
+                    ExecuteNonQuery(insertSql, values);
+                else if (ExecuteNonQuery(updateSql, values) == 0)
+                    return string.Format("02{0} not found.", what);
+                return string.Format("99{0} saved successfully.", what);
+            }
+            catch (PostgresException ex) when (ex.SqlState == "23505")
+            {
+                return string.Format("01{0} already exists.", what);
+            }
+            catch (PostgresException ex) when (ex.SqlState == "23503" || ex.SqlState == "23502")
+            {
+                return string.Format("03{0} not saved: {1}", what, ex.MessageText);
             }
         }
     }

@@ -1,6 +1,7 @@
 #!/bin/bash
 # Starts a private PostgreSQL cluster on 127.0.0.1:${PGPORT:-54329} as the postgres user and
-# creates the database "bll" anew from Database/schema.sql.
+# creates the database "bll" anew from Database/schema.sql, and the LD stand-in "ld" from
+# stubs/LD/schema.sql.
 set -e
 HERE="$(cd "$(dirname "$0")" && pwd)"
 PORT="${PGPORT:-54329}"
@@ -17,4 +18,6 @@ fi
 PSQL="env PGOPTIONS=-cclient_min_messages=warning psql -h 127.0.0.1 -p $PORT -U postgres -v ON_ERROR_STOP=1 -q"
 $PSQL -d postgres -c "DROP DATABASE IF EXISTS bll" -c "CREATE DATABASE bll"
 $PSQL -d bll -f "$HERE/schema.sql"
-echo "database bll ready on 127.0.0.1:$PORT"
+$PSQL -d postgres -c "DROP DATABASE IF EXISTS ld" -c "CREATE DATABASE ld"
+$PSQL -d ld -f "$HERE/../stubs/LD/schema.sql"
+echo "databases bll and ld ready on 127.0.0.1:$PORT"

@@ -35,7 +35,7 @@ namespace BusinessLogicLayer
                 arrRemMaster = dt.Rows.Cast<DataRow>().Select
                                     (dr => new modRemissier
                                     {
-                                        CREMIFEESCODE = dr.GetString("CREMISSIERCODE"),
+                                        CREMISSIERCODE = dr.GetString("CREMISSIERCODE"),
                                         CREMISSIERNAME = dr.GetString("CREMISSIERNAME"),
                                         CREMISSIERADDRESS1 = dr.GetString("CREMISSIERADDRESS1"),
                                         CREMISSIERADDRESS2 = dr.GetString("CREMISSIERADDRESS2"),

@@ -12,7 +12,6 @@ using Model.Files;
 using Serialization;
 using System.Reflection;
 using Model.User;
-using Model.MISReports.Register;
 using DataAccessLayer.Masters;
 namespace BusinessLogicLayer
 {
@@ -1538,7 +1537,7 @@ namespace BusinessLogicLayer
             return Courier.SerializationWithoutZip();
         }
 
-        public List<modLockinDetail> getLockInCode(int? vLockInCode)
+        public List<modLockinDetail> getLockInCode(int? vLockInCode = null)
         {
 
             DataTable dt = new dalStaticData(CurModUser).getLockInCode(vLockInCode);

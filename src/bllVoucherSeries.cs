@@ -3,14 +3,10 @@ using System.Data;
 using System.Linq;
 using DataAccessLayer;
 using Model;
-using Model.Common;
 using Model.Masters;
 using Model.Settings;
 using Model.User;
-using Model.Report;
-using DataAccessLayer.Settings;
 using System.ServiceModel;
-using DataAccessLayer.Common;
 using DataAccessLayer.Masters;
 
 namespace BusinessLogicLayer

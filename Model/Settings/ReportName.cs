@@ -1,0 +1,57 @@
+namespace Model.Settings
+{
+    /// <summary>
+    /// The report or screen a request is for.
+    /// </summary>
+    public enum ReportName
+    {
+        AccountOpening,
+        Analysis_of_BillSummary,
+        BranchMaker,
+        Branchwiseholding,
+        ClientAccountOpenDetails,
+        ClientMaster,
+        ClientRegister,
+        ClientRegister1,
+        ClientWiseHoldingPattern,
+        CombinedBill,
+        CourierMaker,
+        DOCUMENTSTATUSFORDEMAT,
+        DP420,
+        DP595,
+        DebitorsAgeingClientWise,
+        DematRematStatement,
+        DocumentDispatchStatus1,
+        FamilyMaker,
+        Familywiseholding,
+        FeesSchedule,
+        FinancialStatement,
+        GeneralAccounts,
+        GlobalBill,
+        Global_Bill,
+        GroupMaster,
+        GroupMasterExcel,
+        Holding,
+        HoldingStatement,
+        JournalRegister,
+        NomineeRegister,
+        OnlyClient,
+        PANPOAVERIFICATION,
+        PANPOAVERIFICATION_P,
+        PaymentRegister,
+        ReceiptRegister,
+        SingleBillingStatement,
+        SingleClientMaster,
+        SingleISIN,
+        Statement_of_Charges,
+        StatementofChargesRequest,
+        Transaction,
+        TransactionStatement,
+        VoucherSeries,
+        VoucherSeriesReport,
+        branchMaster,
+        clientMaster,
+        courierMaster,
+        familyMaster
+    }
+}
