@@ -230,6 +230,8 @@ CREATE TABLE RoleMaster (
 CREATE TABLE UserRole (
     GRANTEE   VARCHAR(60) NOT NULL,
     ROLENAME  VARCHAR(60) NOT NULL REFERENCES RoleMaster (ROLENAME),
+    ADMINOPTION  VARCHAR(3) NOT NULL DEFAULT 'NO',
+    DEFAULTROLE  VARCHAR(3) NOT NULL DEFAULT 'YES',
     PRIMARY KEY (GRANTEE, ROLENAME)
 );
 
@@ -408,6 +410,14 @@ CREATE TABLE ClientInstruction (
     CISINCODE        VARCHAR(12) REFERENCES ISINMaster (CISINCODE),
     NQUANTITY        NUMERIC,
     CREFRENCE        VARCHAR(30),
+    CMARKETCODE      VARCHAR(10),
+    CSETTLEMENTNO    VARCHAR(20),
+    CPOOLACCOUNTNO   VARCHAR(16),
+    COTHERDPID       VARCHAR(16),
+    COTHERCLIENTBOID VARCHAR(16),
+    NTRANSFERREASONCODE SMALLINT,
+    DEXECUTIONDATE   DATE,
+    NBATCHNO         INTEGER,
     CSTATUSFLAG      CHAR(1) DEFAULT 'A',
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
@@ -421,14 +431,25 @@ CREATE TABLE PledgeInstruction (
     NFILETYPE                SMALLINT,
     CINSTRUCTIONREFERENCENO  VARCHAR(30),
     CPLEDGORBOID             VARCHAR(16),
+    CPLEDGEECLIENTID         VARCHAR(16),
     CISINCODE                VARCHAR(12) REFERENCES ISINMaster (CISINCODE),
     NQUANTITY                NUMERIC,
+    DEXECUTIONDATE           DATE,
+    NBATCHNO                 INTEGER,
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
--- Dates up to which data is locked, per company; DINSTDATE locks instruction execution dates.
+-- Dates up to which data is locked, per company: DTRANDATE transactions, DHOLDDATE holdings,
+-- DCBRECDATE/DCBPAYDATE cash-bank receipts/payments, DJVDATE journal vouchers, DBILLDATE bills,
+-- DINSTDATE instruction execution dates.
 CREATE TABLE DataLockDates (
     NFIRMNUMBER  INTEGER PRIMARY KEY,
+    DTRANDATE    DATE,
+    DHOLDDATE    DATE,
+    DCBRECDATE   DATE,
+    DCBPAYDATE   DATE,
+    DJVDATE      DATE,
+    DBILLDATE    DATE,
     DINSTDATE    DATE
 );
 
@@ -437,5 +458,271 @@ CREATE TABLE UserSettings (
     NFIRMNUMBER   INTEGER NOT NULL,
     CUSERID       VARCHAR(60) NOT NULL,
     CSHOWINSTDET  CHAR(1) DEFAULT 'N',
+    NMASTERSORTING      SMALLINT DEFAULT 0,
+    NREPORTSORTING      SMALLINT DEFAULT 0,
+    CDOWNLOADDIRECTORY  VARCHAR(260),
+    CEXPORTDIRECTORY    VARCHAR(260),
+    NSMSPROVIDER        INTEGER,
+    CSMSUSER            VARCHAR(100),
+    CSMSPASSWORD        VARCHAR(100),
+    CSMSFROM            VARCHAR(30),
+    CAUTOSAVE           CHAR(1) DEFAULT 'N',
     PRIMARY KEY (NFIRMNUMBER, CUSERID)
+);
+
+CREATE TABLE ProfileMaster (
+    NAME  VARCHAR(60) PRIMARY KEY
+);
+
+INSERT INTO ProfileMaster (NAME) VALUES ('DEFAULT');
+
+-- Login users (formerly database accounts); ACCOUNT_STATUS OPEN, LOCKED, EXPIRED, EXPIRED & LOCKED.
+-- PASSWORD holds md5(password || USERNAME), as PostgreSQL keeps its own md5 role passwords.
+CREATE TABLE UserMaster (
+    USERNAME        VARCHAR(60) PRIMARY KEY,
+    USER_ID         SERIAL UNIQUE,
+    PASSWORD        VARCHAR(200),
+    PROFILE         VARCHAR(60) DEFAULT 'DEFAULT' REFERENCES ProfileMaster (NAME),
+    ACCOUNT_STATUS  VARCHAR(32) NOT NULL DEFAULT 'OPEN'
+);
+
+-- Menu options.
+CREATE TABLE MenuMaster (
+    CCONTROLNAME    VARCHAR(100) PRIMARY KEY,
+    CCAPTIONPROMPT  VARCHAR(200),
+    NINDEXNUMBER    INTEGER,
+    CMAINMENU       VARCHAR(100),
+    CSUBMENU1       VARCHAR(100),
+    CSUBMENU2       VARCHAR(100),
+    CSUBMENU3       VARCHAR(100),
+    CSUBMENU4       VARCHAR(100),
+    CMENUNAME       VARCHAR(100)
+);
+
+-- Rights of a user or profile on a menu option; a CIS* flag is NULL where the option has no such
+-- feature, else 'Y' or 'N'; CQUICKLAUNCH '1'..'8' is the quick-launch slot.
+CREATE TABLE UserMenuRights (
+    COPERATOR       VARCHAR(60) NOT NULL,
+    CCONTROLNAME    VARCHAR(100) NOT NULL REFERENCES MenuMaster (CCONTROLNAME),
+    AUTHORIZED      CHAR(1) DEFAULT 'N',
+    CRIGHTS         VARCHAR(20),
+    CISIMPORT       CHAR(1),
+    CISADD          CHAR(1),
+    CISEXPORT       CHAR(1),
+    CISEDIT         CHAR(1),
+    CISDELETE       CHAR(1),
+    CISVERIFY       CHAR(1),
+    CISUNVERIFY     CHAR(1),
+    CISOTHER        CHAR(1),
+    CISDISABLEMASK  CHAR(1) DEFAULT 'N',
+    CQUICKLAUNCH    CHAR(1),
+    CRESTRICT       CHAR(1) DEFAULT 'N',
+    PRIMARY KEY (COPERATOR, CCONTROLNAME)
+);
+
+-- Branches a user may use, login checks and the machine the login is bound to.
+CREATE TABLE UserBranchSecurity (
+    NFIRMNUMBER               INTEGER NOT NULL,
+    CFINANCIALYEAR            VARCHAR(9),
+    COPERATOR                 VARCHAR(60) NOT NULL,
+    CBRANCHCODE               VARCHAR(10) NOT NULL,
+    CALLOWDPLOGIN             CHAR(1) DEFAULT 'N',
+    CIPCHECK                  CHAR(1) DEFAULT 'N',
+    CIPADDRESS                VARCHAR(50),
+    CACCOUNTCODEPREFIX        VARCHAR(20),
+    CFILEEXTENSION            VARCHAR(20),
+    NSUBHO                    INTEGER,
+    CSHOWSIGNATURE            CHAR(1) DEFAULT 'N',
+    CCOMPUTERNAME             VARCHAR(100),
+    CDNSSERVERIPADDRESS       VARCHAR(50),
+    CMACADDRESS               VARCHAR(50),
+    CVPNLOGIN                 CHAR(1) DEFAULT 'N',
+    CLOGINCREATEDBY           VARCHAR(60),
+    NPROCESSID                INTEGER,
+    CFLOPPYDRIVENO            VARCHAR(20),
+    NPROCESSORSPEED           NUMERIC,
+    CNETWORKCARDDESCRIPTION   VARCHAR(200),
+    NLARGEDISKSPACE           NUMERIC,
+    NMEMORYSIZE               NUMERIC,
+    NOSTYPE                   NUMERIC,
+    NOSVERSION                NUMERIC,
+    NOSBUILD                  NUMERIC,
+    NDRIVECAPACITY            NUMERIC,
+    NLOGICALDRIVECAPACITY     NUMERIC,
+    NCDROMPRESENT             NUMERIC,
+    CBIOSVERSION              VARCHAR(100),
+    CBIOSVENDOR               VARCHAR(100),
+    DBIOSDATE                 DATE,
+    CMOTHERBOARDMANUFACTURER  VARCHAR(100),
+    CMAINBOARDNAME            VARCHAR(100),
+    CMAINBOARDVERSION         VARCHAR(100),
+    CMAINBOARDSERIALNO        VARCHAR(100),
+    PRIMARY KEY (NFIRMNUMBER, COPERATOR, CBRANCHCODE)
+);
+
+-- The DP companies, with their logo and licence.
+CREATE TABLE CompanyMaster (
+    NFIRMNUMBER          INTEGER PRIMARY KEY,
+    CDPID                VARCHAR(8) NOT NULL UNIQUE,
+    CCOMPANYNAME         VARCHAR(150) NOT NULL,
+    CADDRESS1            VARCHAR(100),
+    CADDRESS2            VARCHAR(100),
+    CADDRESS3            VARCHAR(100),
+    CCITY                VARCHAR(50),
+    CSTATE               VARCHAR(50),
+    CPIN                 VARCHAR(10),
+    CTELEPHONE           VARCHAR(50),
+    CFAX                 VARCHAR(50),
+    CEMAIL               VARCHAR(100),
+    CTOLLFREENO          VARCHAR(30),
+    CWEBSITE             VARCHAR(100),
+    CCIN                 VARCHAR(30),
+    CSEBINUMBER          VARCHAR(30),
+    CPANNUMBER           VARCHAR(10),
+    CSTREGNUMBER         VARCHAR(30),
+    DSTREGDATE           DATE,
+    CCORPERSERVICESTATE  VARCHAR(50),
+    GSTPREFIX            VARCHAR(10),
+    PLOGO                BYTEA,
+    PLICENSE             BYTEA
+);
+
+CREATE TABLE FinancialYear (
+    NFIRMNUMBER     INTEGER NOT NULL REFERENCES CompanyMaster (NFIRMNUMBER),
+    CFINANCIALYEAR  VARCHAR(9) NOT NULL,
+    DSTARTDATE      DATE NOT NULL,
+    DENDDATE        DATE NOT NULL,
+    PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR)
+);
+
+-- Switches and defaults of a company, one row per firm (made with the company).
+CREATE TABLE CompanyParameter (
+    NFIRMNUMBER                    INTEGER PRIMARY KEY REFERENCES CompanyMaster (NFIRMNUMBER),
+    CLDFIRMNUMBER                  VARCHAR(10),
+    CLDCONNECTIONSTRING            VARCHAR(300),
+    N801REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    N904REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    N906REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    N907REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    N908REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    N925REVERIFICATIONAMOUNT       BIGINT DEFAULT 0,
+    NINTERNETTRNID                 INTEGER DEFAULT 0,
+    NINTERNETINSTID                INTEGER DEFAULT 0,
+    NDORMANTDAYS                   INTEGER DEFAULT 0,
+    NADVANCEAMOUNT                 INTEGER DEFAULT 0,
+    NTOPMARGIN                     INTEGER DEFAULT 0,
+    NROUNDOFF                      NUMERIC DEFAULT 0,
+    NDOSTOPMARGIN                  INTEGER DEFAULT 0,
+    NAMCPOSTINGDATE                INTEGER DEFAULT 0,
+    NDIGITALPASSWORD               INTEGER DEFAULT 0,
+    NDEFAULTBILLINGFREQUENCY       INTEGER DEFAULT 0,
+    NSERVICEACCOUNTINGCODE         BIGINT,
+    CSERVICEACCOUNTINGDESCRIPTION  VARCHAR(100),
+    CSTONNET                       CHAR(1) DEFAULT 'N',
+    CBILLLDBAL                     CHAR(1) DEFAULT 'N',
+    CPRINTBRFAM                    CHAR(1) DEFAULT 'N',
+    CCHGUNIPLEDGE                  CHAR(1) DEFAULT 'N',
+    CDETAILEDSEARCH                CHAR(1) DEFAULT 'N',
+    CSHOWZEROOPENING               CHAR(1) DEFAULT 'N',
+    CUSEDIGITALIMPORT              CHAR(1) DEFAULT 'N',
+    CDIGICERTIFICATE               CHAR(1) DEFAULT 'N',
+    CSHOWCLOSING                   CHAR(1) DEFAULT 'N',
+    CSHOWRUNDATE                   CHAR(1) DEFAULT 'N',
+    CHOLIDAYCHECK                  CHAR(1) DEFAULT 'N',
+    CINCLUDESPAN                   CHAR(1) DEFAULT 'N',
+    CEXCLUDEAMC                    CHAR(1) DEFAULT 'N',
+    CCHECKSLIPISSUE                CHAR(1) DEFAULT 'N',
+    CLDJVINDIVIDUAL                CHAR(1) DEFAULT 'N',
+    CUSEINSTEXTENTION              CHAR(1) DEFAULT 'N',
+    CYEARLYFIXEDPRORATA            CHAR(1) DEFAULT 'N',
+    CFINPOSTINGONBILLDATE          CHAR(1) DEFAULT 'N',
+    CALLOWMULTILOGIN               CHAR(1) DEFAULT 'N',
+    CCHECKFREEZE                   CHAR(1) DEFAULT 'N',
+    CALLOWCLIENTDEMATEDIT          CHAR(1) DEFAULT 'N',
+    CCHECKPLEDGESLIP               CHAR(1) DEFAULT 'N',
+    CCHECKHOLDNEWAC                CHAR(1) DEFAULT 'N',
+    CFTPPATH                       VARCHAR(200),
+    CFTPUSERID                     VARCHAR(60),
+    CFTPPWD                        VARCHAR(60),
+    CAUTOGENERATESLIPBOOKNO        CHAR(1) DEFAULT 'N',
+    CISVERIFYSLIPBOOK              CHAR(1) DEFAULT 'N',
+    CUSINGCCMSOFTWARE              CHAR(1) DEFAULT 'N',
+    CYEARLYPRORATACURRENTMONTH     CHAR(1) DEFAULT 'N',
+    CCHARGEAMCFORCLOSEDCLIENT      CHAR(1) DEFAULT 'N',
+    CUPDATELDBENEFICIARYSTOCK      CHAR(1) DEFAULT 'N',
+    CUPDATELDPOASTOCK              CHAR(1) DEFAULT 'N',
+    CPLEDGESETUPCHGONCONFIRMATION  CHAR(1) DEFAULT 'N',
+    CISPRINTVOUCHERS               CHAR(1) DEFAULT 'N',
+    CISCOMMONGSTINVOICENUMBER      CHAR(1) DEFAULT 'N',
+    CINVOICENUMBERPREFIX           VARCHAR(10),
+    CISAUTOSERIES                  CHAR(1) DEFAULT 'N',
+    CEXCLUDEPENDINGAMCPOSTING      CHAR(1) DEFAULT 'N',
+    CINCLUDEZEROBILLINVOICENO      CHAR(1) DEFAULT 'N',
+    CIGNOREBSDACHECK               CHAR(1) DEFAULT 'N'
+);
+
+-- Installation settings, one row: the database server's shared folder (password encrypted), LD
+-- connection, download URLs and SMTP.
+CREATE TABLE AppConfig (
+    CDIGITALSIGNATUREFILETYPE  VARCHAR(10),
+    CDATABASEMAPPATH           VARCHAR(200),
+    CDATABASEMAPPATHUSERID     VARCHAR(60),
+    CDATABASEMAPPATHPASSWORD   VARCHAR(200),
+    CLDCONNECTIONSTRING        VARCHAR(300),
+    CDOWNLOADURL               VARCHAR(200),
+    CDOWNLOADBRANCHURL         VARCHAR(200),
+    CDOMAINNAME                VARCHAR(100),
+    CHOSTNAME                  VARCHAR(100),
+    NPORT                      INTEGER,
+    NENABLESSL                 SMALLINT,
+    CHOSTUSERNAME              VARCHAR(100),
+    CHOSTPASSWORD              VARCHAR(100),
+    CHOSTEMAILID               VARCHAR(100),
+    CTOEMAILID                 VARCHAR(100)
+);
+
+-- Per-user key/value UI settings (font, theme...).
+CREATE TABLE UserConfig (
+    CUSERID  VARCHAR(60) NOT NULL,
+    CKEY     VARCHAR(60) NOT NULL,
+    CVALUE   TEXT,
+    PRIMARY KEY (CUSERID, CKEY)
+);
+
+-- Saved grid layouts per user and grid; CDEFAULT 'Y' marks the one loaded first.
+CREATE TABLE GridControlLayout (
+    CUSERID             VARCHAR(60) NOT NULL,
+    CKEY                VARCHAR(100) NOT NULL,
+    NLAYOUTID           INTEGER NOT NULL,
+    CLAYOUTNAME         VARCHAR(100),
+    CLAYOUTDESCRIPTION  VARCHAR(200),
+    CDEFAULT            CHAR(1) DEFAULT 'N',
+    PLAYOUT             BYTEA,
+    PRIMARY KEY (CUSERID, CKEY, NLAYOUTID)
+);
+
+-- Menu options opened, one row a hit: CFIREDFROM is the menu level, CACCESSEDFROM the address
+-- the database session came from, CLOGINCOMPUTER the computer of the service.
+CREATE TABLE DailyHitLog (
+    NHITID          BIGSERIAL PRIMARY KEY,
+    NFIRMNUMBER     INTEGER NOT NULL,
+    DHITDATE        DATE NOT NULL DEFAULT CURRENT_DATE,
+    CTIMEACCESSED   CHAR(8) NOT NULL DEFAULT TO_CHAR(LOCALTIME, 'HH24:MI:SS'),
+    CMENUNAME       VARCHAR(100),
+    CFIREDFROM      VARCHAR(100),
+    COPERATOR       VARCHAR(60),
+    CACCESSEDFROM   VARCHAR(60),
+    CLOGINCOMPUTER  VARCHAR(100)
+);
+
+-- Note lines printed on statements, per company: NCODE 1 holding, 2 transaction, 3 bill.
+CREATE TABLE ReportNotes (
+    NFIRMNUMBER  INTEGER NOT NULL,
+    NCODE        SMALLINT NOT NULL CHECK (NCODE BETWEEN 1 AND 3),
+    CNOTE1       VARCHAR(200),
+    CNOTE2       VARCHAR(200),
+    CNOTE3       VARCHAR(200),
+    CNOTE4       VARCHAR(200),
+    CNOTE5       VARCHAR(200),
+    PRIMARY KEY (NFIRMNUMBER, NCODE)
 );

@@ -6,7 +6,6 @@ using System.Text;
 using DataAccessLayer.Utility;
 using Model.User;
 using Model;
-using Model.Logging;
 using Model.Settings;
 using DataAccessLayer;
 using BusinessLogicLayer.Utility;
@@ -566,7 +565,7 @@ namespace BusinessLogicLayer
                 }
                 catch (Exception ex)
                 {
-                    Helper.SendException(ex);
+                    DataAccessLayer.Helper.SendException(ex);
                 }
             }
 

@@ -22,5 +22,12 @@ namespace Model.User
         public bool isFTPUpload { get; set; }
         public string CFTPDBUSERNAME { get; set; }
         public string CFTPDBPASSWORD { get; set; }
+        public string Password { get; set; }
+        public Model.Settings.DigitalSignatureType DigitalSignatureType { get; set; }
+        public string CDigitalSignType { get; set; }
+        public string DBFileDirectory { get; set; }
+        public string CDOWNLOADURL { get; set; }
+        public string CBRANCHDOWNLOADURL { get; set; }
+        public modSMTPSettings SMTPSettings { get; set; }
     }
 }

@@ -7,7 +7,6 @@ using Model;
 using Model.Helper;
 
 using DataAccessLayer.Utility;
-using DataAccessLayer.Exceptions;
 using Model.User;
 using Model.Settings;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using Model.ControlPanel.CompanyMaintenance;
 using Model.Utility;
 using Model.User;
 using DataAccessLayer.Utility;

@@ -310,6 +310,8 @@ namespace BusinessLogicLayer.Utility
             string error = objMenu.InsertUpdateUserDetails(modMultiMenu);
             if (Model.ExceptionFormating.HasError(error))
                 Model.ExceptionFormating.SendException(error);
+            else if (Model.ExceptionFormating.HasError(error = objMenu.InsertUpdateMenuDetails(modMenu)))
+                Model.ExceptionFormating.SendException(error);
 
             return error.Substring(2);
         }
@@ -321,7 +323,10 @@ namespace BusinessLogicLayer.Utility
         /// <returns>System.String.</returns>
         public string InsertUpdateMenuDetails(Model.User.modMenu modMenu)
         {
-            return string.Empty;
+            string error = new DataAccessLayer.Utility.dalMultiCastMenu(CurModUser).InsertUpdateMenuDetails(modMenu);
+            if (Model.ExceptionFormating.HasError(error))
+                Model.ExceptionFormating.SendException(error);
+            return error.Substring(2);
         }
         #endregion
     }

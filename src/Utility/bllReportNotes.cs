@@ -6,9 +6,6 @@ using Model.Helper;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.ConfigSetting;
-using Callero.Utility;
-using Callero.Utility.CommonMemberMethods;
 using Model.Settings;
 using Serialization;
 

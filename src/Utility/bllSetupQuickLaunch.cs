@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Model;
 using Model.Utility;
 using DataAccessLayer;
-using Callero.Utility.ConfigSetting;
 using DataAccessLayer.Utility;
 using Model.Settings;
 using Serialization;

@@ -8,10 +8,7 @@ using Model;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.CommonMemberMethods;
-using Callero.Utility.Common;
 using Model.Settings;
-using BusinessLogic;
 using Serialization;
 
 namespace BusinessLogicLayer.Utility

@@ -8,13 +8,9 @@ using Model;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.CommonMemberMethods;
-using Callero.Utility.Common;
 using Model.Settings;
-using BusinessLogic;
 using Serialization;
 using Model.Helper;
-using Callero.Utility;
 
 namespace BusinessLogicLayer.Utility
 {
