@@ -310,18 +310,24 @@ CREATE TABLE DispatchMaster (
     CDESPATCHDESC  VARCHAR(60)
 );
 
--- SMS message types a client may receive.
+-- SMS message types a client may receive, with the text template of each.
 CREATE TABLE SmsOutputType (
     NSMSOUTPUTTYPE  INTEGER PRIMARY KEY,
     CSMSOUTPUTDESC  VARCHAR(100) NOT NULL,
-    CSMSTOBESEND    CHAR(1) DEFAULT 'N'
+    CSMSTOBESEND    CHAR(1) DEFAULT 'N',
+    CSMSMESSAGE     VARCHAR(500),
+    CSMSLEGEND      VARCHAR(500)
 );
 
 -- Tariffs (fee main codes); CSETASDEFAULT 'Y' for the default tariff.
 CREATE TABLE FeesCodeMaster (
     CFEESMAINCODE         VARCHAR(10) PRIMARY KEY,
     CFEESMAINDESCRIPTION  VARCHAR(100),
-    CSETASDEFAULT         CHAR(1) DEFAULT 'N'
+    CSETASDEFAULT         CHAR(1) DEFAULT 'N',
+    CHOLDINGCHECK         CHAR(1) DEFAULT 'N',
+    NAMCCODE              INTEGER DEFAULT 0,
+    CAMCTYPE              VARCHAR(10),
+    CSELECT               CHAR(1) NOT NULL DEFAULT '0'
 );
 
 CREATE TABLE RemissierScheme (
@@ -369,7 +375,9 @@ CREATE TABLE RejectionMaster (
 );
 
 -- Reason codes by type ('T' transfer...) and instruction file type (904 off market,
--- 925 inter depository, 940 account closure, 941 transmission).
+-- 925 inter depository, 940 account closure, 941 transmission). The lookup screen keeps the types
+-- 'T' (debit), 'C' credit, 'F' freeze, 'HR' holding release, 'HP' hold inter-POA, 'EH' entry
+-- holding, 'DU' DRF unfreeze and 'DH' DRF hold; all but 'T' under NFILETYPE 0.
 CREATE TABLE ReasonMaster (
     CREASONTYPE         VARCHAR(10) NOT NULL,
     NFILETYPE           SMALLINT NOT NULL,
@@ -383,7 +391,9 @@ CREATE TABLE ISINMaster (
     CISINSHORTNAME   VARCHAR(60),
     CCOMPANYCODE     VARCHAR(20),
     CCOMPANYNAME     VARCHAR(135) NOT NULL,
-    CSECURITYSTATUS  CHAR(2) DEFAULT '01' REFERENCES ClientStatusMaster (CDPSTATUS)
+    CSECURITYSTATUS  CHAR(2) DEFAULT '01' REFERENCES ClientStatusMaster (CDPSTATUS),
+    NSECURITYTYPE    SMALLINT,
+    NSECURITYSUBTYPE SMALLINT
 );
 
 -- Depository business partners; CBPROLE 'CM' clearing member, 'DP' participant, 'CC' clearing
@@ -725,4 +735,245 @@ CREATE TABLE ReportNotes (
     CNOTE4       VARCHAR(200),
     CNOTE5       VARCHAR(200),
     PRIMARY KEY (NFIRMNUMBER, NCODE)
+);
+
+-- Charge lines of a tariff per fee code, each in force from DCHARGESTARTDATE to DCHARGESENDDATE
+-- (null = open).
+CREATE TABLE ChargesMaster (
+    CFEESMAINCODE     VARCHAR(10) NOT NULL REFERENCES FeesCodeMaster,
+    NFEESCODE         INTEGER NOT NULL,
+    CFEESDESCRIPTION  VARCHAR(100),
+    NFIXEDAMOUNT      NUMERIC(12,2),
+    NMINIMUM          NUMERIC(12,2),
+    NMAXIMUM          NUMERIC(12,2),
+    NPERCENTAGE       NUMERIC(12,6),
+    NPERCERTIFICATE   NUMERIC(12,2),
+    CCERTQTY          VARCHAR(10),
+    NMULTIPLEOFF      INTEGER DEFAULT 0,
+    NFREE             INTEGER,
+    DCHARGESTARTDATE  DATE NOT NULL,
+    DCHARGESENDDATE   DATE,
+    COPERATOR         VARCHAR(60),
+    PRIMARY KEY (CFEESMAINCODE, NFEESCODE, DCHARGESTARTDATE)
+);
+
+-- Tariff of a client over time; DTODATE null for the current one.
+CREATE TABLE FeesClientDetails (
+    CCLIENTBOID    VARCHAR(16) NOT NULL,
+    CFEESMAINCODE  VARCHAR(10) NOT NULL REFERENCES FeesCodeMaster,
+    DFROMDATE      DATE NOT NULL,
+    DTODATE        DATE,
+    PRIMARY KEY (CCLIENTBOID, DFROMDATE)
+);
+
+-- Changes of a client's tariff, one row a change.
+CREATE TABLE FeesCodeChangeLog (
+    NCHANGEID          BIGSERIAL PRIMARY KEY,
+    CCLIENTBOID        VARCHAR(16) NOT NULL,
+    COLDFEESMAINCODE   VARCHAR(10),
+    CNEWFEESMAINCODE   VARCHAR(10) NOT NULL,
+    DCHANGEDATE        DATE NOT NULL,
+    COPERATOR          VARCHAR(60),
+    TENTRYDATE         TIMESTAMP NOT NULL DEFAULT LOCALTIMESTAMP
+);
+
+-- Charge overrides for a client (or DP) and fee code.
+CREATE TABLE ClientSpecificCharges (
+    CROWID            BIGSERIAL PRIMARY KEY,
+    CFEESMAINCODE     VARCHAR(10) NOT NULL REFERENCES FeesCodeMaster,
+    NFEESCODE         INTEGER NOT NULL,
+    CDPID             VARCHAR(16),
+    CCLIENTBOID       VARCHAR(16),
+    NCHARGES          NUMERIC(12,2) NOT NULL DEFAULT 0,
+    DCHARGESTARTDATE  DATE,
+    DCHARGEENDDATE    DATE,
+    COPERATOR         VARCHAR(60)
+);
+
+-- Specific charge entries by CDSL DP id and BOID.
+CREATE TABLE SpecificDPClientCharges (
+    ROWID        BIGSERIAL PRIMARY KEY,
+    CCDSLDPID    VARCHAR(8) NOT NULL DEFAULT '',
+    CCLIENTBOID  VARCHAR(16) NOT NULL DEFAULT '',
+    UNIQUE (CCDSLDPID, CCLIENTBOID)
+);
+
+-- Remissier share per fee code of a remissier scheme.
+CREATE TABLE RemissierSchemeDetail (
+    CREMIFEESCODE        VARCHAR(10) NOT NULL REFERENCES RemissierScheme,
+    FEESCODE             INTEGER NOT NULL,
+    CNEWFEESDESCRIPTION  VARCHAR(100),
+    NFIXEDAMOUNT         NUMERIC(12,2),
+    NMINAMOUNT           NUMERIC(12,2),
+    NMAXAMOUNT           NUMERIC(12,2),
+    NPERCENT             NUMERIC(7,2),
+    CSHARINGONNET        CHAR(1) DEFAULT 'N',
+    CINDIVIDUALBREAKUP   CHAR(1) DEFAULT 'N',
+    PRIMARY KEY (CREMIFEESCODE, FEESCODE)
+);
+
+-- Persons debarred from dealing; NCODE numbered from 1.
+CREATE TABLE DebarredMaster (
+    NCODE         INTEGER PRIMARY KEY,
+    CACCOUNTNAME  VARCHAR(135) NOT NULL,
+    CADDRESS1     VARCHAR(100),
+    CADDRESS2     VARCHAR(100),
+    CADDRESS3     VARCHAR(100),
+    CCITY         VARCHAR(50),
+    NPINCODE      INTEGER,
+    CPANNUMBER    VARCHAR(10),
+    CTELEPHONE1   VARCHAR(30),
+    CTELEPHONE2   VARCHAR(30),
+    DSTARTDATE    DATE,
+    DENDDATE      DATE,
+    CREMARK       VARCHAR(200)
+);
+
+-- Standard narrations.
+CREATE TABLE NarrationMaster (
+    CNACODE  VARCHAR(10) PRIMARY KEY,
+    CNADESC  VARCHAR(200) NOT NULL
+);
+
+-- ISINs whose rate is left out from DSTARTDATE to DENDDATE; NTRANNO numbered from 1.
+CREATE TABLE ISINRateExclude (
+    NTRANNO     INTEGER PRIMARY KEY,
+    CISINCODE   VARCHAR(12) NOT NULL REFERENCES ISINMaster (CISINCODE),
+    DSTARTDATE  DATE NOT NULL,
+    DENDDATE    DATE NOT NULL
+);
+
+-- Preferred pledgees (DP and BO), in the order of NPREFERENCE.
+CREATE TABLE PledgeePreference (
+    CPLEDGEEDPID    VARCHAR(16) NOT NULL REFERENCES BPMaster (CBPID),
+    CPLEDGEEBOID    VARCHAR(16) NOT NULL,
+    CPLEDGEEBONAME  VARCHAR(135),
+    NPREFERENCE     INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (CPLEDGEEDPID, CPLEDGEEBOID)
+);
+
+-- Clients defined as promoters of an ISIN.
+CREATE TABLE PromoterDefinition (
+    CCLIENTBOID  VARCHAR(16) NOT NULL,
+    CISINCODE    VARCHAR(12) NOT NULL REFERENCES ISINMaster (CISINCODE),
+    PRIMARY KEY (CCLIENTBOID, CISINCODE)
+);
+
+-- SMS gateways: the link and the captions of its parameters; NSMSPROVIDER numbered from 1.
+CREATE TABLE SmsProvider (
+    NSMSPROVIDER        INTEGER PRIMARY KEY,
+    CSMSPROVIDERLINK    VARCHAR(300) NOT NULL,
+    CSMSUSERIDCAPTION   VARCHAR(60),
+    CSMSUSERID          VARCHAR(100),
+    CSMSUSERPWDCAPTION  VARCHAR(60),
+    CSMSUSERPWD         VARCHAR(100),
+    CPHONENOCAPTION     VARCHAR(60),
+    CTEXTCAPTION        VARCHAR(60),
+    CFLASHSMSCAPTION    VARCHAR(60),
+    CFLASHSMS           VARCHAR(10),
+    CMESSAGESENDER      VARCHAR(30)
+);
+
+-- Security types and subtypes of ISINs (ISINMaster.NSECURITYTYPE, NSECURITYSUBTYPE).
+CREATE TABLE SecurityTypeMaster (
+    NSECURITYMAINTYPE     SMALLINT NOT NULL,
+    NSECURITYSUBTYPE      SMALLINT NOT NULL,
+    CSECURITYDESCRIPTION  VARCHAR(100) NOT NULL,
+    PRIMARY KEY (NSECURITYMAINTYPE, NSECURITYSUBTYPE)
+);
+
+-- Market types of a clearing corporation.
+CREATE TABLE MarketTypeMaster (
+    CCCID            VARCHAR(8) NOT NULL,
+    CMARKETCODE      VARCHAR(4) NOT NULL,
+    CMARKETTYPEDESC  VARCHAR(100) NOT NULL,
+    PRIMARY KEY (CCCID, CMARKETCODE)
+);
+
+-- Courier proof-of-delivery status.
+CREATE TABLE PodStatusMaster (
+    NPODSTATUS      SMALLINT PRIMARY KEY,
+    CPODSTATUSDESC  VARCHAR(100) NOT NULL
+);
+
+-- Freeze/unfreeze levels (account, ISIN, quantity...).
+CREATE TABLE FreezeLevelMaster (
+    NFREEZEUNFREEZELEVEL  SMALLINT PRIMARY KEY,
+    CLEVELDESCRIPTION     VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE DivIntTypeMaster (
+    NDIVINTTYPECODE         SMALLINT PRIMARY KEY,
+    CDIVINTTYPEDESCRIPTION  VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE DivIntSubTypeMaster (
+    NDIVINTSUBTYPECODE         SMALLINT PRIMARY KEY,
+    CDIVINTSUBTYPEDESCRIPTION  VARCHAR(100) NOT NULL
+);
+
+CREATE TABLE InvestorClassMaster (
+    NINVESTORCLASSCODE         SMALLINT PRIMARY KEY,
+    CINVESTORCLASSDESCRIPTION  VARCHAR(100) NOT NULL
+);
+
+-- Depository error codes.
+CREATE TABLE ErrorCodeMaster (
+    NERRORCODE         INTEGER PRIMARY KEY,
+    CERRORDESCRIPTION  VARCHAR(200) NOT NULL
+);
+
+-- Payment modes of off-market instructions.
+CREATE TABLE ModeMaster (
+    NMODECODE         SMALLINT PRIMARY KEY,
+    CMODEDESCRIPTION  VARCHAR(100) NOT NULL
+);
+
+-- Reports that can be mailed to a client on a schedule.
+CREATE TABLE MailReportMaster (
+    NREPORTCODE  SMALLINT PRIMARY KEY,
+    CREPORTNAME  VARCHAR(100) NOT NULL
+);
+
+INSERT INTO MailReportMaster (NREPORTCODE, CREPORTNAME) VALUES
+    (1, 'Transaction Statement'), (2, 'Holding Statement'), (3, 'Bill'), (4, 'Ledger');
+
+-- Reports mailed to a client every NDAYNUM days from DSTARTDATE; DNEXTDUE is the next mailing.
+CREATE TABLE AutoMailSchedule (
+    NFIRMNUMBER  INTEGER NOT NULL,
+    CCLIENTBOID  VARCHAR(16) NOT NULL,
+    NREPORTCODE  SMALLINT NOT NULL REFERENCES MailReportMaster (NREPORTCODE),
+    CSENDMAIL    CHAR(1) NOT NULL DEFAULT 'N',
+    NDAYNUM      INTEGER NOT NULL DEFAULT 0,
+    DSTARTDATE   DATE,
+    DNEXTDUE     DATE,
+    PRIMARY KEY (NFIRMNUMBER, CCLIENTBOID, NREPORTCODE),
+    FOREIGN KEY (NFIRMNUMBER, CCLIENTBOID) REFERENCES ClientMaster (NFIRMNUMBER, CCLIENTBOID)
+);
+
+-- BSDA charge slabs of a tariff by holding value and debt-security value, in force from
+-- DCHARGESTARTDATE to DCHARGEENDDATE (null = open).
+CREATE TABLE BSDAMaster (
+    CFEESMAINCODE                 VARCHAR(10) NOT NULL REFERENCES FeesCodeMaster (CFEESMAINCODE),
+    NHOLDINGVALUATIONFROM         BIGINT NOT NULL,
+    NHOLDINGVALUATIONTO           BIGINT NOT NULL,
+    NDEBTSECURITIESVALUATIONFROM  BIGINT NOT NULL DEFAULT 0,
+    NDEBTSECURITIESVALUATIONTO    BIGINT NOT NULL DEFAULT 0,
+    NCHARGES                      NUMERIC(12,2),
+    DCHARGESTARTDATE              DATE NOT NULL,
+    DCHARGEENDDATE                DATE,
+    PRIMARY KEY (CFEESMAINCODE, NHOLDINGVALUATIONFROM, DCHARGESTARTDATE)
+);
+
+-- Opening balance of a ledger account in a branch for a financial year; CDEBITCREDIT 'Debit' or
+-- 'Credit'.
+CREATE TABLE OpeningBalance (
+    NFIRMNUMBER     INTEGER NOT NULL,
+    CFINANCIALYEAR  VARCHAR(9) NOT NULL,
+    CACCOUNTCODE    VARCHAR(16) NOT NULL REFERENCES AccountMaster (CACCOUNTCODE),
+    CBRANCHCODE     VARCHAR(10) NOT NULL REFERENCES BranchMaster (CBRANCHCODE),
+    NOPENING        NUMERIC(15,2),
+    CDEBITCREDIT    VARCHAR(6) NOT NULL DEFAULT 'Debit',
+    NSERVICETAX     NUMERIC(15,2),
+    PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR, CACCOUNTCODE, CBRANCHCODE)
 );

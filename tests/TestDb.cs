@@ -39,6 +39,11 @@ namespace BusinessLogicLayer.Tests
             return user;
         }
 
+        public static T Unpack<T>(Model.Settings.modZipClass zip)
+        {
+            return (T)Serialization.Client.Deserialize(zip);
+        }
+
         public static void Exec(string sql, params object[] values)
         {
             using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))

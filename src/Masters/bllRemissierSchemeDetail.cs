@@ -6,13 +6,9 @@ using System.Data;
 using DataAccessLayer.Masters;
 using Model;
 using Model.Masters;
-using Model.Report;
 using Model.Settings;
 using Model.User;
-using Model.Common;
 using System.ServiceModel;
-using DataAccessLayer.Common;
-using Model.Tab;
 using System.Data.SqlClient;
 namespace BusinessLogicLayer.Masters
 {

@@ -6,7 +6,6 @@ using Model;
 using Model.Masters;
 using Model.Settings;
 using Model.User;
-using DataAccessLayer.Common;
 using System.Reflection;
 using System.Data;
 using System.ServiceModel;

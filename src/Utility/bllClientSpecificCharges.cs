@@ -8,7 +8,6 @@ using Model.Utility;
 using Model.Masters;
 using Model;
 using Model.Helper;
-using DataAccessLayer.Exceptions;
 using Model.User;
 using System.ServiceModel;
 using Model.Settings;

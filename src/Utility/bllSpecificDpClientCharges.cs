@@ -6,12 +6,10 @@ using Model;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.CommonMemberMethods;
 using Model.Settings;
 using Serialization;
 using System.Linq;
 using System.Reflection;
-using Callero.Utility;
 namespace BusinessLogicLayer.Utility
 {
     /// <summary>

@@ -7,7 +7,6 @@ using System.Data;
 using BusinessLogicLayer.Masters;
 using Model;
 using Model.Masters;
-using Model.Masters.POA;
 using Model.Settings;
 using Model.User;
 using Model.Transactions;
@@ -15,7 +14,6 @@ using Serialization;
 using BusinessLogicLayer.Masters.GeneralMaster;
 using DataAccessLayer.Masters;
 using DataAccessLayer.Masters.GeneralMaster;
-using BusinessLogicLayer.Masters.POA;
 using Model.Masters.GeneralMaster;
 
 namespace BusinessLogicLayer.Masters.GeneralMaster

@@ -12,7 +12,6 @@ using System.Reflection;
 
 using System.ServiceModel;
 
-using DataAccessLayer.Masters.HoldingFreezeMaster;
 
 using Model.User;
 
