@@ -12,7 +12,6 @@ using System.Data;
 using System.Collections.Generic;
 using Model.Masters;
 using Model.Settings;
-using Model.Transaction;
 using Serialization;
 using System.Text.RegularExpressions;
 using System.Data;
@@ -423,7 +422,7 @@ namespace BusinessLogicLayer
                     // The inner join yields one output per transaction row whose BOID matches a
                     // client detail row. A transaction with no matching client row is dropped.
                     var query = from main in ds.Tables["clientdetails"].AsEnumerable()
-                                join detail in ds.Tables["clienttransaction"].AsEnumerable() on main.Field<string>("CCLIENTBOID") equals detail.Field<string>("CCLIENTBOID")
+                                join detail in tblTran.AsEnumerable() on main.Field<string>("CCLIENTBOID") equals detail.Field<string>("CCLIENTBOID")
                                 select new modTransXMain
                                 {
                                     INDEX = ApplyIndex(main.Field<string>("CCLIENTBOID")),

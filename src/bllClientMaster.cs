@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using BusinessLogicLayer.Masters.SetupAccounts.BoAccounts;
 using Model;
-using Model.DataManipulationCheck;
 using Model.Masters;
 using Model.Masters.SetupAccounts.BoAccounts;
 using Model.Settings;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Model;
 using Model.User;
-using Model.Commons;
 using Model.Settings;
 using Model.Files;
 using Model.Masters;

@@ -100,7 +100,7 @@ namespace BusinessLogicLayer.Masters
                 lModSignature = dtBoPoaSignature.Rows.Cast<DataRow>().Select(dr => new modSignature
                 {
                     PSCANNEDIMAGEBO = GetImage(ds.Tables[0]),
-                    PSCANNEDIMAGEPOA = GetImage(ds.Tables[1])
+                    PSCANNEDIMAGEPOA = ds.Tables[1].Rows.Count > 0 ? GetImage(ds.Tables[1]) : null
                 }).ToList();
             }
             lstSignature.Add(lModSignature);

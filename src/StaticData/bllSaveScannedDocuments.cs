@@ -1,4 +1,3 @@
-using MODEL_STATIC_DATA = Model.StaticData;
 using DAL_STATIC_DATA = DataAccessLayer.StaticData;
 using MODEL_HELPER = Model.Helper;
 using MODEL_USERS = Model.User;

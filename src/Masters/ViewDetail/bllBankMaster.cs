@@ -3,8 +3,6 @@ using Model;
 using Model.Files;
 using Model.Masters;
 using Model.Helper;
-using Model.ParamRequest;
-using Model.ParentIPAdd;
 using Model.Settings;
 using Model.User;
 using System.Collections.Generic;

@@ -3,8 +3,6 @@ using Model;
 using Model.Masters;
 using Model.Masters.ViewDetails;
 using Model.Helper;
-using Model.ParamRequest;
-using Model.ParentIPAdd;
 using Model.Settings;
 using Model.User;
 using System.Collections.Generic;

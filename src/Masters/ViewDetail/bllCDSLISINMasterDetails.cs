@@ -2,8 +2,6 @@ using DataAccessLayer.Masters.ViewDetail;
 using Model.Files;
 using Model.Masters;
 using Model.Helper;
-using Model.ParamRequest;
-using Model.ParentIPAdd;
 using Model.Settings;
 using Model.User;
 using System.Collections.Generic;

@@ -86,7 +86,7 @@ namespace BusinessLogicLayer.Masters.ViewDetail
                     CSECURITYDESCRIPTION = BLLExtension.GetString(dr, "CSECURITYDESCRIPTION"),
                     CSECURITYSTATUS = BLLExtension.GetString(dr, "CSECURITYSTATUS"),
                     CDPSTATUSDESCRIPTION = BLLExtension.GetString(dr, "CDPSTATUSDESCRIPTION"),
-                    NFACEVALUE = BLLExtension.GetInt32(dr, "NFACEVALUE"),
+                    NFACEVALUE = BLLExtension.GetDouble(dr, "NFACEVALUE"),
 
                 }).ToList();
 

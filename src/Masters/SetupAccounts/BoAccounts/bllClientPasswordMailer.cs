@@ -73,7 +73,7 @@ namespace BusinessLogicLayer.Masters.SetupAccounts.BoAccounts
             // name, "3".
             if(curMOdUser.IsBranchLogin)
             {
-                string logLogDirectory = String.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, _lst.GetType().FullName, _lst.Count);
+                string logLogDirectory = string.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, _lst.GetType().FullName, _lst.Count);
                 bllHelper.WriteBranchHitLog(curMOdUser.LoginName, logLogDirectory);
             }
             return ZipWithSerialization(_Container);

@@ -55,7 +55,7 @@ namespace BusinessLogicLayer.Masters.SetupAccounts.BoAccounts
                 ExceptionFormating.SendMessage("Client Holder Details Not Found");
             else
             {
-                _Retlst = new List<Model.Masters.SetupAccounts.BoAccounts.modDocumentReceived>();
+                _Retlst = FillmodDocumentReceived(_Dtbl);
             }
 
             return bllBase.SerializationWithoutZip(_Retlst);
