@@ -82,6 +82,14 @@ namespace DataAccessLayer
                 FROM CompanyMaster WHERE NFIRMNUMBER = @p0", vmodCompany.NFirmNumber);
         }
 
+        /// <summary>
+        /// The logo of the user's company.
+        /// </summary>
+        public DataTable getLogo()
+        {
+            return GetDataTable("CompanyMaster", "SELECT PLOGO FROM CompanyMaster WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber);
+        }
+
         public DataTable getCompanyParameter()
         {
             return GetDataTable("CompanyParameter", "SELECT * FROM CompanyParameter WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber);

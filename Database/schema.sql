@@ -648,7 +648,8 @@ CREATE TABLE ISINMaster (
     CRTACODE         VARCHAR(16),
     CBOOKINGBASIS    VARCHAR(20),
     NFACEVALUE       NUMERIC(15,4),
-    CISBANNED        CHAR(1) DEFAULT 'N'
+    CISBANNED        CHAR(1) DEFAULT 'N',
+    CDEBTSECURITY    CHAR(1) DEFAULT 'N'
 );
 
 -- Depository business partners; CBPROLE 'CM' clearing member, 'DP' participant, 'CC' clearing
@@ -696,6 +697,10 @@ CREATE TABLE ClientInstruction (
     DEXECUTIONDATE   DATE,
     NBATCHNO         INTEGER,
     CSTATUSFLAG      CHAR(1) DEFAULT 'A',
+    CMAKER           VARCHAR(60),
+    CCHECKER         VARCHAR(60),
+    CRECHECKER       VARCHAR(60),
+    CSTATUS          VARCHAR(30),
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
@@ -1667,8 +1672,11 @@ CREATE TABLE Holding (
     CCLIENTBOID      VARCHAR(16) NOT NULL,
     CISINCODE        VARCHAR(12) NOT NULL,
     NBENACCOUNTTYPE  SMALLINT NOT NULL DEFAULT 11,
+    NHOLDINGTYPE     SMALLINT,
     DHOLDINGDATE     DATE NOT NULL,
+    DCLOSINGDATE     DATE,
     NFREEBALANCE     NUMERIC(18,3) NOT NULL DEFAULT 0,
+    NLEDBALANCE      NUMERIC(18,3) NOT NULL DEFAULT 0,
     CMARKETCODE      VARCHAR(10),
     CSETTLEMENTNO    VARCHAR(20),
     PRIMARY KEY (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE)
@@ -1694,8 +1702,15 @@ CREATE TABLE ClientTransaction (
     CRNQUANTITY            NUMERIC(18,3) NOT NULL DEFAULT 0,
     DRNQUANTITY            NUMERIC(18,3) NOT NULL DEFAULT 0,
     NQUANTITY              NUMERIC(18,3) NOT NULL DEFAULT 0,
+    NSERIALNO              NUMERIC(18),
     CMARKETCODE            VARCHAR(10),
     CSETTLEMENTNO          VARCHAR(20),
+    COTHERSETTLENO         VARCHAR(20),
+    CCMBPID                VARCHAR(16),
+    CCOUNTERCODE           VARCHAR(16),
+    CINSTRUCTION           VARCHAR(20),
+    CREJECTIONCODE1        VARCHAR(10),
+    NRATEAPPLIED           NUMERIC(15,4) NOT NULL DEFAULT 0,
     PRIMARY KEY (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID)
 );
 
@@ -1763,3 +1778,17 @@ CREATE TABLE RematRequest (
     DENTRYDATE         DATE NOT NULL,
     CSTATUSFLAG        CHAR(1) DEFAULT 'A'
 );
+
+-- Holding (balance) types; Holding.NBENACCOUNTTYPE uses the same codes.
+CREATE TABLE HoldingTypeMaster (
+    NHOLDINGTYPE             SMALLINT PRIMARY KEY,
+    CHOLDINGTYPEDESCRIPTION  VARCHAR(100) NOT NULL
+);
+INSERT INTO HoldingTypeMaster VALUES (11, 'Free Balance'), (12, 'Pending Demat'), (13, 'Pending Remat'),
+    (14, 'Pledged'), (15, 'Lock-in'), (16, 'Frozen'), (20, 'Pool Account');
+
+INSERT INTO TransactionTypeMaster VALUES (1, 'Demat', 'Demat Credit'), (2, 'Remat', 'Remat Debit'),
+    (3, 'Delivery Out', 'Delivery Out (Pay-in)'), (4, 'Receipt In', 'Receipt In (Pay-out)'),
+    (5, 'Off Market Transfer', 'Off Market Transfer'), (6, 'Inter Depository Transfer', 'Inter Depository Transfer'),
+    (7, 'Pledge', 'Pledge'), (8, 'Corporate Action', 'Corporate Action'), (9, 'IPO Allotment', 'IPO Allotment'),
+    (10, 'Freeze', 'Freeze'), (11, 'Account Closure', 'Account Closure Transfer');

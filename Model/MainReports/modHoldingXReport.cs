@@ -45,5 +45,9 @@ namespace Model.MainReports
         public double BAL { get; set; }
         public string CNOMINEENAME { get; set; }
         public string CGUARDIANNAME { get; set; }
+        public string C2ndNOMINEENAME { get; set; }
+        public string C2ndGUARDIANNAME { get; set; }
+        public string C3rdNOMINEENAME { get; set; }
+        public string C3rdGUARDIANNAME { get; set; }
     }
 }

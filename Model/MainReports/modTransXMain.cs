@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Model.MainReports
 {
@@ -45,5 +46,10 @@ namespace Model.MainReports
         public int ORD { get; set; }
         public string CNOMINEENAME { get; set; }
         public string CGUARDIANNAME { get; set; }
+        public string C2NDNOMINEENAME { get; set; }
+        public string C2ndminornomineeguardianname { get; set; }
+        public string C3RDNOMINEENAME { get; set; }
+        public string C3rdminornomineeguardianname { get; set; }
+        public List<modTransXDetail> MODTRANSXDETAIL { get; set; }
     }
 }

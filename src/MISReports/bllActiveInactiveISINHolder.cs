@@ -1,7 +1,6 @@
 using Model;
 using Model.MISReports;
 using Model.Helper;
-using Model.ParentIPAdd;
 using Model.Settings;
 using Model.User;
 using System.Collections.Generic;
@@ -44,10 +43,10 @@ namespace BusinessLogicLayer.MISReports
                                                       CISINCODE = dr.GetString("CISINCODE"),
                                                       CISINNAME = dr.GetString("CISINNAME"),
                                                       CDPSTATUSDESCRIPTION = dr.GetString("CDPSTATUSDESCRIPTION"),
-                                                      NFEEBALANCE = dr.GetInt32("Nfreebalance"),
-                                                      NMARKETRATE = dr.GetInt32("Nmarketrate"),
-                                                      NVALUATION = dr.GetInt32("Nfreebalance") * dr.GetInt32("Nmarketrate"),
-                                                      NLEDBALANCE = dr.GetInt32("Nledbalance")
+                                                      NFEEBALANCE = dr.GetDouble("Nfreebalance"),
+                                                      NMARKETRATE = dr.GetDouble("Nmarketrate"),
+                                                      NVALUATION = dr.GetDouble("Nfreebalance") * dr.GetDouble("Nmarketrate"),
+                                                      NLEDBALANCE = dr.GetDouble("Nledbalance")
                                                   }).ToList();
 
             if (curModUser.IsBranchLogin) { string logData = string.Format("{1}{0}{2}{0}{3}", System.Environment.NewLine, MethodBase.GetCurrentMethod().Name, lstactiveInactiveISINHolderDetails.GetType().FullName, lstactiveInactiveISINHolderDetails.Count); bllHelper.WriteBranchHitLog(curModUser.LoginName, logData); }

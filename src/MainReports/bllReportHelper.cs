@@ -1,14 +1,10 @@
 using System;
 using Model.Settings;
 using Model.User;
-using Model.Payroll;
 using DataAccessLayer;
 using System.Data;
-using MainAppLayer;
-using Model.Master;
 
 
-using Model.Sales;
 
 using Model.MainReports;
 

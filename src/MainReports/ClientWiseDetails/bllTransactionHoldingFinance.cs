@@ -4,8 +4,6 @@ using DataAccessLayer.MainReports.ClientWiseDetails;
 using Enumeration;
 using Model;
 using Model.MainReports;
-using Model.MainReports.CRF;
-using Model.MainReports.TradingReports;
 using Model.MainReports.XtraReports;
 using Model.Settings;
 using Model.User;

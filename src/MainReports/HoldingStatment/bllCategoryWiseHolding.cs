@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using BusinessLogicLayer.Serialization;
 using DataAccessLayer.MainReports.HoldingStatment;
 using Model;
 using Model.MainReports.HoldingStatment;
@@ -39,7 +38,7 @@ namespace BusinessLogicLayer.MainReports.HoldingStatment
             // The not-found check relies on SendException to stop the method. If it returned
             // instead, a null table would fail on Rows in the projection below.
             if (createOut == null || createOut.Rows.Count == 0)
-                ExceptionFormating.SendException("Cheque Book Destroy Slip Details Not Found");
+                ExceptionFormating.SendException("Category Details Not Found");
             List<modFillCategory > cashDepslipEntriesSummary = new List<modFillCategory>();
            
             cashDepslipEntriesSummary =

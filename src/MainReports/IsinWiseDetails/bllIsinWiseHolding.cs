@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
-using BusinessLogicLayer.Serialization;
 using DataAccessLayer.MainReports.IsinWiseDetails;
 using Model;
 using Model.MainReports.IsinWiseDetails;
