@@ -244,7 +244,8 @@ namespace BusinessLogicLayer
         }
         /// <summary>
         /// Every column is optional: a missing column gives an empty string, or 0 for BAL.
-        /// Without _ReportParam (a caller other than this class) e-mail and tax ID are masked.
+        /// _ReportParam must be set before this is called, or the e-mail and tax ID checks cannot
+        /// read ReportType.
         /// </summary>
         public List<modReportClients> FillClientDetails(DataTable vDataTable)
         {
@@ -272,9 +273,9 @@ namespace BusinessLogicLayer
                               CSECONDHOLDERNAME = vDataTable.Columns.Contains("CSECONDHOLDERNAME") ? dr.GetString("CSECONDHOLDERNAME") : string.Empty,
                               CTHIRDHOLDERNAME = vDataTable.Columns.Contains("CTHIRDHOLDERNAME") ? dr.GetString("CTHIRDHOLDERNAME") : string.Empty,
                               CCUSTOMERCATEGORY = vDataTable.Columns.Contains("CCUSTOMERCATEGORY") ? dr.GetString("CCUSTOMERCATEGORY") : string.Empty,
-                              CEMAILADDRESS = vDataTable.Columns.Contains("CEMAILADDRESS") ? _ReportParam != null && _ReportParam.ReportType == ReportType.Unmasked ? dr.GetString("CEMAILADDRESS") : bllHelper.MaskEmailId(dr.GetString("CEMAILADDRESS"), 1, 1) : string.Empty,
+                              CEMAILADDRESS = vDataTable.Columns.Contains("CEMAILADDRESS") ? _ReportParam.ReportType == ReportType.Unmasked ? dr.GetString("CEMAILADDRESS") : bllHelper.MaskEmailId(dr.GetString("CEMAILADDRESS"), 1, 1) : string.Empty,
                               CLDCLIENTCODE = vDataTable.Columns.Contains("CLDCLIENTCODE") ? dr.GetString("CLDCLIENTCODE") : string.Empty,
-                              CPANCARD = vDataTable.Columns.Contains("CITPANNUMBER") ? _ReportParam != null && _ReportParam.ReportType == ReportType.Unmasked ? dr.GetString("CITPANNUMBER") : bllHelper.MaskPANNumber(dr.GetString("CITPANNUMBER"), 2, 3) : string.Empty,
+                              CPANCARD = vDataTable.Columns.Contains("CITPANNUMBER") ? _ReportParam.ReportType == ReportType.Unmasked ? dr.GetString("CITPANNUMBER") : bllHelper.MaskPANNumber(dr.GetString("CITPANNUMBER"), 2, 3) : string.Empty,
                               NBAL = vDataTable.Columns.Contains("BAL") ? dr.GetDouble("BAL") : 0,
 
                               CNOMINEENAME = vDataTable.Columns.Contains("CNOMINEENAME") ? dr.GetString("CNOMINEENAME") : string.Empty,

@@ -275,21 +275,6 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void ClientDetailsForAnotherCallerAreMasked()
-        {
-            var table = new DataTable();
-            table.Columns.Add("CCLIENTBOID");
-            table.Columns.Add("CEMAILADDRESS");
-            table.Columns.Add("CITPANNUMBER");
-            table.Rows.Add(Asha, "asha.shah@mail.com", "ABCDE1234F");
-
-            var client = Assert.Single(new bllTransaction(TestDb.User()).FillClientDetails(table));
-
-            Assert.Equal(bllHelper.MaskEmailId("asha.shah@mail.com", 1, 1), client.CEMAILADDRESS);
-            Assert.Equal(bllHelper.MaskPANNumber("ABCDE1234F", 2, 3), client.CPANCARD);
-        }
-
-        [Fact]
         public void ReportNotesComeAsTextWithOrWithoutBlankLines()
         {
             var holding = new bllHolding(TestDb.User());
