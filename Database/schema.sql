@@ -109,11 +109,13 @@ CREATE TABLE RemissierMaster (
     CREMISSIERADDRESS3  VARCHAR(100)
 );
 
--- Account groups of client and ledger accounts.
+-- Account groups of client and ledger accounts. CGROUPTYPE is the schedule of the group: 'L'
+-- liability, 'A' asset (balance sheet), 'E' expense, 'I' income (profit and loss).
 CREATE TABLE GroupMaster (
     CGROUPCODE  VARCHAR(10) PRIMARY KEY,
     CGROUPNAME  VARCHAR(100) NOT NULL,
-    CREMARKS    VARCHAR(200)
+    CREMARKS    VARCHAR(200),
+    CGROUPTYPE  CHAR(1)
 );
 
 -- Chart of accounts; CCASHBANK is 'C' for cash, 'B' for bank accounts, NULL otherwise.
@@ -141,6 +143,7 @@ CREATE TABLE VoucherSeries (
     CBRANCHCODE         VARCHAR(10) REFERENCES BranchMaster (CBRANCHCODE),
     CBANKCODE           VARCHAR(16) REFERENCES AccountMaster (CACCOUNTCODE),
     NCORRELATE          INTEGER NOT NULL DEFAULT 0,
+    CLDVERIFY           CHAR(1) DEFAULT 'N',
     PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE)
 );
 
@@ -1714,13 +1717,15 @@ CREATE TABLE ClientTransaction (
     PRIMARY KEY (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID)
 );
 
--- Posted ledger lines of an account (a client's account code is its BOID).
+-- Posted ledger lines of an account (a client's account code is its BOID). A saved cash/bank or
+-- journal voucher posts one line per account here in its own transaction (CSERIESCODE and
+-- CLEDGERVOUCHERNUMBER name the voucher; NAMOUNT = debit - credit).
 CREATE TABLE Ledger (
     NFIRMNUMBER           INTEGER NOT NULL,
     CACCOUNTCODE          VARCHAR(16) NOT NULL,
     CBRANCHCODE           VARCHAR(10),
     DLEDGERDATE           DATE NOT NULL,
-    CLEDGERVOUCHERNUMBER  VARCHAR(20) NOT NULL,
+    CLEDGERVOUCHERNUMBER  VARCHAR(30) NOT NULL,
     NENTRYCODE            INTEGER NOT NULL DEFAULT 1,
     CLEDGERNARRATION      VARCHAR(200),
     CLEDGERDEBITCREDIT    CHAR(1),
@@ -1728,6 +1733,11 @@ CREATE TABLE Ledger (
     NLEDGERCREDITAMT      NUMERIC(15,2) NOT NULL DEFAULT 0,
     BCODE                 VARCHAR(16),
     CBANKCHEQUENO         VARCHAR(20),
+    TLEDGERDATETIME       TIMESTAMP DEFAULT CURRENT_TIMESTAMP,
+    DFINSTARTDATE         DATE,
+    NAMOUNT               NUMERIC(15,2) NOT NULL DEFAULT 0,
+    CFINANCIALYEAR        VARCHAR(9),
+    CSERIESCODE           VARCHAR(10),
     PRIMARY KEY (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NENTRYCODE)
 );
 
@@ -1792,3 +1802,116 @@ INSERT INTO TransactionTypeMaster VALUES (1, 'Demat', 'Demat Credit'), (2, 'Rema
     (5, 'Off Market Transfer', 'Off Market Transfer'), (6, 'Inter Depository Transfer', 'Inter Depository Transfer'),
     (7, 'Pledge', 'Pledge'), (8, 'Corporate Action', 'Corporate Action'), (9, 'IPO Allotment', 'IPO Allotment'),
     (10, 'Freeze', 'Freeze'), (11, 'Account Closure', 'Account Closure Transfer');
+
+-- Cash/bank receipt or payment voucher (header). CACCOUNTCODE is the cash or bank account;
+-- CVOUCHERNUMBER is the series tag, the series code padded to 6 and the number (VoucherSeries
+-- NLASTSERIESNO + 1) zero-padded to 6, e.g. 'BRBANK1 000012'. CDEBITCREDIT 'D' receipt
+-- (bank debited), 'C' payment. NBANKRECO: clearance date as yyyymmdd, 0 = uncleared.
+CREATE TABLE CashBankVoucher (
+    NFIRMNUMBER      INTEGER NOT NULL,
+    CFINANCIALYEAR   VARCHAR(9) NOT NULL,
+    CSERIESCODE      VARCHAR(10) NOT NULL,
+    CVOUCHERNUMBER   VARCHAR(30) NOT NULL,
+    DCASHBANKDATE    DATE NOT NULL,
+    CACCOUNTCODE     VARCHAR(16) NOT NULL REFERENCES AccountMaster (CACCOUNTCODE),
+    CBRANCHCODE      VARCHAR(10),
+    NVOUCHERAMOUNT   NUMERIC(15,2) NOT NULL DEFAULT 0,
+    CCHEQUENUMBER    VARCHAR(20),
+    CDEBITCREDIT     CHAR(1) NOT NULL,
+    CCONTRAENTRY     CHAR(1) NOT NULL DEFAULT 'N',
+    CRECEIPTPAYMENT  CHAR(1),
+    NBANKRECO        INTEGER NOT NULL DEFAULT 0,
+    CCLEARANCEDATE   VARCHAR(10),
+    CUPD             CHAR(1) DEFAULT 'N',
+    NCOL             VARCHAR(10),
+    CLASTMODIFIEDBY  VARCHAR(60),
+    CIPADDRESS       VARCHAR(40),
+    PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CVOUCHERNUMBER)
+);
+
+-- Lines of a cash/bank voucher; CACCOUNTCODE is the party account, CDEBITCREDIT 'D' or 'C'.
+CREATE TABLE CashBankVoucherDetail (
+    NFIRMNUMBER         INTEGER NOT NULL,
+    CFINANCIALYEAR      VARCHAR(9) NOT NULL,
+    CSERIESCODE         VARCHAR(10) NOT NULL,
+    CVOUCHERNUMBER      VARCHAR(30) NOT NULL,
+    NLINENO             INTEGER NOT NULL,
+    CACCOUNTCODE        VARCHAR(16) NOT NULL,
+    NDEBITAMOUNT        NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NCREDITAMOUNT       NUMERIC(15,2) NOT NULL DEFAULT 0,
+    CDEBITCREDIT        CHAR(1),
+    CBANKCODE           VARCHAR(16),
+    CRECEIPTCHEQUENO    VARCHAR(20),
+    CBANKNAME           VARCHAR(100),
+    CBANKACCOUNTNUMBER  VARCHAR(30),
+    CENTRYDESCRIPTION   VARCHAR(200),
+    PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CVOUCHERNUMBER, NLINENO),
+    FOREIGN KEY (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CVOUCHERNUMBER)
+        REFERENCES CashBankVoucher (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CVOUCHERNUMBER) ON DELETE CASCADE
+);
+
+-- Journal voucher, one row per line (NLINENO); CJOURNALVOUCHER is numbered like CashBankVoucher
+-- ('JV' + code + number).
+CREATE TABLE JournalVoucher (
+    NFIRMNUMBER          INTEGER NOT NULL,
+    CFINANCIALYEAR       VARCHAR(9) NOT NULL,
+    CSERIESCODE          VARCHAR(10) NOT NULL,
+    CJOURNALVOUCHER      VARCHAR(30) NOT NULL,
+    NLINENO              INTEGER NOT NULL,
+    DJOURNALDATE         DATE NOT NULL,
+    CBRANCHCODE          VARCHAR(10),
+    CACCOUNTCODE         VARCHAR(16) NOT NULL,
+    CJOURNALDEBITCREDIT  CHAR(1),
+    NJOURNALDEBIT        NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NJOURNALCREDIT       NUMERIC(15,2) NOT NULL DEFAULT 0,
+    CJOURNALDESCRIPTION  VARCHAR(200),
+    CMAKER               VARCHAR(60),
+    CIPADDRESS           VARCHAR(40),
+    PRIMARY KEY (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CJOURNALVOUCHER, NLINENO)
+);
+
+-- Imported bank statement lines of a bank account (CBANKCODE, an AccountMaster code), matched to
+-- a cash/bank voucher (CVOUCHERNUMBER) by reconciliation; NBANKRECO: clearance date yyyymmdd, 0 = open.
+CREATE TABLE BankStatement (
+    NFIRMNUMBER     INTEGER NOT NULL DEFAULT 1,
+    CBANKCODE       VARCHAR(16) NOT NULL REFERENCES AccountMaster (CACCOUNTCODE),
+    NENTRYNUMBER    BIGSERIAL,
+    CACCOUNTNUMBER  VARCHAR(30),
+    DTRANDATE       DATE NOT NULL,
+    CCHEQUENO       VARCHAR(20),
+    CPARTICULARS    VARCHAR(200),
+    CDEPOSITBRANCH  VARCHAR(100),
+    NDEBITAMOUNT    NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NCREDITAMOUNT   NUMERIC(15,2) NOT NULL DEFAULT 0,
+    CVOUCHERNUMBER  VARCHAR(30),
+    NBANKRECO       INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (CBANKCODE, NENTRYNUMBER)
+);
+
+-- Every account that ledger lines can post to: the chart of accounts and the clients (a client's
+-- account code is its BOID), with their group and branch.
+CREATE VIEW LedgerAccount AS
+    SELECT NFIRMNUMBER, CACCOUNTCODE, CACCOUNTNAME, CGROUPCODE, CBRANCHCODE FROM AccountMaster
+    UNION ALL
+    SELECT C.NFIRMNUMBER, C.CCLIENTBOID, C.CCLIENTNAME, C.CGROUPCODE, C.CBRANCHCODE FROM ClientMaster C
+    WHERE NOT EXISTS (SELECT 1 FROM AccountMaster A WHERE A.CACCOUNTCODE = C.CCLIENTBOID);
+
+-- Client-wise debtors ageing saved as on a date (SaveDebitorsAgeingClientWise): the balance, its
+-- ages (NNETFINALDRCR1 newest), the free holding and its value.
+CREATE TABLE DebitorsAgeing (
+    NFIRMNUMBER      INTEGER NOT NULL,
+    DASONDATE        DATE NOT NULL,
+    CACCOUNTCODE     VARCHAR(16) NOT NULL,
+    CCLIENTNAME      VARCHAR(135),
+    NCURRBALANCE     NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NNETFINALDRCR1   NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NNETFINALDRCR2   NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NNETFINALDRCR3   NUMERIC(15,2) NOT NULL DEFAULT 0,
+    NHOLDING         NUMERIC(18,3) NOT NULL DEFAULT 0,
+    NCLOSINGVALUE    NUMERIC(18,2) NOT NULL DEFAULT 0,
+    CISPOAGIVEN      VARCHAR(5),
+    CFREEZEACCOUNT   VARCHAR(5),
+    CSAVEDBY         VARCHAR(60),
+    TSAVED           TIMESTAMP DEFAULT CURRENT_TIMESTAMP,
+    PRIMARY KEY (NFIRMNUMBER, DASONDATE, CACCOUNTCODE)
+);

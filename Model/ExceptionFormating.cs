@@ -20,6 +20,11 @@ namespace Model
             throw new FaultException(new FaultReason(WithoutCode(vMessage)), new FaultCode("Message"));
         }
 
+        public static void SendMessage(string vTitle, string vMessage)
+        {
+            throw new FaultException(new FaultReason(WithoutCode(vMessage)), new FaultCode(vTitle));
+        }
+
         public static void SendException(string vMessage)
         {
             throw new FaultException(new FaultReason(WithoutCode(vMessage)), new FaultCode("Exception"));

@@ -14,6 +14,7 @@ namespace Model.MainReports
         public string CCLIENTADDRESS3 { get; set; }
         public string CCLIENTADDRESS4 { get; set; }
         public string CCLIENTPINCODE { get; set; }
+        public string CCLIENTTELEPHONENO { get; set; }
         public string CCLIENTNAME { get; set; }
         public string CBRANCHNAME { get; set; }
         public string CFAMILYNAME { get; set; }
@@ -30,7 +31,9 @@ namespace Model.MainReports
         public string CLDCLIENTCODE { get; set; }
         public string CITPANNUMBER { get; set; }
         public string CCLIENTMOBILENO { get; set; }
+        public int NFIRMNUMBER { get; set; }
         public string CACCOUNTCODE { get; set; }
+        public string CACCOUNTNAME { get; set; }
         public DateTime? LDATE { get; set; }
         public string LVOUCHERNUMBER { get; set; }
         public string BCODE { get; set; }

@@ -29,5 +29,6 @@ namespace Model.User
         public string CDOWNLOADURL { get; set; }
         public string CBRANCHDOWNLOADURL { get; set; }
         public modSMTPSettings SMTPSettings { get; set; }
+        public System.Collections.Generic.List<string> UserBranchList { get; set; }
     }
 }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Model.Settings;
 using Model.User;
-using Model.Security;
 using System.Reflection;
 using System;
 

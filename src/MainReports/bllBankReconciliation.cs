@@ -56,7 +56,7 @@ namespace BusinessLogicLayer.MainReports
             if (CurModUser.IsBranchLogin)
             {
                 // The log text is the method name, the list type and the row count, one per line.
-                var sCaseName = String.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listAccNameCode.GetType().FullName, listAccNameCode.Count);
+                var sCaseName = string.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listAccNameCode.GetType().FullName, listAccNameCode.Count);
                 bllHelper.WriteBranchHitLog(CurModUser.LoginName, sCaseName);
             }
             return Server.Serialize(vResult);
@@ -172,11 +172,11 @@ namespace BusinessLogicLayer.MainReports
             {
                 // One block of name, list type and count per returned list, in the same order as
                 // the result container.
-                var sCaseName = String.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listVoucherLogicForCrDr1.GetType().FullName, listVoucherLogicForCrDr1.Count)
-                + String.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listVoucherLogicForCrDr.GetType().FullName, listVoucherLogicForCrDr.Count)
-                + String.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listDirectBank.GetType().FullName, listDirectBank.Count)
-                + String.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listDirectPayments.GetType().FullName, listDirectPayments.Count)
-                + String.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listOpening.GetType().FullName, listOpening.Count);
+                var sCaseName = string.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listVoucherLogicForCrDr1.GetType().FullName, listVoucherLogicForCrDr1.Count)
+                + string.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listVoucherLogicForCrDr.GetType().FullName, listVoucherLogicForCrDr.Count)
+                + string.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listDirectBank.GetType().FullName, listDirectBank.Count)
+                + string.Format("{1}{0}{2}{0}{3}{0}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listDirectPayments.GetType().FullName, listDirectPayments.Count)
+                + string.Format("{1}{0}{2}{0}{3}", Environment.NewLine, MethodInfo.GetCurrentMethod().Name, listOpening.GetType().FullName, listOpening.Count);
 
                 bllHelper.WriteBranchHitLog(CurModUser.LoginName, sCaseName);
             }

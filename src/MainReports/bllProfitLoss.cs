@@ -33,7 +33,7 @@ namespace BusinessLogicLayer.MainReports
             {
                 List = FillProfitLoss(dataTable);
             }
-            else Model.ExceptionFormating.SendMessage("Balance Sheet Details Does Not Exist.");
+            else Model.ExceptionFormating.SendMessage("Profit And Loss Details Does Not Exist.");
             return bllBase.ZipWithSerialization(List);
         }
 

@@ -27,7 +27,7 @@ namespace BusinessLogicLayer.MainReports.Masters
         {
             dalVoucherSeriesReport dalBase = new dalVoucherSeriesReport(CurModUser);
             DataTable tblVoucherDetails = dalBase.getVoucherDetails(VoucherSeriesParam);
-            if (tblVoucherDetails.Rows == null && tblVoucherDetails.Rows.Count == 0)
+            if (tblVoucherDetails.Rows == null || tblVoucherDetails.Rows.Count == 0)
                 ExceptionFormating.SendMessage("Error", "Record Not Found");
             if (VoucherSeriesParam.ReportName == ReportName.VoucherSeriesReport)
             {
@@ -57,7 +57,6 @@ namespace BusinessLogicLayer.MainReports.Masters
             else
             {
                 List<modGeneralAccounts> lstAccountDetails = new List<modGeneralAccounts>();
-                // An empty table skips the mapping and the log, and an empty list is serialized.
                 if (tblVoucherDetails.Rows.Count > 0)
                 {
                     lstAccountDetails = (from dr in tblVoucherDetails.Rows.Cast<DataRow>()

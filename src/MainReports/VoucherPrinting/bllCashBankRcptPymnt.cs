@@ -154,8 +154,8 @@ namespace BusinessLogicLayer.MainReports.VoucherPrinting
                      CCLIENTCODE = dr.GetString("CACCOUNTCODE"),
                      CCLIENTNAME = dr.GetString("CACCOUNTNAME"),
                      CRECEIPTCHEQUENO = vDataTable.Columns.Contains("CRECEIPTCHEQUENO") ? dr.GetString("CRECEIPTCHEQUENO") == null ? "" : dr.GetString("CRECEIPTCHEQUENO") : "",
-                     NDEBITAMOUNT = (double)dr.GetInt32("NJOURNALDEBIT"),
-                     NCREDITAMOUNT = (double)dr.GetInt32("NJOURNALCREDIT"),
+                     NDEBITAMOUNT = dr.GetDouble("NJOURNALDEBIT"),
+                     NCREDITAMOUNT = dr.GetDouble("NJOURNALCREDIT"),
                      CENTRYDESCRIPTION = dr.GetString("CJOURNALDESCRIPTION"),
                      CLASTMODIFIEDBY = vDataTable.Columns.Contains("CLASTMODIFIEDBY") ? dr.GetString("CLASTMODIFIEDBY") == null ? "" : dr.GetString("CLASTMODIFIEDBY") : ""
                  }).ToList();

@@ -1,0 +1,11 @@
+namespace Model.Settings
+{
+    /// <summary>
+    /// Order of the client ledger report.
+    /// </summary>
+    public enum FinanceReportSortOrder
+    {
+        ClientCode,
+        ClientName
+    }
+}
