@@ -631,7 +631,8 @@ CREATE TABLE RejectionMaster (
 -- 925 inter depository, 940 account closure, 941 transmission). The lookup screen keeps the types
 -- 'T' (debit), 'C' credit, 'F' freeze, 'HR' holding release, 'HP' hold inter-POA, 'EH' entry
 -- holding, 'DU' DRF unfreeze and 'DH' DRF hold; all but 'T' under NFILETYPE 0. The client
--- modification screen reads 'NC' name change and 'KC' change of karta (NFILETYPE 0).
+-- modification screen reads 'NC' name change and 'KC' change of karta (NFILETYPE 0); the slip
+-- stop screen 'DS' DIS stop reasons (NFILETYPE 0, rows at the end).
 CREATE TABLE ReasonMaster (
     CREASONTYPE         VARCHAR(10) NOT NULL,
     NFILETYPE           SMALLINT NOT NULL,
@@ -704,6 +705,19 @@ CREATE TABLE ClientInstruction (
     CCHECKER         VARCHAR(60),
     CRECHECKER       VARCHAR(60),
     CSTATUS          VARCHAR(30),
+    DDATEOFISSUE     DATE,
+    DINSTDATETIME    TIMESTAMP DEFAULT CURRENT_TIMESTAMP,
+    CTARGETCLIENTID  VARCHAR(16),
+    CCBMPID          VARCHAR(16),
+    COTHERMARKETCODE VARCHAR(10),
+    COTHERSETTLEMENTNO VARCHAR(20),
+    CFROMMARKETCODE  VARCHAR(10),
+    CFROMSETTLEMENTNO VARCHAR(20),
+    CTOMARKETCODE    VARCHAR(10),
+    CTOSETTLEMENTNO  VARCHAR(20),
+    CINTERNO         VARCHAR(30),
+    CBOINSTRUCTIONREF VARCHAR(30),
+    NCONSIDERATION   NUMERIC(18,2),
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
@@ -721,6 +735,17 @@ CREATE TABLE PledgeInstruction (
     NQUANTITY                NUMERIC,
     DEXECUTIONDATE           DATE,
     NBATCHNO                 INTEGER,
+    DTRANSACTIONDATE         DATE,
+    DDATEOFPLEDGE            DATE,
+    DPLEDGERELEASEDATE       DATE,
+    CAGREEMENTNO             VARCHAR(30),
+    CPLEDGEEDPID             VARCHAR(16),
+    CBOINSTRUCTIONREF        VARCHAR(30),
+    CMAKER                   VARCHAR(60),
+    CCHECKER                 VARCHAR(60),
+    CRECHECKER               VARCHAR(60),
+    DINSTDATETIME            TIMESTAMP DEFAULT CURRENT_TIMESTAMP,
+    CSTATUS                  VARCHAR(30),
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
@@ -1742,11 +1767,13 @@ CREATE TABLE Ledger (
 );
 
 -- A DIS slip book issued to a client (slips NSTARTCHEQUENO to NENDCHEQUENO); NSTOP slips stopped.
+-- CCLIENTBOID is a POA id for POA books; CCHECKER is set when verified; CSTATUS the export status;
+-- the book type shown (CSLIPBOOK) is the tag's, in SlipBookTagMaster.
 CREATE TABLE SlipBookIssue (
     NFIRMNUMBER     INTEGER NOT NULL,
     CCLIENTBOID     VARCHAR(16) NOT NULL,
     CSLIPBOOKTAG    VARCHAR(5) NOT NULL,
-    NBOOKNUMBER     INTEGER NOT NULL,
+    NBOOKNUMBER     BIGINT NOT NULL,
     CSERIALNOPFX    CHAR(2) DEFAULT '  ',
     NSTARTCHEQUENO  BIGINT NOT NULL,
     NENDCHEQUENO    BIGINT NOT NULL,
@@ -1754,6 +1781,17 @@ CREATE TABLE SlipBookIssue (
     DISSUEDON       DATE,
     NSTOP           INTEGER,
     COPERATOR       VARCHAR(60),
+    CSLIPBOOKCODE   VARCHAR(10),
+    CDISFORMAT      CHAR(1) DEFAULT 'Y',
+    CSTARTCHEQUENO  VARCHAR(14),
+    CENDCHEQUENO    VARCHAR(14),
+    CCHECKER        VARCHAR(60),
+    CSTATUS         VARCHAR(30) DEFAULT 'Pending',
+    NDISINSTRUCTIONID BIGINT,
+    DDESPATCHDATE   DATE,
+    NDESPATCHCODE   INTEGER,
+    CREFERENCE      VARCHAR(60),
+    CCOURIERNAME    VARCHAR(100),
     PRIMARY KEY (CSLIPBOOKTAG, NBOOKNUMBER)
 );
 
@@ -1915,3 +1953,88 @@ CREATE TABLE DebitorsAgeing (
     TSAVED           TIMESTAMP DEFAULT CURRENT_TIMESTAMP,
     PRIMARY KEY (NFIRMNUMBER, DASONDATE, CACCOUNTCODE)
 );
+
+-- Slip-book tags: CSLIPBOOK the book type shown on the screens, NNOLEAVES the usual book size.
+CREATE TABLE SlipBookTagMaster (
+    CSLIPBOOKTAG     VARCHAR(5) PRIMARY KEY,
+    CSLIPBOOKTAGCODE VARCHAR(10),
+    CSLIPBOOK        VARCHAR(60),
+    NNOLEAVES        INTEGER NOT NULL DEFAULT 10
+);
+INSERT INTO SlipBookTagMaster (CSLIPBOOKTAG, CSLIPBOOKTAGCODE, CSLIPBOOK, NNOLEAVES) VALUES
+    ('L', 'DIS', 'Account Transfer', 10),
+    ('LN', 'CDIS', 'Client Combined Instruction', 10),
+    ('N', 'IDT', 'Inter Depository', 10),
+    ('S', 'PAYIN', 'CM Delivery Out', 10),
+    ('T', 'PAYOUT', 'CM Pay Out to Client', 10),
+    ('SS', 'ISD', 'Inter Settlement', 10),
+    ('ST', 'P2P', 'CM Pool to Pool', 10),
+    ('P', 'PLG', 'Pledge Instructions', 10),
+    ('D', 'DRF', 'Demat Request', 10),
+    ('R', 'RRF', 'Remat Request', 10),
+    ('RP', 'RPF', 'Repurchase Request', 10),
+    ('POA', 'POA', 'POA Instruction', 10);
+
+-- A batch (series) of blank slip books received into stock: slips NSTARTSLIPNO to NENDSLIPNO in
+-- books NSTARTBOOKNO to NENDBOOKNO of NNOOFSLIPSPERBOOK slips; CDISFORMAT 'N' = old format.
+CREATE TABLE SlipBookInward (
+    NTRANSACTIONNO    BIGSERIAL PRIMARY KEY,
+    NFIRMNUMBER       INTEGER NOT NULL,
+    DINWARDDATE       DATE NOT NULL,
+    CSLIPBOOKTAG      VARCHAR(5) NOT NULL,
+    BOOKTYPE          VARCHAR(60),
+    NOOFBOOKS         INTEGER NOT NULL,
+    NSTARTSLIPNO      BIGINT NOT NULL,
+    NENDSLIPNO        BIGINT NOT NULL,
+    NSTARTBOOKNO      BIGINT NOT NULL,
+    NENDBOOKNO        BIGINT NOT NULL,
+    NNOOFSLIPSPERBOOK INTEGER NOT NULL,
+    CSERIALNOPFX      CHAR(2) DEFAULT '  ',
+    CDISFORMAT        CHAR(1) DEFAULT 'Y',
+    COPERATOR         VARCHAR(60)
+);
+
+-- One slip book in stock, made by its inward series; CALLOTED 'Y' issued, 'D' destroyed, 'N' free.
+CREATE TABLE SlipBook (
+    NFIRMNUMBER     INTEGER NOT NULL,
+    NTRANSACTIONNO  BIGINT REFERENCES SlipBookInward (NTRANSACTIONNO),
+    CSLIPBOOKTAG    VARCHAR(5) NOT NULL,
+    NBOOKNUMBER     BIGINT NOT NULL,
+    BOOKTYPE        VARCHAR(60),
+    NSTARTSLIPNO    BIGINT NOT NULL,
+    NENDSLIPNO      BIGINT NOT NULL,
+    CSTARTSLIPNO    VARCHAR(14),
+    CENDSLIPNO      VARCHAR(14),
+    NOOFSLIPS       INTEGER NOT NULL,
+    CSERIALNOPFX    CHAR(2) DEFAULT '  ',
+    CDISFORMAT      CHAR(1) DEFAULT 'Y',
+    CALLOTED        CHAR(1) NOT NULL DEFAULT 'N',
+    CDESTROYEDBY    VARCHAR(60),
+    DMODIFIEDDATE   DATE,
+    PRIMARY KEY (CSLIPBOOKTAG, NBOOKNUMBER)
+);
+
+-- Slips stopped by a client: NSTARTCHEQUENO to NENDCHEQUENO of an issued book.
+CREATE TABLE StopSlip (
+    NFIRMNUMBER       INTEGER NOT NULL,
+    CCLIENTBOID       VARCHAR(16) NOT NULL,
+    CSLIPBOOKTAG      VARCHAR(5) NOT NULL,
+    NSTARTCHEQUENO    BIGINT NOT NULL,
+    NENDCHEQUENO      BIGINT NOT NULL,
+    CSTARTCHEQUENO    VARCHAR(14),
+    CENDCHEQUENO      VARCHAR(14),
+    CSERIALNOPFX      CHAR(2) DEFAULT '  ',
+    NOOFCHEQUES       INTEGER,
+    DSTOPDATE         DATE,
+    NREASONCODE       INTEGER,
+    CREMARKS          VARCHAR(200),
+    CSTATUS           VARCHAR(30),
+    CDISSTATUS        VARCHAR(30),
+    NDISINSTRUCTIONID BIGINT,
+    COPERATOR         VARCHAR(60),
+    PRIMARY KEY (CCLIENTBOID, CSLIPBOOKTAG, NSTARTCHEQUENO)
+);
+
+-- The reasons a client may give for stopping DIS slips.
+INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES
+    ('DS', 0, 1, 'Lost'), ('DS', 0, 2, 'Stolen'), ('DS', 0, 3, 'Misplaced'), ('DS', 0, 4, 'Damaged'), ('DS', 0, 5, 'Others');

@@ -9,7 +9,6 @@ namespace BusinessLogicLayer.Masters.Slipbook
     using Model.Settings;
     using Model.User;
     using Model;
-    using Model.ModelBase;
     using System.Reflection;
 
     /// <summary>

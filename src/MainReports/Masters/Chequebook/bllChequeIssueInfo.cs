@@ -1,6 +1,5 @@
 using DataAccessLayer.MainReports.Masters.Chequebook;
 using Model;
-using Model.MainReports.Masters;
 using Model.MainReports.Masters.Chequebook;
 using Model.Settings;
 using Model.User;

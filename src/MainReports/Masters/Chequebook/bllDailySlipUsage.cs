@@ -34,7 +34,7 @@ namespace BusinessLogicLayer.MainReports.Masters.Chequebook
             DataTable tblDailySlipUsage = null;
             tblDailySlipUsage = new dalDailySlipUsage(CurModUser).getDailySlipUsageDetails(vDailySlipUsageParam);
             tblDailySlipUsage.TableName = "tblDlyUsg";
-            if (tblDailySlipUsage == null && tblDailySlipUsage.Rows.Count == 0)
+            if (tblDailySlipUsage == null || tblDailySlipUsage.Rows.Count == 0)
                 ExceptionFormating.SendException("Cheque Book Daily Usage Slips Details Not Found.");
             // serialize and compress the data with zipstream
             return bllBase.ZipWithSerialization(FillDailySlipUsage(tblDailySlipUsage));

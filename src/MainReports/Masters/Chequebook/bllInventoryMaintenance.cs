@@ -114,7 +114,7 @@ namespace BusinessLogicLayer.MainReports.Masters.Chequebook
 
 			vmodInventoryMaintenance = vDataTable.Rows.Cast<DataRow>().Select(dr => new modInventoryMaintenance
                         {
-				            NINDEX = ApplyIndex("DINWARDDATE"),
+				            NINDEX = ApplyIndex(dr.GetString("DINWARDDATE")),
 				            DINWARDDATE = dr.GetDateTime("DINWARDDATE"),
 				            NTIN = dr.GetInt64("TOTALINWARD"),
 				            NTOUT = dr.GetInt64("TOTALOUTWARD"),
