@@ -472,6 +472,9 @@ CREATE TABLE POADetails (
 CREATE TABLE InstructionScan (
     NFIRMNUMBER    INTEGER NOT NULL,
     NTRANSACTION   BIGINT NOT NULL,
+    CSERIALNO      VARCHAR(20),
+    CSERIALNOPFX   CHAR(2) DEFAULT '  ',
+    CSLIPBOOKTAG   VARCHAR(5),
     CINSTTYPE      VARCHAR(30),
     PSCANNEDIMAGE  BYTEA
 );
@@ -718,6 +721,24 @@ CREATE TABLE ClientInstruction (
     CINTERNO         VARCHAR(30),
     CBOINSTRUCTIONREF VARCHAR(30),
     NCONSIDERATION   NUMERIC(18,2),
+    NINSTRUCTIONMODE SMALLINT,
+    CCCID            VARCHAR(8),
+    CINSTRUCTIONREFERENCENO VARCHAR(30),
+    COTHERSETTLEMENT VARCHAR(20),
+    DENTRYDATE       DATE DEFAULT CURRENT_DATE,
+    NMODEOFPAYMENT   SMALLINT,
+    DPAYMENTINSTRUMENTDATE DATE,
+    CBUYERSNAMES     VARCHAR(200),
+    CBUYERSBANKNAME  VARCHAR(135),
+    CBUYERSBANKACCOUNTNUMBER VARCHAR(30),
+    CPAYMENTTRANSACTIONREFNO VARCHAR(30),
+    CPOAID           VARCHAR(16),
+    CCMID            VARCHAR(16),
+    COTHERCMBPID     VARCHAR(16),
+    COTHERCCID       VARCHAR(8),
+    CISLOOSESLIP     CHAR(1) DEFAULT 'N',
+    CDEMISEINDICATORFLAG CHAR(3),
+    CACCOUNTCLOSUREFLAG CHAR(1),
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
@@ -2038,3 +2059,46 @@ CREATE TABLE StopSlip (
 -- The reasons a client may give for stopping DIS slips.
 INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES
     ('DS', 0, 1, 'Lost'), ('DS', 0, 2, 'Stolen'), ('DS', 0, 3, 'Misplaced'), ('DS', 0, 4, 'Damaged'), ('DS', 0, 5, 'Others');
+
+-- How an instruction slip reached the DP (NINSTRUCTIONMODE of ClientInstruction).
+CREATE TABLE InstructionModeMaster (
+    NINSTRUCTIONMODE      SMALLINT PRIMARY KEY,
+    CINSTMODEDESCRIPTION  VARCHAR(100) NOT NULL
+);
+INSERT INTO InstructionModeMaster (NINSTRUCTIONMODE, CINSTMODEDESCRIPTION) VALUES
+    (1, 'Physical Slip'), (2, 'Fax'), (3, 'Email'), (4, 'Online');
+
+-- Slips received at the DP (inward), before their instructions are punched; a slip is inwarded
+-- once. Repurchase slips are tag 'R' with NINSTRUCTIONTYPE 900.
+CREATE TABLE InwardInstruction (
+    NFIRMNUMBER        INTEGER NOT NULL,
+    NTRANSACTION       SERIAL PRIMARY KEY,
+    NSERIALNO          BIGINT NOT NULL,
+    CSERIALNOPFX       CHAR(2) NOT NULL DEFAULT '  ',
+    CSLIPBOOKTAG       VARCHAR(5) NOT NULL,
+    NINSTRUCTIONTYPE   SMALLINT NOT NULL DEFAULT 0,
+    NNOOFINSTRUCTIONS  INTEGER NOT NULL DEFAULT 0,
+    NQUANTITY          NUMERIC(18,3) NOT NULL DEFAULT 0,
+    CCLIENTBOID        VARCHAR(16) NOT NULL,
+    DDATEOFISSUE       DATE NOT NULL,
+    COPERATOR          VARCHAR(60),
+    UNIQUE (NFIRMNUMBER, NSERIALNO, CSERIALNOPFX, CSLIPBOOKTAG)
+);
+
+-- A client's request to close the account (client close instruction), entered with the dates of
+-- the closure; CSTATUSFLAG 'A' = entered, still editable.
+CREATE TABLE AccountClosureRequest (
+    NFIRMNUMBER     INTEGER NOT NULL,
+    CCLIENTBOID     VARCHAR(16) NOT NULL,
+    DDATEOFISSUE    DATE,
+    DEXECUTIONDATE  DATE NOT NULL,
+    CSTATUSFLAG     CHAR(1) NOT NULL DEFAULT 'A',
+    CMAKER          VARCHAR(60),
+    DENTRYDATE      DATE DEFAULT CURRENT_DATE,
+    PRIMARY KEY (NFIRMNUMBER, CCLIENTBOID)
+);
+
+-- Transfer reasons of the account-closure instruction (file type 940).
+INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES
+    ('T', 940, 1, 'Closure at the request of the client'), ('T', 940, 2, 'Closure by the DP'),
+    ('T', 940, 3, 'Transmission on the death of a holder');

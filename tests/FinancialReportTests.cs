@@ -39,7 +39,7 @@ namespace BusinessLogicLayer.Tests
             }
         }
 
-        private static string Refused(Action call)
+        private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
         }

@@ -30,7 +30,7 @@ namespace BusinessLogicLayer.Tests
             Save();
         }
 
-        private static string Refused(Action call)
+        private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
         }

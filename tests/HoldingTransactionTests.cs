@@ -26,7 +26,7 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static string Refused(Action call)
+        private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
         }

@@ -51,7 +51,7 @@ namespace BusinessLogicLayer.Tests
             }
         }
 
-        private static string Refused(Action job)
+        private static string Refused(System.Action job)
         {
             return Assert.Throws<FaultException>(job).Message;
         }

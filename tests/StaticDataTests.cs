@@ -36,7 +36,7 @@ namespace BusinessLogicLayer.Tests
             return (T)Serialization.Client.Deserialize(zip);
         }
 
-        private static string Refused(Action call)
+        private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
         }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using DataAccessLayer.Transactions;
 using Model;
-using Model.Master;
 using Model.Settings;
 using Model.Transactions;
 using Model.User;

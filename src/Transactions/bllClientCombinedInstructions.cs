@@ -29,7 +29,6 @@ namespace BusinessLogicLayer.Transactions
         public Model.User.modUsers CurModUser { get { return _curModUser; } set { _curModUser = value; } }
         public string _boid = string.Empty;
         int _instructionid = 0;
-        int instructionmode = 0;
 
         #region Constructors
         public bllClientCombinedInstructions(Model.User.modUsers oUser)
@@ -483,7 +482,7 @@ namespace BusinessLogicLayer.Transactions
                 }
                 issuedate = Convert.ToDateTime(dtInterDep.Rows[0]["Ddateofissue"]);
                 executiondate = Convert.ToDateTime(dtInterDep.Rows[0]["Dexecutiondate"]);
-                instructionmode = Convert.ToInt32(dtInterDep.Rows[0]["Ninstructionmode"]);
+                _instructionid = Convert.ToInt32(dtInterDep.Rows[0]["Ninstructionmode"]);
                 NIDTRANSFERREASONCODE = Convert.ToInt32(dtInterDep.Rows[0]["Ntransferreasoncode"]);
                 CIDTRANSFERREASON = Convert.ToString(dtInterDep.Rows[0]["Ctransferreason"]);
                 NIDCONSIDERATION = Convert.ToInt32(dtInterDep.Rows[0]["nconsideration"]);
@@ -501,7 +500,7 @@ namespace BusinessLogicLayer.Transactions
                 // set by the other parts.
                 issuedate = DateTime.Today;
                 executiondate = DateTime.Today;
-                instructionmode = 0;
+                _instructionid = 0;
             }
             return _List;
         }

@@ -1,6 +1,5 @@
 using DataAccessLayer.Transactions;
 using Model;
-using Model.Master;
 using Model.Settings;
 using Model.Transactions;
 using Model.User;
@@ -142,7 +141,7 @@ namespace BusinessLogicLayer.Transactions
                     
                     // vStatus is overwritten here, so it carries the status of this lookup rather
                     // than any earlier one.
-                    vPayInInstruction = new bllPayInInstruction(CurModUser).getSerialDetail(vCommonInstructionParam.NSLIPNO, vCommonInstructionParam.CSLIPBOOKTAG, vCommonInstructionParam.CSERIALNOPFX,out vStatus);
+                    vPayInInstruction = new bllPayInInstruction(CurModUser) { LDCONNECTION = LDCONNECTION }.getSerialDetail(vCommonInstructionParam.NSLIPNO, vCommonInstructionParam.CSLIPBOOKTAG, vCommonInstructionParam.CSERIALNOPFX,out vStatus);
                     if (vPayInInstruction != null)
                     {
                         if (vCommonInstructionParam.SELECTEDINSTRUCTIONTYPE == InstructionType.PayIN)
@@ -171,6 +170,9 @@ namespace BusinessLogicLayer.Transactions
                             vCommonInstructionParam.CDORMANT = vPayInInstruction.CDormant;
                             vCommonInstructionParam.CCLIENTBOID = vPayInInstruction.CCLIENTBOID;
                             vCommonInstructionParam.CCLIENTNAME = vPayInInstruction.CCLIENTNAME;
+                            vCommonInstructionParam.CTRANSFERREASON = Reason;
+                            vCommonInstructionParam.NTRANSFERREASONCODE = ReasonCode;
+                            vCommonInstructionParam.ONCONSIDARATIONAMOUNT = NConsiderationAmt;
                             // For pay-out the caller's own parameter object is returned, enriched
                             // in place, instead of a new one built by SetParametersValue.
                             container.Add(vCommonInstructionParam);
@@ -406,7 +408,7 @@ namespace BusinessLogicLayer.Transactions
                     }).ToList();
 
             // The reason, reason code and consideration come from the first row and are held in
-            // fields for SetParametersValue. An empty table makes this line throw.
+            // fields for the returned parameters. An empty table makes this line throw.
             Reason = vDataTable.Rows[0]["Ctransferreason"].ToString();
             ReasonCode = Convert.ToInt32(vDataTable.Rows[0]["Ntransferreasoncode"]);
             NConsiderationAmt = Convert.ToInt32(vDataTable.Rows[0]["nconsideration"]);

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using DataAccessLayer;
 using DataAccessLayer.Masters;
-using Model.Base;
 using Model.Masters;
 using Model.Settings;
 using Model.Transactions;

@@ -23,7 +23,7 @@ namespace BusinessLogicLayer.Transactions
         int ReasonCode;
         int NConsiderationAmt;
         public Model.User.modUsers CurModUser { get; set; }
-        string LDCONNECTION = String.Empty;
+        internal string LDCONNECTION = String.Empty;
         string _BOID = String.Empty;
         public bllPayInInstruction(Model.User.modUsers oUser)
         {
@@ -96,7 +96,7 @@ namespace BusinessLogicLayer.Transactions
                 // The container is filled in this order: the instruction details (Modify only),
                 // the slip header, CCID, then holdings. The receiving side reads it in that same
                 // order.
-                return Model.bllBase.ZipWithSerialization(objListContainer);
+                return bllBase.ZipWithSerialization(objListContainer);
             }
         }
 
@@ -165,7 +165,7 @@ namespace BusinessLogicLayer.Transactions
                 // Branch logins write the method name, list type and row count on separate lines
                 // to the hit log.
                 string strBranchLoginText = string.Format(@"{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, lst.GetType().FullName, lst.Count);
-                Helper.bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
+                bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
             }
             return lst.ElementAt(0);
         }
@@ -288,7 +288,7 @@ namespace BusinessLogicLayer.Transactions
             if (CurModUser.IsBranchLogin)
             {
                 string strBranchLoginText = string.Format(@"{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, lstPayinInstDetail.GetType().FullName, lstPayinInstDetail.Count);
-                Helper.bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
+                bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
             }
             return lstPayinInstDetail;
         }
@@ -345,7 +345,7 @@ namespace BusinessLogicLayer.Transactions
             if (CurModUser.IsBranchLogin)
             {
                 string strBranchLoginText = string.Format(@"{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, lstPayOutInstDetail.GetType().FullName, lstPayOutInstDetail.Count);
-                Helper.bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
+                bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
             }
             return lstPayOutInstDetail;
         }
@@ -414,7 +414,7 @@ namespace BusinessLogicLayer.Transactions
             if (CurModUser.IsBranchLogin)
             {
                 string strBranchLoginText = string.Format(@"{1}{0}{2}{0}{3}", Environment.NewLine, MethodBase.GetCurrentMethod().Name, lstInterSettelmentDetail.GetType().FullName, lstInterSettelmentDetail.Count);
-                Helper.bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
+                bllHelper.WriteBranchHitLog(CurModUser.LoginName, strBranchLoginText);
             }
             return lstInterSettelmentDetail;
         }
