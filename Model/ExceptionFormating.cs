@@ -10,7 +10,7 @@ namespace Model
     {
         public const string SuccessCode = "99";
 
-        public static bool HasError(string vStatus)
+        public static bool HasError(this string vStatus)
         {
             return vStatus == null || !vStatus.StartsWith(SuccessCode);
         }

@@ -36,5 +36,14 @@ namespace Model
         {
             return this.OfType<T>().ElementAtOrDefault(vOccurrence);
         }
+
+        /// <summary>
+        /// The entry added under the key (AllowIndexing), or default when there is none.
+        /// </summary>
+        public T GetSourceOfKey<T>(string vKey)
+        {
+            int index;
+            return Indexer != null && Indexer.TryGetValue(vKey, out index) && index < Count && this[index] is T ? (T)this[index] : default(T);
+        }
     }
 }

@@ -25,7 +25,7 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"TRUNCATE ClientMaster, Holding, ClosingRateMaster, ClientTransaction, ClientInstruction, InstructionScan, SlipBookIssue, StopSlip,
                 POADetails, POATargetClientMapping, SettlementMaster, CompanyParameter CASCADE");
-            TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p3, 'Alpha Ltd'), (@p4, 'Beta Ltd') ON CONFLICT DO NOTHING;
+            TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p3, 'Alpha Ltd'), (@p4, 'Beta Ltd') ON CONFLICT (CISINCODE) DO UPDATE SET CCOMPANYNAME = EXCLUDED.CCOMPANYNAME;
                 INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES ('T', 904, 1, 'Gift'), ('T', 904, 2, 'Sale'),
                 ('T', 925, 1, 'Transfer to own account'), ('DS', 0, 1, 'Lost') ON CONFLICT DO NOTHING;
                 INSERT INTO ModeMaster (NMODECODE, CMODEDESCRIPTION) VALUES (1, 'Cheque'), (2, 'NEFT') ON CONFLICT DO NOTHING;

@@ -85,7 +85,7 @@ namespace BusinessLogicLayer.Tests
         public void SignaturesComeWithPoaScansAndAuthorisedSignatories()
         {
             const string boid = "1000000000000009";
-            TestDb.Exec("DELETE FROM CustomerSignMaster; DELETE FROM POADetails; DELETE FROM POASignatory; DELETE FROM POAMaster; DELETE FROM InstructionScan; DELETE FROM AuthoSign; DELETE FROM CorporateSignatory");
+            TestDb.Exec("TRUNCATE CustomerSignMaster, POADetails, POASignatory, POAMaster, InstructionScan, AuthoSign, CorporateSignatory CASCADE");
             TestDb.Exec("INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", boid, Png());
             TestDb.Exec("INSERT INTO POAMaster VALUES ('2000000000000001', 'Broker POA', 'C')");
             TestDb.Exec("INSERT INTO POASignatory VALUES ('2000000000000001', 'S1', @p0)", Png());

@@ -24,7 +24,7 @@ namespace BusinessLogicLayer.Tests
                 CFREEZEACCOUNT, CFREEZEREASON) VALUES (1, @p0, 'Pool Account', '01', 6, 'NSCCL', 'IN577001', 'LD01', 'N', NULL),
                 (1, @p1, 'Frozen Client', '01', 1, NULL, NULL, NULL, 'Y', 'court order'), (1, @p2, 'Closed Client', '05', 1, NULL, NULL, NULL, 'N', NULL),
                 (1, @p3, 'Plain Client', '01', 1, NULL, NULL, NULL, 'N', NULL)", Pool, Frozen, Closed, Plain);
-            TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p0, 'Alpha Ltd'), (@p1, 'Beta Ltd') ON CONFLICT DO NOTHING", Alpha, Beta);
+            TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p0, 'Alpha Ltd'), (@p1, 'Beta Ltd') ON CONFLICT (CISINCODE) DO UPDATE SET CCOMPANYNAME = EXCLUDED.CCOMPANYNAME", Alpha, Beta);
             TestDb.Exec(@"INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) SELECT 1, B, @p4, DATE '2026-05-01', 100
                 FROM unnest(ARRAY[@p0, @p1, @p2, @p3]) B", Pool, Frozen, Closed, Plain, Alpha);
             TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, @p1, DATE '2026-05-01', 50)", Pool, Beta);

@@ -9,6 +9,7 @@ namespace Model.User
     {
         public string LoginName { get; set; }
         public bool IsBranchLogin { get; set; }
+        public System.DateTime LoginTime { get; set; }
         public int FirmNumber { get; set; }
         public string FinancialYear { get; set; }
         public string DPID { get; set; }

@@ -148,11 +148,11 @@ namespace BusinessLogicLayer.Transactions
                             taskList.Add(Task.Factory.StartNew(() =>
                             {
                                 dtArray
-                                       .AddOrUpdate(InstructionType.PledgeRevoke
+                                       .AddOrUpdate(InstructionType.DeclarationProcess
                                        , _dalReverify.GetReVerifyInstruction
                                         (new modVerifyInstruction()
                                         {
-                                            InstructionType = InstructionType.PledgeRevoke,
+                                            InstructionType = InstructionType.DeclarationProcess,
                                             IsReVerify = true
                                         })
                                     , (sender, result) => result);
@@ -162,7 +162,7 @@ namespace BusinessLogicLayer.Transactions
                             taskList.Add(Task.Factory.StartNew(() =>
                             {
                                 dtArray
-                                       .AddOrUpdate(InstructionType.PledgeRevoke
+                                       .AddOrUpdate(InstructionType.BenPoolMarking
                                        , _dalReverify.GetReVerifyInstruction
                                         (new modVerifyInstruction()
                                         {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using DataAccessLayer.Transactions;
-using Model.Base;
 using Model.Transactions;
 using Model.User;
 using Serialization;

@@ -5,7 +5,6 @@ using System.Linq;
 using DataAccessLayer;
 using DataAccessLayer.Masters;
 using DataAccessLayer.Transactions;
-using Model.Base;
 using Model.Masters;
 using Model.Settings;
 using Model.Transactions;

@@ -59,7 +59,7 @@ namespace BusinessLogicLayer.Transactions
             DataAccessLayer.Transactions.dalInternalRejection objDal = new DataAccessLayer.Transactions.dalInternalRejection(CurModUser);
             modInternalRejection odm = null;
             DataTable dt = null;
-            if (vSlipbookTag != "D" || vSlipbookTag != "R" || vSlipbookTag != "RP")
+            if (vSlipbookTag != "D" && vSlipbookTag != "R" && vSlipbookTag != "RP")
             {
                 // Reads the slip master row for this serial number and book tag. An empty table is
                 // reported as "Record not found in Master".
