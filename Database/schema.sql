@@ -784,6 +784,15 @@ CREATE TABLE PledgeInstruction (
     CSTATUS                  VARCHAR(30),
     CREJECTIONREASON         VARCHAR(200),
     CPLEDGETYPE              VARCHAR(30),
+    NORDERREFNO              BIGINT,
+    NIMPBATCHNO              INTEGER,
+    CPLEDGORDPID             VARCHAR(16),
+    DCLOSUREDATE             DATE,
+    NLOCKINCODE              INTEGER,
+    DLOCKINDATE              DATE,
+    CSTATUSFLAG              CHAR(1),
+    CACCEPTED_REJECTED       CHAR(1),
+    CCLOSURETYPE             CHAR(1),
     PRIMARY KEY (NTRANSACTION, NSUBTRANSACTION)
 );
 
