@@ -20,6 +20,7 @@ namespace Model.MainReports
     [Serializable]
     public class TransactionReportParam : ReportBase
     {
+        public bool IsNSDLFormat { get; set; }
     }
 
     /// <summary>

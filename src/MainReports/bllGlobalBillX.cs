@@ -64,7 +64,7 @@ namespace BusinessLogicLayer.MainReports
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
             dalGlobalBill dalGlobalBill = new dalGlobalBill(this.CurModUser);
             DataSet dataSet = null;
-            if (globalBillReportParam.ReportName == Settings.ReportName.Statement_of_Charges)
+            if (globalBillReportParam.ReportName == Model.Settings.ReportName.Statement_of_Charges)
                 dataSet = dalGlobalBill.getSatementofChargeRecords(globalBillReportParam);
             else
                 dataSet = dalGlobalBill.getGlobalBillRecords(globalBillReportParam);
@@ -85,9 +85,9 @@ namespace BusinessLogicLayer.MainReports
             dictionary.Add("GlobalBill", FillClientDetails(dataSet, globalBillReportParam));
             // One "reportnotes" table is shared by three note groups. FillReportNotes splits it by
             // NCODE: 1 for Holding, 2 for Transaction and 3 for Global Bill.
-            dictionary.Add("HoldingNotes", FillReportNotes(dataSet.Tables["reportnotes"], Settings.ReportName.Holding));
-            dictionary.Add("TransactionNotes", FillReportNotes(dataSet.Tables["reportnotes"], Settings.ReportName.Transaction));
-            dictionary.Add("GlobalBillNotes", FillReportNotes(dataSet.Tables["reportnotes"], Settings.ReportName.Global_Bill));
+            dictionary.Add("HoldingNotes", FillReportNotes(dataSet.Tables["reportnotes"], Model.Settings.ReportName.Holding));
+            dictionary.Add("TransactionNotes", FillReportNotes(dataSet.Tables["reportnotes"], Model.Settings.ReportName.Transaction));
+            dictionary.Add("GlobalBillNotes", FillReportNotes(dataSet.Tables["reportnotes"], Model.Settings.ReportName.Global_Bill));
             dictionary.Add("UserName", this.CurModUser.LoginName);
 
             return dictionary;
@@ -492,7 +492,7 @@ namespace BusinessLogicLayer.MainReports
                         DSTARTTRANSACTIONDATE = dr.GetDateTime("DSTARTTRANSACTIONDATE"),
 
                         DENDTRANSACTIONDATE = dr.GetDateTime("DENDTRANSACTIONDATE"),
-                        NBILLVALUE = dr.GetInt32("NBILLVALUE")
+                        NBILLVALUE = dr.GetDouble("NBILLVALUE")
                     }).OrderBy(p => p.DBILLDATE).ToList(); ;
                     return modBillSummaryX;
                 }
@@ -594,24 +594,24 @@ namespace BusinessLogicLayer.MainReports
         /// CopyToDataTable throws InvalidOperationException on the empty sequence. NCODE must be a
         /// short column, or Field&lt;short&gt; throws.
         /// </summary>
-        public string FillReportNotes(DataTable dt, Settings.ReportName reportName)
+        public string FillReportNotes(DataTable dt, Model.Settings.ReportName reportName)
         {
             if(dt == null || dt.Rows.Count == 0)
             {
                 return string.Empty;
             }
             DataTable dtnote = dt.Clone();
-            if (reportName == Settings.ReportName.Holding)
+            if (reportName == Model.Settings.ReportName.Holding)
             {
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 1).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));
             }
-            else if (reportName == Settings.ReportName.Transaction)
+            else if (reportName == Model.Settings.ReportName.Transaction)
             {
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 2).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));
             }
-            else if (reportName == Settings.ReportName.Global_Bill)
+            else if (reportName == Model.Settings.ReportName.Global_Bill || reportName == Model.Settings.ReportName.CombinedBill)
             {
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 3).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));

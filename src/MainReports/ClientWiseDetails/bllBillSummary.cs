@@ -11,7 +11,6 @@ using Model;
 using Model.Masters;
 using Model.User;
 using DataAccessLayer;
-using Model.Finance;
 using System.Reflection;
 
 namespace BusinessLogicLayer.MainReports.ClientWiseDetails

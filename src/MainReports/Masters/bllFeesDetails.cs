@@ -15,14 +15,8 @@ using Model.Settings;
 
 using Model.User;
 
-using Model.DataEntity;
-
-using Model.AdminTask;
-
 
 using DataAccessLayer;
-
-using DataAccessLayer.Generic;
 
 using DataAccessLayer.MainReports.Masters;
 

@@ -50,7 +50,7 @@ namespace BusinessLogicLayer.Transactions.BillDataGeneration
                                                    CCLIENTNAME = BLLExtension.GetString(dr, "CCLIENTNAME"),
                                                    NFEESCODE = BLLExtension.GetInt32(dr, "NFEESCODE"),
                                                    CNSDLDESCRIPTION = BLLExtension.GetString(dr, "CNSDLDESCRIPTION"),
-                                                   NMANUALRATE = Convert.ToDouble(BLLExtension.GetInt32(dr, "NMANUALRATE")),
+                                                   NMANUALRATE = BLLExtension.GetDouble(dr, "NMANUALRATE"),
                                                    CROWID = BLLExtension.GetString(dr, "ROWID"),
                                                    NDELETED = BLLExtension.GetString(dr, "CDELETED")
                                                }).ToList();

@@ -1,0 +1,225 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.IO;
+using Model.Transactions.BillDataGeneration;
+using Model.User;
+using Npgsql;
+
+namespace DataAccessLayer.Transactions.BillDataGeneration
+{
+    /// <summary>
+    /// Bill run for a period: one bill per client with a fee scheme, one BillDetail line per debit
+    /// transaction and charge line of the scheme (fee codes below 900) and per additional charge;
+    /// the bill total is the charges plus CGST/SGST of the default state on the taxable charges.
+    /// </summary>
+    public class dalBillPrepartion : dalBase
+    {
+        public dalBillPrepartion(modUsers oUser) : base(oUser) { }
+
+        public DataTable GetLastBillDate()
+        {
+            return GetDataTable("BillDate", "SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber);
+        }
+
+        /// <summary>
+        /// The lock value of the bill date; a date without a BillControl row is open (1).
+        /// </summary>
+        public DataTable GetCheckLockedBillDate(DateTime vBillDate)
+        {
+            return GetDataTable("BillControl", @"SELECT COALESCE((SELECT NLOCKED FROM BillControl WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1), 1)",
+                CurModUser.FirmNumber, vBillDate.Date);
+        }
+
+        public DataTable GetCheckExistingBill(DateTime vBillDate)
+        {
+            return GetDataTable("BillMaster", "SELECT COUNT(*) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1", CurModUser.FirmNumber, vBillDate.Date);
+        }
+
+        /// <summary>
+        /// Generates the bills dated ToDate for FromDate..ToDate, replacing those of the same bill
+        /// date; refused when the date is locked or the period overlaps a bill of another date.
+        /// </summary>
+        public DataTable GetBillPreparationDetails(BillPreparationParam vParam, out string vReturnMessage)
+        {
+            DateTime from = vParam.FromDate.Date, to = vParam.ToDate.Date;
+            int firm = CurModUser.FirmNumber;
+            if (from > to)
+            {
+                vReturnMessage = "01From date is after the bill date.";
+                return new DataTable("BillMaster");
+            }
+            if (Convert.ToInt64(GetCheckLockedBillDate(to).Rows[0][0]) <= 0)
+            {
+                vReturnMessage = "02Bill Generation for this Date is Locked by System Administrator";
+                return new DataTable("BillMaster");
+            }
+            if (Convert.ToInt64(ExecuteScalar(@"SELECT COUNT(*) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE <> @p1
+                AND DSTARTTRANSACTIONDATE <= @p2 AND DENDTRANSACTIONDATE >= @p3", firm, to, to, from)) > 0)
+            {
+                vReturnMessage = "03Period already billed.";
+                return new DataTable("BillMaster");
+            }
+            int bills = InTransaction((cn, tx) =>
+            {
+                Exec(cn, tx, "DELETE FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1", firm, to);
+                DataTable clients = GetDataTable(cn, tx, "Clients", @"SELECT DISTINCT F.CCLIENTBOID FROM FeesClientDetails F
+                    JOIN ClientMaster C ON C.CCLIENTBOID = F.CCLIENTBOID AND C.NFIRMNUMBER = @p0
+                    WHERE F.DFROMDATE <= @p2 AND (F.DTODATE IS NULL OR F.DTODATE >= @p1) AND COALESCE(C.COMITBILL, 'N') <> 'Y'
+                    ORDER BY F.CCLIENTBOID", firm, from, to);
+                long billNo = Convert.ToInt64(GetDataTable(cn, tx, "x", "SELECT COALESCE(MAX(NBILLNUMBER), 0) FROM BillMaster WHERE NFIRMNUMBER = @p0", firm).Rows[0][0]);
+                int count = 0;
+                foreach (DataRow client in clients.Rows)
+                {
+                    string boid = client[0].ToString();
+                    billNo++;
+                    Exec(cn, tx, @"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NGSTINVOICENUMBER, CSTATUS)
+                        VALUES (@p0, @p1, @p2, @p3, @p4, @p3, @p1, 'A')", firm, billNo, boid, to, from);
+                    Exec(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, CDRCR,
+                            NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, CCLRATE, NMANUALRATE)
+                        SELECT @p0, @p1, T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.CDRCR, T.NQUANTITY,
+                            ROUND(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2), M.NFEESCODE,
+                            ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
+                                ELSE LEAST(GREATEST(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0) * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
+                                    CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2),
+                            COALESCE(M.NPERCENTAGE, 0), COALESCE(R.CLOSINGRATE, 0), -1
+                        FROM ClientTransaction T
+                        JOIN FeesClientDetails F ON F.CCLIENTBOID = T.CCLIENTBOID AND F.DFROMDATE <= T.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= T.DTRANSACTIONDATE)
+                        JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE AND M.NFEESCODE < 900 AND M.DCHARGESTARTDATE <= T.DTRANSACTIONDATE
+                            AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= T.DTRANSACTIONDATE)
+                        LEFT JOIN ClosingRateMaster R ON R.CISINCODE = T.CISINCODE AND R.DTRANSACTIONDATE = T.DTRANSACTIONDATE
+                        WHERE T.NFIRMNUMBER = @p0 AND T.CCLIENTBOID = @p2 AND T.CDRCR = 'D' AND T.DTRANSACTIONDATE BETWEEN @p3 AND @p4
+                        ORDER BY T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, M.NFEESCODE", firm, billNo, boid, from, to);
+                    Exec(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES, NMANUALRATE)
+                        SELECT @p0, @p1, A.CCLIENTBOID, A.DTRANSACTIONDATE, A.NFEESCODE, A.NMANUALRATE, A.NMANUALRATE FROM AdditionalCharges A
+                        WHERE A.NFIRMNUMBER = @p0 AND A.CCLIENTBOID = @p2 AND A.CDELETED <> 'Y' AND A.DTRANSACTIONDATE BETWEEN @p3 AND @p4", firm, billNo, boid, from, to);
+                    TotalBill(cn, tx, firm, billNo);
+                    count++;
+                }
+                return count;
+            });
+            vReturnMessage = string.Format("99{0} Bill(s) generated.", bills);
+            return BillList(firm, to);
+        }
+
+        /// <summary>
+        /// The bills of the bill date ToDate, without generating them.
+        /// </summary>
+        public DataTable GetObligationBillDetails(BillPreparationParam vParam, out string vReturnMessage)
+        {
+            vReturnMessage = "99";
+            return BillList(CurModUser.FirmNumber, vParam.ToDate.Date);
+        }
+
+        private DataTable BillList(int firm, DateTime billDate)
+        {
+            return GetDataTable("BillMaster", @"SELECT B.DSTARTTRANSACTIONDATE AS FromDate, B.DENDTRANSACTIONDATE AS ToDate, B.CCLIENTBOID AS BoId,
+                C.CCLIENTNAME AS ClientName, CAST(B.NBILLNUMBER AS TEXT) AS BillNo, B.NBILLAMOUNT AS BillAmount, B.CSTATUS AS Status
+                FROM BillMaster B LEFT JOIN ClientMaster C ON C.NFIRMNUMBER = B.NFIRMNUMBER AND C.CCLIENTBOID = B.CCLIENTBOID
+                WHERE B.NFIRMNUMBER = @p0 AND B.DBILLDATE = @p1 ORDER BY B.NBILLNUMBER", firm, billDate);
+        }
+
+        /// <summary>
+        /// Totals a bill from its lines: taxable and non-taxable charges (a line's fee code taxed
+        /// when its charge line says so, additional charges taxed), CGST/SGST at the default
+        /// state's rates, and the bill amount.
+        /// </summary>
+        internal static void TotalBill(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, long billNo)
+        {
+            Exec(cn, tx, @"UPDATE BillMaster B SET NTAXABLEAMT = S.TAXABLE, NNONTAXABLEAMT = S.NONTAXABLE,
+                    NCGSTPERCENT = G.CGST, NSGSTPERCENT = G.SGST, NCGSTVALUE = ROUND(S.TAXABLE * G.CGST / 100, 2), NSGSTVALUE = ROUND(S.TAXABLE * G.SGST / 100, 2),
+                    NBILLAMOUNT = S.TAXABLE + S.NONTAXABLE + ROUND(S.TAXABLE * G.CGST / 100, 2) + ROUND(S.TAXABLE * G.SGST / 100, 2)
+                FROM (SELECT COALESCE(SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN 0 ELSE D.NCHARGES END), 0) AS TAXABLE,
+                             COALESCE(SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN D.NCHARGES ELSE 0 END), 0) AS NONTAXABLE
+                      FROM BillDetail D LEFT JOIN (SELECT NFEESCODE, MIN(CAPPLYSERVICETAX) AS CAPPLYSERVICETAX FROM ChargesMaster GROUP BY NFEESCODE) T ON T.NFEESCODE = D.NFEESCODE
+                      WHERE D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1) S,
+                     (SELECT COALESCE(MAX(NCGSTPERCENT), 0) AS CGST, COALESCE(MAX(NSGSTPERCENT), 0) AS SGST FROM StateMaster WHERE CSETASDEFAULT = 'Y') G
+                WHERE B.NFIRMNUMBER = @p0 AND B.NBILLNUMBER = @p1", firm, billNo);
+        }
+
+        /// <summary>
+        /// Charges the lines of a bill again from the closing rates and the client's tariff; a
+        /// line with a manual rate (not -1) is charged that rate. Then totals the bill.
+        /// </summary>
+        internal static void ChargeBill(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, long billNo)
+        {
+            Exec(cn, tx, @"UPDATE BillDetail D SET CCLRATE = COALESCE(R.CLOSINGRATE, 0), NVALUE = ROUND(D.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2)
+                FROM BillDetail X LEFT JOIN ClosingRateMaster R ON R.CISINCODE = X.CISINCODE AND R.DTRANSACTIONDATE = X.DTRANSACTIONDATE
+                WHERE X.ROWID = D.ROWID AND D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1 AND D.NNSDLDPMTRANSACTIONNO IS NOT NULL", firm, billNo);
+            Exec(cn, tx, @"UPDATE BillDetail D SET NRATEAPPLIED = COALESCE(M.NPERCENTAGE, 0),
+                    NCHARGES = ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
+                        ELSE LEAST(GREATEST(D.NVALUE * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
+                            CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2)
+                FROM FeesClientDetails F JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE
+                WHERE F.CCLIENTBOID = D.CCLIENTBOID AND F.DFROMDATE <= D.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= D.DTRANSACTIONDATE)
+                    AND M.NFEESCODE = D.NFEESCODE AND M.DCHARGESTARTDATE <= D.DTRANSACTIONDATE AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= D.DTRANSACTIONDATE)
+                    AND D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1 AND D.NNSDLDPMTRANSACTIONNO IS NOT NULL AND D.NMANUALRATE = -1", firm, billNo);
+            Exec(cn, tx, "UPDATE BillDetail SET NCHARGES = NMANUALRATE WHERE NFIRMNUMBER = @p0 AND NBILLNUMBER = @p1 AND NMANUALRATE <> -1", firm, billNo);
+            TotalBill(cn, tx, firm, billNo);
+        }
+
+        internal static int Exec(NpgsqlConnection cn, NpgsqlTransaction tx, string sql, params object[] values)
+        {
+            using (NpgsqlCommand command = Command(cn, tx, sql, values))
+                return command.ExecuteNonQuery();
+        }
+
+        /// <summary>
+        /// A day of the range with no transaction: the day as dd/MM/yyyy, Y/N holiday and the
+        /// holiday's description; no row when the day has transactions.
+        /// </summary>
+        public DataTable GetMissingTranDates(DateTime vDate)
+        {
+            return GetDataTable("MissingTranDate", @"SELECT TO_CHAR(@p1::DATE, 'DD/MM/YYYY'), CASE WHEN H.DHOLIDAYDATE IS NULL THEN 'N' ELSE 'Y' END,
+                COALESCE(H.CHOLIDAYDESCRIPTION, CASE WHEN EXTRACT(ISODOW FROM @p1::DATE) >= 6 THEN 'Weekend' ELSE '' END)
+                FROM (SELECT 1) X LEFT JOIN HolidayMaster H ON H.DHOLIDAYDATE = @p1
+                WHERE NOT EXISTS (SELECT 1 FROM ClientTransaction WHERE NFIRMNUMBER = @p0 AND DTRANSACTIONDATE = @p1)", CurModUser.FirmNumber, vDate.Date);
+        }
+
+        /// <summary>
+        /// ISINs traded or held in the period without a closing rate for that date.
+        /// </summary>
+        public DataTable GetMissingClosingRate(DateTime vFromDate, DateTime vToDate)
+        {
+            return GetDataTable("MissingClosingRate", @"SELECT DISTINCT Q.DTRANSACTIONDATE, Q.CISINCODE, 0::NUMERIC AS CLOSINGRATE FROM (
+                    SELECT DTRANSACTIONDATE, CISINCODE FROM ClientTransaction WHERE NFIRMNUMBER = @p0 AND DTRANSACTIONDATE BETWEEN @p1 AND @p2
+                    UNION SELECT DHOLDINGDATE, CISINCODE FROM Holding WHERE NFIRMNUMBER = @p0 AND DHOLDINGDATE BETWEEN @p1 AND @p2) Q
+                WHERE NOT EXISTS (SELECT 1 FROM ClosingRateMaster R WHERE R.CISINCODE = Q.CISINCODE AND R.DTRANSACTIONDATE = Q.DTRANSACTIONDATE)
+                ORDER BY 1, 2", CurModUser.FirmNumber, vFromDate.Date, vToDate.Date);
+        }
+
+        /// <summary>
+        /// Loads closing rates from a file in the user's output folder: one
+        /// "dd/MM/yyyy,ISIN,rate" line each; a rate already there is replaced.
+        /// </summary>
+        public string SetMissingClosingRate(string vFileName)
+        {
+            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
+            if (!File.Exists(path)) return "01File not found.";
+            string[] lines = File.ReadAllLines(path);
+            try
+            {
+                int count = InTransaction((cn, tx) =>
+                {
+                    int n = 0;
+                    foreach (string line in lines)
+                    {
+                        if (line.Trim().Length == 0) continue;
+                        string[] f = line.Split(',');
+                        Exec(cn, tx, @"INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES (@p0, @p1, @p2)
+                            ON CONFLICT (CISINCODE, DTRANSACTIONDATE) DO UPDATE SET CLOSINGRATE = EXCLUDED.CLOSINGRATE",
+                            f[1].Trim(), DateTime.ParseExact(f[0].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture),
+                            decimal.Parse(f[2].Trim(), CultureInfo.InvariantCulture));
+                        n++;
+                    }
+                    return n;
+                });
+                return string.Format("99{0} Closing Rate(s) saved.", count);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is IndexOutOfRangeException)
+            {
+                return "02Invalid file: " + ex.Message;
+            }
+        }
+    }
+}
