@@ -104,7 +104,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Contains("Stopped Due toLost", Assert.Throws<FaultException>(() => bll.getAllDetail(Pledge("509", 0))).Message);
             Assert.Contains("not found in Master", Assert.Throws<FaultException>(() => bll.savePledgeRequest(Pledge("999", 10))).Message);
             Assert.Contains("Ravi Pledgor", bll.getAllBoid(null)[0].CCLIENTNAME);
-            Assert.Equal("Lender DP", Assert.Single(bll.getPledgeeDPName(null)).CBPNAME);
+            Assert.Contains(bll.getPledgeeDPName(null), bp => bp.CBPID == "IN300900" && bp.CBPNAME == "Lender DP");
         }
 
         [Fact]
