@@ -58,7 +58,7 @@ namespace DataAccessLayer.Transactions
                 return "10Enter the execution date.";
             short reason;
             object reasonCode = short.TryParse((m.TransferReason ?? string.Empty).Trim(), out reason) ? (object)reason : DBNull.Value;
-            object[] values = { CurModUser.FirmNumber, (m.CCLIENTBOID ?? string.Empty).Trim(), m.TransactionNO, dalClientInstruction.Date(m.IssueDate) ?? DateTime.Today,
+            object[] values = { CurModUser.FirmNumber, (m.CCLIENTBOID ?? string.Empty).Trim(), m.TransactionNO, dalPayInInstruction.Date(m.IssueDate) ?? DateTime.Today,
                 m.ExecDate.Date, (m.OtherDPID ?? string.Empty).Trim(), (m.OtherClientID ?? string.Empty).Trim(), reasonCode, m.IsLoosSlip ? "Y" : "N",
                 (m.FirstHolder ? "Y" : "N") + (m.SecondHolder ? "Y" : "N") + (m.ThirdHolder ? "Y" : "N"), m.InitialClosure ? "Y" : "N",
                 m.InstructionType == 0 ? 940 : m.InstructionType, m.Slipno1, CurModUser.LoginName };

@@ -83,7 +83,7 @@ namespace DataAccessLayer.Transactions
             modClientCloseInstruction m = vClientCloseInstruction;
             if (m.EXECUTIONDATE == default(DateTime))
                 return "10Enter the execution date.";
-            object[] values = { CurModUser.FirmNumber, (m.CCLIENTBOID ?? string.Empty).Trim(), dalClientInstruction.Date(m.ISSUEDATE), m.EXECUTIONDATE.Date,
+            object[] values = { CurModUser.FirmNumber, (m.CCLIENTBOID ?? string.Empty).Trim(), dalPayInInstruction.Date(m.ISSUEDATE), m.EXECUTIONDATE.Date,
                 CurModUser.LoginName };
             return InTransaction((connection, transaction) =>
             {

@@ -106,12 +106,12 @@ namespace DataAccessLayer.Transactions
                     dalClientInstruction.AddQuantity(quantities, owner, l.CISINCODE, qty.Value);
                     modBuyersDetails b = l.modbuyersdetailsOn ?? new modBuyersDetails();
                     lines.Add(new Dictionary<string, object> { { "NFILETYPE", 904 }, { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value },
-                        { "CMARKETCODE", dalClientInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalClientInstruction.Text(l.CCCID) },
-                        { "CSETTLEMENTNO", dalClientInstruction.Text(l.CSETTLEMENTNO) }, { "COTHERDPID", dalClientInstruction.Text(l.COTHERDPID) },
+                        { "CMARKETCODE", dalPayInInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalPayInInstruction.Text(l.CCCID) },
+                        { "CSETTLEMENTNO", dalPayInInstruction.Text(l.CSETTLEMENTNO) }, { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) },
                         { "NTRANSFERREASONCODE", m.NONTRANSFERREASONCODE }, { "NCONSIDERATION", m.ONCONSIDARATIONAMOUNT }, { "NMODEOFPAYMENT", b.NMODEOFPAYMENT },
-                        { "DPAYMENTINSTRUMENTDATE", dalClientInstruction.Date(b.DPAYMENTINSTRUMENTDATE) }, { "CBUYERSNAMES", dalClientInstruction.Text(b.CBUYERSNAMES) },
-                        { "CBUYERSBANKNAME", dalClientInstruction.Text(b.CBUYERSBANKNAME) }, { "CBUYERSBANKACCOUNTNUMBER", dalClientInstruction.Text(b.CBUYERSBANKACCOUNTNUMBER) },
-                        { "CPAYMENTTRANSACTIONREFNO", dalClientInstruction.Text(b.CPAYMENTTRANSACTIONREFNO) } });
+                        { "DPAYMENTINSTRUMENTDATE", dalPayInInstruction.Date(b.DPAYMENTINSTRUMENTDATE) }, { "CBUYERSNAMES", dalPayInInstruction.Text(b.CBUYERSNAMES) },
+                        { "CBUYERSBANKNAME", dalPayInInstruction.Text(b.CBUYERSBANKNAME) }, { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(b.CBUYERSBANKACCOUNTNUMBER) },
+                        { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(b.CPAYMENTTRANSACTIONREFNO) } });
                 }
                 foreach (modClientCombinedOffMarket l in off)
                 {
@@ -120,11 +120,11 @@ namespace DataAccessLayer.Transactions
                         return string.Format("11Enter a valid quantity for {0}.", l.CISINCODE);
                     dalClientInstruction.AddQuantity(quantities, owner, l.CISINCODE, qty.Value);
                     lines.Add(new Dictionary<string, object> { { "NFILETYPE", 904 }, { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value },
-                        { "COTHERDPID", dalClientInstruction.Text(l.COTHERDPID) }, { "COTHERCLIENTBOID", dalClientInstruction.Text(l.COTHERCLIENTBOID) },
+                        { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) }, { "COTHERCLIENTBOID", dalPayInInstruction.Text(l.COTHERCLIENTBOID) },
                         { "NTRANSFERREASONCODE", l.cnt != 0 ? l.cnt : m.NOFFTRANSFERREASONCODE }, { "NCONSIDERATION", l.OFFCONSIDARATIONAMOUNT != 0 ? l.OFFCONSIDARATIONAMOUNT : m.OFFCONSIDARATIONAMOUNT },
-                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", dalClientInstruction.Date(l.DPAYMENTINSTRUMENTDATE) },
-                        { "CBUYERSNAMES", dalClientInstruction.Text(l.CBUYERSNAMES) }, { "CBUYERSBANKNAME", dalClientInstruction.Text(l.CBUYERSBANKNAME) },
-                        { "CBUYERSBANKACCOUNTNUMBER", dalClientInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) }, { "CPAYMENTTRANSACTIONREFNO", dalClientInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
+                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", dalPayInInstruction.Date(l.DPAYMENTINSTRUMENTDATE) },
+                        { "CBUYERSNAMES", dalPayInInstruction.Text(l.CBUYERSNAMES) }, { "CBUYERSBANKNAME", dalPayInInstruction.Text(l.CBUYERSBANKNAME) },
+                        { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) }, { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
                 }
                 foreach (modClientInterDepository l in inter)
                 {
@@ -133,13 +133,13 @@ namespace DataAccessLayer.Transactions
                         return string.Format("11Enter a valid quantity for {0}.", l.CISINCODE);
                     dalClientInstruction.AddQuantity(quantities, owner, l.CISINCODE, qty.Value);
                     lines.Add(new Dictionary<string, object> { { "NFILETYPE", 925 }, { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value },
-                        { "CMARKETCODE", dalClientInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalClientInstruction.Text(l.CCCID) },
-                        { "CSETTLEMENTNO", dalClientInstruction.Text(l.SETTELMENTNO) }, { "COTHERSETTLEMENT", dalClientInstruction.Text(l.COTHERSETTLEMENT) },
-                        { "CTARGETCLIENTID", dalClientInstruction.Text(l.CLIENTID) }, { "CINSTRUCTIONREFERENCENO", dalClientInstruction.Text(l.CINSTRUCTIONREFERENCENO) },
+                        { "CMARKETCODE", dalPayInInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalPayInInstruction.Text(l.CCCID) },
+                        { "CSETTLEMENTNO", dalPayInInstruction.Text(l.SETTELMENTNO) }, { "COTHERSETTLEMENT", dalPayInInstruction.Text(l.COTHERSETTLEMENT) },
+                        { "CTARGETCLIENTID", dalPayInInstruction.Text(l.CLIENTID) }, { "CINSTRUCTIONREFERENCENO", dalPayInInstruction.Text(l.CINSTRUCTIONREFERENCENO) },
                         { "NTRANSFERREASONCODE", l.cnt != 0 ? l.cnt : m.NIDTRANSFERREASONCODE }, { "NCONSIDERATION", l.CONSIDARATIONAMOUNT != 0 ? l.CONSIDARATIONAMOUNT : m.IDCONSIDARATIONAMOUNT },
-                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", dalClientInstruction.Date(l.DPAYMENTINSTRUMENTDATE) },
-                        { "CBUYERSNAMES", dalClientInstruction.Text(l.CBUYERSNAMES) }, { "CBUYERSBANKNAME", dalClientInstruction.Text(l.CBUYERSBANKNAME) },
-                        { "CBUYERSBANKACCOUNTNUMBER", dalClientInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) }, { "CPAYMENTTRANSACTIONREFNO", dalClientInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
+                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", dalPayInInstruction.Date(l.DPAYMENTINSTRUMENTDATE) },
+                        { "CBUYERSNAMES", dalPayInInstruction.Text(l.CBUYERSNAMES) }, { "CBUYERSBANKNAME", dalPayInInstruction.Text(l.CBUYERSBANKNAME) },
+                        { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) }, { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
                 }
                 error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
                 if (error != null)
@@ -147,10 +147,10 @@ namespace DataAccessLayer.Transactions
                 foreach (Dictionary<string, object> line in lines)
                 {
                     line["NSERIALNO"] = m.SLIPNO;
-                    line["CSERIALNOPFX"] = dalClientInstruction.Prefix(m.CSERIALNOPFX);
+                    line["CSERIALNOPFX"] = dalPayInInstruction.Prefix(m.CSERIALNOPFX);
                     line["CSLIPBOOKTAG"] = SlipBookTag;
                     line["CCLIENTBOID"] = owner;
-                    line["DDATEOFISSUE"] = dalClientInstruction.Date(m.ISSUEDATE) ?? dalClientInstruction.Date(issuedOn) ?? DateTime.Today;
+                    line["DDATEOFISSUE"] = dalPayInInstruction.Date(m.ISSUEDATE) ?? dalPayInInstruction.Date(issuedOn) ?? DateTime.Today;
                     line["DEXECUTIONDATE"] = m.EXECUTIONDATE.Date;
                     line["NINSTRUCTIONMODE"] = m.INSTRUCTIONMODEID;
                     dalClientInstruction.InsertLine(c, t, CurModUser, line);

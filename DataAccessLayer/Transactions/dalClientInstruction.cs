@@ -21,14 +21,6 @@ namespace DataAccessLayer.Transactions
 
         public const string SlipBookTag = "L";
 
-        /// <summary>
-        /// The prefix as compared with the CHAR(2) column: blank is "".
-        /// </summary>
-        internal static string Prefix(string vPrefix)
-        {
-            return (vPrefix ?? string.Empty).Trim();
-        }
-
         #region Slip look-ups shared by the instruction screens
 
         /// <summary>
@@ -38,7 +30,7 @@ namespace DataAccessLayer.Transactions
         {
             return GetDataTable("ClientInstruction", @"SELECT COUNT(*) AS NCOUNT FROM ClientInstruction
                 WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1 AND CSERIALNOPFX = @p2 AND NSERIALNO = @p3",
-                CurModUser.FirmNumber, vTag, Prefix(vPrefix), vSlipNo);
+                CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo);
         }
 
         /// <summary>
@@ -47,7 +39,7 @@ namespace DataAccessLayer.Transactions
         /// </summary>
         internal DataTable SerialStop(string vTag, long? vSlipNo, string vPrefix)
         {
-            return GetDataTable("StopSlip", StopSql, CurModUser.FirmNumber, vTag, Prefix(vPrefix), vSlipNo);
+            return GetDataTable("StopSlip", StopSql, CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo);
         }
 
         private const string StopSql = @"SELECT COALESCE(NULLIF(TRIM(S.CREMARKS), ''), R.CREASONDESCRIPTION, 'Stopped') AS CSTOPREMARKS
@@ -78,7 +70,7 @@ namespace DataAccessLayer.Transactions
                 LEFT JOIN LATERAL (SELECT MAX(DTRANSACTIONDATE) AS DLASTTRAN FROM ClientTransaction
                     WHERE NFIRMNUMBER = I.NFIRMNUMBER AND CCLIENTBOID = I.CCLIENTBOID) T ON TRUE
                 WHERE I.NFIRMNUMBER = @p0 AND I.CSLIPBOOKTAG = @p1 AND I.CSERIALNOPFX = @p2 AND @p3 BETWEEN I.NSTARTCHEQUENO AND I.NENDCHEQUENO",
-                CurModUser.FirmNumber, vTag, Prefix(vPrefix), vSlipNo);
+                CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo);
             foreach (DataRow dr in dt.Rows)
                 dr["Ldbalance"] = LdBalance(vLDConnection, Convert.ToString(dr["Cclientboid"]));
             return dt;
@@ -131,7 +123,7 @@ namespace DataAccessLayer.Transactions
                 LEFT JOIN InstructionModeMaster IM ON IM.NINSTRUCTIONMODE = X.NINSTRUCTIONMODE
                 LEFT JOIN ReasonMaster R ON R.CREASONTYPE = 'T' AND R.NFILETYPE = X.NFILETYPE AND R.NREASONCODE = X.NTRANSFERREASONCODE
                 WHERE X.NFIRMNUMBER = @p0 AND X.CSLIPBOOKTAG = @p1 AND X.CSERIALNOPFX = @p2 AND X.NSERIALNO = @p3 AND " + vCondition + @"
-                ORDER BY X.NTRANSACTION", CurModUser.FirmNumber, vTag, Prefix(vPrefix), vSlipNo);
+                ORDER BY X.NTRANSACTION", CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo);
         }
 
         internal const string OnMarketLine = "X.NFILETYPE = 904 AND COALESCE(X.CMARKETCODE, '') <> ''";
@@ -151,7 +143,7 @@ namespace DataAccessLayer.Transactions
             ref string vOwner, out DateTime? vIssuedOn)
         {
             vIssuedOn = null;
-            string prefix = Prefix(vPrefix), owner = (vOwner ?? string.Empty).Trim();
+            string prefix = dalPayInInstruction.Prefix(vPrefix), owner = (vOwner ?? string.Empty).Trim();
             DataTable book = GetDataTable(c, t, "SlipBookIssue", @"SELECT CCLIENTBOID, DISSUEDON FROM SlipBookIssue WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1
                 AND CSERIALNOPFX = @p2 AND @p3 BETWEEN NSTARTCHEQUENO AND NENDCHEQUENO AND (@p4 = '' OR CCLIENTBOID = @p4) FOR UPDATE",
                 vFirm, vTag, prefix, vSlipNo, owner);
@@ -238,16 +230,6 @@ namespace DataAccessLayer.Transactions
         {
             string key = vBoid + "|" + vIsin;
             vQuantities[key] = (vQuantities.ContainsKey(key) ? vQuantities[key] : 0) + vQuantity;
-        }
-
-        internal static object Date(DateTime? vDate)
-        {
-            return vDate.HasValue && vDate.Value != default(DateTime) ? (object)vDate.Value.Date : null;
-        }
-
-        internal static object Text(string vText)
-        {
-            return string.IsNullOrWhiteSpace(vText) ? null : vText.Trim();
         }
 
         /// <summary>
@@ -343,8 +325,8 @@ namespace DataAccessLayer.Transactions
                     if (qty == null)
                         return string.Format("11Enter a valid quantity for {0}.", l.CISINCODE);
                     AddQuantity(quantities, owner, l.CISINCODE, qty.Value);
-                    lines.Add(new Dictionary<string, object> { { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value }, { "CMARKETCODE", Text(l.CMARKETCODE) },
-                        { "CCCID", Text(l.CCCID) }, { "CSETTLEMENTNO", Text(l.CSETTLEMENTNO) }, { "COTHERDPID", Text(l.COTHERDPID) },
+                    lines.Add(new Dictionary<string, object> { { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value }, { "CMARKETCODE", dalPayInInstruction.Text(l.CMARKETCODE) },
+                        { "CCCID", dalPayInInstruction.Text(l.CCCID) }, { "CSETTLEMENTNO", dalPayInInstruction.Text(l.CSETTLEMENTNO) }, { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) },
                         { "NTRANSFERREASONCODE", m.NTRANSFERREASONCODE }, { "NCONSIDERATION", m.CONSIDARATIONAMOUNT } });
                 }
                 foreach (modOffMarket l in off)
@@ -353,11 +335,11 @@ namespace DataAccessLayer.Transactions
                     if (qty == null)
                         return string.Format("11Enter a valid quantity for {0}.", l.CISINCODE);
                     AddQuantity(quantities, owner, l.CISINCODE, qty.Value);
-                    lines.Add(new Dictionary<string, object> { { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value }, { "COTHERDPID", Text(l.COTHERDPID) },
-                        { "COTHERCLIENTBOID", Text(l.COTHERCLIENTBOID) }, { "NTRANSFERREASONCODE", l.cnt }, { "NCONSIDERATION", l.OFFCONSIDARATIONAMOUNT },
-                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", Date(l.DPAYMENTINSTRUMENTDATE) }, { "CBUYERSNAMES", Text(l.CBUYERSNAMES) },
-                        { "CBUYERSBANKNAME", Text(l.CBUYERSBANKNAME) }, { "CBUYERSBANKACCOUNTNUMBER", Text(l.CBUYERSBANKACCOUNTNUMBER) },
-                        { "CPAYMENTTRANSACTIONREFNO", Text(l.CPAYMENTTRANSACTIONREFNO) } });
+                    lines.Add(new Dictionary<string, object> { { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value }, { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) },
+                        { "COTHERCLIENTBOID", dalPayInInstruction.Text(l.COTHERCLIENTBOID) }, { "NTRANSFERREASONCODE", l.cnt }, { "NCONSIDERATION", l.OFFCONSIDARATIONAMOUNT },
+                        { "NMODEOFPAYMENT", l.NMODEOFPAYMENT }, { "DPAYMENTINSTRUMENTDATE", dalPayInInstruction.Date(l.DPAYMENTINSTRUMENTDATE) }, { "CBUYERSNAMES", dalPayInInstruction.Text(l.CBUYERSNAMES) },
+                        { "CBUYERSBANKNAME", dalPayInInstruction.Text(l.CBUYERSBANKNAME) }, { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) },
+                        { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
                 }
                 error = CheckHolding(c, t, CurModUser.FirmNumber, quantities);
                 if (error != null)
@@ -365,11 +347,11 @@ namespace DataAccessLayer.Transactions
                 foreach (Dictionary<string, object> line in lines)
                 {
                     line["NSERIALNO"] = m.SLIPNO;
-                    line["CSERIALNOPFX"] = Prefix(m.CSERIALNOPFX);
+                    line["CSERIALNOPFX"] = dalPayInInstruction.Prefix(m.CSERIALNOPFX);
                     line["CSLIPBOOKTAG"] = SlipBookTag;
                     line["NFILETYPE"] = 904;
                     line["CCLIENTBOID"] = owner;
-                    line["DDATEOFISSUE"] = Date(m.ISSUEDATE) ?? Date(issuedOn) ?? DateTime.Today;
+                    line["DDATEOFISSUE"] = dalPayInInstruction.Date(m.ISSUEDATE) ?? dalPayInInstruction.Date(issuedOn) ?? DateTime.Today;
                     line["DEXECUTIONDATE"] = m.EXECUTIONDATE.Date;
                     line["NINSTRUCTIONMODE"] = m.INSTRUCTIONMODEID;
                     InsertLine(c, t, CurModUser, line);

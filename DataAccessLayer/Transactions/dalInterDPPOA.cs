@@ -25,7 +25,7 @@ namespace DataAccessLayer.Transactions
             return GetDataTable("SlipBookIssue", @"SELECT I.CCLIENTBOID AS Cclientboid, P.CPOANAME AS Cclientname, I.DISSUEDON AS Dissuedon
                 FROM SlipBookIssue I JOIN POAMaster P ON P.CPOAID = I.CCLIENTBOID
                 WHERE I.NFIRMNUMBER = @p0 AND I.CSLIPBOOKTAG = @p1 AND I.CSERIALNOPFX = @p2 AND @p3 BETWEEN I.NSTARTCHEQUENO AND I.NENDCHEQUENO",
-                CurModUser.FirmNumber, SlipBookTag, dalClientInstruction.Prefix(mmodInterDepositoryInstructions.CSERIALNOPFX), mmodInterDepositoryInstructions.SLIPNO);
+                CurModUser.FirmNumber, SlipBookTag, dalPayInInstruction.Prefix(mmodInterDepositoryInstructions.CSERIALNOPFX), mmodInterDepositoryInstructions.SLIPNO);
         }
 
         /// <summary>
@@ -76,9 +76,9 @@ namespace DataAccessLayer.Transactions
                         return string.Format("11Enter a valid quantity for {0}.", l.CISINCODE);
                     dalClientInstruction.AddQuantity(quantities, boid, l.CISINCODE, qty.Value);
                     lines.Add(new Dictionary<string, object> { { "CCLIENTBOID", boid }, { "CISINCODE", l.CISINCODE }, { "NQUANTITY", qty.Value },
-                        { "CMARKETCODE", dalClientInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalClientInstruction.Text(l.CCCID) },
-                        { "CSETTLEMENTNO", dalClientInstruction.Text(l.SETTELMENTNO) }, { "COTHERSETTLEMENT", dalClientInstruction.Text(l.COTHERSETTLEMENT) },
-                        { "CINSTRUCTIONREFERENCENO", dalClientInstruction.Text(l.CINSTRUCTIONREFERENCENO) }, { "NTRANSFERREASONCODE", l.NTRANSFERREASONCODE } });
+                        { "CMARKETCODE", dalPayInInstruction.Text(l.CMARKETCODE) }, { "CCCID", dalPayInInstruction.Text(l.CCCID) },
+                        { "CSETTLEMENTNO", dalPayInInstruction.Text(l.SETTELMENTNO) }, { "COTHERSETTLEMENT", dalPayInInstruction.Text(l.COTHERSETTLEMENT) },
+                        { "CINSTRUCTIONREFERENCENO", dalPayInInstruction.Text(l.CINSTRUCTIONREFERENCENO) }, { "NTRANSFERREASONCODE", l.NTRANSFERREASONCODE } });
                 }
                 error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
                 if (error != null)
@@ -86,13 +86,13 @@ namespace DataAccessLayer.Transactions
                 foreach (Dictionary<string, object> line in lines)
                 {
                     line["NSERIALNO"] = m.SLIPNO;
-                    line["CSERIALNOPFX"] = dalClientInstruction.Prefix(m.CSERIALNOPFX);
+                    line["CSERIALNOPFX"] = dalPayInInstruction.Prefix(m.CSERIALNOPFX);
                     line["CSLIPBOOKTAG"] = SlipBookTag;
                     line["NFILETYPE"] = 925;
                     line["CPOAID"] = poa;
                     line["CTARGETCLIENTID"] = target;
                     line["NCONSIDERATION"] = m.CONSIDARATIONAMOUNT;
-                    line["DDATEOFISSUE"] = dalClientInstruction.Date(m.ISSUEDATE) ?? dalClientInstruction.Date(issuedOn) ?? DateTime.Today;
+                    line["DDATEOFISSUE"] = dalPayInInstruction.Date(m.ISSUEDATE) ?? dalPayInInstruction.Date(issuedOn) ?? DateTime.Today;
                     line["DEXECUTIONDATE"] = m.EXECUTIONDATE.Date;
                     line["NINSTRUCTIONMODE"] = m.INSTRUCTIONMODEID;
                     dalClientInstruction.InsertLine(c, t, CurModUser, line);

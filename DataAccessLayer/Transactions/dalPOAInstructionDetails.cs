@@ -91,7 +91,7 @@ namespace DataAccessLayer.Transactions
                         return string.Format("11Enter a valid quantity for {0}.", l.ISINCODE);
                     dalClientInstruction.AddQuantity(quantities, boid, l.ISINCODE, qty.Value);
                     lines.Add(new Dictionary<string, object> { { "CCLIENTBOID", boid }, { "CISINCODE", l.ISINCODE }, { "NQUANTITY", qty.Value },
-                        { "COTHERDPID", dalClientInstruction.Text(l.COTHERDPID) }, { "COTHERCLIENTBOID", dalClientInstruction.Text(l.COTHERCLIENTBOID) } });
+                        { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) }, { "COTHERCLIENTBOID", dalPayInInstruction.Text(l.COTHERCLIENTBOID) } });
                 }
                 error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
                 if (error != null)
@@ -99,16 +99,16 @@ namespace DataAccessLayer.Transactions
                 foreach (Dictionary<string, object> line in lines)
                 {
                     line["NSERIALNO"] = m.SLIPNO;
-                    line["CSERIALNOPFX"] = dalClientInstruction.Prefix(m.CSERIALNOPFX);
+                    line["CSERIALNOPFX"] = dalPayInInstruction.Prefix(m.CSERIALNOPFX);
                     line["CSLIPBOOKTAG"] = tag;
                     line["NFILETYPE"] = 904;
                     line["CPOAID"] = poa;
-                    line["CMARKETCODE"] = dalClientInstruction.Text(m.ICMARKETCODE);
-                    line["CCCID"] = dalClientInstruction.Text(m.CCID);
-                    line["CSETTLEMENTNO"] = dalClientInstruction.Text(m.CSETTLEMENTNO);
+                    line["CMARKETCODE"] = dalPayInInstruction.Text(m.ICMARKETCODE);
+                    line["CCCID"] = dalPayInInstruction.Text(m.CCID);
+                    line["CSETTLEMENTNO"] = dalPayInInstruction.Text(m.CSETTLEMENTNO);
                     line["NTRANSFERREASONCODE"] = m.NREASONCODE;
                     line["NCONSIDERATION"] = m.CONSIDARATIONAMOUNT;
-                    line["DDATEOFISSUE"] = dalClientInstruction.Date(m.DISSUEDON) ?? dalClientInstruction.Date(issuedOn) ?? DateTime.Today;
+                    line["DDATEOFISSUE"] = dalPayInInstruction.Date(m.DISSUEDON) ?? dalPayInInstruction.Date(issuedOn) ?? DateTime.Today;
                     line["DEXECUTIONDATE"] = m.DEXECUTIONDATE.Date;
                     line["NINSTRUCTIONMODE"] = m.INSTRUCTIONMODEID;
                     long transaction = dalClientInstruction.InsertLine(c, t, CurModUser, line);

@@ -36,7 +36,7 @@ namespace DataAccessLayer.Transactions
                 WHERE X.NFIRMNUMBER = @p0 AND X.NFILETYPE = 908 AND X.CSTATUS = 'V' AND X.CINSTRUCTIONREFERENCENO = @p1
                     AND (CAST(@p2 AS DATE) IS NULL OR X.DDATEOFPLEDGE = @p2) AND (@p3 = 'Edit' OR X.CACCEPTED_REJECTED IS NULL)
                 ORDER BY X.DDATEOFPLEDGE, X.NTRANSACTION",
-                CurModUser.FirmNumber, (m.CINSTNO_PLEDGEORDERNO ?? string.Empty).Trim(), dalClientInstruction.Date(m.DPLEDGEDATE), m.CACTION ?? string.Empty);
+                CurModUser.FirmNumber, (m.CINSTNO_PLEDGEORDERNO ?? string.Empty).Trim(), dalPayInInstruction.Date(m.DPLEDGEDATE), m.CACTION ?? string.Empty);
         }
 
         /// <summary>

@@ -165,8 +165,8 @@ namespace DataAccessLayer.Transactions
                         CAGREEMENTNO, NLOCKINCODE, DLOCKINDATE, CMAKER, CSTATUS, CSTATUSFLAG, CPLEDGETYPE)
                     VALUES (@p0, @p1, 1, @p2, 908, CAST(@p1 AS TEXT), @p1, @p3, @p4, @p5, @p6, @p7, @p8, CURRENT_DATE, @p9, @p10, @p11, @p12, @p13, @p14, 'A', 'A', 'Newpledge')",
                     new object[] { firm, transaction, slip, owner, CurModUser.DPID, m.CPLEDGEEDPID.Trim(), m.CPLEDGEECLIENTID.Trim(), m.CISINCODE.Trim(), qty,
-                        m.DDATEOFPLEDGE.Date, dalClientInstruction.Date(m.DPLEDGERELEASEDATE), dalClientInstruction.Text(m.CAGREEMENTNO),
-                        m.NLOCKINCODE == 0 ? null : (object)m.NLOCKINCODE, dalClientInstruction.Date(m.DLOCKINDATE), CurModUser.LoginName }).ExecuteNonQuery();
+                        m.DDATEOFPLEDGE.Date, dalPayInInstruction.Date(m.DPLEDGERELEASEDATE), dalPayInInstruction.Text(m.CAGREEMENTNO),
+                        m.NLOCKINCODE == 0 ? null : (object)m.NLOCKINCODE, dalPayInInstruction.Date(m.DLOCKINDATE), CurModUser.LoginName }).ExecuteNonQuery();
                 return string.Format("99Slip No {0} saved successfully.", slip);
             });
         }
