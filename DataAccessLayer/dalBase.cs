@@ -64,6 +64,12 @@ namespace DataAccessLayer
                 return command.ExecuteNonQuery();
         }
 
+        protected static int ExecuteNonQuery(NpgsqlConnection connection, NpgsqlTransaction transaction, string sql, params object[] values)
+        {
+            using (NpgsqlCommand command = Command(connection, transaction, sql, values))
+                return command.ExecuteNonQuery();
+        }
+
         protected object ExecuteScalar(string sql, params object[] values)
         {
             using (NpgsqlConnection connection = OpenConnection())

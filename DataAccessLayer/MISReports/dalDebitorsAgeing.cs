@@ -72,7 +72,7 @@ namespace DataAccessLayer.MISReports
             object[] values = Values(vParam);
             return InTransaction((connection, transaction) =>
             {
-                Command(connection, transaction, "DELETE FROM DebitorsAgeing WHERE NFIRMNUMBER = @p0 AND DASONDATE = @p2", values).ExecuteNonQuery();
+                ExecuteNonQuery(connection, transaction, "DELETE FROM DebitorsAgeing WHERE NFIRMNUMBER = @p0 AND DASONDATE = @p2", values);
                 int saved = Command(connection, transaction, @"INSERT INTO DebitorsAgeing (NFIRMNUMBER, DASONDATE, CACCOUNTCODE, CCLIENTNAME, NCURRBALANCE, CFREEZEACCOUNT,
                     NNETFINALDRCR1, NNETFINALDRCR2, NNETFINALDRCR3, NHOLDING, NCLOSINGVALUE, CISPOAGIVEN, CSAVEDBY) "
                     + AgeingSql + "SELECT @p0, CAST(@p2 AS DATE), Q.*, @p6 FROM (" + ClientWiseSelect + ") Q",

@@ -61,7 +61,7 @@ namespace DataAccessLayer.Masters
                     Command(connection, transaction, "UPDATE FeesCodeMaster SET CSELECT = @p1 WHERE CFEESMAINCODE = @p0",
                         new object[] { fees.CFEESMAINCODE, fees.CISBSDA ? "1" : "0" }).ExecuteNonQuery();
                     if (replace)
-                        Command(connection, transaction, "DELETE FROM BSDAMaster WHERE CFEESMAINCODE = @p0", new object[] { fees.CFEESMAINCODE }).ExecuteNonQuery();
+                        ExecuteNonQuery(connection, transaction, "DELETE FROM BSDAMaster WHERE CFEESMAINCODE = @p0", fees.CFEESMAINCODE);
                     else if (!fees.CISBSDA)
                         continue;
                     foreach (modBSDAMaster slab in slabs)

@@ -30,7 +30,7 @@ namespace DataAccessLayer.Masters
                     if (code == 0)
                         code = Convert.ToInt32(Command(connection, transaction, "SELECT COALESCE(MAX(NSTATECODE), 0) + 1 FROM StateMaster", new object[0]).ExecuteScalar());
                     if (state.Csetasdefault)
-                        Command(connection, transaction, "UPDATE StateMaster SET CSETASDEFAULT = 'N' WHERE NSTATECODE <> @p0", new object[] { (short)code }).ExecuteNonQuery();
+                        ExecuteNonQuery(connection, transaction, "UPDATE StateMaster SET CSETASDEFAULT = 'N' WHERE NSTATECODE <> @p0", (short)code);
                     Command(connection, transaction, @"INSERT INTO StateMaster (NSTATECODE, CSTATENAME, CGSTSTATECODE, NCGSTPERCENT, NSGSTPERCENT, NIGSTPERCENT,
                         NUGSTPERCENT, NUNIONTERRITORY, CGSTNUMBER, CSETASDEFAULT) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9)
                         ON CONFLICT (NSTATECODE) DO UPDATE SET CSTATENAME = @p1, CGSTSTATECODE = @p2, NCGSTPERCENT = @p3, NSGSTPERCENT = @p4,

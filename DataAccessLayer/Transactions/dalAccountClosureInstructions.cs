@@ -83,7 +83,7 @@ namespace DataAccessLayer.Transactions
                 string error = dalClientInstruction.CheckClient(connection, transaction, CurModUser.FirmNumber, Convert.ToString(values[1]));
                 if (error != null)
                     return error;
-                Command(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE", new object[0]).ExecuteNonQuery();
+                ExecuteNonQuery(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE");
                 if (Convert.ToInt64(Command(connection, transaction, @"SELECT COUNT(*) FROM ClientInstruction WHERE NFIRMNUMBER = @p0
                     AND NSERIALNO = @p12 AND CSLIPBOOKTAG = 'L' AND TRIM(CSERIALNOPFX) = ''", values).ExecuteScalar()) > 0)
                     return "04Instruction for this Serial No Already Exist";

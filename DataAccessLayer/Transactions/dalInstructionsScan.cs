@@ -43,7 +43,7 @@ namespace DataAccessLayer.Transactions
                 {
                     object[] values = { CurModUser.FirmNumber, dr["NTRANSACTION"], dr["CINSTTYPE"], dr["NINSTTYPE"], dr["CSLIPBOOKTAG"], dr["CFILENAME"],
                         dr["PSCANNEDIMAGE"], dr["NNOOFANNEXURE"], dr["DEXECUTIONDATE"] };
-                    Command(connection, transaction, "DELETE FROM InstructionScan WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1", values).ExecuteNonQuery();
+                    ExecuteNonQuery(connection, transaction, "DELETE FROM InstructionScan WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1", values);
                     Command(connection, transaction, @"INSERT INTO InstructionScan (NFIRMNUMBER, NTRANSACTION, CSERIALNO, CSERIALNOPFX, CSLIPBOOKTAG, CINSTTYPE, NINSTTYPE,
                             CFILENAME, PSCANNEDIMAGE, NNOOFANNEXURE, DEXECUTIONDATE, CSTATUS)
                         SELECT @p0, @p1, CAST(X.NSERIALNO AS TEXT), X.CSERIALNOPFX, X.CSLIPBOOKTAG, @p2, CAST(@p3 AS INTEGER), @p5, @p6, CAST(@p7 AS INTEGER), X.DEXECUTIONDATE, 'Success'

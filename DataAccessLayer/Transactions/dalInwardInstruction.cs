@@ -73,7 +73,7 @@ namespace DataAccessLayer.Transactions
                 m.NTOTALQTY, (m.CCLIENTBOID ?? string.Empty).Trim(), m.DDATEOFISSUE.Date, CurModUser.LoginName };
             return InTransaction((connection, transaction) =>
             {
-                Command(connection, transaction, "LOCK TABLE InwardInstruction IN SHARE ROW EXCLUSIVE MODE", new object[0]).ExecuteNonQuery();
+                ExecuteNonQuery(connection, transaction, "LOCK TABLE InwardInstruction IN SHARE ROW EXCLUSIVE MODE");
                 if (Convert.ToInt64(Command(connection, transaction, "SELECT COUNT(*) FROM ClientInstruction WHERE " + Slip, values).ExecuteScalar()) > 0)
                     return "02Instruction already punched for this serial No.";
                 if (m.Action == Model.Settings.Action.Add)

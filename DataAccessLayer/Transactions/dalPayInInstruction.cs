@@ -106,7 +106,7 @@ namespace DataAccessLayer.Transactions
             if (slip.Rows.Count == 0)
                 return "02Slip No does not Exist in the Master";
             vClientBOID = Convert.ToString(slip.Rows[0]["CCLIENTBOID"]);
-            Command(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE", new object[0]).ExecuteNonQuery();
+            ExecuteNonQuery(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE");
             DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", "SELECT NTRANSACTION, CSTATUSFLAG FROM ClientInstruction WHERE " + SlipLines,
                 vFirmNumber, vSlipNo, vSlipBookTag, Prefix(vPrefix));
             if (vIsNew)

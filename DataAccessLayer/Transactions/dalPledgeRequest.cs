@@ -148,7 +148,7 @@ namespace DataAccessLayer.Transactions
                 {
                     if (count == 0 || done > 0)
                         return "03Slip no. is not exists or Already Verified.Cannot Edit";
-                    Command(c, t, "DELETE FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND NFILETYPE = 908 AND NSERIALNO = @p1", new object[] { firm, slip }).ExecuteNonQuery();
+                    ExecuteNonQuery(c, t, "DELETE FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND NFILETYPE = 908 AND NSERIALNO = @p1", firm, slip);
                 }
                 else if (count > 0)
                     return "04Instruction for this Serial No Already Exist";

@@ -25,7 +25,7 @@ namespace DataAccessLayer.Utility
         {
             InTransaction((connection, transaction) =>
             {
-                Command(connection, transaction, "DELETE FROM AppConfig", new object[0]).ExecuteNonQuery();
+                ExecuteNonQuery(connection, transaction, "DELETE FROM AppConfig");
                 return Command(connection, transaction, @"INSERT INTO AppConfig (CDIGITALSIGNATUREFILETYPE, CDATABASEMAPPATH, CDATABASEMAPPATHUSERID,
                     CDATABASEMAPPATHPASSWORD, CLDCONNECTIONSTRING, CDOWNLOADURL, CDOWNLOADBRANCHURL, CDOMAINNAME, CHOSTNAME, NPORT, NENABLESSL,
                     CHOSTUSERNAME, CHOSTPASSWORD, CHOSTEMAILID, CTOEMAILID)

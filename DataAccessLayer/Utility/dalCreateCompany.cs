@@ -42,7 +42,7 @@ namespace DataAccessLayer.Utility
                             vmodCreateCompany.Fax, vmodCreateCompany.Telephone, vmodCreateCompany.SEBINo, vmodCreateCompany.PANNo, vmodCreateCompany.STRegNo,
                             vmodCreateCompany.STRegDate, vmodCreateCompany.CTOLLFREENO, vmodCreateCompany.CWEBSITE, vmodCreateCompany.CCIN,
                             vmodCreateCompany.LogoByte, vmodCreateCompany.LicenceByte }).ExecuteNonQuery();
-                    return Command(connection, transaction, "INSERT INTO CompanyParameter (NFIRMNUMBER) VALUES (@p0)", new object[] { vFirmNumber }).ExecuteNonQuery();
+                    return ExecuteNonQuery(connection, transaction, "INSERT INTO CompanyParameter (NFIRMNUMBER) VALUES (@p0)", vFirmNumber);
                 });
             }
             catch (PostgresException ex) when (ex.SqlState == "23505")

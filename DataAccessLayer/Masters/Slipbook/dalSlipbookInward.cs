@@ -101,7 +101,7 @@ namespace DataAccessLayer.Masters.Slipbook
                         if (Command(connection, transaction, "SELECT 1 FROM SlipBook WHERE NTRANSACTIONNO = @p0 AND CALLOTED <> 'N' LIMIT 1",
                             new object[] { transactionNo }).ExecuteScalar() != null)
                             return "05Books of this inward are already issued or destroyed: it cannot be changed.";
-                        Command(connection, transaction, "DELETE FROM SlipBook WHERE NTRANSACTIONNO = @p0", new object[] { transactionNo }).ExecuteNonQuery();
+                        ExecuteNonQuery(connection, transaction, "DELETE FROM SlipBook WHERE NTRANSACTIONNO = @p0", transactionNo);
                     }
                     object used = Command(connection, transaction, @"SELECT NBOOKNUMBER FROM SlipBook WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1
                         AND TRIM(CSERIALNOPFX) = @p2 AND NSTARTSLIPNO <= @p4 AND NENDSLIPNO >= @p3 ORDER BY NBOOKNUMBER LIMIT 1",

@@ -33,7 +33,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
             {
                 int count = InTransaction((cn, tx) =>
                 {
-                    dalBillPrepartion.Exec(cn, tx, "DELETE FROM AdditionalCharges WHERE NFIRMNUMBER = @p0 AND DTRANSACTIONDATE = @p1", firm, TransDate.Date);
+                    ExecuteNonQuery(cn, tx, "DELETE FROM AdditionalCharges WHERE NFIRMNUMBER = @p0 AND DTRANSACTIONDATE = @p1", firm, TransDate.Date);
                     int n = 0;
                     foreach (string line in lines)
                     {
@@ -41,7 +41,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                         string[] f = line.Split(',');
                         if (GetDataTable(cn, tx, "x", "SELECT 1 FROM ClientMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1", firm, f[0].Trim()).Rows.Count == 0)
                             throw new FormatException("Client ID " + f[0].Trim() + " not found.");
-                        dalBillPrepartion.Exec(cn, tx, @"INSERT INTO AdditionalCharges (NFIRMNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NMANUALRATE, CNSDLDESCRIPTION, CDELETED)
+                        ExecuteNonQuery(cn, tx, @"INSERT INTO AdditionalCharges (NFIRMNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NMANUALRATE, CNSDLDESCRIPTION, CDELETED)
                             VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)", firm, f[0].Trim(), TransDate.Date, int.Parse(f[1].Trim()),
                             decimal.Parse(f[2].Trim(), CultureInfo.InvariantCulture), f.Length > 3 && f[3].Trim().Length > 0 ? f[3].Trim() : null,
                             f.Length > 4 && f[4].Trim().ToUpper() == "Y" ? "Y" : "N");

@@ -62,7 +62,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
             }
             int bills = InTransaction((cn, tx) =>
             {
-                Exec(cn, tx, "DELETE FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1", firm, to);
+                ExecuteNonQuery(cn, tx, "DELETE FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1", firm, to);
                 DataTable clients = GetDataTable(cn, tx, "Clients", @"SELECT DISTINCT F.CCLIENTBOID FROM FeesClientDetails F
                     JOIN ClientMaster C ON C.CCLIENTBOID = F.CCLIENTBOID AND C.NFIRMNUMBER = @p0
                     WHERE F.DFROMDATE <= @p2 AND (F.DTODATE IS NULL OR F.DTODATE >= @p1) AND COALESCE(C.COMITBILL, 'N') <> 'Y'
@@ -73,9 +73,9 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                 {
                     string boid = client[0].ToString();
                     billNo++;
-                    Exec(cn, tx, @"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NGSTINVOICENUMBER, CSTATUS)
+                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NGSTINVOICENUMBER, CSTATUS)
                         VALUES (@p0, @p1, @p2, @p3, @p4, @p3, @p1, 'A')", firm, billNo, boid, to, from);
-                    Exec(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, CDRCR,
+                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, CDRCR,
                             NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, CCLRATE, NMANUALRATE)
                         SELECT @p0, @p1, T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.CDRCR, T.NQUANTITY,
                             ROUND(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2), M.NFEESCODE,
@@ -90,7 +90,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                         LEFT JOIN ClosingRateMaster R ON R.CISINCODE = T.CISINCODE AND R.DTRANSACTIONDATE = T.DTRANSACTIONDATE
                         WHERE T.NFIRMNUMBER = @p0 AND T.CCLIENTBOID = @p2 AND T.CDRCR = 'D' AND T.DTRANSACTIONDATE BETWEEN @p3 AND @p4
                         ORDER BY T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, M.NFEESCODE", firm, billNo, boid, from, to);
-                    Exec(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES, NMANUALRATE)
+                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES, NMANUALRATE)
                         SELECT @p0, @p1, A.CCLIENTBOID, A.DTRANSACTIONDATE, A.NFEESCODE, A.NMANUALRATE, A.NMANUALRATE FROM AdditionalCharges A
                         WHERE A.NFIRMNUMBER = @p0 AND A.CCLIENTBOID = @p2 AND A.CDELETED <> 'Y' AND A.DTRANSACTIONDATE BETWEEN @p3 AND @p4", firm, billNo, boid, from, to);
                     TotalBill(cn, tx, firm, billNo);
@@ -126,7 +126,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// </summary>
         internal static void TotalBill(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, long billNo)
         {
-            Exec(cn, tx, @"UPDATE BillMaster B SET NTAXABLEAMT = S.TAXABLE, NNONTAXABLEAMT = S.NONTAXABLE,
+            ExecuteNonQuery(cn, tx, @"UPDATE BillMaster B SET NTAXABLEAMT = S.TAXABLE, NNONTAXABLEAMT = S.NONTAXABLE,
                     NCGSTPERCENT = G.CGST, NSGSTPERCENT = G.SGST, NCGSTVALUE = ROUND(S.TAXABLE * G.CGST / 100, 2), NSGSTVALUE = ROUND(S.TAXABLE * G.SGST / 100, 2),
                     NBILLAMOUNT = S.TAXABLE + S.NONTAXABLE + ROUND(S.TAXABLE * G.CGST / 100, 2) + ROUND(S.TAXABLE * G.SGST / 100, 2)
                 FROM (SELECT COALESCE(SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN 0 ELSE D.NCHARGES END), 0) AS TAXABLE,
@@ -143,10 +143,10 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// </summary>
         internal static void ChargeBill(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, long billNo)
         {
-            Exec(cn, tx, @"UPDATE BillDetail D SET CCLRATE = COALESCE(R.CLOSINGRATE, 0), NVALUE = ROUND(D.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2)
+            ExecuteNonQuery(cn, tx, @"UPDATE BillDetail D SET CCLRATE = COALESCE(R.CLOSINGRATE, 0), NVALUE = ROUND(D.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2)
                 FROM BillDetail X LEFT JOIN ClosingRateMaster R ON R.CISINCODE = X.CISINCODE AND R.DTRANSACTIONDATE = X.DTRANSACTIONDATE
                 WHERE X.ROWID = D.ROWID AND D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1 AND D.NNSDLDPMTRANSACTIONNO IS NOT NULL", firm, billNo);
-            Exec(cn, tx, @"UPDATE BillDetail D SET NRATEAPPLIED = COALESCE(M.NPERCENTAGE, 0),
+            ExecuteNonQuery(cn, tx, @"UPDATE BillDetail D SET NRATEAPPLIED = COALESCE(M.NPERCENTAGE, 0),
                     NCHARGES = ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
                         ELSE LEAST(GREATEST(D.NVALUE * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
                             CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2)
@@ -154,14 +154,8 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                 WHERE F.CCLIENTBOID = D.CCLIENTBOID AND F.DFROMDATE <= D.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= D.DTRANSACTIONDATE)
                     AND M.NFEESCODE = D.NFEESCODE AND M.DCHARGESTARTDATE <= D.DTRANSACTIONDATE AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= D.DTRANSACTIONDATE)
                     AND D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1 AND D.NNSDLDPMTRANSACTIONNO IS NOT NULL AND D.NMANUALRATE = -1", firm, billNo);
-            Exec(cn, tx, "UPDATE BillDetail SET NCHARGES = NMANUALRATE WHERE NFIRMNUMBER = @p0 AND NBILLNUMBER = @p1 AND NMANUALRATE <> -1", firm, billNo);
+            ExecuteNonQuery(cn, tx, "UPDATE BillDetail SET NCHARGES = NMANUALRATE WHERE NFIRMNUMBER = @p0 AND NBILLNUMBER = @p1 AND NMANUALRATE <> -1", firm, billNo);
             TotalBill(cn, tx, firm, billNo);
-        }
-
-        internal static int Exec(NpgsqlConnection cn, NpgsqlTransaction tx, string sql, params object[] values)
-        {
-            using (NpgsqlCommand command = Command(cn, tx, sql, values))
-                return command.ExecuteNonQuery();
         }
 
         /// <summary>
@@ -206,7 +200,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                     {
                         if (line.Trim().Length == 0) continue;
                         string[] f = line.Split(',');
-                        Exec(cn, tx, @"INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES (@p0, @p1, @p2)
+                        ExecuteNonQuery(cn, tx, @"INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES (@p0, @p1, @p2)
                             ON CONFLICT (CISINCODE, DTRANSACTIONDATE) DO UPDATE SET CLOSINGRATE = EXCLUDED.CLOSINGRATE",
                             f[1].Trim(), DateTime.ParseExact(f[0].Trim(), "dd/MM/yyyy", CultureInfo.InvariantCulture),
                             decimal.Parse(f[2].Trim(), CultureInfo.InvariantCulture));

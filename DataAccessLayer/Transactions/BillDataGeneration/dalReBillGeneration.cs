@@ -36,7 +36,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                 {
                     long billNo = Convert.ToInt64(bill[0]);
                     dalBillPrepartion.ChargeBill(cn, tx, firm, billNo);
-                    dalBillPrepartion.Exec(cn, tx, @"UPDATE BillMaster SET NOLDAMOUNT = @p2, NNEWAMOUNT = NBILLAMOUNT, NDIFF = NBILLAMOUNT - @p2
+                    ExecuteNonQuery(cn, tx, @"UPDATE BillMaster SET NOLDAMOUNT = @p2, NNEWAMOUNT = NBILLAMOUNT, NDIFF = NBILLAMOUNT - @p2
                         WHERE NFIRMNUMBER = @p0 AND NBILLNUMBER = @p1", firm, billNo, bill[1]);
                 }
                 return GetDataTable(cn, tx, "BillMaster", @"SELECT B.DSTARTTRANSACTIONDATE AS STARTDATE, B.DENDTRANSACTIONDATE AS ENDDATE, B.CCLIENTBOID AS BOID,

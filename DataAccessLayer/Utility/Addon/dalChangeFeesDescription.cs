@@ -37,7 +37,7 @@ namespace DataAccessLayer.Utility.Addon
                         if (line.Trim().Length == 0) continue;
                         int comma = line.IndexOf(',');
                         if (comma < 0) throw new FormatException("Invalid line: " + line);
-                        n += DataAccessLayer.Transactions.BillDataGeneration.dalBillPrepartion.Exec(cn, tx,
+                        n += ExecuteNonQuery(cn, tx,
                             "UPDATE ChargesMaster SET CNEWFEESDESCRIPTION = @p1 WHERE NFEESCODE = @p0", int.Parse(line.Substring(0, comma).Trim()), line.Substring(comma + 1).Trim());
                     }
                     return n;

@@ -153,8 +153,8 @@ namespace DataAccessLayer.Masters.SetupAcccounts.BoAccounts
                             string.Join(", ", names.Select((n, i) => n + " = @p" + i)), names.Length, names.Length + 1), values.ToArray()).ExecuteNonQuery();
                         if (updated == 0)
                             return string.Format("02Pending modification request {0} not found.", transactionNo);
-                        Command(connection, transaction, "DELETE FROM ClientModificationPOA WHERE NTRANSACTIONNO = @p0", new object[] { transactionNo }).ExecuteNonQuery();
-                        Command(connection, transaction, "DELETE FROM ClientModificationCoparcener WHERE NTRANSACTIONNO = @p0", new object[] { transactionNo }).ExecuteNonQuery();
+                        ExecuteNonQuery(connection, transaction, "DELETE FROM ClientModificationPOA WHERE NTRANSACTIONNO = @p0", transactionNo);
+                        ExecuteNonQuery(connection, transaction, "DELETE FROM ClientModificationCoparcener WHERE NTRANSACTIONNO = @p0", transactionNo);
                     }
 
                     foreach (modPOADetails poa in m.clientPOA ?? new List<modPOADetails>())
