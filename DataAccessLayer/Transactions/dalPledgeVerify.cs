@@ -77,10 +77,11 @@ namespace DataAccessLayer.Transactions
 
         string Check(string vFileName, string vStatus, string[] vFrom)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
-            if (string.IsNullOrWhiteSpace(vFileName) || !File.Exists(path))
-                return string.Format("01File {0} not found.", vFileName);
-            List<string[]> lines = File.ReadAllLines(path).Select(l => l.Split(',').Select(f => f.Trim()).ToArray()).Where(f => f[0].Length > 0).ToList();
+            string[] fileLines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, vFileName, out fileLines);
+            if (missing != null)
+                return missing;
+            List<string[]> lines = fileLines.Select(l => l.Split(',').Select(f => f.Trim()).ToArray()).Where(f => f[0].Length > 0).ToList();
             if (lines.Count == 0)
                 return string.Format("02No pledge in {0}.", vFileName);
             return Refusable((c, t) =>

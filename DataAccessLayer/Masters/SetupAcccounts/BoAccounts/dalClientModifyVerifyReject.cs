@@ -87,11 +87,12 @@ namespace DataAccessLayer.Masters.SetupAcccounts.BoAccounts
         /// </summary>
         public string SaveBoModifyVerifyReject(string vFileName)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
-            if (string.IsNullOrWhiteSpace(vFileName) || !File.Exists(path))
-                return string.Format("01File {0} not found.", vFileName);
+            string[] fileLines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, vFileName, out fileLines);
+            if (missing != null)
+                return missing;
             List<KeyValuePair<long, string>> decisions = new List<KeyValuePair<long, string>>();
-            foreach (string line in File.ReadAllLines(path).Where(l => l.Trim().Length > 0))
+            foreach (string line in fileLines.Where(l => l.Trim().Length > 0))
             {
                 string[] fields = line.Split(',');
                 long transactionNo;
