@@ -172,6 +172,29 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void StatementOfChargesChargesTheUnbilledDebitsWithoutSavingABill()
+        {
+            SaveBill(100);
+            SaveStatements();
+            TestDb.Exec(@"UPDATE ChargesMaster SET NFIXEDAMOUNT = 12.5 WHERE CFEESMAINCODE = 'GB' AND NFEESCODE = 100;
+                DELETE FROM FeesClientDetails WHERE CCLIENTBOID = @p0; INSERT INTO FeesClientDetails (CCLIENTBOID, CFEESMAINCODE, DFROMDATE) VALUES (@p0, 'GB', '2026-01-01');
+                INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CNSDLDESCRIPTION, CDRCR, DRNQUANTITY, NQUANTITY)
+                    VALUES (1, @p0, 5002, 'INE000G01011', '2026-05-12', 'Debit to CM', 'D', 4, 4)", Boid);
+            var request = BillRequest(ReportType.Excel);
+            request.ReportName = ReportName.StatementofChargesRequest;
+            request.FromDate = new DateTime(2026, 5, 1);
+            request.ToDate = new DateTime(2026, 5, 31);
+
+            var pack = (ListContainer)new bllGlobalBill(TestDb.User()).getGlobalBillRecord(request).Data;
+
+            var line = Assert.Single(pack.GetSourceOfKey<List<modGlobalBillDetails>>("BillDetails"));
+            Assert.Equal(100, line.NFEESCODE);
+            Assert.Equal(12.5, line.NBILLVALUE);
+            request.ReportName = ReportName.GlobalBill;
+            Assert.Contains("Record not found", Assert.Throws<FaultException>(() => new bllGlobalBill(TestDb.User()).getGlobalBillRecord(request)).Message);
+        }
+
+        [Fact]
         public void APeriodWithoutBillsIsRefused()
         {
             SaveBill(100);

@@ -63,43 +63,55 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
             int bills = InTransaction((cn, tx) =>
             {
                 ExecuteNonQuery(cn, tx, "DELETE FROM BillMaster WHERE NFIRMNUMBER = @p0 AND DBILLDATE = @p1", firm, to);
-                DataTable clients = GetDataTable(cn, tx, "Clients", @"SELECT DISTINCT F.CCLIENTBOID FROM FeesClientDetails F
-                    JOIN ClientMaster C ON C.CCLIENTBOID = F.CCLIENTBOID AND C.NFIRMNUMBER = @p0
-                    WHERE F.DFROMDATE <= @p2 AND (F.DTODATE IS NULL OR F.DTODATE >= @p1) AND COALESCE(C.COMITBILL, 'N') <> 'Y'
-                    ORDER BY F.CCLIENTBOID", firm, from, to);
-                long billNo = Convert.ToInt64(GetDataTable(cn, tx, "x", "SELECT COALESCE(MAX(NBILLNUMBER), 0) FROM BillMaster WHERE NFIRMNUMBER = @p0", firm).Rows[0][0]);
-                int count = 0;
-                foreach (DataRow client in clients.Rows)
-                {
-                    string boid = client[0].ToString();
-                    billNo++;
-                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NGSTINVOICENUMBER, CSTATUS)
-                        VALUES (@p0, @p1, @p2, @p3, @p4, @p3, @p1, 'A')", firm, billNo, boid, to, from);
-                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, CDRCR,
-                            NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, CCLRATE, NMANUALRATE)
-                        SELECT @p0, @p1, T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.CDRCR, T.NQUANTITY,
-                            ROUND(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2), M.NFEESCODE,
-                            ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
-                                ELSE LEAST(GREATEST(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0) * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
-                                    CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2),
-                            COALESCE(M.NPERCENTAGE, 0), COALESCE(R.CLOSINGRATE, 0), -1
-                        FROM ClientTransaction T
-                        JOIN FeesClientDetails F ON F.CCLIENTBOID = T.CCLIENTBOID AND F.DFROMDATE <= T.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= T.DTRANSACTIONDATE)
-                        JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE AND M.NFEESCODE < 900 AND M.DCHARGESTARTDATE <= T.DTRANSACTIONDATE
-                            AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= T.DTRANSACTIONDATE)
-                        LEFT JOIN ClosingRateMaster R ON R.CISINCODE = T.CISINCODE AND R.DTRANSACTIONDATE = T.DTRANSACTIONDATE
-                        WHERE T.NFIRMNUMBER = @p0 AND T.CCLIENTBOID = @p2 AND T.CDRCR = 'D' AND T.DTRANSACTIONDATE BETWEEN @p3 AND @p4
-                        ORDER BY T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, M.NFEESCODE", firm, billNo, boid, from, to);
-                    ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES, NMANUALRATE)
-                        SELECT @p0, @p1, A.CCLIENTBOID, A.DTRANSACTIONDATE, A.NFEESCODE, A.NMANUALRATE, A.NMANUALRATE FROM AdditionalCharges A
-                        WHERE A.NFIRMNUMBER = @p0 AND A.CCLIENTBOID = @p2 AND A.CDELETED <> 'Y' AND A.DTRANSACTIONDATE BETWEEN @p3 AND @p4", firm, billNo, boid, from, to);
-                    TotalBill(cn, tx, firm, billNo);
-                    count++;
-                }
-                return count;
+                return GenerateBills(cn, tx, firm, from, to);
             });
             vReturnMessage = string.Format("99{0} Bill(s) generated.", bills);
             return BillList(firm, to);
+        }
+
+        /// <summary>
+        /// Bills dated ToDate, numbered after the last bill, for each client with a fee scheme in
+        /// the period: the charges of its debit transactions and additional charges not yet on a bill.
+        /// </summary>
+        internal static int GenerateBills(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, DateTime from, DateTime to)
+        {
+            DataTable clients = GetDataTable(cn, tx, "Clients", @"SELECT DISTINCT F.CCLIENTBOID FROM FeesClientDetails F
+                JOIN ClientMaster C ON C.CCLIENTBOID = F.CCLIENTBOID AND C.NFIRMNUMBER = @p0
+                WHERE F.DFROMDATE <= @p2 AND (F.DTODATE IS NULL OR F.DTODATE >= @p1) AND COALESCE(C.COMITBILL, 'N') <> 'Y'
+                ORDER BY F.CCLIENTBOID", firm, from, to);
+            long billNo = Convert.ToInt64(GetDataTable(cn, tx, "x", "SELECT COALESCE(MAX(NBILLNUMBER), 0) FROM BillMaster WHERE NFIRMNUMBER = @p0", firm).Rows[0][0]);
+            int count = 0;
+            foreach (DataRow client in clients.Rows)
+            {
+                string boid = client[0].ToString();
+                billNo++;
+                ExecuteNonQuery(cn, tx, @"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NGSTINVOICENUMBER, CSTATUS)
+                    VALUES (@p0, @p1, @p2, @p3, @p4, @p3, @p1, 'A')", firm, billNo, boid, to, from);
+                ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, CDRCR,
+                        NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, CCLRATE, NMANUALRATE)
+                    SELECT @p0, @p1, T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.CDRCR, T.NQUANTITY,
+                        ROUND(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2), M.NFEESCODE,
+                        ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
+                            ELSE LEAST(GREATEST(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0) * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
+                                CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2),
+                        COALESCE(M.NPERCENTAGE, 0), COALESCE(R.CLOSINGRATE, 0), -1
+                    FROM ClientTransaction T
+                    JOIN FeesClientDetails F ON F.CCLIENTBOID = T.CCLIENTBOID AND F.DFROMDATE <= T.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= T.DTRANSACTIONDATE)
+                    JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE AND M.NFEESCODE < 900 AND M.DCHARGESTARTDATE <= T.DTRANSACTIONDATE
+                        AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= T.DTRANSACTIONDATE)
+                    LEFT JOIN ClosingRateMaster R ON R.CISINCODE = T.CISINCODE AND R.DTRANSACTIONDATE = T.DTRANSACTIONDATE
+                    WHERE T.NFIRMNUMBER = @p0 AND T.CCLIENTBOID = @p2 AND T.CDRCR = 'D' AND T.DTRANSACTIONDATE BETWEEN @p3 AND @p4
+                        AND NOT EXISTS (SELECT 1 FROM BillDetail X WHERE X.NFIRMNUMBER = T.NFIRMNUMBER AND X.CCLIENTBOID = T.CCLIENTBOID AND X.NNSDLDPMTRANSACTIONNO = T.NNSDLDPMTRANSACTIONNO)
+                    ORDER BY T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, M.NFEESCODE", firm, billNo, boid, from, to);
+                ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES, NMANUALRATE)
+                    SELECT @p0, @p1, A.CCLIENTBOID, A.DTRANSACTIONDATE, A.NFEESCODE, A.NMANUALRATE, A.NMANUALRATE FROM AdditionalCharges A
+                    WHERE A.NFIRMNUMBER = @p0 AND A.CCLIENTBOID = @p2 AND A.CDELETED <> 'Y' AND A.DTRANSACTIONDATE BETWEEN @p3 AND @p4
+                    AND NOT EXISTS (SELECT 1 FROM BillDetail X WHERE X.NFIRMNUMBER = A.NFIRMNUMBER AND X.CCLIENTBOID = A.CCLIENTBOID AND X.NNSDLDPMTRANSACTIONNO IS NULL
+                        AND X.DTRANSACTIONDATE = A.DTRANSACTIONDATE AND X.NFEESCODE = A.NFEESCODE)", firm, billNo, boid, from, to);
+                TotalBill(cn, tx, firm, billNo);
+                count++;
+            }
+            return count;
         }
 
         /// <summary>
