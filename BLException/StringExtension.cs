@@ -3,15 +3,11 @@ using Model;
 namespace BLException
 {
     /// <summary>
-    /// ExceptionFormating on a data-layer status string.
+    /// ExceptionFormating on a data-layer status string (HasError is Model.ExceptionFormating's own
+    /// extension).
     /// </summary>
     public static class StringExtension
     {
-        public static bool HasError(this string vStatus)
-        {
-            return ExceptionFormating.HasError(vStatus);
-        }
-
         public static void SendException(this string vStatus)
         {
             ExceptionFormating.SendException(vStatus);

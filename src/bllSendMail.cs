@@ -43,7 +43,7 @@ namespace BusinessLogicLayer
                 // Reuses the executable path of the first running OUTLOOK process, so the mail
                 // client must already be open; with none running, indexing the empty array throws
                 // and the catch returns the exception text.
-                p.StartInfo.FileName = "\"" + processarray[0].Modules[0].FileName + "\"";
+                p.StartInfo.FileName = processarray[0].Modules[0].FileName;
                 // Quotes are stripped from every field because the values are spliced into one
                 // command line; a stray quote would split the attachment argument or end it early.
                 p.StartInfo.Arguments = string.Format(" /c ipm.note /m {0}&cc={1}&bcc={2}&subject={3} /a \"{4}\""

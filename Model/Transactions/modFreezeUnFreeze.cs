@@ -23,6 +23,7 @@ namespace Model.Transactions
         public DateTime DDATEOFISSUE { get; set; }
         public DateTime? DEXECUTIONDATE { get; set; }
         public long NTRANSACTION { get; set; }
+        public int NSUBTRANSACTION { get; set; }
         public string CROWID { get; set; }
         public string CMAKER { get; set; }
     }

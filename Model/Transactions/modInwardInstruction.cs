@@ -11,6 +11,7 @@ namespace Model.Transactions
     {
         public long? NSERIALNO { get; set; }
         public string CSERIALNOPFX { get; set; }
+        public string CSERIALNO { get; set; }
         public int NNOOFINSTRUCTION { get; set; }
         public double NTOTALQTY { get; set; }
         public string CCLIENTBOID { get; set; }

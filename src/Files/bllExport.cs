@@ -1062,7 +1062,7 @@ namespace BusinessLogicLayer.Files
                     // The compression level, attributes and text flag are set on the last added
                     // entry only. If the pattern matched no files, fileEntry is still null and
                     // this line throws, which the catch below turns into a sent exception.
-                    fileEntry.CompressionLevel = zlibCompressionType.GetField("BestSpeed").GetValue(null);
+                    fileEntry.CompressionLevel = (dynamic)zlibCompressionType.GetField("BestSpeed").GetValue(null);
                     dynamic zipEntry = fileEntry;
                     zipEntry.Attributes = FileAttributes.Compressed;
                     zipEntry.IsText = true;

@@ -7,10 +7,8 @@ using Model;
 using Model.Files;
 using Model.Helper;
 using Model.Masters;
-using Model.Reporting.CDSL;
 using Model.Settings;
 using Model.Transactions;
-using Model.View.Files;
 
 
 namespace BusinessLogicLayer.Files

@@ -4,7 +4,6 @@ using Model;
 using Model.Files;
 using Model.User;
 using Model.Settings;
-using Model.View.Files;
 using System;
 using System.Collections.Generic;
 using System.Data;

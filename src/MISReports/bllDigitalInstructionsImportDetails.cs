@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using DataAccessLayer.MISReports;
+using Model;
 using Model.MISReports;
 using Model.Settings;
 using Model.User;

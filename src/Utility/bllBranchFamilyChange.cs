@@ -6,7 +6,6 @@ using System.Data;
 using System.IO;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using DataAccessLayer.Exceptions;
 using Model;
 using Model.Settings;
 using Model.User;

@@ -8,12 +8,8 @@ using Model;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.CommonMemberMethods;
-using Callero.Utility.Common;
 using Model.Settings;
-using BusinessLogic;
 using Serialization;
-using Callero.Utility;
 
 namespace BusinessLogicLayer.Utility
 {

@@ -2,12 +2,8 @@ using Model;
 using Model.Utility;
 using DataAccessLayer;
 using DataAccessLayer.Utility;
-using Callero.Utility.CommonMemberMethods;
-using Callero.Utility.Common;
 using Serialization;
 using Model.Settings;
-using BusinessLogic;
-using Callero.Utility;
 namespace BusinessLogicLayer.Utility
 {
     /// <summary>

@@ -6,11 +6,18 @@ CREATE TABLE FirmMaster (
 );
 
 -- The accounts of an LD firm, its clients among them: OOWNCODE the code (a DP client's
--- CLDCLIENTCODE), FIBSACCT the name.
+-- CLDCLIENTCODE), FIBSACCT the name, PANGIR the PAN, LDSTATUS the account status, POA
+-- the POA flag (Y/N), SPICEPOA the SPICE POA flag (1/0), RESTRICTOUTWARD 'Y' when the DP must
+-- restrict the client's outward transfers.
 CREATE TABLE ClientMaster (
     FIRMNUMBER  VARCHAR(10) NOT NULL,
     OOWNCODE    VARCHAR(20) NOT NULL,
     FIBSACCT    VARCHAR(135),
+    PANGIR      VARCHAR(10),
+    LDSTATUS    VARCHAR(20),
+    POA         CHAR(1) DEFAULT 'N',
+    SPICEPOA    INTEGER NOT NULL DEFAULT 0,
+    RESTRICTOUTWARD CHAR(1) DEFAULT 'N',
     PRIMARY KEY (FIRMNUMBER, OOWNCODE)
 );
 
@@ -34,4 +41,16 @@ CREATE TABLE JournalVoucher (
     CREDIT       NUMERIC(15,2) NOT NULL DEFAULT 0,
     NARRATION    VARCHAR(200),
     PRIMARY KEY (FIRMNUMBER, SERIESCODE, VOUCHERNO, LINENO)
+);
+
+-- Stock received into LD from the DP (demat credits and transfers), one row a slip line: the
+-- DP compares its instructions against these rows.
+CREATE TABLE DematTransfer (
+    FIRMNUMBER  VARCHAR(10) NOT NULL,
+    EXECDATE    DATE NOT NULL,
+    SLIPNO      VARCHAR(20) NOT NULL,
+    ISINCODE    VARCHAR(12) NOT NULL,
+    DPID        VARCHAR(16) NOT NULL,
+    BOID        VARCHAR(16) NOT NULL,
+    QUANTITY    NUMERIC(18,3) NOT NULL DEFAULT 0
 );

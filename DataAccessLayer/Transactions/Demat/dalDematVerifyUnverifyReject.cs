@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using Model.Settings;
 using Model.User;
+using Npgsql;
 
 namespace DataAccessLayer.Transactions.Demat
 {
@@ -26,9 +27,90 @@ namespace DataAccessLayer.Transactions.Demat
         /// </summary>
         public DataTable getDematApprovalDetails(string vDpStatus, DateTime? vEntryDate, FormType vReport)
         {
-            return GetDataTable("DematRequest", DematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, '') = @p2
-                AND (CAST(@p3 AS DATE) IS NULL OR X.DENTRYDATE = @p3) ORDER BY X.NTRANSACTION",
+            return GetDataTable("DematRequest", @"SELECT Q.*, D.CREFNO, D.DDISPATCHDATE, D.CREJECTIONREASON, COALESCE(C.CSECONDHOLDERNAME, '') AS CSECONDHOLDERNAME,
+                    COALESCE(C.CTHIRDHOLDERNAME, '') AS CTHIRDHOLDERNAME, S.CDPSTATUSDESCRIPTION, I.NFACEVALUE, K.CCERTIFICATENUMBER, K.CFOLIONUMBER,
+                    K.NSTARTDISTINCTIVENO, K.NENDDISTINCTIVENO
+                FROM (" + DematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, '') = @p2
+                    AND (CAST(@p3 AS DATE) IS NULL OR X.DENTRYDATE = @p3)) Q
+                JOIN DematRequest D ON D.NTRANSACTION = Q.NTRANSACTION
+                LEFT JOIN ClientMaster C ON C.NFIRMNUMBER = D.NFIRMNUMBER AND C.CCLIENTBOID = D.CCLIENTBOID
+                LEFT JOIN ClientStatusMaster S ON S.CDPSTATUS = C.CCLIENTSTATUS
+                LEFT JOIN ISINMaster I ON I.CISINCODE = D.CISINCODE
+                LEFT JOIN LATERAL (SELECT * FROM DematCertificate Z WHERE Z.NTRANSACTION = D.NTRANSACTION ORDER BY Z.NSUBTRANSACTION LIMIT 1) K ON TRUE
+                ORDER BY Q.NTRANSACTION",
                 CurModUser.FirmNumber, vDpStatus ?? string.Empty, vReport.ToString(), vEntryDate.HasValue ? (object)vEntryDate.Value.Date : DBNull.Value);
+        }
+
+        /// <summary>
+        /// Applies the lines of the file (in the user's output folder) "NTRANSACTION,ACTION[,reason]"
+        /// to the requests of the form: V verifies an entered request and adds its quantity to the
+        /// client's holding, U unverifies a verified one and takes it back, R rejects an entered
+        /// one. A checker may not approve his own entry. All lines or none.
+        /// </summary>
+        public string SetDematApproval(DateTime vDispatchDate, string vFileName, FormType vReport)
+        {
+            string[] fileLines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, vFileName, out fileLines);
+            if (missing != null)
+                return missing;
+            try
+            {
+                int count = InTransaction((c, t) =>
+                {
+                    int n = 0;
+                    foreach (string line in fileLines)
+                    {
+                        string[] f = line.Split(',');
+                        if (f[0].Trim().Length == 0) continue;
+                        long tran;
+                        string action = f.Length > 1 ? f[1].Trim().ToUpper() : string.Empty;
+                        if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
+                            throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
+                        DataTable row = GetDataTable(c, t, "DematRequest", @"SELECT CDRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG,
+                            COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS FROM DematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, '') = @p2 FOR UPDATE",
+                            CurModUser.FirmNumber, tran, vReport.ToString());
+                        if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
+                            throw new Refused(string.Format("03Demat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
+                        DataRow dr = row.Rows[0];
+                        if (action != "U" && string.Equals(Convert.ToString(dr["CMAKER"]), CurModUser.LoginName, StringComparison.OrdinalIgnoreCase))
+                            throw new Refused(string.Format("04DRF No {0} was entered by you; another user must check it.", dr["CDRFNUMBER"]));
+                        ExecuteNonQuery(c, t, @"UPDATE DematRequest SET CSTATUSFLAG = @p2, CCHECKER = @p3, DDISPATCHDATE = COALESCE(@p4, DDISPATCHDATE),
+                            CREJECTIONREASON = @p5 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1", CurModUser.FirmNumber, tran, action == "U" ? "A" : action,
+                            action == "U" ? null : CurModUser.LoginName, vDispatchDate == default(DateTime) || action != "V" ? (object)null : vDispatchDate.Date,
+                            action == "R" && f.Length > 2 ? f[2].Trim() : null);
+                        if (action != "R")
+                            AddToHolding(c, t, CurModUser.FirmNumber, Convert.ToString(dr["CCLIENTBOID"]), Convert.ToString(dr["CISINCODE"]),
+                                (short)(Convert.ToString(dr["CLOCKINSTATUS"]) == "Y" ? 15 : 11), (action == "U" ? -1 : 1) * Convert.ToDecimal(dr["NTOTALQUANTITY"]));
+                        n++;
+                    }
+                    if (n == 0)
+                        throw new Refused(string.Format("05No request in {0}.", vFileName));
+                    return n;
+                });
+                return string.Format("99{0} demat request(s) saved successfully.", count);
+            }
+            catch (Refused ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        internal class Refused : Exception { public Refused(string m) : base(m) { } }
+
+        /// <summary>
+        /// Adds the quantity (less when negative) to the client's balance of the type on his
+        /// latest holding date for the ISIN (today when he has none); a balance may not go below
+        /// zero.
+        /// </summary>
+        internal static void AddToHolding(NpgsqlConnection c, NpgsqlTransaction t, int firm, string boid, string isin, short type, decimal quantity)
+        {
+            DataTable dt = GetDataTable(c, t, "Holding", @"INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
+                VALUES (@p0, @p1, @p2, @p3, COALESCE((SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2), CURRENT_DATE), @p4, @p4)
+                ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE)
+                DO UPDATE SET NFREEBALANCE = Holding.NFREEBALANCE + EXCLUDED.NFREEBALANCE, NLEDBALANCE = Holding.NLEDBALANCE + EXCLUDED.NLEDBALANCE
+                RETURNING NFREEBALANCE", firm, boid, isin, type, quantity);
+            if (Convert.ToDecimal(dt.Rows[0]["NFREEBALANCE"]) < 0)
+                throw new Refused(string.Format("06Not enough balance of {0} for client {1}.", isin, boid));
         }
     }
 }

@@ -50,7 +50,7 @@ namespace BusinessLogicLayer.MISReports.Register
                    // The DRECGIVDATE and CRECGIVBY columns hold the received-or-given date and
                    // person for either direction.
                    ReceivedDate = dr.GetDateTime("DRECGIVDATE"),                                                                                   
-                   CBOID = dr.GetInt32("CCLIENTBOID"),
+                   CBOID = dr.GetString("CCLIENTBOID"),
                    CName = dr.GetString("CCLIENTNAME"),
                    Receivedby = dr.GetString("CRECGIVBY"),
                    Operator = dr.GetString("COPERATOR"),

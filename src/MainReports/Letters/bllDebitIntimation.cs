@@ -180,7 +180,7 @@ namespace BusinessLogicLayer.MainReports.Letters
                         _ListEmailStatus.Add(new modEmailStatus()
                         {
                             CCLIENTBOID = Convert.ToString(dr["CACCOUNTCODE"]),
-                            CCLIENTNAME = Convert.ToString(dr["CACCOUNTCODE"]),
+                            CCLIENTNAME = Convert.ToString(dr["CCLIENTNAME"]),
                             CSTATUS = "Email Address not found.",
                         });
                         continue;
@@ -215,7 +215,7 @@ namespace BusinessLogicLayer.MainReports.Letters
                     _ListEmailStatus.Add(new modEmailStatus()
                     {
                         CCLIENTBOID = Convert.ToString(dr["CACCOUNTCODE"]),
-                        CCLIENTNAME = Convert.ToString(dr["CACCOUNTCODE"]),
+                        CCLIENTNAME = Convert.ToString(dr["CCLIENTNAME"]),
                         CSTATUS = (string.IsNullOrWhiteSpace(vError) ? "Message send Successfully." : vError),
                     });
                     // The log line is added whenever logging is on, whatever the send result.

@@ -38,7 +38,6 @@ namespace BusinessLogicLayer.MainReports.Letters
         {
             ListContainer lstContainer = new ListContainer();
             DataTable vDataTable = new DataAccessLayer.MainReports.Letters.dalDematPending(CurModUser).getDematPending(vDematPendingParam);
-            vDataTable.WriteXml(@"c:\Temp\Dematpending.xml", XmlWriteMode.WriteSchema);
             vDataTable.TableName = "tblDematPending";
             if (vDataTable.Rows.Count > 0)
             {

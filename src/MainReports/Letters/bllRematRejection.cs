@@ -15,14 +15,11 @@ using Model.Settings;
 
 using Model.User;
 
-using Model.DataEntity;
 
-using Model.AdminTask;
 
 
 using DataAccessLayer;
 
-using DataAccessLayer.Generic;
 
 using DataAccessLayer.MainReports.Letters;
 

@@ -11,7 +11,6 @@ using Serialization;
 
 using Model;
 using Model.User;
-using Model.Master;
 using Model.Masters;
 using Model.MainReports.Masters;
 using Model.Settings;

@@ -4,7 +4,6 @@ namespace BusinessLogicLayer.Transactions.Demat
     using System.Collections.Generic;
     using System.Data;
     using System.Linq;
-    using BusinessLogicLayer.External;
     using DataAccessLayer.Transactions.Demat;
     using Model;
     using Model.MainReports.Letters;

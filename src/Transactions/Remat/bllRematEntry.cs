@@ -7,7 +7,6 @@ using Model.Utility;
 using Model.Settings;
 using Model.User;
 using Model.Transactions.Remat;
-using DataAccessLayer.Settings;
 using DataAccessLayer.Transactions.Remat;
 using System.Data;
 using System.Reflection;

@@ -6,7 +6,6 @@ using System.Text;
 using BusinessLogicLayer;
 using DataAccessLayer.Utility.Addon;
 using DataAccessLayer;
-using DataAccessLayer.Contracts;
 using Model.Helper;
 using Model.Utility.Addon;
 using Serialization;

@@ -6,7 +6,6 @@ using System.Text;
 using BusinessLogicLayer;
 using DataAccessLayer.Utility.Addon;
 using DataAccessLayer;
-using DataAccessLayer.Contracts;
 using Model.Helper;
 using Model.Utility.Addon;
 using Serialization;
@@ -69,7 +68,7 @@ namespace BusinessLogicLayer.Utility.Addon
         {
             List<Dictionary<string, object>> oList = new List<Dictionary<string, object>>();
             DataTable odt = new dalDeleteImportedInstructions(CurModUser).getDeleteImportedInstructions(vDeleteImportedInstructionsParam);
-            if (odt == null && odt.Rows.Count <= 0)
+            if (odt == null || odt.Rows.Count <= 0)
                 Model.ExceptionFormating.SendException("Imported Instructions Details Does Not Exist.");
             else
             {

@@ -5,11 +5,8 @@ using System.Text;
 using System.Data;
 using Model;
 using Serialization;
-using ErrorHandling;
 using Model.User;
 using DataAccessLayer;
-using BOConstants;
-using DataAccessLayer.Accounts.BankReconsilliation;
 using Model.Utility.Addon;
 using System.Reflection;
 

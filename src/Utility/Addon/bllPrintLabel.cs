@@ -4,11 +4,9 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Serialization;
-using ErrorHandling;
 using Model.User;
 using Model;
 using DataAccessLayer;
-using BOConstants;
 using Model.Utility.Addon;
 using System.Reflection;
 namespace BusinessLogicLayer.Utility.Addon
@@ -44,7 +42,7 @@ namespace BusinessLogicLayer.Utility.Addon
           if (dt == null || dt.Rows.Count == 0)
               ExceptionFormating.SendException("No records found.");
           if (dtDetails == null || dtDetails.Rows.Count == 0)
-              ExceptionFormating.SendException("Format details found.");
+              ExceptionFormating.SendException("Format details not found.");
 
           // Addresses go into the container first and the format second; the client reads them
           // back in that order.

@@ -7,7 +7,6 @@ using System.Data;
 using DataAccessLayer.Utility.Audit_Trails;
 using Model.Utility.AuditTrail;
 using Model;
-using SharpSerializer;
 using Model.Utility;
 using Model.Settings;
 
@@ -317,9 +316,9 @@ namespace BusinessLogicLayer.Utility.Audit_Trails
                             Cnomineepincodeold = dr.GetString("Cnomineepincodeold"),
                             Cnomineepincodenew = dr.GetString("Cnomineepincodenew"),
                             Cnomineenameold = dr.GetString("Cnomineenameold"),
-                            Cnomineenamenew = dr.GetString("Cnomineenameold"),
+                            Cnomineenamenew = dr.GetString("Cnomineenamenew"),
                             Dnomineeminordobold = dr.GetNullableDateTime("Dnomineeminordobold"),
-                            Dnomineeminordobnew = dr.GetNullableDateTime("Dnomineeminordobold"),
+                            Dnomineeminordobnew = dr.GetNullableDateTime("Dnomineeminordobnew"),
                             Dmodifieddate = dr.GetNullableDateTime("Dmodifieddate")
                         }
                         ).ToList();

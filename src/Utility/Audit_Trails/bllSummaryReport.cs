@@ -7,10 +7,8 @@ using System.Data;
 using DataAccessLayer.Utility.Audit_Trails;
 using Model.Utility.AuditTrail;
 using Model;
-using SharpSerializer;
 using System.Xml.Serialization;
 using Model.Utility;
-using PerfomanceTrace;
 using Model.Settings;
 
 namespace BusinessLogicLayer.Utility.Audit_Trails

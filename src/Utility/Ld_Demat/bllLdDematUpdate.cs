@@ -9,7 +9,6 @@ using Model.Settings;
 using Model.User;
 using Model.Utility.Ld_Demat;
 using DataAccessLayer;
-using BusinessLogicLayer.Settings;
 using DataAccessLayer.Utility.Ld_Demat;
 
 namespace BusinessLogicLayer.Utility.Ld_Demat

@@ -1,0 +1,36 @@
+using System.Data;
+using Model.MainReports.Letters;
+using Model.User;
+
+namespace DataAccessLayer.MainReports.Letters
+{
+    public class dalDebitIntimation : dalBase
+    {
+        public dalDebitIntimation(modUsers oUser) : base(oUser) { }
+
+        /// <summary>
+        /// The client accounts whose ledger balance (debit - credit) as on ToDate is a due, with
+        /// the balance as BAL.
+        /// </summary>
+        public DataTable getDebitIntimation(DebitIntimationParam vParam)
+        {
+            return GetDataTable("tblDebitIntimation",
+                @"SELECT L.CACCOUNTCODE, C.CCLIENTNAME, B.CBRANCHNAME, C.CCLIENTADDRESS1, C.CCLIENTADDRESS2, C.CCLIENTADDRESS3, C.CCLIENTADDRESS4,
+                    C.CCLIENTTELEPHONENO, C.CCLIENTFAXNO, C.CCLIENTPINCODE, CAST(L.BAL AS INTEGER) AS BAL,
+                    TO_CHAR(C.DACCOUNTOPENINGDATE, 'DD/MM/YYYY') AS DACCOUNTOPENINGDATE, C.CEMAILADDRESS, C.CLIENTDOB AS DDATEOFBIRTH, C.CITPANNUMBER
+                  FROM (SELECT CACCOUNTCODE, SUM(NLEDGERDEBITAMT - NLEDGERCREDITAMT) AS BAL FROM Ledger
+                        WHERE NFIRMNUMBER = @p0 AND DLEDGERDATE <= @p1 GROUP BY CACCOUNTCODE) L
+                  JOIN ClientMaster C ON C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = L.CACCOUNTCODE
+                  LEFT JOIN BranchMaster B ON B.CBRANCHCODE = C.CBRANCHCODE
+                  WHERE L.BAL > 0 AND (@p2::text IS NULL OR L.CACCOUNTCODE >= @p2) AND (@p3::text IS NULL OR L.CACCOUNTCODE <= @p3)
+                    AND (@p4::text IS NULL OR C.CBRANCHCODE = @p4)
+                  ORDER BY L.CACCOUNTCODE",
+                CurModUser.FirmNumber, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
+        }
+
+        private static string Blank(string vValue)
+        {
+            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+namespace Model.Files
+{
+    [Serializable]
+    public class modImportPayIn
+    {
+        public string BOID { get; set; }
+        public string ISINCode { get; set; }
+        public string ExecDate { get; set; }
+        public string Quantity { get; set; }
+        public string MktCode { get; set; }
+        public string Settlement { get; set; }
+        public string OtherDPID { get; set; }
+        public string Reason { get; set; }
+        public string Result { get; set; }
+        public string SerialNo { get; set; }
+        public string BORefNo { get; set; }
+        public string IntRefNo { get; set; }
+    }
+}
