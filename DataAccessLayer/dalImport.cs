@@ -314,6 +314,8 @@ namespace DataAccessLayer
         /// </summary>
         public DataTable InsertImportPledge(modImportFiles importFile, ref string vResultMsg, string LDConnection)
         {
+            if (importFile.FileType == modTypes.ImportTypes.imCOMStatus)
+                return ImportPledgeStatus(importFile, ref vResultMsg);
             if (importFile.FileType != modTypes.ImportTypes.imgPledgeOut)
             {
                 vResultMsg = "01This file type cannot be imported here.";
@@ -323,7 +325,7 @@ namespace DataAccessLayer
                 "DateofPledge", "PledgeReleaseDate", "ISINCode", "Quantity", "AgreementNo", "LockinCode", "LockinDate", "TransactionNumber", "AcceptedFlagRejectedFlag",
                 "Closuretype", "RejectionReasonCode1", "RejectionReasonCode2", "RejectionReasonCode3", "RejectionReasonCode4" };
             long quantity;
-            return ImportLines(importFile, fields, f => Date(f[3]) == null || BadDate(f[8]) || BadDate(f[9]) || BadDate(f[14]) ? "Dates must be dd/MM/yyyy."
+            return ClearBadNumbers(ImportLines(importFile, fields, f => Date(f[3]) == null || BadDate(f[8]) || BadDate(f[9]) || BadDate(f[14]) ? "Dates must be dd/MM/yyyy."
                 : !long.TryParse(f[11], out quantity) ? "Quantity must be a whole number." : f[16] != "A" && f[16] != "R" ? "Accepted/rejected flag must be A or R." : null,
                 (connection, f) =>
                 {
@@ -342,7 +344,7 @@ namespace DataAccessLayer
                         SELECT @p0, (SELECT COALESCE(MAX(NTRANSACTION), 0) + 1 FROM PledgeInstruction), @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11,
                         @p12, @p13, @p14, @p15, @p16, @p17, @p18, 'Imported', @p19 WHERE EXISTS (SELECT 1 FROM ISINMaster WHERE CISINCODE = @p2)",
                         values.Concat(new object[] { CurModUser.LoginName }).ToArray());
-                }, ref vResultMsg, "ISIN not found.");
+                }, ref vResultMsg, "ISIN not found."), "Quantity");
         }
 
         /// <summary>
@@ -351,6 +353,44 @@ namespace DataAccessLayer
         /// ISIN takes the depository's instruction id; a status other than Accepted is its rejection
         /// reason. Result is the status, or why the line was not stored.
         /// </summary>
+        /// <summary>
+        /// The depository's pledge status file (imCOMStatus), 24 fields a line in the order of the
+        /// result columns (pledgor DP and name, pledgee client and name, pledgor client and name,
+        /// pledge instruction no, ISIN, pledged and MF pledged quantity, status, lock-in release date,
+        /// pledge type, ISIN description, closed and MF closed quantity, rejection reason, lock-in
+        /// reason, execution date, closure date, agreement no, MF invoked and invoked quantity,
+        /// internal reference). The pledge of that depository or internal reference and ISIN takes
+        /// the status, dates and rejection reason.
+        /// </summary>
+        private DataTable ImportPledgeStatus(modImportFiles importFile, ref string vResultMsg)
+        {
+            string[] fields = { "Cpledgordpid", "Cpledgordpname", "Cpledgeeclientid", "Cpledgeeclientname", "Cpledgorclientid", "Cpledgorclientname",
+                "Npledgeinstructionno", "Cisincode", "Npledgedquantity", "Nmfpledgequantity", "Cstatus", "Dlockinreleasedate", "Cpledgetype", "Cisindescription",
+                "Nclosedquantity", "Nmfclosedquantity", "Crejectionreason", "Clockinreason", "Dexecutiondate", "Dclosuredate", "Cagreementno",
+                "Nmfinvokedquantity", "Ninvokedquantity", "Cinternalreferenceno" };
+            long number;
+            return ClearBadNumbers(ImportLines(importFile, fields, f => new[] { 6, 8, 9, 14, 15, 21, 22 }.Any(i => f[i].Length > 0 && !long.TryParse(f[i], out number))
+                ? "Quantities and the instruction number must be whole numbers." : new[] { 11, 18, 19 }.Any(i => BadDate(f[i])) ? "Dates must be dd/MM/yyyy." : null,
+                (connection, f) => ExecuteNonQuery(connection, null, @"UPDATE PledgeInstruction SET CSTATUS = @p3, DLOCKINDATE = @p4, DEXECUTIONDATE = COALESCE(@p5, DEXECUTIONDATE),
+                    DCLOSUREDATE = @p6, CREJECTIONREASON = NULLIF(@p7, ''), CINSTRUCTIONREFERENCENO = COALESCE(NULLIF(@p1, ''), CINSTRUCTIONREFERENCENO)
+                    WHERE NFIRMNUMBER = @p0 AND CISINCODE = @p2 AND (CINSTRUCTIONREFERENCENO = @p1 OR CBOINSTRUCTIONREF = NULLIF(@p8, ''))",
+                    CurModUser.FirmNumber, f[6], f[7], f[10], Date(f[11]), Date(f[18]), Date(f[19]), f[16], f[23]), ref vResultMsg, "Pledge not found."),
+                "Npledgeinstructionno", "Npledgedquantity", "Nmfpledgequantity", "Nclosedquantity", "Nmfclosedquantity", "Nmfinvokedquantity", "Ninvokedquantity");
+        }
+
+        /// <summary>
+        /// Blanks the values of refused lines that are not whole numbers in the columns read as numbers.
+        /// </summary>
+        private static DataTable ClearBadNumbers(DataTable dt, params string[] columns)
+        {
+            long number;
+            foreach (DataRow dr in dt.Rows)
+                foreach (string column in columns)
+                    if (!long.TryParse(Convert.ToString(dr[column]), out number))
+                        dr[column] = string.Empty;
+            return dt;
+        }
+
         public DataTable InsertImportResponse(modImportFiles importFile, ref string vResultMsg)
         {
             DataTable dt = ImportLines(importFile, new[] { "LineNo", "InstID", "ISINCode", "IntRefNo", "Status" }, f => null, (connection, f) =>

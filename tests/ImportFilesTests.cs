@@ -18,7 +18,7 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec(@"TRUNCATE ImpExpLog, BPMaster, BankMaster, SettlementMaster, ClosingRateMaster, POATargetClientMapping, FeesCodeChangeLog,
                 FeesClientDetails, BankStatement, Holding, ClientTransaction, POADetails, CorpSignatory, CorpSign, CorpSignClient, ACAMaster, CorporateActionMaster, DISScanImage, DISResponse CASCADE; DELETE FROM RTAMaster WHERE CRTACODE LIKE 'IMPRTA%';
                 DELETE FROM ClientInstruction WHERE NTRANSACTION = 990001;
-                DELETE FROM PledgeInstruction WHERE CPLEDGORBOID = '1209990000000001';
+                DELETE FROM PledgeInstruction WHERE CPLEDGORBOID = '1209990000000001' OR NTRANSACTION = 990001;
                 DELETE FROM SlipBookIssue WHERE CSLIPBOOKTAG = 'IMP'; DELETE FROM CustomerSignMaster WHERE CCLIENTBOID = '1209990000000001';
                 DELETE FROM ClientMaster WHERE CCLIENTBOID = '1209990000000002'; DELETE FROM SlipBook WHERE CSLIPBOOKTAG = 'IMP';
                 DELETE FROM ISINMaster WHERE CISINCODE LIKE 'INE999%' AND CISINCODE <> 'INE999A01011'; DELETE FROM POASignatory WHERE CPOAID LIKE 'IMPPOA%'; DELETE FROM POAMaster WHERE CPOAID LIKE 'IMPPOA%';
@@ -312,6 +312,24 @@ namespace BusinessLogicLayer.Tests
                 new DISResponse { CSERIALNO = "102", CSTATUS = "Accepted" } }));
             Assert.Equal("101:Accepted,102:Accepted", Scalar("SELECT STRING_AGG(CSERIALNO || ':' || CSTATUS, ',' ORDER BY CSERIALNO) FROM DISResponse"));
             Assert.StartsWith("02", files.SaveDISResponse(new List<DISResponse> { new DISResponse { CSTATUS = "Accepted" } }));
+        }
+
+        [Fact]
+        public void PledgeStatusFileUpdatesThePledges()
+        {
+            TestDb.Exec(@"INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, CPLEDGORBOID, CISINCODE, CINSTRUCTIONREFERENCENO, NQUANTITY, CSTATUS)
+                VALUES (1, 990001, '1209990000000001', 'INE999A01011', '5551', 50, 'V')");
+            string line = "IN300001,Our DP,22222222,Lender,{0},Import Client,{1}," + Isin + ",50,0,{2},,P,Import Test Ltd,{3},0,,,10/12/2026,{4},AG1,0,0,";
+            Upload("com.csv", string.Format(line, Client, "5551", "Closed", "50", "12/12/2026"), string.Format(line, Client, "5559", "Closed", "0", ""),
+                string.Format(line, Client, "x", "Closed", "0", ""));
+            string result;
+            var rows = (List<modPledgeStatus>)new bllImportFiles(TestDb.User()).InsertImportPledge(
+                new modImportFiles { FileType = modTypes.ImportTypes.imCOMStatus, icfilename = "com.csv" }, null, out result).Data;
+
+            Assert.Equal(new[] { 5551L, 5559L, 0L }, rows.ConvertAll(r => r.PledgeeInstrctionNo));
+            Assert.Equal(new DateTime(2026, 12, 12), rows[0].ClosureDate);
+            Assert.Equal("991 of 3 record(s) imported.", rows[0].ErrorMessage);
+            Assert.Equal("Closed|2026-12-12", Scalar("SELECT CSTATUS || '|' || DCLOSUREDATE FROM PledgeInstruction WHERE NTRANSACTION = 990001"));
         }
 
         [Fact]
