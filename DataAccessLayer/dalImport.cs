@@ -140,6 +140,10 @@ namespace DataAccessLayer
                     return ImportSlipBookIssue(oImportFile, ref vResultMsg);
                 case modTypes.ImportTypes.imFeesChangeFile:
                     return ImportFeesChange(oImportFile, ref vResultMsg);
+                case modTypes.ImportTypes.imBOResponseCorporate:
+                    return ImportBOResponseCorporate(oImportFile, ref vResultMsg);
+                case modTypes.ImportTypes.imResponseClientMaster:
+                    return ImportResponseClientMaster(oImportFile, ref vResultMsg);
                 default:
                     vResultMsg = "01This file type cannot be imported here.";
                     return new DataTable("Import");
@@ -270,6 +274,13 @@ namespace DataAccessLayer
                         ON CONFLICT (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID) DO NOTHING",
                         CurModUser.FirmNumber, f[0], Rate(f[3]), f[5], Date(f[2]), f[6], Rate(f[8]), Rate(f[4]), f[10], f[12], f[9],
                         string.IsNullOrEmpty(f[7]) ? null : "Counter DP " + f[7]), ref vResultMsg, "Client or ISIN not found, or transaction already imported.");
+            if (importFile.FileType == modTypes.ImportTypes.imImpInterSettTransFile || importFile.FileType == modTypes.ImportTypes.imImpInterDepoTransFile
+                || importFile.FileType == modTypes.ImportTypes.imPayInTransFile || importFile.FileType == modTypes.ImportTypes.imPayOutTransFile
+                || importFile.FileType == modTypes.ImportTypes.imFaxDelInstPOATransFile || importFile.FileType == modTypes.ImportTypes.imPoolToPoolFile
+                || importFile.FileType == modTypes.ImportTypes.imTrfToPoolFile)
+                return ImportInstructions(importFile, ref vResultMsg);
+            if (importFile.FileType == modTypes.ImportTypes.imImpCorpActionLessThanRate || importFile.FileType == modTypes.ImportTypes.imImpCorpActionMoreThanRate)
+                return ImportCorpActionRate(importFile, ref vResultMsg);
             if (importFile.FileType != modTypes.ImportTypes.imgTransactionsDPHoldings)
             {
                 vResultMsg = "01This file type cannot be imported here.";
@@ -285,6 +296,128 @@ namespace DataAccessLayer
                     NFREEBALANCE = CASE WHEN @p4 = 0 THEN Holding.NFREEBALANCE ELSE @p4 END, NLEDBALANCE = CASE WHEN @p5 = 0 THEN Holding.NLEDBALANCE ELSE @p5 END",
                     CurModUser.FirmNumber, f[1], f[2], Date(f[0]), f[4] == "B" ? Rate(f[3]) : 0m, f[4] == "L" ? Rate(f[3]) : 0m), ref vResultMsg,
                 "Client or ISIN not found.");
+        }
+
+        /// <summary>
+        /// Instruction files: each line "BOID,ISINCode,ExecDate,Quantity,..." (the other fields in
+        /// the order of the result columns) becomes an instruction entered ('A') of the file's
+        /// kind, under the slip-book tag and file type its entry screen uses, after that screen's
+        /// checks: the client may deliver and holds the quantity free less its instructions not yet
+        /// exported. The lines of a run share one import batch (NIMPBATCHNO); a line without a slip
+        /// of its own has slip number 0.
+        /// </summary>
+        private DataTable ImportInstructions(modImportFiles importFile, ref string vResultMsg)
+        {
+            string[] fields;
+            string tag;
+            short fileType;
+            // The line's own columns, and the refusal of the screen's own checks (null = none).
+            Func<NpgsqlConnection, string[], Dictionary<string, object>> columns;
+            Func<NpgsqlConnection, string[], string> check = (c, f) => null;
+            switch (importFile.FileType)
+            {
+                case modTypes.ImportTypes.imImpInterSettTransFile:
+                    fields = new[] { "BOID", "ISINCode", "ExecDate", "Quantity", "FromMkt", "FromSettle", "ToMkt", "ToSettle", "IntRefNo", "SendRefNo1", "SendRefNo2" };
+                    tag = "SS";
+                    fileType = 907;
+                    columns = (c, f) => new Dictionary<string, object> { { "CFROMMARKETCODE", Transactions.dalPayInInstruction.Code(f[4]) },
+                        { "CFROMSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[5]) }, { "CTOMARKETCODE", Transactions.dalPayInInstruction.Code(f[6]) },
+                        { "CTOSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[7]) }, { "CINTERNO", Transactions.dalPayInInstruction.Text(f[8]) },
+                        { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[9]) }, { "CLDINSTREFNO", Transactions.dalPayInInstruction.Text(f[10]) } };
+                    check = (c, f) => Convert.ToString(Command(c, null, "SELECT NCUSTOMERSTATUSCODE FROM ClientMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1",
+                        new object[] { CurModUser.FirmNumber, f[0] }).ExecuteScalar()) == "6" ? null : "14Not a Clearing Member Client";
+                    break;
+                case modTypes.ImportTypes.imImpInterDepoTransFile:
+                    fields = new[] { "BOID", "ISINCode", "ExecDate", "Quantity", "MktCode", "Settlement", "OtherClient", "InternalRefNo", "BORefNo", "SenderRefNo",
+                        "OtherSettlement" };
+                    tag = "N";
+                    fileType = 925;
+                    columns = (c, f) => new Dictionary<string, object> { { "CMARKETCODE", Transactions.dalPayInInstruction.Code(f[4]) },
+                        { "CSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[5]) }, { "CTARGETCLIENTID", Transactions.dalPayInInstruction.Code(f[6]) },
+                        { "CINTERNO", Transactions.dalPayInInstruction.Text(f[7]) }, { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[8]) },
+                        { "CLDINSTREFNO", Transactions.dalPayInInstruction.Text(f[9]) }, { "COTHERSETTLEMENT", Transactions.dalPayInInstruction.Text(f[10]) } };
+                    check = (c, f) => f[6].Length == 0 ? "15Enter the target client on every line." : null;
+                    break;
+                case modTypes.ImportTypes.imPayInTransFile:
+                    fields = new[] { "BOID", "ISINCode", "ExecDate", "Quantity", "MktCode", "Settlement", "OtherDPID", "SerialNo", "BORefNo", "IntRefNo" };
+                    tag = "S";
+                    fileType = 906;
+                    columns = (c, f) => new Dictionary<string, object> { { "CMARKETCODE", Transactions.dalPayInInstruction.Code(f[4]) },
+                        { "CSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[5]) }, { "COTHERDPID", Transactions.dalPayInInstruction.Code(f[6]) },
+                        { "NSERIALNO", f[7].Length == 0 ? 0L : long.Parse(f[7]) }, { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[8]) },
+                        { "CINTERNO", Transactions.dalPayInInstruction.Text(f[9]) } };
+                    // A slip given must be in a book issued to the client, and not stopped.
+                    check = (c, f) =>
+                    {
+                        long slip;
+                        if (f[7].Length == 0)
+                            return null;
+                        if (!long.TryParse(f[7], out slip))
+                            return "02Slip No does not Exist in the Master";
+                        DataTable dt = Transactions.dalPayInInstruction.GetSlip(c, null, CurModUser.FirmNumber, slip, tag, string.Empty);
+                        if (dt.Rows.Count == 0 || Convert.ToString(dt.Rows[0]["CCLIENTBOID"]) != f[0])
+                            return "02Slip No does not Exist in the Master";
+                        string stop = Transactions.dalPayInInstruction.StopReason(c, null, CurModUser.FirmNumber, slip, tag, string.Empty);
+                        return stop == string.Empty ? null : "03Serial No is Stopped Due to" + stop;
+                    };
+                    break;
+                case modTypes.ImportTypes.imPayOutTransFile:
+                case modTypes.ImportTypes.imFaxDelInstPOATransFile:
+                    fields = new[] { "BOID", "ISINCode", "ExecDate", "Quantity", "MktCode", "SendRef1", "SendRef2", "Settle", "TargetClient", "IntRefNo" };
+                    bool poa = importFile.FileType == modTypes.ImportTypes.imFaxDelInstPOATransFile;
+                    tag = poa ? Transactions.dalClientInstruction.SlipBookTag : "T";
+                    fileType = 904;
+                    // A POA delivery is filed under the POA the client is given to on the execution date.
+                    Func<NpgsqlConnection, string[], object> poaId = (c, f) => Command(c, null, "SELECT P.CPOAID FROM POAMaster P WHERE EXISTS ("
+                        + string.Format(Transactions.dalPOAInstructionDetails.POALink, "@p0", "P.CPOAID", "@p1") + ") ORDER BY P.CPOAID LIMIT 1",
+                        new object[] { f[0], Date(f[2]) }).ExecuteScalar();
+                    columns = (c, f) => new Dictionary<string, object> { { "CMARKETCODE", Transactions.dalPayInInstruction.Code(f[4]) },
+                        { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[5]) }, { "CLDINSTREFNO", Transactions.dalPayInInstruction.Text(f[6]) },
+                        { "CSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[7]) }, { "COTHERCLIENTBOID", Transactions.dalPayInInstruction.Code(f[8]) },
+                        { "CINTERNO", Transactions.dalPayInInstruction.Text(f[9]) }, { "CPOAID", poa ? poaId(c, f) : null } };
+                    check = (c, f) => poa && poaId(c, f) == null ? string.Format("13Client {0} is not given to a POA.", f[0]) : null;
+                    break;
+                case modTypes.ImportTypes.imPoolToPoolFile:
+                case modTypes.ImportTypes.imTrfToPoolFile:
+                    fields = new[] { "BOID", "ISINCode", "ExecDate", "Quantity", "Settle", "OthCMBP", "OthMkt", "OthSettle", "SendRefNo1" };
+                    bool pool = importFile.FileType == modTypes.ImportTypes.imPoolToPoolFile;
+                    tag = "ST";
+                    fileType = pool ? (short)801 : (short)Model.Settings.DocumentType.PoolTransferInstruction;
+                    // The pool-to-pool screen keeps the other clearing member in CCMID, the CM pool transfer screen in COTHERCMBPID.
+                    columns = (c, f) => new Dictionary<string, object> { { "CSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[4]) },
+                        { pool ? "CCMID" : "COTHERCMBPID", Transactions.dalPayInInstruction.Code(f[5]) }, { "COTHERMARKETCODE", Transactions.dalPayInInstruction.Code(f[6]) },
+                        { "COTHERSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[7]) }, { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[8]) } };
+                    check = (c, f) => Transactions.dalPoolToPoolInstruction.UnknownCM(c, null, new object[] { Transactions.dalPayInInstruction.Code(f[5]) });
+                    break;
+                default:
+                    vResultMsg = "01This file type cannot be imported here.";
+                    return new DataTable("Import");
+            }
+            int batch = Convert.ToInt32(ExecuteScalar("SELECT COALESCE(MAX(NIMPBATCHNO), 0) + 1 FROM ClientInstruction WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber));
+            return ImportLines(importFile, fields, f => Date(f[2]) == null ? "Execution date must be dd/MM/yyyy." : !(Rate(f[3]) > 0)
+                ? "Quantity must be a number above zero." : null, (connection, f) =>
+            {
+                Transactions.dalPayInInstruction.CurrentSlip slip = new Transactions.dalPayInInstruction.CurrentSlip { FirmNumber = CurModUser.FirmNumber,
+                    SlipNo = -1, SlipBookTag = tag, Prefix = string.Empty, ClientBOID = f[0] };
+                string error = Transactions.dalPayInInstruction.CheckClient(connection, null, CurModUser.FirmNumber, f[0]) ?? check(connection, f)
+                    ?? Transactions.dalPayInInstruction.CheckHolding(connection, null, slip, new[] { new KeyValuePair<string, decimal>(f[1], Rate(f[3]).Value) });
+                if (error != null)
+                    throw new ArgumentException(error.Substring(2));
+                Dictionary<string, object> line = columns(connection, f);
+                if (!line.ContainsKey("NSERIALNO"))
+                    line["NSERIALNO"] = 0L;
+                line["CSERIALNOPFX"] = Transactions.dalPayInInstruction.Prefix(string.Empty);
+                line["CSLIPBOOKTAG"] = tag;
+                line["NFILETYPE"] = fileType;
+                line["CCLIENTBOID"] = f[0];
+                line["CISINCODE"] = Transactions.dalPayInInstruction.Code(f[1]);
+                line["NQUANTITY"] = Rate(f[3]).Value;
+                line["DDATEOFISSUE"] = DateTime.Today;
+                line["DEXECUTIONDATE"] = Date(f[2]).Value;
+                line["NIMPBATCHNO"] = batch;
+                Transactions.dalClientInstruction.InsertLine(connection, null, CurModUser, line);
+                return 1;
+            }, ref vResultMsg);
         }
 
         /// <summary>
@@ -767,6 +900,50 @@ namespace DataAccessLayer
         {
             int number;
             return int.TryParse(value, out number) ? number : (int?)null;
+        }
+
+        /// <summary>
+        /// The depository's corporate-action rate files: lines "LineNo,ISINCode,DPMTranNo,Quantity,
+        /// TranDate" of corporate-action transactions below (imImpCorpActionLessThanRate) or above the
+        /// rate. The client transaction of that DPM transaction number, ISIN, date and quantity is
+        /// marked L (below) or M (above) in CCORPACTIONRATE.
+        /// </summary>
+        private DataTable ImportCorpActionRate(modImportFiles importFile, ref string vResultMsg)
+        {
+            string flag = importFile.FileType == modTypes.ImportTypes.imImpCorpActionLessThanRate ? "L" : "M";
+            return ImportLines(importFile, new[] { "LineNo", "ISINCode", "DPMTranNo", "Quantity", "TranDate" }, f => Rate(f[2]) == null
+                ? "DPM transaction number must be a number." : Rate(f[3]) == null ? "Quantity must be a number." : Date(f[4]) == null
+                ? "Transaction date must be dd/MM/yyyy." : null, (connection, f) => ExecuteNonQuery(connection, null, @"UPDATE ClientTransaction SET CCORPACTIONRATE = @p5
+                    WHERE NFIRMNUMBER = @p0 AND NNSDLDPMTRANSACTIONNO = @p1 AND CISINCODE = @p2 AND DTRANSACTIONDATE = @p3 AND ABS(NQUANTITY) = @p4",
+                    CurModUser.FirmNumber, Rate(f[2]), f[1], Date(f[4]), Rate(f[3]), flag), ref vResultMsg, "Transaction not found.");
+        }
+
+        /// <summary>
+        /// The depository's response to corporate BO accounts: lines "ClientID,DPRefNo,Branch,
+        /// ClientName,Flag,Status,Maker,Checker". The client of the company takes the DP reference
+        /// no. and the flag, and the account status (two characters), maker and checker when given.
+        /// </summary>
+        private DataTable ImportBOResponseCorporate(modImportFiles oImportFile, ref string vResultMsg)
+        {
+            return ImportLines(oImportFile, new[] { "ClientID", "DPRefNo", "Branch", "ClientName", "Flag", "Status", "Maker", "Checker" },
+                f => f[0].Length != 16 ? "Client ID must have 16 characters." : f[5].Length > 2 ? "Status must be the two-character account status." : null,
+                (connection, f) => ExecuteNonQuery(connection, null, @"UPDATE ClientMaster SET CDPINTERNALREFERENCENO = NULLIF(@p2, ''), CSTATUSFLAG = NULLIF(@p3, ''),
+                    CCLIENTSTATUS = COALESCE(NULLIF(@p4, ''), CCLIENTSTATUS), CMAKER = COALESCE(NULLIF(@p5, ''), CMAKER), CCHECKER = COALESCE(NULLIF(@p6, ''), CCHECKER)
+                    WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1", CurModUser.FirmNumber, f[0], f[1], f[4], f[5], f[6], f[7]), ref vResultMsg, "Client not found.");
+        }
+
+        /// <summary>
+        /// The depository's response to exported client modifications: lines "ClientBOID,ClientName,
+        /// ShortName,Status,Remarks", Status A (accepted) or R (rejected) with the depository's
+        /// remarks. The client's latest exported request still without a response takes them.
+        /// </summary>
+        private DataTable ImportResponseClientMaster(modImportFiles oImportFile, ref string vResultMsg)
+        {
+            return ImportLines(oImportFile, new[] { "ClientBOID", "ClientName", "ShortName", "Status", "Remarks" }, f => f[3] != "A" && f[3] != "R"
+                ? "Status must be A or R." : null, (connection, f) => ExecuteNonQuery(connection, null, @"UPDATE ClientModificationRequest SET CRESPONSESTATUS = @p2,
+                    CRESPONSEREASON = NULLIF(@p3, ''), DRESPONSEDATE = CURRENT_DATE WHERE NTRANSACTIONNO = (SELECT MAX(NTRANSACTIONNO) FROM ClientModificationRequest
+                    WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CSTATUS = 'V' AND NBATCHNO IS NOT NULL AND CRESPONSESTATUS IS NULL)",
+                    CurModUser.FirmNumber, f[0], f[3], f[4]), ref vResultMsg, "No exported modification request of the client awaits a response.");
         }
     }
 }

@@ -1354,7 +1354,8 @@ CREATE TABLE CoparcenerMaster (
 
 -- A maker's request to change a client (the whole new picture of the client, under the request's
 -- own field names); CSTATUS 'A' entered, 'V' verified (applied to ClientMaster), 'R' rejected.
--- CREFERENCENO is the request no. the maker gives, unique among pending requests.
+-- CREFERENCENO is the request no. the maker gives, unique among pending requests. CRESPONSESTATUS
+-- is the depository's response to the exported request (A accepted, R rejected), with its reason.
 CREATE TABLE ClientModificationRequest (
     NTRANSACTIONNO                  SERIAL PRIMARY KEY,
     NFIRMNUMBER                     INTEGER NOT NULL,
@@ -1543,7 +1544,10 @@ CREATE TABLE ClientModificationRequest (
     CSHAADHAARAUTHWITHUIDAI         VARCHAR(5),
     CSHREASONFORNONUPOFAADHAAR      VARCHAR(135),
     CTHAADHAARAUTHWITHUIDAI         VARCHAR(5),
-    CTHREASONFORNONUPOFAADHAAR      VARCHAR(135)
+    CTHREASONFORNONUPOFAADHAAR      VARCHAR(135),
+    CRESPONSESTATUS                 CHAR(1),
+    CRESPONSEREASON                 VARCHAR(200),
+    DRESPONSEDATE                   DATE
 );
 
 -- POA links of a modification request (the client's links after the change; CADDDELFLAG 'D'
@@ -1772,7 +1776,8 @@ CREATE TABLE TransactionTypeMaster (
     CNSDLDESCRIPTION      VARCHAR(100)
 );
 
--- Depository transactions of a client (credits CRNQUANTITY, debits DRNQUANTITY).
+-- Depository transactions of a client (credits CRNQUANTITY, debits DRNQUANTITY). CCORPACTIONRATE
+-- marks a corporate-action transaction from the depository's rate files: L below, M above the rate.
 CREATE TABLE ClientTransaction (
     NFIRMNUMBER            INTEGER NOT NULL,
     CCLIENTBOID            VARCHAR(16) NOT NULL,
@@ -1794,6 +1799,7 @@ CREATE TABLE ClientTransaction (
     CINSTRUCTION           VARCHAR(20),
     CREJECTIONCODE1        VARCHAR(10),
     NRATEAPPLIED           NUMERIC(15,4) NOT NULL DEFAULT 0,
+    CCORPACTIONRATE        CHAR(1),
     PRIMARY KEY (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID)
 );
 

@@ -45,6 +45,46 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void CorporateActionRateFilesMarkTheirTransactions()
+        {
+            TestDb.Exec(@"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CDRCR, CRNQUANTITY, NQUANTITY)
+                VALUES (1, '1209990000000001', 6001, 'INE999A01011', '2026-12-10', 'C', 20, 20), (1, '1209990000000001', 6002, 'INE999A01011', '2026-12-10', 'C', 5, 5)");
+            Upload("calt.csv", "1," + Isin + ",6001,20,10/12/2026", "2," + Isin + ",6009,20,10/12/2026", "3," + Isin + ",x,20,10/12/2026");
+            string result;
+            var rows = Import<List<modImportTransactionCOD>>(modTypes.ImportTypes.imImpCorpActionLessThanRate, "calt.csv", out result);
+            Assert.Equal(new[] { "Success", "Failed", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal(new[] { "", "Transaction not found.", "DPM transaction number must be a number." }, rows.ConvertAll(r => r.Reason));
+
+            Upload("camt.csv", "1," + Isin + ",6002,5,10/12/2026");
+            Assert.Equal("Success", Assert.Single(Import<List<modImportTransactionCOD>>(modTypes.ImportTypes.imImpCorpActionMoreThanRate, "camt.csv", out result)).Result);
+            Assert.Equal("6001L,6002M", Scalar("SELECT STRING_AGG(NNSDLDPMTRANSACTIONNO || CCORPACTIONRATE, ',' ORDER BY NNSDLDPMTRANSACTIONNO) FROM ClientTransaction"));
+        }
+
+        [Fact]
+        public void BoResponseForCorporatesUpdatesTheirClients()
+        {
+            Upload("boresp.csv", Client + ",DPREF77,HO,Import Client,A,01,MAKER1,CHECKER1", "1209990000000009,DPREF78,HO,Nobody,A,01,,");
+            string result;
+            var rows = Import<List<modImportBoresponseCorporate>>(modTypes.ImportTypes.imBOResponseCorporate, "boresp.csv", out result);
+            Assert.Equal(new[] { "Success", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal("Client not found.", rows[1].Reason);
+            Assert.Equal("DPREF77:A:CHECKER1", Scalar("SELECT CDPINTERNALREFERENCENO || ':' || CSTATUSFLAG || ':' || CCHECKER FROM ClientMaster WHERE CCLIENTBOID = '1209990000000001'"));
+        }
+
+        [Fact]
+        public void ClientModificationResponsesAreStoredOnTheExportedRequests()
+        {
+            TestDb.Exec(@"DELETE FROM ClientModificationRequest WHERE CCLIENTBOID = '1209990000000001';
+                INSERT INTO ClientModificationRequest (NFIRMNUMBER, CREFERENCENO, CCLIENTBOID, CSTATUS, NBATCHNO) VALUES (1, 'IMPMOD1', '1209990000000001', 'V', 1)");
+            Upload("cmresp.csv", Client + ",Import Client,IMPCL,R,Address proof missing", Client + ",Import Client,IMPCL,A,", Client + ",Import Client,IMPCL,X,");
+            string result;
+            var rows = Import<List<modImportResponseClientModfi>>(modTypes.ImportTypes.imResponseClientMaster, "cmresp.csv", out result);
+            Assert.Equal(new[] { "Success", "Failed", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal(new[] { "", "No exported modification request of the client awaits a response.", "Status must be A or R." }, rows.ConvertAll(r => r.Reason));
+            Assert.Equal("R:Address proof missing", Scalar("SELECT CRESPONSESTATUS || ':' || CRESPONSEREASON FROM ClientModificationRequest WHERE CREFERENCENO = 'IMPMOD1'"));
+        }
+
+        [Fact]
         public void FeeChangePreviewListsTheRowsOfTheUploadedFile()
         {
             Upload("feepreview.csv", Client + ",F1,F2,01/10/2026", " , , , ", "X,,,");
@@ -432,7 +472,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("File nofile.csv not found.", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imBankMaster, "nofile.csv", out result)).Message);
             Upload("empty.csv", "", "  ");
             Assert.Equal("No records in empty.csv.", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imISINMaster, "empty.csv", out result)).Message);
-            Assert.Equal("This file type cannot be imported here.", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imBOResponseCorporate, "empty.csv", out result)).Message);
+            Assert.Equal("This file type cannot be imported here.", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imDematReject, "empty.csv", out result)).Message);
         }
 
         private static string Scalar(string sql)
@@ -443,6 +483,93 @@ namespace BusinessLogicLayer.Tests
                 using (var command = new Npgsql.NpgsqlCommand(sql, connection))
                     return Convert.ToString(command.ExecuteScalar());
             }
+        }
+
+        private const string Client2 = "1209990000000002";
+
+        // The instruction files' lines, after the client's earlier instructions are cleared and it holds 100 free.
+        private static List<T> Instructions<T>(modTypes.ImportTypes type, string name, params string[] lines)
+        {
+            TestDb.Exec(@"DELETE FROM ClientInstruction WHERE CCLIENTBOID IN ('1209990000000001', '1209990000000002');
+                INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, '1209990000000001', 'INE999A01011', '2026-12-10', 100)
+                ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE) DO UPDATE SET NFREEBALANCE = 100");
+            Upload(name, lines);
+            string result;
+            var zip = new bllImportFiles(TestDb.User()).InsertImportTransaction(new modImportFiles { FileType = type, icfilename = name }, null, out result);
+            return TestDb.Unpack<List<T>>(zip);
+        }
+
+        [Fact]
+        public void InterSettlementFileAddsInstructionsForClearingMemberAccounts()
+        {
+            TestDb.Exec(@"UPDATE ClientMaster SET NCUSTOMERSTATUSCODE = 6 WHERE CCLIENTBOID = '1209990000000001';
+                INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, '1209990000000002', 'Not a CM')");
+            var rows = Instructions<modImportInterSettlement>(modTypes.ImportTypes.imImpInterSettTransFile, "intersett.csv",
+                Client + "," + Isin + ",15/12/2026,40,NR,2026240,NA,2026241,IMPIS1,S1,S2", Client2 + "," + Isin + ",15/12/2026,40,NR,2026240,NA,2026241,IMPIS2,S1,S2");
+
+            Assert.Equal(new[] { "Success", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal("Not a Clearing Member Client", rows[1].Reason);
+            Assert.Equal("SS|907|2026240|2026241|40|A|tester", Scalar(@"SELECT CSLIPBOOKTAG || '|' || NFILETYPE || '|' || CFROMSETTLEMENTNO || '|' || CTOSETTLEMENTNO
+                || '|' || NQUANTITY || '|' || CSTATUSFLAG || '|' || CMAKER FROM ClientInstruction WHERE CINTERNO = 'IMPIS1' AND NIMPBATCHNO IS NOT NULL"));
+        }
+
+        [Fact]
+        public void PayInFileChecksTheSlipAndTheFreeHoldingLessPendingInstructions()
+        {
+            TestDb.Exec(@"DELETE FROM SlipBookIssue WHERE CSLIPBOOKTAG = 'S' AND NBOOKNUMBER = 990001;
+                INSERT INTO SlipBookIssue (NFIRMNUMBER, CCLIENTBOID, CSLIPBOOKTAG, NBOOKNUMBER, NSTARTCHEQUENO, NENDCHEQUENO, NTOTALCHEQUES, DISSUEDON)
+                VALUES (1, '1209990000000001', 'S', 990001, 99000101, 99000110, 10, '2026-12-01')");
+            var rows = Instructions<modImportPayIn>(modTypes.ImportTypes.imPayInTransFile, "payin.csv",
+                Client + "," + Isin + ",15/12/2026,60,NR,2026240,IN300002,99000101,BO1,IMPPI1", Client + "," + Isin + ",15/12/2026,50,NR,2026240,IN300002,,BO2,IMPPI2",
+                Client + "," + Isin + ",15/12/2026,1,NR,2026240,IN300002,99000999,BO3,IMPPI3", Client + "," + Isin + ",31/31/2026,1,NR,2026240,IN300002,,BO4,IMPPI4");
+
+            Assert.Equal(new[] { "Success", "Failed", "Failed", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal(new[] { "Quantity 50 of INE999A01011 is more than the free holding 40.", "Slip No does not Exist in the Master", "Execution date must be dd/MM/yyyy." },
+                new[] { rows[1].Reason, rows[2].Reason, rows[3].Reason });
+            Assert.Equal("99000101|S|906|IN300002|BO1", Scalar(@"SELECT NSERIALNO || '|' || CSLIPBOOKTAG || '|' || NFILETYPE || '|' || COTHERDPID || '|' || CBOINSTRUCTIONREF
+                FROM ClientInstruction WHERE CINTERNO = 'IMPPI1'"));
+        }
+
+        [Fact]
+        public void InterDepositoryFileNeedsAKnownClientAndATargetClient()
+        {
+            var rows = Instructions<modImportInterDepository>(modTypes.ImportTypes.imImpInterDepoTransFile, "interdepo.csv",
+                Client + "," + Isin + ",15/12/2026,10,NR,2026240,1201090000000009,IMPID1,BO1,SR1,2026250", Client + "," + Isin + ",15/12/2026,10,NR,2026240,,IMPID2,BO2,SR2,",
+                "1209990000009999," + Isin + ",15/12/2026,10,NR,2026240,1201090000000009,IMPID3,BO3,SR3,");
+
+            Assert.Equal(new[] { "Success", "Enter the target client on every line.", "Client 1209990000009999 not found." },
+                new[] { rows[0].Result, rows[1].Reason, rows[2].Reason });
+            Assert.Equal("N|925|1201090000000009|2026250", Scalar("SELECT CSLIPBOOKTAG || '|' || NFILETYPE || '|' || CTARGETCLIENTID || '|' || COTHERSETTLEMENT FROM ClientInstruction WHERE CINTERNO = 'IMPID1'"));
+        }
+
+        [Fact]
+        public void PayOutAndPoaDeliveryFilesAddDeliveriesAPoaDeliveryUnderTheClientsPoa()
+        {
+            var payout = Instructions<modImportPayOutAndPOA>(modTypes.ImportTypes.imPayOutTransFile, "payout.csv",
+                Client + "," + Isin + ",15/12/2026,10,NR,SR1,SR2,2026240,1201090000000009,IMPPO1");
+            Assert.Equal("Success", Assert.Single(payout).Result);
+            Assert.Equal("T|904|1201090000000009|", Scalar("SELECT CSLIPBOOKTAG || '|' || NFILETYPE || '|' || COTHERCLIENTBOID || '|' || COALESCE(CPOAID, '') FROM ClientInstruction WHERE CINTERNO = 'IMPPO1'"));
+
+            string line = Client + "," + Isin + ",15/12/2026,10,NR,SR1,SR2,2026240,1201090000000009,IMPFX1";
+            Assert.Equal("Client 1209990000000001 is not given to a POA.", Assert.Single(Instructions<modImportPayOutAndPOA>(modTypes.ImportTypes.imFaxDelInstPOATransFile, "fax1.csv", line)).Reason);
+            TestDb.Exec(@"INSERT INTO POAMaster (CPOAID, CPOANAME) VALUES ('IMPPOA1', 'Import POA');
+                INSERT INTO POADetails (CCLIENTBOID, CPOAID, DCREATIONDATE) VALUES ('1209990000000001', 'IMPPOA1', '2026-01-01')");
+            Assert.Equal("Success", Assert.Single(Instructions<modImportPayOutAndPOA>(modTypes.ImportTypes.imFaxDelInstPOATransFile, "fax2.csv", line)).Result);
+            Assert.Equal("L|IMPPOA1", Scalar("SELECT CSLIPBOOKTAG || '|' || CPOAID FROM ClientInstruction WHERE CINTERNO = 'IMPFX1'"));
+        }
+
+        [Fact]
+        public void PoolFilesTransferToKnownClearingMembers()
+        {
+            TestDb.Exec("INSERT INTO BPMaster (CBPID, CBPNAME, CBPROLE) VALUES ('IN565998', 'Import CM', 'CM')");
+            var pool = Instructions<modImportPool>(modTypes.ImportTypes.imPoolToPoolFile, "pool.csv", Client + "," + Isin + ",15/12/2026,10,2026240,IN565998,NR,2026241,IMPPL1");
+            Assert.Equal("Success", Assert.Single(pool).Result);
+            Assert.Equal("ST|801|IN565998|2026241", Scalar("SELECT CSLIPBOOKTAG || '|' || NFILETYPE || '|' || CCMID || '|' || COTHERSETTLEMENTNO FROM ClientInstruction WHERE CBOINSTRUCTIONREF = 'IMPPL1'"));
+
+            var trf = Instructions<modImportPool>(modTypes.ImportTypes.imTrfToPoolFile, "trf.csv", Client + "," + Isin + ",15/12/2026,10,2026240,IN565998,NR,2026241,IMPTP1",
+                Client + "," + Isin + ",15/12/2026,10,2026240,IN000000,NR,2026241,IMPTP2");
+            Assert.Equal(new[] { "Success", "Clearing member IN000000 not found." }, new[] { trf[0].Result, trf[1].Reason });
+            Assert.Equal("912|IN565998", Scalar("SELECT NFILETYPE || '|' || COTHERCMBPID FROM ClientInstruction WHERE CBOINSTRUCTIONREF = 'IMPTP1'"));
         }
     }
 }
