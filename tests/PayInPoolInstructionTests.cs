@@ -149,6 +149,7 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void InterDepositorySlipIsLoadedWithTheLDBalanceSavedAndEdited()
         {
+            TestDb.Exec("UPDATE CompanyParameter SET CLDFIRMNUMBER = NULL WHERE NFIRMNUMBER = 1");
             using (var ld = new NpgsqlConnection(ConfigurationManager.AppSettings["LDConnectionString"]))
             {
                 ld.Open();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model.MainReports.Letters;
 using Model.User;
@@ -14,6 +15,7 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataTable getDebitIntimation(DebitIntimationParam vParam)
         {
+            List<object> values = new List<object> { CurModUser.FirmNumber, vParam.ToDate.Date };
             return GetDataTable("tblDebitIntimation",
                 @"SELECT L.CACCOUNTCODE, C.CCLIENTNAME, B.CBRANCHNAME, C.CCLIENTADDRESS1, C.CCLIENTADDRESS2, C.CCLIENTADDRESS3, C.CCLIENTADDRESS4,
                     C.CCLIENTTELEPHONENO, C.CCLIENTFAXNO, C.CCLIENTPINCODE, CAST(L.BAL AS INTEGER) AS BAL,
@@ -22,15 +24,9 @@ namespace DataAccessLayer.MainReports.Letters
                         WHERE NFIRMNUMBER = @p0 AND DLEDGERDATE <= @p1 GROUP BY CACCOUNTCODE) L
                   JOIN ClientMaster C ON C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = L.CACCOUNTCODE
                   LEFT JOIN BranchMaster B ON B.CBRANCHCODE = C.CBRANCHCODE
-                  WHERE L.BAL > 0 AND (@p2::text IS NULL OR L.CACCOUNTCODE >= @p2) AND (@p3::text IS NULL OR L.CACCOUNTCODE <= @p3)
-                    AND (@p4::text IS NULL OR C.CBRANCHCODE = @p4)
+                  WHERE L.BAL > 0" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY L.CACCOUNTCODE",
-                CurModUser.FirmNumber, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+                values.ToArray());
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model.MainReports.Letters;
 using Model.User;
@@ -14,6 +15,7 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataTable getDormantLetter(DormantLetterParam vParam)
         {
+            List<object> values = new List<object> { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date };
             return GetDataTable("tblDormantLetter",
                 @"SELECT C.CCLIENTBOID, C.CCLIENTNAME, S.CDPSTATUSDESCRIPTION, B.CBRANCHNAME, F.CFAMILYNAME,
                     CAST(ROUND(COALESCE((SELECT SUM(H.NFREEBALANCE * COALESCE((SELECT R.CLOSINGRATE FROM ClosingRateMaster R
@@ -29,16 +31,9 @@ namespace DataAccessLayer.MainReports.Letters
                   LEFT JOIN FamilyMaster F ON F.CFAMILYCODE = C.CFAMILYCODE
                   WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTSTATUS = '01' AND COALESCE(C.DACCOUNTOPENINGDATE, @p1) <= @p2
                     AND NOT EXISTS (SELECT 1 FROM ClientTransaction T WHERE T.NFIRMNUMBER = C.NFIRMNUMBER AND T.CCLIENTBOID = C.CCLIENTBOID
-                                      AND T.DTRANSACTIONDATE BETWEEN @p1 AND @p2)
-                    AND (@p3::text IS NULL OR C.CCLIENTBOID >= @p3) AND (@p4::text IS NULL OR C.CCLIENTBOID <= @p4)
-                    AND (@p5::text IS NULL OR C.CBRANCHCODE = @p5)
+                                      AND T.DTRANSACTIONDATE BETWEEN @p1 AND @p2)" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY C.CCLIENTBOID",
-                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+                values.ToArray());
         }
     }
 }

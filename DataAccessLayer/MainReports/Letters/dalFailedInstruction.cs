@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model.MainReports.Letters;
 using Model.User;
@@ -14,6 +15,7 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataTable getFailedInstruction(FailedInstructionParam vParam)
         {
+            List<object> values = new List<object> { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date };
             return GetDataTable("tblFailedInstruction",
                 @"SELECT T.CCLIENTBOID, C.CBRANCHCODE, B.CBRANCHNAME, C.CCLIENTNAME, T.CISINCODE, I.CCOMPANYNAME,
                     COALESCE(E.CERRORDESCRIPTION, T.CNSDLDESCRIPTION) AS CNSDLDESCRIPTION, T.COTHERSETTLENO, T.CSETTLEMENTNO, T.CREJECTIONCODE1,
@@ -24,16 +26,9 @@ namespace DataAccessLayer.MainReports.Letters
                   LEFT JOIN BranchMaster B ON B.CBRANCHCODE = C.CBRANCHCODE
                   LEFT JOIN ISINMaster I ON I.CISINCODE = T.CISINCODE
                   LEFT JOIN ErrorCodeMaster E ON CAST(E.NERRORCODE AS TEXT) = T.CREJECTIONCODE1
-                  WHERE T.NFIRMNUMBER = @p0 AND COALESCE(TRIM(T.CREJECTIONCODE1), '') <> '' AND T.DTRANSACTIONDATE BETWEEN @p1 AND @p2
-                    AND (@p3::text IS NULL OR T.CCLIENTBOID >= @p3) AND (@p4::text IS NULL OR T.CCLIENTBOID <= @p4)
-                    AND (@p5::text IS NULL OR C.CBRANCHCODE = @p5)
+                  WHERE T.NFIRMNUMBER = @p0 AND COALESCE(TRIM(T.CREJECTIONCODE1), '') <> '' AND T.DTRANSACTIONDATE BETWEEN @p1 AND @p2" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO",
-                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+                values.ToArray());
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model.MainReports.Letters;
 using Model.User;
@@ -14,6 +15,7 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataTable getRejectionDetails(modInternalParam vParam)
         {
+            List<object> values = new List<object> { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date };
             return GetDataTable("tblInternalRejection",
                 @"SELECT R.NSERIALNO, R.CCLIENTBOID, C.CCLIENTNAME, R.CISINCODE, I.CCOMPANYNAME, I.CISINSHORTNAME AS CISINNAME,
                     CAST(R.NQUANTITY AS NUMERIC) AS NQUANTITY, R.DEXECUTIONDATE, R.CREASONCODE, M.CREJECTIONREASON, R.CREMARKS, C.CBRANCHCODE,
@@ -23,16 +25,9 @@ namespace DataAccessLayer.MainReports.Letters
                   JOIN ClientMaster C ON C.NFIRMNUMBER = R.NFIRMNUMBER AND C.CCLIENTBOID = R.CCLIENTBOID
                   LEFT JOIN ISINMaster I ON I.CISINCODE = R.CISINCODE
                   LEFT JOIN RejectionMaster M ON M.CREJECTIONCODE = R.CREASONCODE
-                  WHERE R.NFIRMNUMBER = @p0 AND R.DEXECUTIONDATE BETWEEN @p1 AND @p2
-                    AND (@p3::text IS NULL OR R.CCLIENTBOID >= @p3) AND (@p4::text IS NULL OR R.CCLIENTBOID <= @p4)
-                    AND (@p5::text IS NULL OR C.CBRANCHCODE = @p5)
+                  WHERE R.NFIRMNUMBER = @p0 AND R.DEXECUTIONDATE BETWEEN @p1 AND @p2" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY R.CCLIENTBOID, R.NSERIALNO",
-                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+                values.ToArray());
         }
     }
 }

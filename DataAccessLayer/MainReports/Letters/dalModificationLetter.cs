@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model.MainReports.Letters;
 using Model.User;
@@ -20,10 +21,9 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataSet GetAuditClientInfo(modModificationReport vParam)
         {
-            string filter = @"A.NFIRMNUMBER = @p0 AND A.DMODIFIEDDATE BETWEEN @p1 AND @p2
-                AND (@p3::text IS NULL OR A.CCLIENTBOID >= @p3) AND (@p4::text IS NULL OR A.CCLIENTBOID <= @p4)
-                AND (@p5::text IS NULL OR C.CBRANCHCODE = @p5)";
-            object[] values = { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode) };
+            List<object> list = new List<object> { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date };
+            string filter = "A.NFIRMNUMBER = @p0 AND A.DMODIFIEDDATE BETWEEN @p1 AND @p2" + dalHolding.ClientFilter(vParam, list);
+            object[] values = list.ToArray();
             DataSet ds = new DataSet();
             using (var connection = OpenConnection())
             {
@@ -48,11 +48,6 @@ namespace DataAccessLayer.MainReports.Letters
             DataSet ds = new DataSet();
             ds.Tables.Add(GetDataTable("ClientMasterAudit", "SELECT CLABEL, COLUMN_NAME FROM AuditColumnLabel WHERE CTABLENAME = 'ClientMasterAudit'"));
             return ds;
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
         }
     }
 }

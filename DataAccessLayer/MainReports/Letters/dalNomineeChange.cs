@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using Model;
 using Model.User;
@@ -14,6 +15,7 @@ namespace DataAccessLayer.MainReports.Letters
         /// </summary>
         public DataTable getNomineeChange(NomineeChangeParam vParam)
         {
+            List<object> values = new List<object> { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date };
             return GetDataTable("tblNomineeChange",
                 @"SELECT C.NFIRMNUMBER, B.CBRANCHNAME, A.CCLIENTBOID, A.CNOMINEEMINOROLD, A.CNOMINEEMINORNEW, A.DNOMINEEMINORDOBOLD, A.DNOMINEEMINORDOBNEW,
                     A.CNOMINEENAMEOLD, A.CNOMINEENAMENEW, A.CNOMINEEADDRESS1OLD, A.CNOMINEEADDRESS1NEW, A.CNOMINEEADDRESS2OLD, A.CNOMINEEADDRESS2NEW,
@@ -27,16 +29,9 @@ namespace DataAccessLayer.MainReports.Letters
                     AND (A.CNOMINEEMINOROLD, A.DNOMINEEMINORDOBOLD, A.CNOMINEENAMEOLD, A.CNOMINEEADDRESS1OLD, A.CNOMINEEADDRESS2OLD, A.CNOMINEEADDRESS3OLD,
                          A.CNOMINEEADDRESS4OLD, A.CNOMINEEPINCODEOLD)
                         IS DISTINCT FROM (A.CNOMINEEMINORNEW, A.DNOMINEEMINORDOBNEW, A.CNOMINEENAMENEW, A.CNOMINEEADDRESS1NEW, A.CNOMINEEADDRESS2NEW,
-                         A.CNOMINEEADDRESS3NEW, A.CNOMINEEADDRESS4NEW, A.CNOMINEEPINCODENEW)
-                    AND (@p3::text IS NULL OR A.CCLIENTBOID >= @p3) AND (@p4::text IS NULL OR A.CCLIENTBOID <= @p4)
-                    AND (@p5::text IS NULL OR C.CBRANCHCODE = @p5)
+                         A.CNOMINEEADDRESS3NEW, A.CNOMINEEADDRESS4NEW, A.CNOMINEEPINCODENEW)" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY A.CCLIENTBOID, A.TMODIFIEDTIME",
-                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, Blank(vParam.FromClientCode), Blank(vParam.ToClientCode), Blank(vParam.BranchCode));
-        }
-
-        private static string Blank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
+                values.ToArray());
         }
     }
 }
