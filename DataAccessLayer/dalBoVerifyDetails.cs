@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
 using Model.User;
 
@@ -76,10 +75,11 @@ namespace DataAccessLayer
         internal static string ReadBoids(modUsers oUser, string vFileName, out List<string> boids)
         {
             boids = null;
-            string path = Path.Combine(oUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
-            if (string.IsNullOrWhiteSpace(vFileName) || !File.Exists(path))
-                return string.Format("01File {0} not found.", vFileName);
-            boids = File.ReadAllLines(path).Select(l => l.Split(',')[0].Trim()).Where(b => b.Length > 0).Distinct().ToList();
+            string[] lines;
+            string missing = Utility.Addon.dalImportDrCrNote.ReadFile(oUser, vFileName, out lines);
+            if (missing != null)
+                return missing;
+            boids = lines.Select(l => l.Split(',')[0].Trim()).Where(b => b.Length > 0).Distinct().ToList();
             return boids.Count == 0 ? string.Format("02No account in {0}.", vFileName) : null;
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Globalization;
-using System.IO;
 using Model.User;
 
 namespace DataAccessLayer.Transactions.BillDataGeneration
@@ -25,9 +24,10 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// </summary>
         public string saveAdditionalChargesDetails(DateTime TransDate, string FileName)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, FileName ?? string.Empty);
-            if (!File.Exists(path)) return "01File not found.";
-            string[] lines = File.ReadAllLines(path);
+            string[] lines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, FileName, out lines);
+            if (missing != null)
+                return missing;
             int firm = CurModUser.FirmNumber;
             try
             {

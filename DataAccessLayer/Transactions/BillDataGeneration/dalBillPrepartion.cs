@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Globalization;
-using System.IO;
 using Model.Transactions.BillDataGeneration;
 using Model.User;
 using Npgsql;
@@ -200,9 +199,10 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// </summary>
         public string SetMissingClosingRate(string vFileName)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
-            if (!File.Exists(path)) return "01File not found.";
-            string[] lines = File.ReadAllLines(path);
+            string[] lines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, vFileName, out lines);
+            if (missing != null)
+                return missing;
             try
             {
                 int count = InTransaction((cn, tx) =>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using System.IO;
 using Model.Transactions.BillDataGeneration;
 using Model.User;
 
@@ -59,9 +58,10 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// </summary>
         public string saveManualBillDetails(string filename, string CSTONNET)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, filename ?? string.Empty);
-            if (!File.Exists(path)) return "01File not found.";
-            string[] lines = File.ReadAllLines(path);
+            string[] lines;
+            string missing = DataAccessLayer.Utility.Addon.dalImportDrCrNote.ReadFile(CurModUser, filename, out lines);
+            if (missing != null)
+                return missing;
             int firm = CurModUser.FirmNumber;
             try
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.IO;
 using Model.User;
 
 namespace DataAccessLayer.Utility.Addon
@@ -24,9 +23,10 @@ namespace DataAccessLayer.Utility.Addon
         /// </summary>
         public string saveFeesDescription(string fileName)
         {
-            string path = Path.Combine(CurModUser.COUTPUTFOLDERPATH ?? string.Empty, fileName ?? string.Empty);
-            if (!File.Exists(path)) return "01File not found.";
-            string[] lines = File.ReadAllLines(path);
+            string[] lines;
+            string missing = dalImportDrCrNote.ReadFile(CurModUser, fileName, out lines);
+            if (missing != null)
+                return missing;
             try
             {
                 int count = InTransaction((cn, tx) =>
