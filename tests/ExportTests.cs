@@ -26,6 +26,7 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"TRUNCATE ClientInstruction, PledgeInstruction, DematRequest, RematRequest, FreezeUnfreeze, InstructionScan, Holding, ClientTransaction,
                     ClientModificationRequest, ImpExpLog, TransactionHoldingReco CASCADE;
+                DELETE FROM ClosingRateMaster WHERE CISINCODE = @p1;
                 INSERT INTO CompanyMaster (NFIRMNUMBER, CDPID, CCOMPANYNAME) VALUES (1, 'IN300001', 'Test DP') ON CONFLICT DO NOTHING;
                 INSERT INTO CompanyParameter (NFIRMNUMBER, NINTERNETTRNID, NINTERNETINSTID, CLDFIRMNUMBER, N904REVERIFICATIONAMOUNT) VALUES (1, 0, 5, 'LD1', 0)
                     ON CONFLICT (NFIRMNUMBER) DO UPDATE SET NINTERNETTRNID = 0, NINTERNETINSTID = 5, CLDFIRMNUMBER = 'LD1', N904REVERIFICATIONAMOUNT = 0;
@@ -93,7 +94,6 @@ namespace BusinessLogicLayer.Tests
             Line(2, "S", 904, 50);
             var payIn = (List<TempExportPayIn>)((ListContainer)new bllExport(user).getExportInstructionList(new ParametersExportInstruction { instructionType = InstructionType.PayIn }).Data)[0];
             Assert.Equal("101", Assert.Single(payIn).Nserialno);
-            TestDb.Exec("DELETE FROM ClosingRateMaster WHERE CISINCODE = @p0; UPDATE CompanyParameter SET N904REVERIFICATIONAMOUNT = 0", Isin);
         }
 
         [Fact]
