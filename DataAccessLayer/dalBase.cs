@@ -78,6 +78,15 @@ namespace DataAccessLayer
         }
 
         /// <summary>
+        /// A refusal thrown from InTransaction work: the transaction is rolled back and the status
+        /// (code and text) is the answer.
+        /// </summary>
+        internal class Refused : Exception
+        {
+            public Refused(string vStatus) : base(vStatus) { }
+        }
+
+        /// <summary>
         /// Runs the work in one transaction, committed when it returns and rolled back when it
         /// throws.
         /// </summary>

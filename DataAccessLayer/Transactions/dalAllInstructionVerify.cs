@@ -18,11 +18,6 @@ namespace DataAccessLayer.Transactions
 
         internal enum Mode { Verify, Reject, ReVerify }
 
-        private class Refused : Exception
-        {
-            public Refused(string vStatus) : base(vStatus) { }
-        }
-
         /// <summary>
         /// The table a type's rows live in, with its status column; null for a type no screen stores.
         /// </summary>

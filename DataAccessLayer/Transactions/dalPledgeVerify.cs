@@ -104,8 +104,6 @@ namespace DataAccessLayer.Transactions
             });
         }
 
-        class Refused : Exception { public Refused(string m) : base(m) { } }
-
         string Refusable(Func<Npgsql.NpgsqlConnection, Npgsql.NpgsqlTransaction, string> work)
         {
             try { return InTransaction(work); }

@@ -60,7 +60,7 @@ namespace DataAccessLayer.Transactions.Demat
                             CSTATUSFLAG, DREJECTIONDATE, COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS FROM DematRequest WHERE NFIRMNUMBER = @p0 AND CDRFNUMBER = @p1 FOR UPDATE",
                             CurModUser.FirmNumber, f[0].Trim());
                         if (row.Rows.Count == 0)
-                            throw new dalDematVerifyUnverifyReject.Refused(string.Format("02DRF No {0} not found.", f[0].Trim()));
+                            throw new Refused(string.Format("02DRF No {0} not found.", f[0].Trim()));
                         DataRow dr = row.Rows[0];
                         decimal total = Convert.ToDecimal(dr["NTOTALQUANTITY"]);
                         decimal rejected;
@@ -68,9 +68,9 @@ namespace DataAccessLayer.Transactions.Demat
                         if (vAction == "A")
                         {
                             if (dr["DREJECTIONDATE"] != DBNull.Value || (Convert.ToString(dr["CSTATUSFLAG"]) != "V"))
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("03DRF No {0} is not verified or is already rejected.", f[0].Trim()));
+                                throw new Refused(string.Format("03DRF No {0} is not verified or is already rejected.", f[0].Trim()));
                             if (f.Length < 2 || !decimal.TryParse(f[1].Trim(), out rejected) || rejected <= 0 || rejected > total)
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("04Invalid rejected quantity for DRF No {0}.", f[0].Trim()));
+                                throw new Refused(string.Format("04Invalid rejected quantity for DRF No {0}.", f[0].Trim()));
                             ExecuteNonQuery(c, t, @"UPDATE DematRequest SET NREJECTEDQUANTITY = @p1, NACCEPTEDQUANTITY = NTOTALQUANTITY - @p1, CREJECTIONCODE = @p2,
                                 CREJECTIONREASON = @p3, CREMARKS = @p4, DREJECTIONDATE = CURRENT_DATE, DCLOSEDATE = CURRENT_DATE,
                                 CSTATUSFLAG = CASE WHEN @p1 = NTOTALQUANTITY THEN 'R' ELSE CSTATUSFLAG END WHERE NTRANSACTION = @p0",
@@ -80,7 +80,7 @@ namespace DataAccessLayer.Transactions.Demat
                         else
                         {
                             if (dr["DREJECTIONDATE"] == DBNull.Value)
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("05DRF No {0} has no rejection.", f[0].Trim()));
+                                throw new Refused(string.Format("05DRF No {0} has no rejection.", f[0].Trim()));
                             rejected = Convert.ToDecimal(dr["NREJECTEDQUANTITY"]);
                             ExecuteNonQuery(c, t, @"UPDATE DematRequest SET NREJECTEDQUANTITY = NULL, NACCEPTEDQUANTITY = NULL, CREJECTIONCODE = NULL, CREJECTIONREASON = NULL,
                                 CREMARKS = NULL, DREJECTIONDATE = NULL, DCLOSEDATE = NULL, CSTATUSFLAG = 'V' WHERE NTRANSACTION = @p0", dr["NTRANSACTION"]);
@@ -89,12 +89,12 @@ namespace DataAccessLayer.Transactions.Demat
                         n++;
                     }
                     if (n == 0)
-                        throw new dalDematVerifyUnverifyReject.Refused(string.Format("05No DRF in {0}.", vFileName));
+                        throw new Refused(string.Format("05No DRF in {0}.", vFileName));
                     return n;
                 });
                 return string.Format("99{0} demat rejection(s) {1} successfully.", count, vAction == "A" ? "saved" : "deleted");
             }
-            catch (dalDematVerifyUnverifyReject.Refused ex)
+            catch (Refused ex)
             {
                 return ex.Message;
             }

@@ -95,8 +95,6 @@ namespace DataAccessLayer.Transactions.Demat
             }
         }
 
-        internal class Refused : Exception { public Refused(string m) : base(m) { } }
-
         /// <summary>
         /// Adds the quantity (less when negative) to the client's balance of the type on his
         /// latest holding date for the ISIN (today when he has none); a balance may not go below

@@ -56,15 +56,15 @@ namespace DataAccessLayer.Transactions.Remat
                         DataTable row = GetDataTable(c, t, "RematRequest", @"SELECT NTRANSACTION, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, COALESCE(NREJECTEDQUANTITY, 0) AS NREJECTEDQUANTITY,
                             CSTATUSFLAG, DREJECTIONDATE FROM RematRequest WHERE NFIRMNUMBER = @p0 AND CRRFNUMBER = @p1 FOR UPDATE", CurModUser.FirmNumber, rrf);
                         if (row.Rows.Count == 0)
-                            throw new dalDematVerifyUnverifyReject.Refused(string.Format("02RRF No {0} not found.", rrf));
+                            throw new Refused(string.Format("02RRF No {0} not found.", rrf));
                         DataRow dr = row.Rows[0];
                         decimal rejected = r.NREJECTEDQUANTITY;
                         if (!delete)
                         {
                             if (dr["DREJECTIONDATE"] != DBNull.Value || Convert.ToString(dr["CSTATUSFLAG"]) != "V")
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("03RRF No {0} is not verified or is already rejected.", rrf));
+                                throw new Refused(string.Format("03RRF No {0} is not verified or is already rejected.", rrf));
                             if (rejected <= 0 || rejected > Convert.ToDecimal(dr["NTOTALQUANTITY"]))
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("04Invalid rejected quantity for RRF No {0}.", rrf));
+                                throw new Refused(string.Format("04Invalid rejected quantity for RRF No {0}.", rrf));
                             ExecuteNonQuery(c, t, @"UPDATE RematRequest SET NREJECTEDQUANTITY = @p1, NACCEPTEDQUANTITY = NTOTALQUANTITY - @p1, CREJECTIONCODE = @p2,
                                 CREJECTIONREASON = @p3, CREMARKS = @p4, DREJECTIONDATE = CURRENT_DATE, DCLOSEDATE = CURRENT_DATE,
                                 CSTATUSFLAG = CASE WHEN @p1 = NTOTALQUANTITY THEN 'R' ELSE CSTATUSFLAG END WHERE NTRANSACTION = @p0",
@@ -73,7 +73,7 @@ namespace DataAccessLayer.Transactions.Remat
                         else
                         {
                             if (dr["DREJECTIONDATE"] == DBNull.Value)
-                                throw new dalDematVerifyUnverifyReject.Refused(string.Format("05RRF No {0} has no rejection.", rrf));
+                                throw new Refused(string.Format("05RRF No {0} has no rejection.", rrf));
                             rejected = -Convert.ToDecimal(dr["NREJECTEDQUANTITY"]);
                             ExecuteNonQuery(c, t, @"UPDATE RematRequest SET NREJECTEDQUANTITY = NULL, NACCEPTEDQUANTITY = NULL, CREJECTIONCODE = NULL, CREJECTIONREASON = NULL,
                                 CREMARKS = NULL, DREJECTIONDATE = NULL, DCLOSEDATE = NULL, CSTATUSFLAG = 'V' WHERE NTRANSACTION = @p0", dr["NTRANSACTION"]);
@@ -84,7 +84,7 @@ namespace DataAccessLayer.Transactions.Remat
                 });
                 return string.Format("99{0} remat rejection(s) {1} successfully.", _RematRejectionTrn.Count, delete ? "deleted" : "saved");
             }
-            catch (dalDematVerifyUnverifyReject.Refused ex)
+            catch (Refused ex)
             {
                 return ex.Message;
             }

@@ -69,15 +69,15 @@ namespace DataAccessLayer.Transactions.Remat
                         long tran;
                         string action = f.Length > 1 ? f[1].Trim().ToUpper() : string.Empty;
                         if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
-                            throw new Demat.dalDematVerifyUnverifyReject.Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
+                            throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
                         DataTable row = GetDataTable(c, t, "RematRequest", @"SELECT CRRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG
                             FROM RematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, '') = @p2 FOR UPDATE",
                             CurModUser.FirmNumber, tran, vReport.ToString());
                         if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
-                            throw new Demat.dalDematVerifyUnverifyReject.Refused(string.Format("03Remat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
+                            throw new Refused(string.Format("03Remat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
                         DataRow dr = row.Rows[0];
                         if (action != "U" && string.Equals(Convert.ToString(dr["CMAKER"]), CurModUser.LoginName, StringComparison.OrdinalIgnoreCase))
-                            throw new Demat.dalDematVerifyUnverifyReject.Refused(string.Format("04RRF No {0} was entered by you; another user must check it.", dr["CRRFNUMBER"]));
+                            throw new Refused(string.Format("04RRF No {0} was entered by you; another user must check it.", dr["CRRFNUMBER"]));
                         ExecuteNonQuery(c, t, "UPDATE RematRequest SET CSTATUSFLAG = @p2, CCHECKER = @p3, CREJECTIONREASON = @p4 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1",
                             CurModUser.FirmNumber, tran, action == "U" ? "A" : action, action == "U" ? null : CurModUser.LoginName, action == "R" && f.Length > 2 ? f[2].Trim() : null);
                         if (action != "R")
@@ -86,12 +86,12 @@ namespace DataAccessLayer.Transactions.Remat
                         n++;
                     }
                     if (n == 0)
-                        throw new Demat.dalDematVerifyUnverifyReject.Refused(string.Format("05No request in {0}.", vFileName));
+                        throw new Refused(string.Format("05No request in {0}.", vFileName));
                     return n;
                 });
                 return string.Format("99{0} remat request(s) saved successfully.", count);
             }
-            catch (Demat.dalDematVerifyUnverifyReject.Refused ex)
+            catch (Refused ex)
             {
                 return ex.Message;
             }
