@@ -47,7 +47,7 @@ namespace DataAccessLayer.Transactions
             {
                 int n = ExecuteNonQuery(@"UPDATE FreezeUnfreeze SET CISINCODE = @p2, NQUANTITY = @p3, NREASONCODE = @p4, NFREEZEUNFREEZELEVEL = @p5,
                         CREMARKS = @p6, DEXECUTIONDATE = @p7, CMAKER = @p8 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND CSTATUSFLAG = 'A'",
-                    CurModUser.FirmNumber, m.NTRANSACTION, Blank(m.CISINCODE), (object)m.NQUANTITY, m.NREASONCODE, m.NFREEZEUNFREEZELEVEL,
+                    CurModUser.FirmNumber, m.NTRANSACTION, dalPayInInstruction.Text(m.CISINCODE), (object)m.NQUANTITY, m.NREASONCODE, m.NFREEZEUNFREEZELEVEL,
                     m.CFREEZEREMARK, (object)m.DEXECUTIONDATE, CurModUser.LoginName);
                 return n == 0 ? "02Entry not found or already verified." : "99Record updated successfully.";
             }
@@ -56,16 +56,11 @@ namespace DataAccessLayer.Transactions
                 return "03Instruction already exist.";
             object ntransaction = ExecuteScalar(@"INSERT INTO FreezeUnfreeze (NFIRMNUMBER, CFREEZEFLAG, CFREEZEREFERENCENO, CCLIENTBOID, CISINCODE, NQUANTITY, NREASONCODE,
                     NFREEZEUNFREEZELEVEL, CREMARKS, DEXECUTIONDATE, CMAKER) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10) RETURNING NTRANSACTION",
-                CurModUser.FirmNumber, unfreeze ? "U" : "F", unfreeze ? m.CBPINSTID.Trim() : null, m.CCLIENTBOID.Trim(), Blank(m.CISINCODE), (object)m.NQUANTITY,
+                CurModUser.FirmNumber, unfreeze ? "U" : "F", unfreeze ? m.CBPINSTID.Trim() : null, m.CCLIENTBOID.Trim(), dalPayInInstruction.Text(m.CISINCODE), (object)m.NQUANTITY,
                 m.NREASONCODE, m.NFREEZEUNFREEZELEVEL, m.CFREEZEREMARK, (object)m.DEXECUTIONDATE ?? DateTime.Today, CurModUser.LoginName);
             if (!unfreeze)
                 ExecuteNonQuery("UPDATE FreezeUnfreeze SET CFREEZEREFERENCENO = CAST(NTRANSACTION AS TEXT) WHERE NTRANSACTION = @p0", ntransaction);
             return "99Record saved successfully.";
-        }
-
-        private static object Blank(string value)
-        {
-            return string.IsNullOrWhiteSpace(value) ? null : value.Trim();
         }
 
         public DataTable CheckUnFreezeDetail(string vInstructionID)

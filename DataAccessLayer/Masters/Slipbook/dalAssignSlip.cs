@@ -113,7 +113,7 @@ namespace DataAccessLayer.Masters.Slipbook
                             (vAssign.DINWARDDATE ?? DateTime.Today).Date, CurModUser.LoginName,
                             string.IsNullOrWhiteSpace(vAssign.CSLIPBOOKCODE) ? dr["CSLIPBOOKTAGCODE"] : vAssign.CSLIPBOOKCODE.Trim(),
                             dr["CDISFORMAT"], dr["CSTARTSLIPNO"], dr["CENDSLIPNO"], verify ? null : CurModUser.LoginName,
-                            vAssign.DDISPATCHDATE, vAssign.CMODE == 0 ? (object)null : vAssign.CMODE, NullIfBlank(vAssign.CREFERENCE), NullIfBlank(vAssign.Iccouriername) }).ExecuteNonQuery();
+                            vAssign.DDISPATCHDATE, vAssign.CMODE == 0 ? (object)null : vAssign.CMODE, DataAccessLayer.Transactions.dalPayInInstruction.Text(vAssign.CREFERENCE), DataAccessLayer.Transactions.dalPayInInstruction.Text(vAssign.Iccouriername) }).ExecuteNonQuery();
                     Command(connection, transaction, "UPDATE SlipBook SET CALLOTED = 'Y', DMODIFIEDDATE = CURRENT_DATE WHERE CSLIPBOOKTAG = @p0 AND NBOOKNUMBER = @p1",
                         new object[] { tag, bookNo }).ExecuteNonQuery();
                     return string.Format("99Book {0} issued to {1}.", bookNo, boid);
@@ -123,11 +123,6 @@ namespace DataAccessLayer.Masters.Slipbook
             {
                 return string.Format("05Slip book not issued: {0}", ex.MessageText);
             }
-        }
-
-        private static string NullIfBlank(string vValue)
-        {
-            return string.IsNullOrWhiteSpace(vValue) ? null : vValue.Trim();
         }
     }
 }
