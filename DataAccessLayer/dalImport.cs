@@ -810,12 +810,7 @@ namespace DataAccessLayer
         /// </summary>
         internal static string ReadUpload(string vFileName, out string[] lines)
         {
-            lines = null;
-            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Downloads", vFileName ?? string.Empty);
-            if (string.IsNullOrWhiteSpace(vFileName) || !File.Exists(path))
-                return string.Format("01File {0} not found.", vFileName);
-            lines = File.ReadAllLines(path);
-            return null;
+            return Utility.Addon.dalImportDrCrNote.ReadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Downloads"), vFileName, out lines);
         }
 
         /// <summary>

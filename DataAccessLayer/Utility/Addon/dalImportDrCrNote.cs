@@ -210,8 +210,16 @@ namespace DataAccessLayer.Utility.Addon
         /// </summary>
         internal static string ReadFile(modUsers oUser, string vFileName, out string[] lines)
         {
+            return ReadFile(oUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName, out lines);
+        }
+
+        /// <summary>
+        /// The lines of a file in the folder, or the error status.
+        /// </summary>
+        internal static string ReadFile(string vFolder, string vFileName, out string[] lines)
+        {
             lines = null;
-            string path = Path.Combine(oUser.COUTPUTFOLDERPATH ?? string.Empty, vFileName ?? string.Empty);
+            string path = Path.Combine(vFolder, vFileName ?? string.Empty);
             if (string.IsNullOrWhiteSpace(vFileName) || !File.Exists(path))
                 return string.Format("01File {0} not found.", vFileName);
             lines = File.ReadAllLines(path);
