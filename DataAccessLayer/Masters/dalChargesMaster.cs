@@ -38,7 +38,7 @@ namespace DataAccessLayer.Masters
         {
             return GetDataTable("ChargesMaster", ChargesSelect + @" WHERE (@p0 = '' OR C.CFEESMAINCODE = @p0) AND (@p1 = 0 OR C.NFEESCODE = @p1)
                 AND (CAST(@p2 AS DATE) IS NULL OR (C.DCHARGESTARTDATE <= @p2 AND (C.DCHARGESENDDATE IS NULL OR C.DCHARGESENDDATE >= @p2)))" + ChargesOrder,
-                (_modChargeMaster.CFEESMAINCODE ?? string.Empty).Trim(), _modChargeMaster.NFEESCODE, DateOrNull(_modChargeMaster.DCHARGESTARTDATE));
+                (_modChargeMaster.CFEESMAINCODE ?? string.Empty).Trim(), _modChargeMaster.NFEESCODE, Transactions.dalPayInInstruction.Date(_modChargeMaster.DCHARGESTARTDATE));
         }
 
         public DataTable getFeesDescription()
@@ -54,12 +54,12 @@ namespace DataAccessLayer.Masters
         public string SaveCharges(modChargeMaster _ChargeMaster)
         {
             string code = (_ChargeMaster.CFEESMAINCODE ?? string.Empty).Trim().ToUpper();
-            object endDate = DateOrNull(_ChargeMaster.DCHARGESENDDATE);
+            object endDate = Transactions.dalPayInInstruction.Date(_ChargeMaster.DCHARGESENDDATE);
             if (code == string.Empty || _ChargeMaster.NFEESCODE <= 0)
                 return "01Fees code and charge code are required.";
             if (_ChargeMaster.DCHARGESTARTDATE == default(DateTime))
                 return "02Charge start date is required.";
-            if (endDate != DBNull.Value && _ChargeMaster.DCHARGESENDDATE < _ChargeMaster.DCHARGESTARTDATE)
+            if (endDate != null && _ChargeMaster.DCHARGESENDDATE < _ChargeMaster.DCHARGESTARTDATE)
                 return "03Charge end date is before its start date.";
             if (_ChargeMaster.NMINIMUM.HasValue && _ChargeMaster.NMAXIMUM.HasValue && _ChargeMaster.NMINIMUM > _ChargeMaster.NMAXIMUM)
                 return "04Minimum charge is more than the maximum.";
@@ -89,11 +89,6 @@ namespace DataAccessLayer.Masters
                     command.ExecuteNonQuery();
                 return "99Charges saved successfully.";
             });
-        }
-
-        private static object DateOrNull(DateTime vDate)
-        {
-            return vDate == default(DateTime) ? (object)DBNull.Value : vDate.Date;
         }
     }
 }

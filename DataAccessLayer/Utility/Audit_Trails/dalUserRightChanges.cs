@@ -26,12 +26,7 @@ namespace DataAccessLayer.Utility.Audit_Trails
                 FROM DBAuditTrail
                 WHERE (@p0 OR GRANTEE = @p1) AND (CAST(@p2 AS DATE) IS NULL OR TTIMESTAMP >= @p2) AND (CAST(@p3 AS DATE) IS NULL OR TTIMESTAMP < CAST(@p3 AS DATE) + 1)
                 ORDER BY NAUDITID", EntireUser, (vmodUserRightChanges.USERNAME ?? string.Empty).Trim(),
-                DateOrNull(vmodUserRightChanges.DFROMDATE), DateOrNull(vmodUserRightChanges.DTODATE));
-        }
-
-        private static object DateOrNull(DateTime vDate)
-        {
-            return vDate == default(DateTime) ? (object)DBNull.Value : vDate.Date;
+                Transactions.dalPayInInstruction.Date(vmodUserRightChanges.DFROMDATE), Transactions.dalPayInInstruction.Date(vmodUserRightChanges.DTODATE));
         }
     }
 }
