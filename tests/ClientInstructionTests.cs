@@ -50,20 +50,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static modClientInstruction Slip(long slipNo, string action, params modOffMarket[] off)
         {
             return new modClientInstruction
@@ -124,7 +110,7 @@ namespace BusinessLogicLayer.Tests
             var holdings = (List<modHoldingDetail>)loaded[3];
             Assert.Equal(new[] { "Alpha Ltd", "Beta Ltd" }, holdings.ConvertAll(h => h.SRCIPNAME));
             Assert.Equal(1250d, holdings[0].VALUE);
-            Assert.Equal("L", Scalar("SELECT CSLIPBOOKTAG FROM InstructionScan WHERE CSERIALNO = '1001' AND CINSTTYPE = '904'"));
+            Assert.Equal("L", TestDb.Scalar("SELECT CSLIPBOOKTAG FROM InstructionScan WHERE CSERIALNO = '1001' AND CINSTTYPE = '904'"));
         }
 
         [Fact]
@@ -139,7 +125,7 @@ namespace BusinessLogicLayer.Tests
                 Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1002, CSERIALNOPFX = "" }, out status)));
 
             slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "20"), Off(IsinB, "5")));
-            Assert.Equal("2~25", Scalar("SELECT COUNT(*) || '~' || TRIM_SCALE(SUM(NQUANTITY)) FROM ClientInstruction WHERE NSERIALNO = 1002"));
+            Assert.Equal("2~25", TestDb.Scalar("SELECT COUNT(*) || '~' || TRIM_SCALE(SUM(NQUANTITY)) FROM ClientInstruction WHERE NSERIALNO = 1002"));
 
             TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'V' WHERE NSERIALNO = 1002");
             Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", Refused(() => slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "1")))));
@@ -165,7 +151,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Quantity 45 of INE000B01012 is more than the free holding 40 of IN30000110000011.",
                 Refused(() => slips.saveClientInstruction(Slip(1001, "I", Off(IsinB, "40"), Off(IsinB, "5")))));
-            Assert.Equal(0L, Scalar("SELECT COUNT(*) FROM ClientInstruction"));
+            Assert.Equal(0L, TestDb.Scalar("SELECT COUNT(*) FROM ClientInstruction"));
         }
 
         [Fact]
@@ -211,7 +197,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("20", Assert.Single((List<modClientCombinedOffMarket>)loaded[3]).NQUANTITY);
             var inter = Assert.Single((List<modClientInterDepository>)loaded[4]);
             Assert.Equal(new[] { "1201090000000001", "Physical Slip", "A" }, new[] { inter.CLIENTID, inter.CINSTMODEDESCRIPTION, inter.CSTATUSFLAG });
-            Assert.Equal("9", Convert.ToString(((byte[])Scalar("SELECT PSCANNEDIMAGE FROM InstructionScan WHERE CSLIPBOOKTAG = 'LN'"))[0]));
+            Assert.Equal("9", Convert.ToString(((byte[])TestDb.Scalar("SELECT PSCANNEDIMAGE FROM InstructionScan WHERE CSLIPBOOKTAG = 'LN'"))[0]));
 
             slip.CACTION = "U";
             slip.INSTRUCTIONMODEID = 3;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -11,7 +10,6 @@ using Model;
 using Model.Masters;
 using Model.Masters.SetupAccounts.BoAccounts;
 using Model.User;
-using Npgsql;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -40,20 +38,6 @@ namespace BusinessLogicLayer.Tests
         {
             File.WriteAllLines(Path.Combine(Folder, name), lines);
             return name;
-        }
-
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
         }
 
         private static void AddClient(string boid, string name, string maker, string statusFlag, string branch = "HO")
@@ -179,11 +163,11 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("1 request(s) verified, 0 rejected.", checker.SaveBoModifyVerifyReject(WriteFile("decisions.txt", transactionNo + ",V")));
 
             Assert.Equal("Ravi K Sharma|ABCDE9999Z|2015-03-05|checker",
-                Scalar("SELECT CCLIENTNAME || '|' || CITPANNUMBER || '|' || DNOMINEEMINORDOB || '|' || CMODIFIEDBY FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
-            Assert.Equal("F P1 D|S P2 A", Scalar(@"SELECT STRING_AGG(CHOLDERFLAG || ' ' || CPOAID || ' ' || CADDDELFLAG, '|' ORDER BY CPOAID) FROM POADetails
+                TestDb.Scalar("SELECT CCLIENTNAME || '|' || CITPANNUMBER || '|' || DNOMINEEMINORDOB || '|' || CMODIFIEDBY FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
+            Assert.Equal("F P1 D|S P2 A", TestDb.Scalar(@"SELECT STRING_AGG(CHOLDERFLAG || ' ' || CPOAID || ' ' || CADDDELFLAG, '|' ORDER BY CPOAID) FROM POADetails
                 WHERE CCLIENTBOID = @p0 AND CCHECKER = 'checker' AND DDEACTIVATIONDATE IS NOT NULL = (CADDDELFLAG = 'D')", Boid));
-            Assert.Equal("Mohan", Scalar("SELECT STRING_AGG(CCOPARCENERORMEMBERNAME, '|') FROM CoparcenerMaster WHERE CCLIENTBOID = @p0", Boid));
-            Assert.Equal("V", Scalar("SELECT CSTATUS FROM ClientModificationRequest WHERE NTRANSACTIONNO = @p0", (int)transactionNo));
+            Assert.Equal("Mohan", TestDb.Scalar("SELECT STRING_AGG(CCOPARCENERORMEMBERNAME, '|') FROM CoparcenerMaster WHERE CCLIENTBOID = @p0", Boid));
+            Assert.Equal("V", TestDb.Scalar("SELECT CSTATUS FROM ClientModificationRequest WHERE NTRANSACTIONNO = @p0", (int)transactionNo));
             Assert.Null(((ListContainer)checker.GetBOModifyVerifyReject("A").Data)[0]);
         }
 
@@ -192,7 +176,7 @@ namespace BusinessLogicLayer.Tests
         {
             AddClientWithLinks();
             EnterRequest("101");
-            int transactionNo = Convert.ToInt32(Scalar("SELECT NTRANSACTIONNO FROM ClientModificationRequest"));
+            int transactionNo = Convert.ToInt32(TestDb.Scalar("SELECT NTRANSACTIONNO FROM ClientModificationRequest"));
             string file = WriteFile("decisions.txt", transactionNo + ",R");
 
             Assert.Equal(string.Format("Modification request {0} was entered by you; another user must verify or reject it.", transactionNo),
@@ -202,8 +186,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("0 request(s) verified, 1 rejected.", checker.SaveBoModifyVerifyReject(file));
             Assert.Equal(string.Format("Pending modification request {0} not found.", transactionNo), checker.SaveBoModifyVerifyReject(file));
 
-            Assert.Equal("Ravi Kumar", Scalar("SELECT CCLIENTNAME FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
-            Assert.Equal("R", Scalar("SELECT CSTATUS FROM ClientModificationRequest"));
+            Assert.Equal("Ravi Kumar", TestDb.Scalar("SELECT CCLIENTNAME FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
+            Assert.Equal("R", TestDb.Scalar("SELECT CSTATUS FROM ClientModificationRequest"));
         }
 
         [Fact]

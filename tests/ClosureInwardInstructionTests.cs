@@ -39,20 +39,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static modAccountClosureInstructions Closure(string boid, long slip)
         {
             return new modAccountClosureInstructions
@@ -69,9 +55,9 @@ namespace BusinessLogicLayer.Tests
             var closure = new bllAccountClosureInstructions(TestDb.User());
             Assert.Equal("Account closure instruction saved. Transaction No. 1", closure.SetProcedure(Closure(Client, 501)));
 
-            Assert.Equal("INE000A01011 100.000 IN30000210000009|INE000B01012 40.000 IN30000210000009", Scalar(@"SELECT STRING_AGG(CISINCODE || ' ' ||
+            Assert.Equal("INE000A01011 100.000 IN30000210000009|INE000B01012 40.000 IN30000210000009", TestDb.Scalar(@"SELECT STRING_AGG(CISINCODE || ' ' ||
                 NQUANTITY || ' ' || COTHERCLIENTBOID, '|' ORDER BY NSUBTRANSACTION) FROM ClientInstruction WHERE NSERIALNO = 501 AND CSLIPBOOKTAG = 'L'"));
-            Assert.Equal("05 2026-06-03", Scalar("SELECT CCLIENTSTATUS || ' ' || DACCOUNTCLOSUREDATE FROM ClientMaster WHERE CCLIENTBOID = @p0", Client));
+            Assert.Equal("05 2026-06-03", TestDb.Scalar("SELECT CCLIENTSTATUS || ' ' || DACCOUNTCLOSUREDATE FROM ClientMaster WHERE CCLIENTBOID = @p0", Client));
 
             var loaded = Assert.Single(TestDb.Unpack<List<modAccountClosureInstructions>>(closure.EditAccDetails(new modAccountClosureInstructions { IMUACT = "U", Slipno1 = 501 })));
             Assert.Equal(new[] { false, true, false }, new[] { loaded.FirstHolder, loaded.SecondHolder, loaded.ThirdHolder });
@@ -83,7 +69,7 @@ namespace BusinessLogicLayer.Tests
             loaded.ExecDate = new DateTime(2026, 6, 5);
             loaded.ThirdHolder = true;
             Assert.Equal("Account closure instruction updated.", closure.SetProcedure(loaded));
-            Assert.Equal("NYY 2026-06-05", Scalar("SELECT MIN(CDEMISEINDICATORFLAG) || ' ' || MIN(DEXECUTIONDATE) FROM ClientInstruction WHERE NTRANSACTION = 1"));
+            Assert.Equal("NYY 2026-06-05", TestDb.Scalar("SELECT MIN(CDEMISEINDICATORFLAG) || ' ' || MIN(DEXECUTIONDATE) FROM ClientInstruction WHERE NTRANSACTION = 1"));
         }
 
         [Fact]
@@ -160,7 +146,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Closure instruction of BO ID IN30000110000001 saved.", close.saveClientCloseInstruction(Close(Client, "I")));
             Assert.Equal("Closure instruction for this BO ID Already Exist", Assert.Throws<FaultException>(() => close.saveClientCloseInstruction(Close(Client, "I"))).Message);
             Assert.Equal("Closure instruction of BO ID IN30000110000001 updated.", close.saveClientCloseInstruction(Close(Client, "U", 9)));
-            Assert.Equal(DateTime.Today.AddDays(9), Scalar("SELECT DEXECUTIONDATE FROM AccountClosureRequest WHERE CCLIENTBOID = @p0", Client));
+            Assert.Equal(DateTime.Today.AddDays(9), TestDb.Scalar("SELECT DEXECUTIONDATE FROM AccountClosureRequest WHERE CCLIENTBOID = @p0", Client));
 
             var loaded = TestDb.Unpack<Model.ListContainer>(close.getAllBOIDDetail(Close(Client, "U")));
             var client = (modClientCloseInstruction)loaded[0];

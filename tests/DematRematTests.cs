@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using BusinessLogicLayer.MainReports.Letters;
@@ -15,7 +14,6 @@ using Model.MISReports.Register;
 using Model.Settings;
 using Model.Transactions.Demat;
 using Model.Transactions.Remat;
-using Npgsql;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -55,23 +53,9 @@ namespace BusinessLogicLayer.Tests
             return name;
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static decimal Balance(int type)
         {
-            object v = Scalar("SELECT SUM(NFREEBALANCE) FROM Holding WHERE CCLIENTBOID = @p0 AND CISINCODE = @p1 AND NBENACCOUNTTYPE = @p2", Client, Isin, (short)type);
+            object v = TestDb.Scalar("SELECT SUM(NFREEBALANCE) FROM Holding WHERE CCLIENTBOID = @p0 AND CISINCODE = @p1 AND NBENACCOUNTTYPE = @p2", Client, Isin, (short)type);
             return v == DBNull.Value ? 0 : Convert.ToDecimal(v);
         }
 
@@ -82,7 +66,7 @@ namespace BusinessLogicLayer.Tests
                 certs.Add(new modDematCertificateDetails { nQunatity = q, nCertificateNo = "C" + (certs.Count + 1), cFolioNo = "F9", nFromDistNo = 1, nToDistNo = (long)q });
             new bllDematEntry(User("maker")).SetDematEntry(new modDematEntry { cDemtReqFormNo = drf, CCLIENTBOID = Client, cIsinCode = Isin, SecurityType = "Equity",
                 dDmtDate = new DateTime(2026, 6, 1), bLockSecurity = lockIn, cLockInStatus = lockIn ? "Y" : "N", lstCertificate = certs });
-            return Convert.ToInt64(Scalar("SELECT NTRANSACTION FROM DematRequest WHERE CDRFNUMBER = @p0", drf));
+            return Convert.ToInt64(TestDb.Scalar("SELECT NTRANSACTION FROM DematRequest WHERE CDRFNUMBER = @p0", drf));
         }
 
         [Fact]
@@ -119,7 +103,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("DRF No DRF200 already exists.", again.Message);
 
             Assert.StartsWith("DRF No DRF200 saved", entry.SetDematEntry(new modDematEntry { nTransaction = tran, cDemtReqFormNo = "DRF200", CCLIENTBOID = Client, cIsinCode = Isin, nTotalQty = 15 }));
-            Assert.Equal(15m, Convert.ToDecimal(Scalar("SELECT NTOTALQUANTITY FROM DematRequest WHERE NTRANSACTION = @p0", (int)tran)));
+            Assert.Equal(15m, Convert.ToDecimal(TestDb.Scalar("SELECT NTOTALQUANTITY FROM DematRequest WHERE NTRANSACTION = @p0", (int)tran)));
 
             TestDb.Exec("UPDATE DematRequest SET CSTATUSFLAG = 'V' WHERE CDRFNUMBER = 'DRF200'");
             Assert.Equal("DRF No Already Verified / Rejected / Exported", Assert.Throws<FaultException>(() => entry.getCheckDRFNumber("DRF200", "U")).Message);
@@ -142,7 +126,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("2 demat request(s) saved successfully.", approval.SetDematApproval(new DateTime(2026, 6, 2),
                 File(checker, accepted + ",V", rejected + ",R,Torn certificate"), FormType.LockIn));
             Assert.Equal(70m, Balance(15));
-            Assert.Equal("Torn certificate", Scalar("SELECT CREJECTIONREASON FROM DematRequest WHERE NTRANSACTION = @p0", (int)rejected));
+            Assert.Equal("Torn certificate", TestDb.Scalar("SELECT CREJECTIONREASON FROM DematRequest WHERE NTRANSACTION = @p0", (int)rejected));
             var verified = Assert.Single((List<modDematVerifyUnverifyReject>)((ListContainer)approval.getDematApprovalDetails("V", new DateTime(2026, 6, 1), FormType.LockIn).Data)[0]);
             Assert.Equal(new DateTime(2026, 6, 2), verified.DDISPATCHDATE);
 
@@ -186,7 +170,7 @@ namespace BusinessLogicLayer.Tests
         {
             new bllRematEntry(User("maker")).SetRematEntry(new modRematEntry { CRRFNUMBER = rrf, NRRNNUMBER = rrn, CCLIENTBOID = Client,
                 CISINCODE = Isin, NQUANTITY = quantity, NTYPEOFSECURITIES = 1, CTYPEOFLOT = "Market", DENTRYDATE = new DateTime(2026, 6, 3) });
-            return Convert.ToInt64(Scalar("SELECT NTRANSACTION FROM RematRequest WHERE CRRFNUMBER = @p0", rrf));
+            return Convert.ToInt64(TestDb.Scalar("SELECT NTRANSACTION FROM RematRequest WHERE CRRFNUMBER = @p0", rrf));
         }
 
         [Fact]

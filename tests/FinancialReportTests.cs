@@ -29,16 +29,6 @@ namespace BusinessLogicLayer.Tests
             Save();
         }
 
-        private static object Scalar(string sql)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-                    return command.ExecuteScalar();
-            }
-        }
-
         private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
@@ -316,7 +306,7 @@ namespace BusinessLogicLayer.Tests
 
             report.SaveDebitorsAgeingClientWise(param);
             Assert.Equal("Debtors ageing of 2 clients saved.", report.SaveDebitorsAgeingClientWise(param));
-            Assert.Equal(100.75m, Scalar("SELECT SUM(NNETFINALDRCR1) FROM DebitorsAgeing WHERE DASONDATE = '2026-05-31'"));
+            Assert.Equal(100.75m, TestDb.Scalar("SELECT SUM(NNETFINALDRCR1) FROM DebitorsAgeing WHERE DASONDATE = '2026-05-31'"));
             param.AsOnDate = new DateTime(2026, 3, 31);
             Assert.Equal("Record Not found", Refused(() => report.getDebitorAgeingClientWise(param)));
         }

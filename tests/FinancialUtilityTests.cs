@@ -46,11 +46,6 @@ namespace BusinessLogicLayer.Tests
             return user;
         }
 
-        private static T Read<T>(Model.Settings.modZipClass zip)
-        {
-            return (T)Serialization.Client.Deserialize(zip);
-        }
-
         private static string Refused(Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
@@ -108,11 +103,11 @@ namespace BusinessLogicLayer.Tests
             AddLedger("BANK", "HO", new DateTime(2027, 4, 5), 999, 0);
             var export = new bllExportClosingBalToNewYear(User());
 
-            var balances = Read<List<modExportClosingBalToNewYear>>(export.getbllExportClosingDetails());
+            var balances = TestDb.Unpack<List<modExportClosingBalToNewYear>>(export.getbllExportClosingDetails());
             Assert.Equal(new[] { "HO BANK 1500 ", "HO CAP  1000", "HO FEES  500", "PN FEES  200.25" },
                 balances.Select(b => string.Format("{0} {1} {2} {3}", b.CBRANCHCODE, b.CACCOUNTCODE, b.Debit, b.Credit)));
             Assert.Equal("HDFC Bank", balances[0].CACCOUNTNAME);
-            var lists = Read<ListContainer>(export.getAllAccountDetails("2026-2027"));
+            var lists = TestDb.Unpack<ListContainer>(export.getAllAccountDetails("2026-2027"));
             Assert.Equal(new[] { "BANK", "CAP", "FEES" }, ((List<modExportClientDetails>)lists[0]).Select(a => a.CAccountCode));
             Assert.Equal(new[] { "2027-2028" }, (List<string>)lists[1]);
 
@@ -157,7 +152,7 @@ namespace BusinessLogicLayer.Tests
             SetUpTransfer();
             var transfer = new bllFinancialTransferToLD(User());
 
-            var screen = Read<ListContainer>(transfer.getJVDetails(LDConnectionString));
+            var screen = TestDb.Unpack<ListContainer>(transfer.getJVDetails(LDConnectionString));
             var series = Assert.Single((List<modFinancialTransferToLD>)screen[0]);
             Assert.Equal(("JV", 5), (series.CSERIESCODE, series.NLASTSERIESNO));
             var ldSeries = Assert.Single((List<modFinancialTransferToLD>)screen[1]);
@@ -267,7 +262,7 @@ namespace BusinessLogicLayer.Tests
         {
             SetUpJournal();
             var import = new bllImportDrCrNote(User());
-            Assert.Equal("JV", Assert.Single(Read<List<modPaymentVoucherSeries>>(import.getCBSeries("JV"))).CSERIESCODE);
+            Assert.Equal("JV", Assert.Single(TestDb.Unpack<List<modPaymentVoucherSeries>>(import.getCBSeries("JV"))).CSERIESCODE);
 
             WriteFile("notes.csv", "10/05/2026," + Client1 + ",D,118,Annual maintenance", "11/05/2026," + Client1 + ",C,18,Waiver, GST");
             Assert.Equal("2 debit/credit note(s) imported: JVJV    000001 to JVJV    000002.",
@@ -276,7 +271,7 @@ namespace BusinessLogicLayer.Tests
 
             WriteFile("bulk.csv", "HO,12/05/2026," + Client1 + ",50,,Charges, May,R1", "HO,12/05/2026,FEES,,50,Charges,R1", "HO,13/05/2026,FEES,20,,Reversal,R2", "HO,13/05/2026," + Client1 + ",,20,Reversal,R2");
             string error;
-            var lines = Read<List<modImportDrCrNote>>(import.setBulkJVImport(new ImportDrCrNoteParam { CFILENAME = "bulk.csv", CSERIESCODE = "JV", ReportFileName = "JV01" }, out error));
+            var lines = TestDb.Unpack<List<modImportDrCrNote>>(import.setBulkJVImport(new ImportDrCrNoteParam { CFILENAME = "bulk.csv", CSERIESCODE = "JV", ReportFileName = "JV01" }, out error));
             Assert.Equal("992 journal voucher(s) imported.", error);
             Assert.Equal(new[] { "JVJV    000003", "JVJV    000003", "JVJV    000004", "JVJV    000004" }, lines.Select(l => l.CVOUCHERNUMBER));
             Assert.Equal(("12/05/2026", 50.0, "Charges  May"), (lines[0].DDATE, lines[0].NDEBITAMOUNT, lines[0].CNARRATION));
@@ -322,7 +317,7 @@ namespace BusinessLogicLayer.Tests
             AddClient(Client3, "L3", "N");
             var unmark = new bllUnmarkFinTransferFlag(User());
 
-            var marked = Assert.Single(Read<List<modUnmarkFinTransferFlag>>(unmark.getUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam { CBRANCHCODE = "HO" })));
+            var marked = Assert.Single(TestDb.Unpack<List<modUnmarkFinTransferFlag>>(unmark.getUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam { CBRANCHCODE = "HO" })));
             Assert.Equal((Client1, "L1", "Head Office", "Shah", 1), (marked.CCLIENTBOID, marked.CLDCLIENTCODE, marked.CBRANCHNAME, marked.CFAMILYNAME, marked.NTRANSFER));
             Assert.Equal("99Financial transfer flag removed from 1 client(s).", unmark.setUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam { UnmarkList = new List<modUnmarkFinTransferFlag> { marked } }));
 

@@ -477,12 +477,7 @@ namespace BusinessLogicLayer.Tests
 
         private static string Scalar(string sql)
         {
-            using (var connection = new Npgsql.NpgsqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-                    return Convert.ToString(command.ExecuteScalar());
-            }
+            return Convert.ToString(TestDb.Scalar(sql));
         }
 
         private const string Client2 = "1209990000000002";

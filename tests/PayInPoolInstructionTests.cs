@@ -62,20 +62,6 @@ namespace BusinessLogicLayer.Tests
             }, action);
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         [Fact]
         public void PayInSlipIsSavedWithItsScanAndLoadedForEdit()
         {
@@ -97,8 +83,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new DateTime(2026, 5, 6), line.DEXECUTIONDATE);
             Assert.Equal("Physical Slip", line.CINSTMODEDESCRIPTION);
             Assert.Equal(1, ((modPayInInstruction)edit[1]).NOOFINSTRUCTION);
-            Assert.Equal("904", Scalar("SELECT CINSTTYPE FROM InstructionScan WHERE CSERIALNO = '101' AND CSLIPBOOKTAG = 'S'"));
-            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM InstructionScan"));
+            Assert.Equal("904", TestDb.Scalar("SELECT CINSTTYPE FROM InstructionScan WHERE CSERIALNO = '101' AND CSLIPBOOKTAG = 'S'"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT COUNT(*) FROM InstructionScan"));
 
             Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => LoadPayIn(101, "S", Model.Settings.Action.Add)).Message);
             Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => SavePayIn(101, 10)).Message);
@@ -215,7 +201,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(6, header.CLIENTSTATUSCODE);
             Assert.Equal(20, header.TOTALQUANTITY);
             Assert.Equal("IN577002", Assert.Single((List<modPoolTransInst>)container[2]).CCCMID);
-            Assert.Equal("801", Scalar("SELECT CINSTTYPE FROM InstructionScan WHERE CSERIALNO = '101' AND CSLIPBOOKTAG = 'ST'"));
+            Assert.Equal("801", TestDb.Scalar("SELECT CINSTTYPE FROM InstructionScan WHERE CSERIALNO = '101' AND CSLIPBOOKTAG = 'ST'"));
         }
 
         [Fact]

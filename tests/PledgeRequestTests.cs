@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.IO;
 using System.ServiceModel;
 using BusinessLogicLayer.Transactions;
@@ -9,7 +8,6 @@ using Model.Masters;
 using Model.Settings;
 using Model.Transactions;
 using Model.User;
-using Npgsql;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -41,23 +39,9 @@ namespace BusinessLogicLayer.Tests
                 DDATEOFPLEDGE = PledgeDate, DPLEDGERELEASEDATE = PledgeDate.AddYears(1), CAGREEMENTNO = "AGR-1", NLOCKINCODE = 1, CISINCODE = Isin, NQUANTITY = quantity };
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static long Transaction(string slip)
         {
-            return Convert.ToInt64(Scalar("SELECT NTRANSACTION FROM PledgeInstruction WHERE NSERIALNO = @p0", long.Parse(slip)));
+            return Convert.ToInt64(TestDb.Scalar("SELECT NTRANSACTION FROM PledgeInstruction WHERE NSERIALNO = @p0", long.Parse(slip)));
         }
 
         /// <summary>
@@ -123,7 +107,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Contains("entered by you", Assert.Throws<FaultException>(() => new bllPledgeList(maker).GetVerifyPledgeResult("own.txt", "V", Model.Settings.Pledge.Newpledge)).Message);
 
             Assert.Contains("1 pledge(s) verified", new bllPledgeList(Checker("verify.txt", tran.ToString())).GetVerifyPledgeResult("verify.txt", "V", Model.Settings.Pledge.Newpledge));
-            Assert.Equal("V", Scalar("SELECT CSTATUS FROM PledgeInstruction WHERE NTRANSACTION = @p0", tran));
+            Assert.Equal("V", TestDb.Scalar("SELECT CSTATUS FROM PledgeInstruction WHERE NTRANSACTION = @p0", tran));
             Assert.Throws<FaultException>(() => list.getPledgeList("908", PledgeDate, Model.Settings.Pledge.Newpledge, "IN300001"));
         }
 
@@ -138,7 +122,7 @@ namespace BusinessLogicLayer.Tests
 
             var list = new bllPledgeList(Checker("reject.txt", tran + ",1,Wrong agreement"));
             Assert.Contains("rejected", list.SavePledgeReject("R", "reject.txt"));
-            Assert.Equal("Wrong agreement", Scalar("SELECT CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = @p0", tran));
+            Assert.Equal("Wrong agreement", TestDb.Scalar("SELECT CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = @p0", tran));
             Assert.Contains("no longer pending", Assert.Throws<FaultException>(() => list.SavePledgeReject("R", "reject.txt")).Message);
             Assert.Contains("saved", bll.savePledgeRequest(Pledge("502", 100)));
         }

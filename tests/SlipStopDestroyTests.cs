@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.ServiceModel;
 using BusinessLogicLayer.MainReports.Masters.Chequebook;
 using BusinessLogicLayer.Masters.Slipbook;
@@ -8,7 +7,6 @@ using Model;
 using Model.Helper;
 using Model.MainReports.Masters.Chequebook;
 using Model.Masters.Slipbook;
-using Npgsql;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -58,16 +56,6 @@ namespace BusinessLogicLayer.Tests
                 DATE '2026-05-11', 'IN30000110000009', '1201090000000001', 1500.50, 'maker')", transaction, slip, tag, fileType, Client);
         }
 
-        private static object Scalar(string sql)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                    return command.ExecuteScalar();
-            }
-        }
-
         private static string Stop(long start, long end, bool saved = false, string remarks = "Lost in transit")
         {
             return new bllStopCheckBook(TestDb.User()).SaveStopCheque(new modStopCheckBook
@@ -98,7 +86,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new DateTime(2026, 6, 1), stop.DSTOPDATE);
             Assert.True(stop.IsSaved);
             Assert.Equal(50, Assert.Single((List<modCheques>)container[1]).NTOTALCHEQUES);
-            Assert.Equal(5, Convert.ToInt32(Scalar("SELECT NSTOP FROM SlipBookIssue WHERE CSLIPBOOKTAG = 'L' AND NBOOKNUMBER = 1")));
+            Assert.Equal(5, Convert.ToInt32(TestDb.Scalar("SELECT NSTOP FROM SlipBookIssue WHERE CSLIPBOOKTAG = 'L' AND NBOOKNUMBER = 1")));
 
             var none = (ListContainer)new bllStopCheckBook(TestDb.User()).getStopBooks("IN30000110000002").Data;
             Assert.Empty((List<modStopCheckBook>)none[0]);
@@ -164,7 +152,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Book 4 is issued and cannot be destroyed.", Destroy(3, 4));
             Assert.Equal("Book 1 is already destroyed.", Destroy(1, 1));
             Assert.Equal("Book 9 is not in stock.", Destroy(9, 9));
-            Assert.Equal("N", Scalar("SELECT CALLOTED FROM SlipBook WHERE NBOOKNUMBER = 3"));
+            Assert.Equal("N", TestDb.Scalar("SELECT CALLOTED FROM SlipBook WHERE NBOOKNUMBER = 3"));
         }
 
         [Fact]

@@ -31,11 +31,6 @@ namespace BusinessLogicLayer.Tests
             return new bllStaticData(TestDb.User());
         }
 
-        private static T Read<T>(modZipClass zip)
-        {
-            return (T)Serialization.Client.Deserialize(zip);
-        }
-
         private static string Refused(System.Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
@@ -143,8 +138,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("HO", ((List<modFamilyCode>)lists.GetFamily().Data)[0].CBRANCHCODE);
             Assert.Equal(new[] { 1, 2 }, lists.getLockInCode().ConvertAll(l => l.NLOCKINCODE));
             Assert.Equal("Preferential", Assert.Single(lists.getLockInCode(2)).CLOCKINDESCRIPTION);
-            Assert.Equal(new[] { "R1", "R2" }, Read<List<modRejectionDetail>>(lists.getRejctionCode("")).ConvertAll(r => r.CREJECTIONCODE));
-            Assert.Equal(new[] { " ", "Courier" }, Read<List<FillAllComboBox>>(lists.getDispatchMode()).ConvertAll(d => d.DISPLAYMEMBER));
+            Assert.Equal(new[] { "R1", "R2" }, TestDb.Unpack<List<modRejectionDetail>>(lists.getRejctionCode("")).ConvertAll(r => r.CREJECTIONCODE));
+            Assert.Equal(new[] { " ", "Courier" }, TestDb.Unpack<List<FillAllComboBox>>(lists.getDispatchMode()).ConvertAll(d => d.DISPLAYMEMBER));
         }
 
         [Fact]
@@ -171,20 +166,20 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("INSERT INTO POASignatory (CPOAID, CSIGNATORYID) VALUES ('2000000000000001', 'SIG1')");
             var lookup = Static();
 
-            var client = Read<modCustomerBOID>(lookup.getClient(Boid, "HO", "F1", "F1"));
+            var client = TestDb.Unpack<modCustomerBOID>(lookup.getClient(Boid, "HO", "F1", "F1"));
             Assert.Equal(new[] { "Zeta", "03", "LD01" }, new[] { client.CCLIENTNAME, client.CCLIENTSTATUS, client.CLDCLIENTCODE });
             Assert.Equal("Invalid Client Code.", Refused(() => lookup.getClient(Boid, "PN", "", "")));
             Assert.Equal("Invalid Client Code.", Refused(() => lookup.getClient("1000000000000003", "", "", "")));
-            Assert.Equal("Broker POA", Read<modCustomerBOID>(lookup.getClient("SIG1", "", "", "", true)).CCLIENTNAME);
+            Assert.Equal("Broker POA", TestDb.Unpack<modCustomerBOID>(lookup.getClient("SIG1", "", "", "", true)).CCLIENTNAME);
             Assert.Equal("Invalid Client / POA Code.", Refused(() => lookup.getClient("SIG9", "", "", "", true)));
 
-            var branch = Read<modCustomerBOID>(lookup.getSingleRecord(ReportName.BranchMaker, new Dictionary<string, object> { { "CODE", "PN" }, { "X", 1 } }));
+            var branch = TestDb.Unpack<modCustomerBOID>(lookup.getSingleRecord(ReportName.BranchMaker, new Dictionary<string, object> { { "CODE", "PN" }, { "X", 1 } }));
             Assert.Equal(new[] { "PN", "Pune" }, new[] { branch.CCLIENTBOID, branch.CCLIENTNAME });
-            Assert.Equal("Zeta", Read<modCustomerBOID>(lookup.getSingleRecord(ReportName.ClientMaster, new Dictionary<string, object> { { "BOID", Boid } })).CCLIENTNAME);
+            Assert.Equal("Zeta", TestDb.Unpack<modCustomerBOID>(lookup.getSingleRecord(ReportName.ClientMaster, new Dictionary<string, object> { { "BOID", Boid } })).CCLIENTNAME);
             Assert.Equal("Invalid  Code.", Refused(() => lookup.getSingleRecord(ReportName.FamilyMaker, new Dictionary<string, object> { { "CODE", "F9" } })));
 
-            Assert.Equal("Individual", Read<modPOA>(lookup.getSinglePOA("2000000000000001")).CPOAIDTYPEDESC);
-            Assert.Equal("Blue Dart", Assert.Single(Read<List<modCourierMaster>>(lookup.getCourierMasterCode("BD"))).CCOURIERNAME);
+            Assert.Equal("Individual", TestDb.Unpack<modPOA>(lookup.getSinglePOA("2000000000000001")).CPOAIDTYPEDESC);
+            Assert.Equal("Blue Dart", Assert.Single(TestDb.Unpack<List<modCourierMaster>>(lookup.getCourierMasterCode("BD"))).CCOURIERNAME);
             Assert.Equal("Invalid Courier Code !!!", Refused(() => lookup.getCourierMasterCode("XX")));
             Assert.Equal("zeta@mail.com", lookup.getEmailID(Boid));
             Assert.Equal(string.Empty, lookup.getEmailID("1000000000000002"));
@@ -198,16 +193,16 @@ namespace BusinessLogicLayer.Tests
                 ('IN300002', 'Alpha DP', 'DP', NULL)");
             var lookup = Static();
 
-            Assert.Equal("Acme Ltd", Assert.Single(Read<List<modISINDetail>>(lookup.getParticularIsinId("ine000000001"))).Ccompanyname);
+            Assert.Equal("Acme Ltd", Assert.Single(TestDb.Unpack<List<modISINDetail>>(lookup.getParticularIsinId("ine000000001"))).Ccompanyname);
             Assert.Equal("ISIN is Suspended for Debit", Refused(() => lookup.getParticularIsinId("INE000000002")));
-            Assert.Equal("03", Read<List<modISINDetail>>(lookup.getParticularIsinId("INE000000002", true))[0].CSECURITYSTATUS);
+            Assert.Equal("03", TestDb.Unpack<List<modISINDetail>>(lookup.getParticularIsinId("INE000000002", true))[0].CSECURITYSTATUS);
             Assert.Equal("Record Not Found", Refused(() => lookup.getParticularIsinId("INE000000009")));
-            Assert.Equal(2, Read<List<modISINDetail>>(lookup.getAllIsinId()).Count);
+            Assert.Equal(2, TestDb.Unpack<List<modISINDetail>>(lookup.getAllIsinId()).Count);
 
-            Assert.Equal(new[] { "Alpha DP", "Zen Broking" }, Read<List<modBPIDDetail>>(lookup.getAllBPID(null, false)).ConvertAll(b => b.Cbpname));
-            Assert.Equal("IN001002", Assert.Single(Read<List<modBPIDDetail>>(lookup.getAllBPID(null, true))).Cassociatedccid);
-            Assert.Equal("IN500001", Assert.Single(Read<List<modBPIDDetail>>(lookup.getParticularBPID("zen broking", true))).Cbpid);
-            Assert.Empty(Read<List<modBPIDDetail>>(lookup.getParticularBPID("Alpha DP", true)));
+            Assert.Equal(new[] { "Alpha DP", "Zen Broking" }, TestDb.Unpack<List<modBPIDDetail>>(lookup.getAllBPID(null, false)).ConvertAll(b => b.Cbpname));
+            Assert.Equal("IN001002", Assert.Single(TestDb.Unpack<List<modBPIDDetail>>(lookup.getAllBPID(null, true))).Cassociatedccid);
+            Assert.Equal("IN500001", Assert.Single(TestDb.Unpack<List<modBPIDDetail>>(lookup.getParticularBPID("zen broking", true))).Cbpid);
+            Assert.Empty(TestDb.Unpack<List<modBPIDDetail>>(lookup.getParticularBPID("Alpha DP", true)));
         }
 
         [Fact]
@@ -220,16 +215,16 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NSERIALNO, CINSTRUCTIONREFERENCENO, CISINCODE, NQUANTITY) VALUES (1, 9, 501, 'PO77', 'INE000000001', 40)");
             var slips = Static();
 
-            var lines = Read<List<modAfterSaveInst>>(slips.getClientInst(501, Boid));
+            var lines = TestDb.Unpack<List<modAfterSaveInst>>(slips.getClientInst(501, Boid));
             Assert.Equal(new[] { "Acme Ltd", "Beta Ltd" }, lines.ConvertAll(l => l.Cisinname));
             Assert.Equal(2.5, lines[1].Nquantity);
             Assert.True(lines[0].NSLIPNO == 501 && lines[0].CBOID == Boid);
-            Assert.Equal("POA1", Assert.Single(Read<List<modAfterSaveInst>>(slips.getClientInstRef(501, Boid))).Crefrence);
-            Assert.Equal(7, Assert.Single(Read<List<modAfterSaveInst>>(slips.getInterdepoInst(501, Boid))).Nquantity);
-            Assert.Empty(Read<List<modAfterSaveInst>>(slips.getClientCombinedInst(501, Boid)));
-            Assert.Single(Read<List<modAfterSaveInst>>(slips.getClientCombinedInst(501, "1000000000000002")));
-            Assert.Equal("PO77", Assert.Single(Read<List<modAfterSaveInst>>(slips.getPledgeRefrence(501, Boid))).Crefrence);
-            Assert.Empty(Read<List<modAfterSaveInst>>(slips.getPayInInst(501, Boid)));
+            Assert.Equal("POA1", Assert.Single(TestDb.Unpack<List<modAfterSaveInst>>(slips.getClientInstRef(501, Boid))).Crefrence);
+            Assert.Equal(7, Assert.Single(TestDb.Unpack<List<modAfterSaveInst>>(slips.getInterdepoInst(501, Boid))).Nquantity);
+            Assert.Empty(TestDb.Unpack<List<modAfterSaveInst>>(slips.getClientCombinedInst(501, Boid)));
+            Assert.Single(TestDb.Unpack<List<modAfterSaveInst>>(slips.getClientCombinedInst(501, "1000000000000002")));
+            Assert.Equal("PO77", Assert.Single(TestDb.Unpack<List<modAfterSaveInst>>(slips.getPledgeRefrence(501, Boid))).Crefrence);
+            Assert.Empty(TestDb.Unpack<List<modAfterSaveInst>>(slips.getPayInInst(501, Boid)));
 
             Assert.Equal("N", slips.showInstructionDetail());
             TestDb.Exec("INSERT INTO UserSettings (NFIRMNUMBER, CUSERID, CSHOWINSTDET) VALUES (1, 'TESTER', 'Y')");
@@ -243,9 +238,9 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec(@"INSERT INTO HolidayMaster (CFINANCIALYEAR, DHOLIDAYDATE, CHOLIDAYDESCRIPTION, COPERATOR)
                 VALUES ('2026-2027', '2026-08-15', 'Independence Day', 'tester'), ('2025-2026', '2026-01-26', 'Republic Day', 'tester')");
 
-            var open = Read<ListContainer>(Static().getExecutionDateLock());
+            var open = TestDb.Unpack<ListContainer>(Static().getExecutionDateLock());
             TestDb.Exec("INSERT INTO DataLockDates (NFIRMNUMBER, DINSTDATE) VALUES (1, '2026-06-30'), (2, '2026-12-31')");
-            var locked = Read<ListContainer>(Static().getExecutionDateLock());
+            var locked = TestDb.Unpack<ListContainer>(Static().getExecutionDateLock());
 
             Assert.Equal("Independence Day", Assert.Single((List<modHolidayMaster>)open[0]).CHOLIDAYDESCRIPTION);
             Assert.Equal(DateTime.MinValue, open[1]);
@@ -258,10 +253,10 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("INSERT INTO ReasonMaster VALUES ('T', 904, 1, 'Gift'), ('T', 925, 2, 'Off-market sale'), ('T', 925, 1, 'Transfer to own account')");
             var reasons = Static();
 
-            var interDepository = Read<List<modTransferReason>>(reasons.getTranferReason(InstructionType.InterDepository));
+            var interDepository = TestDb.Unpack<List<modTransferReason>>(reasons.getTranferReason(InstructionType.InterDepository));
             Assert.Equal(new[] { 1, 2 }, interDepository.ConvertAll(r => r.NREASONCODE));
-            Assert.Equal("Gift", Assert.Single(Read<List<modTransferReason>>(reasons.getTranferReason(InstructionType.OffMarketDelivery))).CREASONDESCRIPTION);
-            Assert.Null(Read<List<modTransferReason>>(reasons.getTranferReason(InstructionType.Freeze)));
+            Assert.Equal("Gift", Assert.Single(TestDb.Unpack<List<modTransferReason>>(reasons.getTranferReason(InstructionType.OffMarketDelivery))).CREASONDESCRIPTION);
+            Assert.Null(TestDb.Unpack<List<modTransferReason>>(reasons.getTranferReason(InstructionType.Freeze)));
         }
 
         [Fact]
@@ -277,7 +272,7 @@ namespace BusinessLogicLayer.Tests
                 new NpgsqlCommand("INSERT INTO FirmMaster VALUES ('1'), ('2')", connection).ExecuteNonQuery();
             }
 
-            var firms = Read<List<modLdFirmNumber>>(new bllStaticData(user).getLDFirmList(user.CLDCONNECTIONSTRING));
+            var firms = TestDb.Unpack<List<modLdFirmNumber>>(new bllStaticData(user).getLDFirmList(user.CLDCONNECTIONSTRING));
 
             Assert.Equal(new[] { "1", "2" }, firms.ConvertAll(f => f.cLdFirmNumber));
         }

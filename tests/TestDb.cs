@@ -46,6 +46,16 @@ namespace BusinessLogicLayer.Tests
 
         public static void Exec(string sql, params object[] values)
         {
+            Run(sql, values, command => command.ExecuteNonQuery());
+        }
+
+        public static object Scalar(string sql, params object[] values)
+        {
+            return Run(sql, values, command => command.ExecuteScalar());
+        }
+
+        private static T Run<T>(string sql, object[] values, Func<NpgsqlCommand, T> work)
+        {
             using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
             {
                 connection.Open();
@@ -53,7 +63,7 @@ namespace BusinessLogicLayer.Tests
                 {
                     for (int i = 0; i < values.Length; i++)
                         command.Parameters.AddWithValue("p" + i, values[i]);
-                    command.ExecuteNonQuery();
+                    return work(command);
                 }
             }
         }

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.ServiceModel;
 using BusinessLogicLayer.Transactions;
 using Model;
 using Model.Transactions;
-using Npgsql;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -36,23 +34,9 @@ namespace BusinessLogicLayer.Tests
             };
         }
 
-        private static object Scalar(string sql, params object[] values)
-        {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new NpgsqlCommand(sql, connection))
-                {
-                    for (int i = 0; i < values.Length; i++)
-                        command.Parameters.AddWithValue("p" + i, values[i]);
-                    return command.ExecuteScalar();
-                }
-            }
-        }
-
         private static double Holding(string column)
         {
-            return Convert.ToDouble(Scalar("SELECT " + column + " FROM Holding WHERE CCLIENTBOID = @p0", Pledgor));
+            return Convert.ToDouble(TestDb.Scalar("SELECT " + column + " FROM Holding WHERE CCLIENTBOID = @p0", Pledgor));
         }
 
         [Fact]
@@ -89,7 +73,7 @@ namespace BusinessLogicLayer.Tests
             var ex = Assert.Throws<FaultException>(() => new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(Slip(802, 31), out msg));
             Assert.Contains("exceeds the balance 30", ex.Message);
             Assert.Throws<FaultException>(() => new bllPledgeInvocation(TestDb.User()).savePledgeInvocation(Slip(801, 1), out msg));
-            Assert.Equal(1L, Scalar("SELECT COUNT(*) FROM PledgeInstruction WHERE NFILETYPE IN (910, 916)"));
+            Assert.Equal(1L, TestDb.Scalar("SELECT COUNT(*) FROM PledgeInstruction WHERE NFILETYPE IN (910, 916)"));
             Assert.Throws<FaultException>(() => new bllUnPledgeClosure(TestDb.User()).getPledgeOrderInfo(new modUnPledgeClosure(), "9999"));
         }
 

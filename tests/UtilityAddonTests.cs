@@ -53,16 +53,7 @@ namespace BusinessLogicLayer.Tests
 
         private static string Scalar(string sql)
         {
-            using (var connection = new NpgsqlConnection(ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                return Convert.ToString(new NpgsqlCommand(sql, connection).ExecuteScalar());
-            }
-        }
-
-        private static T Read<T>(modZipClass zip)
-        {
-            return (T)Serialization.Client.Deserialize(zip);
+            return Convert.ToString(TestDb.Scalar(sql));
         }
 
         private static string Refused(System.Action call)
@@ -93,8 +84,8 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllDeleteImportedInstructions(User());
             var param = new DeleteImportedInstructionsParam { NIMPBATCHNO = 7 };
 
-            Assert.Equal(7, Assert.Single(Read<List<FillAllComboBox>>(bll.getImportedInstructionsBatchNo(param))).VALUEMEMBER);
-            var lines = Read<List<Dictionary<string, object>>>(bll.getDeleteImportedInstructions(param));
+            Assert.Equal(7, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(bll.getImportedInstructionsBatchNo(param))).VALUEMEMBER);
+            var lines = TestDb.Unpack<List<Dictionary<string, object>>>(bll.getDeleteImportedInstructions(param));
             Assert.Equal(2, lines.Count);
             Assert.Equal("02/05/2026", lines[0]["ddateofissue"]);
             Assert.Equal("10000001", lines[0]["cotherclientboid"]);
@@ -115,9 +106,9 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllChangeExecutionDate(User());
             var param = new ChangeExecutionDateparam { Type = 904, DEXECUTIONDATE = ExecDate };
 
-            var line = Assert.Single(Read<List<modChangeExecutionDate>>(bll.getChangeExecutionDate(param)));
+            var line = Assert.Single(TestDb.Unpack<List<modChangeExecutionDate>>(bll.getChangeExecutionDate(param)));
             Assert.Equal((21.0, "Asha Rao", "ALPHA", "IN300002", "10000001"), (line.Serial, line.CName, line.ScripName, line.DPID, line.CMBPID));
-            var pool = Assert.Single(Read<List<modChangeExecutionDate>>(bll.getChangeExecutionDate(new ChangeExecutionDateparam { Type = 907, DEXECUTIONDATE = ExecDate })));
+            var pool = Assert.Single(TestDb.Unpack<List<modChangeExecutionDate>>(bll.getChangeExecutionDate(new ChangeExecutionDateparam { Type = 907, DEXECUTIONDATE = ExecDate })));
             Assert.Equal(("1100001000000001", "2026080", "2026081"), (pool.BOID, pool.Settlement, pool.Settlement2));
 
             param.Details = new List<modChangeExecutionDate> { line };
@@ -136,7 +127,7 @@ namespace BusinessLogicLayer.Tests
             Client("1201090000000002", "Ravi Shah", "B09");
             var bll = new bllClientAccountVerification(User());
 
-            Assert.Equal("F1", Assert.Single(Read<List<FillAllComboBox>>(bll.getLDFirmList(ConfigurationManager.AppSettings["LDConnectionString"]))).StringValueMember);
+            Assert.Equal("F1", Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(bll.getLDFirmList(ConfigurationManager.AppSettings["LDConnectionString"]))).StringValueMember);
             var param = new ClientAccountVerificationParam { CLDFIRMNUMBER = "F1" };
             var rows = (List<modClientAccountVerification>)bll.getClientAccountVerification(param).Data;
             Assert.Equal(new[] { "Match", "Un-Match" }, rows.ConvertAll(r => r.cMatchUnMatch));
@@ -180,7 +171,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Format details not found.", Refused(() => bll.getPrintLabelDetails(param)));
             TestDb.Exec("INSERT INTO LabelFormat (NFIRMNUMBER, NLABELROWS, NLABELCOLS, NLABELHEIGHT, NLABELWIDTH) VALUES (1, 8, 3, 35, 70)");
-            var labels = Read<ListContainer>(bll.getPrintLabelDetails(param));
+            var labels = TestDb.Unpack<ListContainer>(bll.getPrintLabelDetails(param));
             Assert.Equal("12 MG Road", Assert.Single((List<modPrintLabel>)labels[0]).CCLIENTADDRESS1);
             var sheet = Assert.Single((List<modPrintLabelParam>)labels[1]);
             Assert.Equal((8, 3, "Y"), (sheet.NLABELROWS, sheet.NLABELCOLS, sheet.CPRINTBOID));
@@ -197,16 +188,16 @@ namespace BusinessLogicLayer.Tests
             modUsers user = User();
             var bll = new bllBranchFamilyChange(user);
 
-            var list = Read<ListContainer>(bll.getRecords(new Package { Branch = true, Family = true }, new DateTime(2026, 4, 1), new DateTime(2026, 4, 30), ""));
+            var list = TestDb.Unpack<ListContainer>(bll.getRecords(new Package { Branch = true, Family = true }, new DateTime(2026, 4, 1), new DateTime(2026, 4, 30), ""));
             Assert.Equal(2, ((List<modBranchFamilyChange>)list[0]).Count);
             Assert.Contains(((List<modFamilyCode>)list[1]), f => f.CFAMILYCODE == "F2" && f.CBRANCHCODE == "PN");
             Assert.Contains(((List<modBranchCode>)list[2]), b => b.CBRANCHCODE == "PN");
 
             File.WriteAllText(Path.Combine(user.COUTPUTFOLDERPATH, "move.csv"), string.Join(Environment.NewLine,
                 "1201090000000001,Asha Rao,HO,F1,PN,F2", "1201090000000002,Ravi Shah,HO,F1,PN,F1", "1201090000000002,Ravi Shah,HO,F1,,"));
-            var result = Read<List<modBranchFamilyChange>>(bll.SetBranchFamily("move.csv", "U"));
+            var result = TestDb.Unpack<List<modBranchFamilyChange>>(bll.SetBranchFamily("move.csv", "U"));
             Assert.Equal(new[] { "Success", "Family not found in the branch" }, result.ConvertAll(r => r.CRESULT));
-            var moved = (List<modBranchFamilyChange>)Read<ListContainer>(bll.getRecords(new Package(), DateTime.Today, DateTime.Today, "1201090000000001"))[0];
+            var moved = (List<modBranchFamilyChange>)TestDb.Unpack<ListContainer>(bll.getRecords(new Package(), DateTime.Today, DateTime.Today, "1201090000000001"))[0];
             Assert.Equal(("PN", "F2"), (moved[0].COLDBRANCHCODE, moved[0].COLDFAMILYCODE));
             Assert.Equal("Invalid File Name.", Refused(() => bll.SetBranchFamily("../move.csv", "U")));
         }
@@ -220,7 +211,7 @@ namespace BusinessLogicLayer.Tests
             modUsers user = User();
             var bll = new bllLDRestrictOutwardDetails(user);
 
-            var restricted = Assert.Single(Read<List<modLDRestrictOutwardDetails>>(bll.getOutwardDetails(user.CLDCONNECTIONSTRING)));
+            var restricted = Assert.Single(TestDb.Unpack<List<modLDRestrictOutwardDetails>>(bll.getOutwardDetails(user.CLDCONNECTIONSTRING)));
             Assert.Equal(("1201090000000001", "A01"), (restricted.CCLIENTBOID, restricted.CLDCLIENTCODE));
             Assert.Equal("No Records found.", Refused(() => bll.getOutwardDetails("")));
 
@@ -241,9 +232,9 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllLdDematUpdate(User());
             var param = new LdDematUpdateparam { DFROMDATE = ExecDate, DTODATE = ExecDate, CLDFIRMNUMBER = "F1" };
 
-            var pair = Assert.Single(Read<List<modLdDematUpdate>>(bll.getLdDematUpdate(param)));
+            var pair = Assert.Single(TestDb.Unpack<List<modLdDematUpdate>>(bll.getLdDematUpdate(param)));
             Assert.Equal((32.0, 10.0, new DateTime(2026, 5, 3), 8.0), (pair.Slip, pair.Qty, pair.LdExecDate, pair.LdQty));
-            var orphan = Assert.Single(Read<List<modLdDematUpdate>>(bll.getLdDematDelete(param)));
+            var orphan = Assert.Single(TestDb.Unpack<List<modLdDematUpdate>>(bll.getLdDematDelete(param)));
             Assert.Equal((Beta, 5.0, 0.0), (orphan.LdISINCode, orphan.LdQty, orphan.Slip));
 
             Assert.Equal("1 LD demat posting(s) updated.", bll.SetLDDematProcedure(param));
@@ -262,10 +253,10 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllPanPOACrossVerification(user);
             DateTime from = new DateTime(2026, 4, 1), to = new DateTime(2026, 4, 30);
 
-            var poa = Read<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING));
+            var poa = TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING));
             Assert.Equal(new[] { "U", "M" }, poa.ConvertAll(p => p.MATCH_UNMATCH));
             Assert.Equal(("Y", "Active", "Active"), (poa[0].CPOWEROFATTORNEY, poa[0].LDSTATUS, poa[0].CDPSTATUSDESCRIPTION));
-            var pan = Read<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION_P, user.CLDCONNECTIONSTRING));
+            var pan = TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION_P, user.CLDCONNECTIONSTRING));
             Assert.Equal(new[] { "M", "U" }, pan.ConvertAll(p => p.MATCH_UNMATCH));
             Assert.Equal("XYZAB1234C", pan[1].PANGIR);
 
@@ -273,7 +264,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("04Line 2: LD code Z01 not found in LD firm F1.", bll.savePOADetails("F1", "poa.csv"));
             File.WriteAllText(Path.Combine(user.COUTPUTFOLDERPATH, "poa.csv"), "A01,Y\n");
             Assert.Equal("99POA updated for 1 LD client(s).", bll.savePOADetails("F1", "poa.csv"));
-            Assert.Equal("M", Read<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING))[0].MATCH_UNMATCH);
+            Assert.Equal("M", TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING))[0].MATCH_UNMATCH);
             Assert.Equal("Records Not Found", Refused(() => bll.getDetails(to, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING)));
         }
 
@@ -307,12 +298,12 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Subject is required.", Refused(() => bll.UpdateEmailSubject(new modSendEmailSub { CBODY = "x" })));
             Assert.Equal("E-mail subject and body saved.", bll.UpdateEmailSubject(new modSendEmailSub { CSUBJECT = "Instruction executed", CBODY = "Dear client" }));
-            var screen = Read<ListContainer>(bll.getInstMode(mode));
+            var screen = TestDb.Unpack<ListContainer>(bll.getInstMode(mode));
             Assert.Contains((List<modSendEmailInst>)screen[0], m => m.NINSTRUCTIONMODE == "1" && m.CINSTMODEDESCRIPTION == "Physical Slip");
             Assert.Equal("Instruction executed", Assert.Single((List<modSendEmailSub>)screen[1]).CSUBJECT);
-            Assert.Equal("5", Assert.Single(Read<List<modSendEmailInst>>(bll.getBatchNumber(mode))).NBATCHNO);
+            Assert.Equal("5", Assert.Single(TestDb.Unpack<List<modSendEmailInst>>(bll.getBatchNumber(mode))).NBATCHNO);
 
-            var mails = Read<List<modSendEmail>>(bll.getClientMailDetails(mode));
+            var mails = TestDb.Unpack<List<modSendEmail>>(bll.getClientMailDetails(mode));
             Assert.Equal(new[] { "", "No Email ID" }, mails.ConvertAll(m => m.CSTATUS));
             Assert.Equal(("41", 10, "ALPHA"), (mails[0].CSERIALNO, mails[0].NQUANTITY, mails[0].CISINSHORTNAME));
             Assert.Equal("E-mail status saved on 2 instruction(s).", bll.UpdateEmailStatus(mails, 904));

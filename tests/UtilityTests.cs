@@ -20,11 +20,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static T Read<T>(Model.Settings.modZipClass zip)
-        {
-            return (T)Serialization.Client.Deserialize(zip);
-        }
-
         private static string Refused(Action call)
         {
             return Assert.Throws<FaultException>(() => call()).Message;
@@ -38,12 +33,12 @@ namespace BusinessLogicLayer.Tests
             hits.InsertDailyHits("Masters", "Branch Master", "ravi");
             hits.InsertDailyHits("Utility", "Report Notes", "meena");
 
-            var pickers = Read<ListContainer>(hits.getData(DateTime.Today));
+            var pickers = TestDb.Unpack<ListContainer>(hits.getData(DateTime.Today));
             Assert.Equal(new[] { "Branch Master", "Report Notes" }, ((List<FillAllComboBox>)pickers[0]).ConvertAll(c => c.StringValueMember));
             Assert.Equal(new[] { "meena", "ravi" }, ((List<FillAllComboBox>)pickers[1]).ConvertAll(c => c.DISPLAYMEMBER));
 
             string total;
-            var report = Read<ListContainer>(hits.gethitDetails(new modDailyHitReportParam { DTRANSDATE = DateTime.Today }, out total));
+            var report = TestDb.Unpack<ListContainer>(hits.gethitDetails(new modDailyHitReportParam { DTRANSDATE = DateTime.Today }, out total));
             Assert.Equal("3", total);
             var daily = (List<modDailyHitReport>)report[0];
             Assert.Equal("Masters", daily[0].CFIREDFROM);
@@ -69,13 +64,13 @@ namespace BusinessLogicLayer.Tests
             var dates = new modLockUnlockDataFiles { IDTRANDATE = new DateTime(2026, 3, 31), IDHOLDDATE = new DateTime(2026, 3, 30), IDCBRECDATE = new DateTime(2026, 3, 29),
                 IDCBPAYDATE = new DateTime(2026, 3, 28), IDJVDATE = new DateTime(2026, 3, 27), IDBILLDATE = new DateTime(2026, 3, 26), IDINSTDATE = new DateTime(2026, 3, 25) };
             Assert.Equal("99Lock dates saved successfully.", locks.saveLockUnlockDataFiles(dates));
-            var saved = Assert.Single(Read<List<modLockUnlockDataFiles>>(locks.getdates()));
+            var saved = Assert.Single(TestDb.Unpack<List<modLockUnlockDataFiles>>(locks.getdates()));
             Assert.Equal(new DateTime(2026, 3, 31), saved.IDTRANDATE);
             Assert.Equal(new DateTime(2026, 3, 26), saved.IDBILLDATE);
             Assert.Equal(new DateTime(2026, 3, 25), saved.IDINSTDATE);
 
             TestDb.Exec("UPDATE DataLockDates SET DJVDATE = NULL");
-            Assert.Equal(new DateTime(1900, 1, 1), Assert.Single(Read<List<modLockUnlockDataFiles>>(locks.getdates())).IDJVDATE);
+            Assert.Equal(new DateTime(1900, 1, 1), Assert.Single(TestDb.Unpack<List<modLockUnlockDataFiles>>(locks.getdates())).IDJVDATE);
         }
 
         [Fact]
@@ -89,7 +84,7 @@ namespace BusinessLogicLayer.Tests
                 lines.Add(new modReportNotes { Label = "Line " + ((i - 1) % 5 + 1), Note = i <= 5 ? "Holding note " + i : "Transaction note " + i });
             Assert.Equal("Report notes saved successfully.", notes.UpdateReportNotes(lines));
 
-            var container = Read<ListContainer>(notes.getReportsNotes());
+            var container = TestDb.Unpack<ListContainer>(notes.getReportsNotes());
             Assert.Equal(new Dictionary<string, int> { { "Holding", 0 }, { "Transaction", 1 }, { "Billing", 2 } }, container.Indexer);
             var holding = (List<modReportNotes>)container[0];
             Assert.Equal(new[] { "Line 1", "Line 2", "Line 3", "Line 4", "Line 5" }, holding.ConvertAll(n => n.Label));
@@ -119,13 +114,13 @@ namespace BusinessLogicLayer.Tests
             AddExportedInstructions();
             var batches = new bllReInitializeBatchNumber(TestDb.User());
 
-            Assert.Equal(new[] { 7, 8 }, Read<List<FillAllComboBox>>(batches.getBatchNo(0, ExecDate)).ConvertAll(b => b.VALUEMEMBER));
-            var lines = Read<List<modPayInInterDepoPool>>(batches.getInstructionDetail(0, ExecDate, 7));
+            Assert.Equal(new[] { 7, 8 }, TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(0, ExecDate)).ConvertAll(b => b.VALUEMEMBER));
+            var lines = TestDb.Unpack<List<modPayInInterDepoPool>>(batches.getInstructionDetail(0, ExecDate, 7));
             Assert.Equal(2, lines.Count);
             Assert.Equal(("101", "Asha", "Acme Ltd", "2026084", 25.5), (lines[0].NSERIALNO, lines[0].CLNAME, lines[0].CISINNAME, lines[0].CSETTLEMENTNO, lines[0].NQUANTITY.Value));
 
             Assert.Equal("Batch 7 re-initialised: 2 instructions can be exported again.", batches.SaveBatchReInitial(0, ExecDate, 7));
-            Assert.Equal(8, Assert.Single(Read<List<FillAllComboBox>>(batches.getBatchNo(0, ExecDate))).VALUEMEMBER);
+            Assert.Equal(8, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(0, ExecDate))).VALUEMEMBER);
             Assert.Equal("Batch 7 of 04/05/2026 not found.", Refused(() => batches.SaveBatchReInitial(0, ExecDate, 7)));
             Assert.Equal("Record not Found", Refused(() => batches.getInstructionDetail(0, ExecDate, 7)));
         }
@@ -141,11 +136,11 @@ namespace BusinessLogicLayer.Tests
                 VALUES (1, 6, 501, 908, '1000000000000001', '1000000000000002', 'INE000000001', 40, @p0, 4)", ExecDate);
             var batches = new bllReInitializeBatchNumber(TestDb.User());
 
-            Assert.Equal(9, Assert.Single(Read<List<FillAllComboBox>>(batches.getBatchNo(1, ExecDate))).VALUEMEMBER);
-            var closure = Assert.Single(Read<List<modAccountClosureTransmission>>(batches.getInstructionDetail(18, ExecDate, 3)));
+            Assert.Equal(9, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(1, ExecDate))).VALUEMEMBER);
+            var closure = Assert.Single(TestDb.Unpack<List<modAccountClosureTransmission>>(batches.getInstructionDetail(18, ExecDate, 3)));
             Assert.Equal(("Asha", "20000001", "Account closure"), (closure.CLNAME, closure.COTHERCLIENTBOID, closure.CTRANSREASON));
             Assert.Equal("Record not Found", Refused(() => batches.getBatchNo(5, ExecDate)));
-            var pledge = Assert.Single(Read<List<modPledgeConfirmation>>(batches.getInstructionDetail(9, ExecDate, 4)));
+            var pledge = Assert.Single(TestDb.Unpack<List<modPledgeConfirmation>>(batches.getInstructionDetail(9, ExecDate, 4)));
             Assert.Equal((501L, "Asha", "Ravi", 40.0), (pledge.NSLIPNO, pledge.CPLEDGORCLIENT, pledge.CPLEDGORCLIENTNAME, pledge.NQUANTITY.Value));
             Assert.Equal("Record not Found", Refused(() => batches.getBatchNo(6, ExecDate)));
         }

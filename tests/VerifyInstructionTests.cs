@@ -120,16 +120,6 @@ namespace BusinessLogicLayer.Tests
             Assert.Throws<FaultException>(() => new bllReVerifyInstruction(TestDb.User("rechecker")).GetReInstructionResult(Selection(InstructionType.PayOut, 5)));
         }
 
-        private static object Scalar(string sql)
-        {
-            using (var connection = new Npgsql.NpgsqlConnection(System.Configuration.ConfigurationManager.AppSettings["ConnectionString"]))
-            {
-                connection.Open();
-                using (var command = new Npgsql.NpgsqlCommand(sql, connection))
-                    return command.ExecuteScalar();
-            }
-        }
-
         private static List<modAllVerifyInstruction> AllVerifyRows(string login, params InstructionType[] types)
         {
             var list = (ListContainer)new bllAllVerifyInstruction(TestDb.User(login)).getVerifyDetails(new List<InstructionType>(types), "IN300001").Data;
@@ -167,9 +157,9 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllAllVerifyInstruction(TestDb.User("checker1"));
             Assert.Equal("992 instruction(s) verified successfully.", bll.SaveAllDetails(Save("VerifyList", rows.FindAll(r => r.CURRINSTRUCTIONTYPE != InstructionType.RePledge))));
             Assert.Equal("991 instruction(s) rejected successfully.", bll.SaveAllDetails(Save("RejectList", reject)));
-            Assert.Equal("V CHECKER1", Scalar("SELECT CSTATUS || ' ' || UPPER(CCHECKER) FROM ClientInstruction WHERE NTRANSACTION = 6"));
-            Assert.Equal("V", Scalar("SELECT CSTATUSFLAG FROM DematRequest WHERE NTRANSACTION = 21"));
-            Assert.Equal("R Signature mismatch", Scalar("SELECT CSTATUS || ' ' || CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = 11"));
+            Assert.Equal("V CHECKER1", TestDb.Scalar("SELECT CSTATUS || ' ' || UPPER(CCHECKER) FROM ClientInstruction WHERE NTRANSACTION = 6"));
+            Assert.Equal("V", TestDb.Scalar("SELECT CSTATUSFLAG FROM DematRequest WHERE NTRANSACTION = 21"));
+            Assert.Equal("R Signature mismatch", TestDb.Scalar("SELECT CSTATUS || ' ' || CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = 11"));
         }
 
         [Fact]
@@ -177,10 +167,10 @@ namespace BusinessLogicLayer.Tests
         {
             var rows = AllVerifyRows("maker1", InstructionType.Transfer, InstructionType.LockIn);
             Assert.StartsWith("02", new bllAllVerifyInstruction(TestDb.User("maker1")).SaveAllDetails(Save("VerifyList", rows)));
-            Assert.Equal("A", Scalar("SELECT CSTATUS FROM ClientInstruction WHERE NTRANSACTION = 6"));
+            Assert.Equal("A", TestDb.Scalar("SELECT CSTATUS FROM ClientInstruction WHERE NTRANSACTION = 6"));
             TestDb.Exec("UPDATE DematRequest SET CSTATUSFLAG = 'R' WHERE NTRANSACTION = 21");
             Assert.StartsWith("05", new bllAllVerifyInstruction(TestDb.User("checker1")).SaveAllDetails(Save("VerifyList", rows)));
-            Assert.Equal("A", Scalar("SELECT CSTATUS FROM ClientInstruction WHERE NTRANSACTION = 6"));
+            Assert.Equal("A", TestDb.Scalar("SELECT CSTATUS FROM ClientInstruction WHERE NTRANSACTION = 6"));
         }
 
         [Fact]
@@ -204,8 +194,8 @@ namespace BusinessLogicLayer.Tests
                 .GetSourceOfType<List<modAllVerifyInstruction>>(0);
             Assert.StartsWith("02", new bllAllReVerifyInstruction(TestDb.User("checker1")).SaveReVerifyAllDetails(Save("ReverifyList", rows)));
             Assert.Equal("992 instruction(s) re-verified successfully.", bll.SaveReVerifyAllDetails(Save("ReverifyList", rows)));
-            Assert.Equal("rechecker", Scalar("SELECT CRECHECKER FROM PledgeInstruction WHERE NTRANSACTION = 13"));
-            Assert.Equal("rechecker", Scalar("SELECT CRECHECKER FROM DematRequest WHERE NTRANSACTION = 22"));
+            Assert.Equal("rechecker", TestDb.Scalar("SELECT CRECHECKER FROM PledgeInstruction WHERE NTRANSACTION = 13"));
+            Assert.Equal("rechecker", TestDb.Scalar("SELECT CRECHECKER FROM DematRequest WHERE NTRANSACTION = 22"));
         }
     }
 }
