@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.ServiceModel;
 using BusinessLogicLayer.Transactions;
 using Model;
 using Model.Masters;
@@ -64,11 +63,6 @@ namespace BusinessLogicLayer.Tests
             return new modOffMarket { CISINCODE = isin, NQUANTITY = quantity, COTHERDPID = "IN300002", COTHERCLIENTBOID = "IN30000210000009", cnt = 1 };
         }
 
-        private static string Refused(Action action)
-        {
-            return Assert.Throws<FaultException>(action).Message;
-        }
-
         [Fact]
         public void ASavedClientSlipLoadsWithItsHeaderLinesAndHoldings()
         {
@@ -119,17 +113,17 @@ namespace BusinessLogicLayer.Tests
             var slips = new bllClientInstruction(TestDb.User());
             slips.saveClientInstruction(Slip(1002, "I", Off(IsinA, "10")));
 
-            Assert.Equal("Instruction for this Serial No Already Exist", Refused(() => slips.saveClientInstruction(Slip(1002, "I", Off(IsinA, "10")))));
+            Assert.Equal("Instruction for this Serial No Already Exist", TestDb.Refused(() => slips.saveClientInstruction(Slip(1002, "I", Off(IsinA, "10")))));
             string status;
             Assert.Equal("Instruction for this Serial No Already Exist",
-                Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1002, CSERIALNOPFX = "" }, out status)));
+                TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1002, CSERIALNOPFX = "" }, out status)));
 
             slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "20"), Off(IsinB, "5")));
             Assert.Equal("2~25", TestDb.Scalar("SELECT COUNT(*) || '~' || TRIM_SCALE(SUM(NQUANTITY)) FROM ClientInstruction WHERE NSERIALNO = 1002"));
 
             TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'V' WHERE NSERIALNO = 1002");
-            Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", Refused(() => slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "1")))));
-            Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", Refused(() => slips.saveClientInstruction(Slip(1003, "U", Off(IsinA, "1")))));
+            Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", TestDb.Refused(() => slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "1")))));
+            Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", TestDb.Refused(() => slips.saveClientInstruction(Slip(1003, "U", Off(IsinA, "1")))));
         }
 
         [Fact]
@@ -138,19 +132,19 @@ namespace BusinessLogicLayer.Tests
             var slips = new bllClientInstruction(TestDb.User());
             string status;
 
-            Assert.Equal("Serial No is Stopped Due toLost", Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1005, CSERIALNOPFX = "" }, out status)));
-            Assert.Equal("Serial No is Stopped Due toLost", Refused(() => slips.saveClientInstruction(Slip(1005, "I", Off(IsinA, "1")))));
-            Assert.Equal("Slip no. not found in Master", Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 9999, CSERIALNOPFX = "" }, out status)));
-            Assert.Equal("Slip no. not found in Master", Refused(() => slips.saveClientInstruction(Slip(9999, "I", Off(IsinA, "1")))));
-            Assert.Equal("This Account is Closed.", Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1021, CSERIALNOPFX = "" }, out status)));
-            Assert.Equal("This Account is Closed.", Refused(() => slips.saveClientInstruction(Slip(1021, "I", Off(IsinA, "1")))));
+            Assert.Equal("Serial No is Stopped Due toLost", TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1005, CSERIALNOPFX = "" }, out status)));
+            Assert.Equal("Serial No is Stopped Due toLost", TestDb.Refused(() => slips.saveClientInstruction(Slip(1005, "I", Off(IsinA, "1")))));
+            Assert.Equal("Slip no. not found in Master", TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 9999, CSERIALNOPFX = "" }, out status)));
+            Assert.Equal("Slip no. not found in Master", TestDb.Refused(() => slips.saveClientInstruction(Slip(9999, "I", Off(IsinA, "1")))));
+            Assert.Equal("This Account is Closed.", TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1021, CSERIALNOPFX = "" }, out status)));
+            Assert.Equal("This Account is Closed.", TestDb.Refused(() => slips.saveClientInstruction(Slip(1021, "I", Off(IsinA, "1")))));
 
             var frozen = (modClientInstruction)((ListContainer)slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1011, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal("Client is freezed for Court order", frozen.CISFREEZE);
-            Assert.Equal("Client is freezed for Court order", Refused(() => slips.saveClientInstruction(Slip(1011, "I", Off(IsinA, "1")))));
+            Assert.Equal("Client is freezed for Court order", TestDb.Refused(() => slips.saveClientInstruction(Slip(1011, "I", Off(IsinA, "1")))));
 
             Assert.Equal("Quantity 45 of INE000B01012 is more than the free holding 40 of IN30000110000011.",
-                Refused(() => slips.saveClientInstruction(Slip(1001, "I", Off(IsinB, "40"), Off(IsinB, "5")))));
+                TestDb.Refused(() => slips.saveClientInstruction(Slip(1001, "I", Off(IsinB, "40"), Off(IsinB, "5")))));
             Assert.Equal(0L, TestDb.Scalar("SELECT COUNT(*) FROM ClientInstruction"));
         }
 
@@ -165,7 +159,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "Normal#01-IN001002", "01#IN001002" }, new[] { market.CMarketType, market.CCCIDMARKETCODE });
             string settlement;
             Assert.Equal("2026101", slips.getSettlement("01", CC, Execution, out settlement));
-            Assert.Equal("No Settlement no. Found", Refused(() => slips.getSettlement("01", CC, new DateTime(2026, 7, 1), out settlement)));
+            Assert.Equal("No Settlement no. Found", TestDb.Refused(() => slips.getSettlement("01", CC, new DateTime(2026, 7, 1), out settlement)));
             Assert.Equal("2026101", new bllClientCombinedInstructions(TestDb.User()).getSettlement("01", CC, Execution));
         }
 
@@ -209,7 +203,7 @@ namespace BusinessLogicLayer.Tests
 
             TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'E'");
             Assert.Equal("Slip No is Already Exported/Verified.Cannot Edit",
-                Refused(() => combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status)));
+                TestDb.Refused(() => combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status)));
         }
 
         [Fact]
@@ -240,15 +234,15 @@ namespace BusinessLogicLayer.Tests
 
             var book = Assert.Single(TestDb.Unpack<List<modPOAInstructionParam>>(poa.getAllSerialDetail(new modPOAInstructionParam { SLIPNO = 3001 }, out count)));
             Assert.Equal(new object[] { 1, "POA0001", "Trust POA Services", "POA", "  " }, new object[] { count, book.CCLIENTBOID, book.CCLIENTNAME, book.CSLIPBOOKTAG, book.CSERIALNOPFX });
-            Assert.Equal("Slip No does not Exist in the Master.", Refused(() => poa.getAllSerialDetail(new modPOAInstructionParam { SLIPNO = 1001 }, out count)));
+            Assert.Equal("Slip No does not Exist in the Master.", TestDb.Refused(() => poa.getAllSerialDetail(new modPOAInstructionParam { SLIPNO = 1001 }, out count)));
 
             Assert.Equal(Client, Assert.Single(TestDb.Unpack<List<modCustomerBOID>>(poa.getBOIDDetails(Execution, "POA0001", ""))).CCLIENTBOID);
-            Assert.Equal("No Client is given to POA.", Refused(() => poa.getBOIDDetails(new DateTime(2025, 12, 31), "POA0001", "")));
+            Assert.Equal("No Client is given to POA.", TestDb.Refused(() => poa.getBOIDDetails(new DateTime(2025, 12, 31), "POA0001", "")));
 
             string remark;
             Assert.Equal("", poa.getSerialIsStop(POASlip("I"), out remark));
             poa.verifyclient(Client);
-            Assert.Equal("Client ID not found. Client ID:IN39999999999999", Refused(() => poa.verifyclient("IN39999999999999")));
+            Assert.Equal("Client ID not found. Client ID:IN39999999999999", TestDb.Refused(() => poa.verifyclient("IN39999999999999")));
         }
 
         [Fact]
@@ -256,7 +250,7 @@ namespace BusinessLogicLayer.Tests
         {
             var poa = new bllPOAInstructionDetails(TestDb.User());
             Assert.Equal("Client IN30000110000012 is not given to POA POA0001.",
-                Refused(() => poa.savedetails(POASlip("I", new modPOAInstruction { BOID = Frozen, ISINCODE = IsinA, NQUANTITY = 1 }))));
+                TestDb.Refused(() => poa.savedetails(POASlip("I", new modPOAInstruction { BOID = Frozen, ISINCODE = IsinA, NQUANTITY = 1 }))));
 
             Assert.Equal("Slip No 3001 saved successfully.", poa.savedetails(POASlip("I",
                 new modPOAInstruction { BOID = Client, ISINCODE = IsinA, NQUANTITY = 25, COTHERDPID = "IN300002", COTHERCLIENTBOID = "IN30000210000009" })));
@@ -271,9 +265,9 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new object[] { "Gift", Execution, 3001L }, new object[] { header.CTRANSFERREASON, header.DEXECUTIONDATE, header.SLIPNO });
 
             string remark;
-            Assert.Equal("Instruction for this Serial No Already Exist", Refused(() => poa.getSerialIsStop(POASlip("I"), out remark)));
+            Assert.Equal("Instruction for this Serial No Already Exist", TestDb.Refused(() => poa.getSerialIsStop(POASlip("I"), out remark)));
             TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'V'");
-            Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", Refused(() => poa.instructiondetails(POASlip("U"))));
+            Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", TestDb.Refused(() => poa.instructiondetails(POASlip("U"))));
         }
 
         [Fact]
@@ -298,7 +292,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new object[] { "Trust POA Services", new DateTime(2026, 5, 2), Execution, 1500d, "1201090000000001" },
                 new object[] { header.CCLIENTNAME, header.ISSUEDATE, header.EXECUTIONDATE, header.CONSIDARATIONAMOUNT, header.CCDSLCLIENTID });
             Assert.Equal("Instruction for this Serial No Already Exist",
-                Refused(() => poa.getSerialData(new modInterDepositoryInstructions { SLIPNO = 4001, CSERIALNOPFX = "" }, false)));
+                TestDb.Refused(() => poa.getSerialData(new modInterDepositoryInstructions { SLIPNO = 4001, CSERIALNOPFX = "" }, false)));
         }
     }
 }

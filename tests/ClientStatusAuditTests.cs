@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.ServiceModel;
 using BusinessLogicLayer.Masters;
 using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.MISReports.ClientStatus;
@@ -51,11 +50,6 @@ namespace BusinessLogicLayer.Tests
             return TestDb.User();
         }
 
-        private static string Fault(Action action)
-        {
-            return Assert.Throws<FaultException>(action).Message;
-        }
-
         [Fact]
         public void AccountsOpenedAndClosedAreCountedPerBranchAndZoomed()
         {
@@ -78,7 +72,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("tblReportZoom", report.getClientOpenClose4Report(period).TableName);
 
             period.DTODATE = new DateTime(2024, 4, 2);
-            Assert.Equal("Client Open Close Details Does Not Exist.", Fault(() => report.getClientOpenClose(period)));
+            Assert.Equal("Client Open Close Details Does Not Exist.", TestDb.Refused(() => report.getClientOpenClose(period)));
         }
 
         [Fact]
@@ -121,8 +115,8 @@ namespace BusinessLogicLayer.Tests
             var batches = (List<modExportInstructionSummary>)new bllExportInstructionSummary(User()).getExportInstructionSummary(new DateTime(2024, 5, 1), new DateTime(2024, 6, 30)).Data;
             Assert.Equal(new[] { "7 Delivery 12 Exported", "8 BulkInstruction 3 Exported" }, batches.Select(b => string.Join(" ", b.NBATCHNO, b.CINSTTYPENAME, b.NNOOFRECORDS, b.CSTATUS)));
 
-            Assert.Equal("Record Not Found", Fault(() => new bllExportInstructionSummary(User()).getExportInstructionSummary(new DateTime(2023, 1, 1), new DateTime(2023, 1, 2))));
-            Assert.Equal("Record Not found", Fault(() => new bllFileImportExportReport(User()).getFileImportExportReportDetails(
+            Assert.Equal("Record Not Found", TestDb.Refused(() => new bllExportInstructionSummary(User()).getExportInstructionSummary(new DateTime(2023, 1, 1), new DateTime(2023, 1, 2))));
+            Assert.Equal("Record Not found", TestDb.Refused(() => new bllFileImportExportReport(User()).getFileImportExportReportDetails(
                 new modFileImportExportReport { DFROMDATE = new DateTime(2023, 1, 1), DTODATE = new DateTime(2023, 1, 2) })));
         }
 
@@ -143,9 +137,9 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(Second, Assert.Single(report.getClientAcOpenDetails4Report(criteria)).CCLIENTBOID);
 
             criteria.DTODATE = new DateTime(2024, 5, 2);
-            Assert.Equal("Client Account Close Details Does Not Exist.", Fault(() => report.getClientAcOpenDetails(criteria)));
+            Assert.Equal("Client Account Close Details Does Not Exist.", TestDb.Refused(() => report.getClientAcOpenDetails(criteria)));
             criteria.ReportName = Model.Settings.ReportName.ClientAccountOpenDetails;
-            Assert.Equal("Client Account Open Details Does Not Exist.", Fault(() => report.getClientAcOpenDetails(criteria)));
+            Assert.Equal("Client Account Open Details Does Not Exist.", TestDb.Refused(() => report.getClientAcOpenDetails(criteria)));
         }
 
         [Fact]
@@ -181,7 +175,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("tblReport", report.getDormantAccount4Report(period).TableName);
 
             period.DFROMDATE = new DateTime(2022, 1, 1);
-            Assert.Equal("Dormant Account Details Does Not Exist.", Fault(() => report.getDormantAccount(period)));
+            Assert.Equal("Dormant Account Details Does Not Exist.", TestDb.Refused(() => report.getDormantAccount(period)));
         }
 
         [Fact]
@@ -205,7 +199,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Throws<ArgumentException>(() => report.getClientAccountStatus(new modClientAccountStatus { cHolder = "Joint", cFileName = "status" }));
             Assert.Throws<ArgumentException>(() => report.getListFromFile("../status.ld1"));
-            Assert.Equal("Client Account Status Details Does Not Exist.", Fault(() => report.getClientAccountStatusZoom(new modClientAccountStatus { cPANNo = "NONE" })));
+            Assert.Equal("Client Account Status Details Does Not Exist.", TestDb.Refused(() => report.getClientAccountStatusZoom(new modClientAccountStatus { cPANNo = "NONE" })));
         }
 
         [Fact]
@@ -251,8 +245,8 @@ namespace BusinessLogicLayer.Tests
 
             var name = Assert.Single(TestDb.Unpack<List<modOldNewSummaryReport>>(report.getRowDetails(First, change.DatetimeChanges, "ClientMaster", "CCLIENTNAME")));
             Assert.Equal(new[] { "Client Name", "Ramesh K Shah", "Ramesh Shah" }, new[] { name.Description, name.NewValue, name.OldValue });
-            Assert.Equal("Summary Report Client Details Not Found", Fault(() => report.getRowDetails(First, change.DatetimeChanges, "UserMaster", "USERNAME")));
-            Assert.Equal("Summary Report Client Details Not Found", Fault(() => report.getClientInfo(new modSummaryReportparam { CCLIENTBOID = Second, DFROMDATE = DateTime.Today, DTODATE = DateTime.Today })));
+            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => report.getRowDetails(First, change.DatetimeChanges, "UserMaster", "USERNAME")));
+            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => report.getClientInfo(new modSummaryReportparam { CCLIENTBOID = Second, DFROMDATE = DateTime.Today, DTODATE = DateTime.Today })));
         }
 
         [Fact]
@@ -268,7 +262,7 @@ namespace BusinessLogicLayer.Tests
             var clients = TestDb.Unpack<List<modDetailReport>>(new bllDetailReport(User()).getDetailReportDetails(
                 new modDetailReportparam { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today, COPTION = "Nominee Details" }));
             var row = Assert.Single(clients);
-            Assert.Equal("Summary Report Client Details Not Found", Fault(() => new bllDetailReport(User()).getDetailReportDetails(
+            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => new bllDetailReport(User()).getDetailReportDetails(
                 new modDetailReportparam { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today, COPTION = "Client Name" })));
 
             var zoom = new bllDetailReportZoom(User());
@@ -277,8 +271,8 @@ namespace BusinessLogicLayer.Tests
                 new object[] { nominee.Cnomineenameold, nominee.Cnomineenamenew, nominee.Dnomineeminordobold, nominee.Dnomineeminordobnew });
             var branch = Assert.Single(TestDb.Unpack<List<BranchFamily>>(zoom.getDetailReportZoomDetails("Branch/Family", row)));
             Assert.Equal(new[] { "HO", "PN" }, new[] { branch.Cbranchcodeold, branch.Cbranchcodenew });
-            Assert.Equal("Wrong Type Selection", Fault(() => zoom.getDetailReportZoomDetails("IInd Holder Details", row)));
-            Assert.Equal("Summary Report Client Details Not Found", Fault(() => zoom.getDetailReportZoomDetails("Client Name", row)));
+            Assert.Equal("Wrong Type Selection", TestDb.Refused(() => zoom.getDetailReportZoomDetails("IInd Holder Details", row)));
+            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => zoom.getDetailReportZoomDetails("Client Name", row)));
         }
 
         [Fact]
@@ -298,8 +292,8 @@ namespace BusinessLogicLayer.Tests
 
             var fields = TestDb.Unpack<List<modOldNewSummaryReport>>(report.getFeesRowDetails("STD", 5, changes[1].DMODIFIEDDATE));
             Assert.Equal(new[] { "Fixed Amount 12.50$10.00", "Operator checker$maker" }, fields.Select(f => f.Description + " " + f.CombinedValue));
-            Assert.Equal("Fess Code Details Not Found", Fault(() => report.getFessRefreshDetails(new modChargesMasterAuditReport { CFEESMAINCODE = "VIP" }, DateTime.Today, DateTime.Today)));
-            Assert.Equal("Client Details Not Found", Fault(() => report.getFeesRowDetails("STD", 6, changes[1].DMODIFIEDDATE)));
+            Assert.Equal("Fess Code Details Not Found", TestDb.Refused(() => report.getFessRefreshDetails(new modChargesMasterAuditReport { CFEESMAINCODE = "VIP" }, DateTime.Today, DateTime.Today)));
+            Assert.Equal("Client Details Not Found", TestDb.Refused(() => report.getFeesRowDetails("STD", 6, changes[1].DMODIFIEDDATE)));
         }
 
         [Fact]
@@ -319,7 +313,7 @@ namespace BusinessLogicLayer.Tests
             Assert.All(ravi, r => Assert.Equal("ravi", r.Dba_audit_trail_grantee));
             Assert.Equal(4, TestDb.Unpack<List<FillUserRightsChangesDetails>>(report.getUserRightsChangesDetails(
                 new modUserRightChanges { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today }, true)).Count);
-            Assert.Equal("Record Not Found", Fault(() => report.getUserRightsChangesDetails(new modUserRightChanges { USERNAME = "ravi", DFROMDATE = DateTime.Today.AddDays(1) }, false)));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => report.getUserRightsChangesDetails(new modUserRightChanges { USERNAME = "ravi", DFROMDATE = DateTime.Today.AddDays(1) }, false)));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.ServiceModel;
 using BusinessLogicLayer.MainReports;
 using BusinessLogicLayer.MainReports.Masters;
 using BusinessLogicLayer.MainReports.VoucherPrinting;
@@ -27,11 +26,6 @@ namespace BusinessLogicLayer.Tests
                 ClosingRateMaster, ClientMaster, AccountMaster, GroupMaster, FamilyMaster, BranchMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
             Save();
-        }
-
-        private static string Refused(System.Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         /// <summary>
@@ -98,7 +92,7 @@ namespace BusinessLogicLayer.Tests
             var pune = report.getTrialBalance4Report(April1, May31, "PN", false, "Trial");
             Assert.Equal("tblTrialBalance", pune.TableName);
             Assert.Equal(new[] { Ravi, "FEES" }, pune.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["CACCOUNTCODE"]));
-            Assert.Equal("Trial Balance Details Does Not Exist.", Refused(() => report.getTrialBalance(April1, May31, "XX", false, ReportSortOrder.Code, "Trial")));
+            Assert.Equal("Trial Balance Details Does Not Exist.", TestDb.Refused(() => report.getTrialBalance(April1, May31, "XX", false, ReportSortOrder.Code, "Trial")));
         }
 
         [Fact]
@@ -115,7 +109,7 @@ namespace BusinessLogicLayer.Tests
             var may = Assert.Single(TestDb.Unpack<List<modCashBankRegister>>(report.getCashBankRegister(
                 new modCashBankRegisterParam { CACCOUNTCODE = "HDFC", CACCOUNTNAME = "HDFC Bank", FromDate = May1, ToDate = May31, ReportType = ReportType.Columnwise })));
             Assert.Equal(8499.50, may.NOPENINGBALANCE);
-            Assert.Equal("Record Not Found", Refused(() => report.getCashBankRegister(new modCashBankRegisterParam { CACCOUNTCODE = "RENT", FromDate = April1, ToDate = May31 })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => report.getCashBankRegister(new modCashBankRegisterParam { CACCOUNTCODE = "RENT", FromDate = April1, ToDate = May31 })));
         }
 
         [Fact]
@@ -131,7 +125,7 @@ namespace BusinessLogicLayer.Tests
             Assert.All(ledger, l => Assert.Equal(Asha, l.CACCOUNTCODE));
             Assert.Equal(new[] { "JV/1", "BR/1" }, ledger.Where(l => l.LVOUCHERNUMBER != "").Select(l => l.LVOUCHERNUMBER));
             Assert.Equal(300, ledger.Last().NBALANCE);
-            Assert.Equal("Invalid Client Code.", Refused(() => report.getTrialBalanceZoom(new FinanceReportParam { FromClientCode = "9", ToDate = May31 })));
+            Assert.Equal("Invalid Client Code.", TestDb.Refused(() => report.getTrialBalanceZoom(new FinanceReportParam { FromClientCode = "9", ToDate = May31 })));
         }
 
         [Fact]
@@ -148,7 +142,7 @@ namespace BusinessLogicLayer.Tests
                 new object[] { lines[1].cLibilityCode, lines[1].nLibilityAmt, lines[1].cAssetName, lines[1].nAssetAmt, lines[1].nAssetPrvsAmt });
             var user = TestDb.User();
             user.FinancialYear = "2020-2021";
-            Assert.Equal("Balance Sheet Details Does Not Exist.", Refused(() => new bllBalanceSheet(user).getBalanceSheet(new DateTime(2020, 4, 1), new DateTime(2021, 3, 31))));
+            Assert.Equal("Balance Sheet Details Does Not Exist.", TestDb.Refused(() => new bllBalanceSheet(user).getBalanceSheet(new DateTime(2020, 4, 1), new DateTime(2021, 3, 31))));
         }
 
         [Fact]
@@ -161,7 +155,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new object[] { "RENT", "Office Rent", 1500.50, "FEES", "DP Fees", 800.75 },
                 new object[] { line.cExpencesCode, line.cExpencesName, line.nExpencesAmt, line.cIncomeCode, line.cIncomeName, line.nIncomeAmt });
             Assert.Equal(100, Assert.Single(TestDb.Unpack<List<modProfitLoss>>(report.getProfitLoss(new DateTime(2025, 4, 1), new DateTime(2025, 4, 30)))).nIncomeAmt);
-            Assert.Equal("Profit And Loss Details Does Not Exist.", Refused(() => report.getProfitLoss(new DateTime(2025, 1, 1), new DateTime(2025, 1, 31))));
+            Assert.Equal("Profit And Loss Details Does Not Exist.", TestDb.Refused(() => report.getProfitLoss(new DateTime(2025, 1, 1), new DateTime(2025, 1, 31))));
         }
 
         [Fact]
@@ -180,7 +174,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Null(clients[1].NPER);
             Assert.Equal(Ravi, Assert.Single(TestDb.Unpack<List<modFinancialSummary>>(report.getFinancialSummary(
                 new modFinancialSummaryParam { FromDate = May1, ToDate = May31, BranchCode = "PN" }))).CACCOUNTCODE);
-            Assert.Equal("Record Not Found", Refused(() => report.getFinancialSummary(new modFinancialSummaryParam { FromDate = May1, ToDate = May31, FromClientCode = "9" })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => report.getFinancialSummary(new modFinancialSummaryParam { FromDate = May1, ToDate = May31, FromClientCode = "9" })));
         }
 
         [Fact]
@@ -195,7 +189,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new double[] { 500, 200, 300, 0 }, new[] { accounts[0].NDRAMOUNT, accounts[0].NCRAMOUNT, accounts[0].NNETTOTALDR, accounts[0].NNETTOTALCR });
             Assert.Equal(800.75, Assert.Single(TestDb.Unpack<List<modGroupAccountClassification>>(report.getGroupAccountClassification(
                 new GroupAccountClassificationParam { CGROUPCODE = "INC", FromDate = April1, ToDate = May31 }))).NNETTOTALCR);
-            Assert.Equal("Group Account Classificationc Details Does Not Exist.", Refused(() => report.getGroupAccountClassification(
+            Assert.Equal("Group Account Classificationc Details Does Not Exist.", TestDb.Refused(() => report.getGroupAccountClassification(
                 new GroupAccountClassificationParam { CGROUPCODE = "EXP", FromDate = April1, ToDate = May31, BranchCode = "PN" })));
         }
 
@@ -231,9 +225,9 @@ namespace BusinessLogicLayer.Tests
             var payment = new bllCashBankRcptPymnt(TestDb.User()).getCashBankReceiptPaymentXtraReport(
                 new CashBankRcptPymntParam { IsReceiptPayment = ReportName.PaymentRegister, FromDate = April1, ToDate = May31, CACCOUNTCODE = "HDFC" });
             Assert.Equal("Office Rent", Assert.Single((List<modCashBankRcptPymnt>)payment["CashBankRcptPymnt"]).CCLIENTNAME);
-            Assert.Equal("Cash Bank Payment Details Does Not Exist.", Refused(() => report.getCashBankReceiptPayment(
+            Assert.Equal("Cash Bank Payment Details Does Not Exist.", TestDb.Refused(() => report.getCashBankReceiptPayment(
                 new CashBankRcptPymntParam { IsReceiptPayment = ReportName.PaymentRegister, FromDate = May1, ToDate = May31 })));
-            Assert.Equal("Record not found", Refused(() => report.getCashBankReceiptPaymentXtraReport(
+            Assert.Equal("Record not found", TestDb.Refused(() => report.getCashBankReceiptPaymentXtraReport(
                 new CashBankRcptPymntParam { IsReceiptPayment = ReportName.ReceiptRegister, FromDate = April1, ToDate = April1 })));
         }
 
@@ -247,7 +241,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new object[] { 1, "HDFC", "HDFC Bank", "SBI", "456789", 200.0, 200.0, new DateTime(2026, 5, 5) },
                 new object[] { cheque.INDEX, cheque.CACCOUNTCODE, cheque.CACCOUNTNAME, cheque.CBANKNAME, cheque.CCHEQUENUMBER, cheque.NCREDITAMOUNT, cheque.NVOUCHERAMOUNT, cheque.DCASHBANKDATE });
             Assert.Single((List<modChequeDeposit>)new bllChequeDeposit(TestDb.User()).getChequeDepositXtraReport(new ChequeDepositParam { FromDate = May1, ToDate = May31 })["ChequeDeposit"]);
-            Assert.Equal("Cheque Deposit Details Does Not Exist.", Refused(() => report.getChequeDeposit(new ChequeDepositParam { FromDate = April1, ToDate = May31, CACCOUNTCODE = "RENT" })));
+            Assert.Equal("Cheque Deposit Details Does Not Exist.", TestDb.Refused(() => report.getChequeDeposit(new ChequeDepositParam { FromDate = April1, ToDate = May31, CACCOUNTCODE = "RENT" })));
         }
 
         [Fact]
@@ -266,7 +260,7 @@ namespace BusinessLogicLayer.Tests
             var accounts = TestDb.Unpack<List<modGeneralAccounts>>(report.getVoucherReport(new ReportBase { ReportName = ReportName.GeneralAccounts }));
             Assert.Equal(new[] { "CAPITAL", "FEES", "HDFC", "RENT" }, accounts.Select(a => a.CACCOUNTCODE));
             Assert.Equal("Bank and Cash", accounts[2].CACCOUNTGROUPTYPE);
-            Assert.Equal("Record Not Found", Refused(() => report.getVoucherReport(new ReportBase { ReportName = ReportName.VoucherSeriesReport, BranchCode = "PN" })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => report.getVoucherReport(new ReportBase { ReportName = ReportName.VoucherSeriesReport, BranchCode = "PN" })));
         }
 
         [Fact]
@@ -282,7 +276,7 @@ namespace BusinessLogicLayer.Tests
             Assert.InRange(vouchers[0].DTLEDGERDATETIME, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
             Assert.Equal("JV/2", Assert.Single(TestDb.Unpack<List<modLedgerRegister>>(report.getLedgerRegister(
                 new LedgerRegisterParam { FromDate = April1, ToDate = May31, BranchCode = "PN" }))).CLEDGERVOUCHERNUMBER);
-            Assert.Equal("Record Not found", Refused(() => report.getLedgerRegister(new LedgerRegisterParam { FromDate = May31.AddDays(1), ToDate = May31.AddDays(30) })));
+            Assert.Equal("Record Not found", TestDb.Refused(() => report.getLedgerRegister(new LedgerRegisterParam { FromDate = May31.AddDays(1), ToDate = May31.AddDays(30) })));
         }
 
         [Fact]
@@ -308,7 +302,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Debtors ageing of 2 clients saved.", report.SaveDebitorsAgeingClientWise(param));
             Assert.Equal(100.75m, TestDb.Scalar("SELECT SUM(NNETFINALDRCR1) FROM DebitorsAgeing WHERE DASONDATE = '2026-05-31'"));
             param.AsOnDate = new DateTime(2026, 3, 31);
-            Assert.Equal("Record Not found", Refused(() => report.getDebitorAgeingClientWise(param)));
+            Assert.Equal("Record Not found", TestDb.Refused(() => report.getDebitorAgeingClientWise(param)));
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.ServiceModel;
 using BusinessLogicLayer.Utility;
 using BusinessLogicLayer.Utility.Addon;
 using Model;
@@ -44,11 +43,6 @@ namespace BusinessLogicLayer.Tests
             user.COUTPUTFOLDERPATH = Folder;
             user.CLDCONNECTIONSTRING = LDConnectionString;
             return user;
-        }
-
-        private static string Refused(Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         private static void LD(string sql)
@@ -121,7 +115,7 @@ namespace BusinessLogicLayer.Tests
         public void CarryingForwardNeedsBalancesTheNextYearAndAKnownAccount()
         {
             var export = new bllExportClosingBalToNewYear(User());
-            Assert.Equal("Record Not Found", Refused(() => export.getbllExportClosingDetails()));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => export.getbllExportClosingDetails()));
             Assert.Null(export.getfinancialYear("2026-2027"));
             TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME) VALUES ('CAP', 'Capital')");
             Assert.StartsWith("01Financial year after 2026-2027 not found", export.saveClosingBal(new modExportClientDetails { CAccountCode = "CAP" }));
@@ -185,10 +179,10 @@ namespace BusinessLogicLayer.Tests
         public void TheTransferNeedsItsSeriesAndAccountsOnBothSides()
         {
             var transfer = new bllFinancialTransferToLD(User());
-            Assert.Equal("NSDL JV Series Details Does Not Exist.", Refused(() => transfer.getJVDetails(LDConnectionString)));
+            Assert.Equal("NSDL JV Series Details Does Not Exist.", TestDb.Refused(() => transfer.getJVDetails(LDConnectionString)));
             SetUpTransfer();
-            Assert.Equal("Account Details Not Found.", Refused(() => transfer.getAccountCode("NONE")));
-            Assert.Equal("LD Account details not found.", Refused(() => transfer.getLDAccountCodeDetails("DPACC", "2")));
+            Assert.Equal("Account Details Not Found.", TestDb.Refused(() => transfer.getAccountCode("NONE")));
+            Assert.Equal("LD Account details not found.", TestDb.Refused(() => transfer.getLDAccountCodeDetails("DPACC", "2")));
             var request = new modFinancialTransferToLD { CSERIESCODE = "JV", CACCOUNTCODE = "LDCTRL", LDFIRMNUMBER = "1", LDSERIESCODE = "XX", LDCACCOUNTCODE = "DPACC" };
             Assert.Equal("04LD JV series XX of firm 1 not found.", transfer.saveFinancialDetails(request));
             request.LDSERIESCODE = "LJV";
@@ -230,24 +224,24 @@ namespace BusinessLogicLayer.Tests
         {
             SetUpCashBank();
             var import = new bllBulkCashBankImport(User());
-            Assert.Equal("Entry type must be R (receipt) or P (payment).", Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "X")));
-            Assert.Equal("File receipts.csv not found.", Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
+            Assert.Equal("Entry type must be R (receipt) or P (payment).", TestDb.Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "X")));
+            Assert.Equal("File receipts.csv not found.", TestDb.Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
             WriteFile("receipts.csv", "05/05/2026,RENT,100,,Refund", "06/05/2026,NOBODY,200,,Refund");
-            Assert.Equal("Line 2: account NOBODY not found.", Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
+            Assert.Equal("Line 2: account NOBODY not found.", TestDb.Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
             Assert.Equal(0L, DP("SELECT COUNT(*) FROM CashBankVoucher"));
             TestDb.Exec("INSERT INTO DataLockDates (NFIRMNUMBER, DCBRECDATE) VALUES (1, '2026-05-05')");
-            Assert.Equal("Line 1: entries up to 05/05/2026 are locked.", Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
+            Assert.Equal("Line 1: entries up to 05/05/2026 are locked.", TestDb.Refused(() => import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R")));
 
             WriteFile("receipts.csv", "10/05/2026,RENT,100,,Refund");
             import.setBulkCashBankImport("receipts.csv", "CB1", 1, "R");
             TestDb.Exec("UPDATE CashBankVoucher SET NBANKRECO = 20260512");
             var delete = new bllBulkCashBankEntriesDelete(User());
             var request = new modBulkCashBankEntriesDelete { CSERIESCODE = "CB1", FromDate = new DateTime(2026, 5, 1), ToDate = new DateTime(2026, 5, 31) };
-            Assert.Equal("1 voucher(s) are reconciled with the bank statement: unreconcile them first.", Refused(() => delete.DeleteCashBankEntries(request)));
+            Assert.Equal("1 voucher(s) are reconciled with the bank statement: unreconcile them first.", TestDb.Refused(() => delete.DeleteCashBankEntries(request)));
             TestDb.Exec("UPDATE CashBankVoucher SET NBANKRECO = 0; UPDATE DataLockDates SET DCBRECDATE = '2026-05-10'");
-            Assert.Equal("Cash/bank entries of the period are locked.", Refused(() => delete.DeleteCashBankEntries(request)));
+            Assert.Equal("Cash/bank entries of the period are locked.", TestDb.Refused(() => delete.DeleteCashBankEntries(request)));
             request.FromDate = request.ToDate = new DateTime(2026, 6, 1);
-            Assert.Equal("No cash/bank vouchers of series CB1 from 01/06/2026 to 01/06/2026.", Refused(() => delete.DeleteCashBankEntries(request)));
+            Assert.Equal("No cash/bank vouchers of series CB1 from 01/06/2026 to 01/06/2026.", TestDb.Refused(() => delete.DeleteCashBankEntries(request)));
         }
 
         private static void SetUpJournal()
@@ -288,9 +282,9 @@ namespace BusinessLogicLayer.Tests
             SetUpJournal();
             var import = new bllImportDrCrNote(User());
             WriteFile("notes.csv", "10/05/2026," + Client1 + ",X,118,Annual maintenance");
-            Assert.Equal("Voucher series XX not found.", Refused(() => import.setImportDrCrNote(new ImportDrCrNoteParam { CFILENAME = "notes.csv", CSERIESCODE = "XX", CACCOUNTCODE = "FEES" })));
+            Assert.Equal("Voucher series XX not found.", TestDb.Refused(() => import.setImportDrCrNote(new ImportDrCrNoteParam { CFILENAME = "notes.csv", CSERIESCODE = "XX", CACCOUNTCODE = "FEES" })));
             Assert.Equal("Line 1: expected date,account,D or C,amount,narration.",
-                Refused(() => import.setImportDrCrNote(new ImportDrCrNoteParam { CFILENAME = "notes.csv", CSERIESCODE = "JV", CACCOUNTCODE = "FEES" })));
+                TestDb.Refused(() => import.setImportDrCrNote(new ImportDrCrNoteParam { CFILENAME = "notes.csv", CSERIESCODE = "JV", CACCOUNTCODE = "FEES" })));
 
             string error;
             var param = new ImportDrCrNoteParam { CFILENAME = "bulk.csv", CSERIESCODE = "JV", ReportFileName = "JV01" };
@@ -298,15 +292,15 @@ namespace BusinessLogicLayer.Tests
             import.setBulkJVImport(param, out error);
             // An unbalanced file posts nothing, and the previous result file is not read back as its result.
             WriteFile("bulk.csv", "HO,14/05/2026,FEES,50,,Charges,R1", "HO,14/05/2026," + Client1 + ",,40,Charges,R1");
-            Assert.Equal("Error While downloading File.", Refused(() => import.setBulkJVImport(param, out error)));
+            Assert.Equal("Error While downloading File.", TestDb.Refused(() => import.setBulkJVImport(param, out error)));
             Assert.Equal(1L, DP("SELECT COUNT(DISTINCT CJOURNALVOUCHER) FROM JournalVoucher"));
 
             TestDb.Exec("INSERT INTO DataLockDates (NFIRMNUMBER, DJVDATE) VALUES (1, '2026-05-12')");
             var delete = new ImportDrCrNoteParam { CSERIESCODE = "JV", FromDate = new DateTime(2026, 5, 1), ToDate = new DateTime(2026, 5, 31) };
-            Assert.Equal("Journal vouchers up to 12/05/2026 are locked.", Refused(() => import.setBulkJVDelete(delete)));
+            Assert.Equal("Journal vouchers up to 12/05/2026 are locked.", TestDb.Refused(() => import.setBulkJVDelete(delete)));
             delete.FromDate = new DateTime(2026, 6, 1);
             delete.ToDate = new DateTime(2026, 6, 30);
-            Assert.Equal("No journal vouchers of series JV from 01/06/2026 to 30/06/2026.", Refused(() => import.setBulkJVDelete(delete)));
+            Assert.Equal("No journal vouchers of series JV from 01/06/2026 to 30/06/2026.", TestDb.Refused(() => import.setBulkJVDelete(delete)));
         }
 
         [Fact]
@@ -322,7 +316,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("99Financial transfer flag removed from 1 client(s).", unmark.setUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam { UnmarkList = new List<modUnmarkFinTransferFlag> { marked } }));
 
             Assert.Equal(Client2, Assert.Single(unmark.getUnmarkFinTransferFlagList(new UnmarkFinTransferFlagParam())).CCLIENTBOID);
-            Assert.Equal("Financial Transfer Flag Details Does Not Exist.", Refused(() => unmark.getUnmarkFinTransferFlagList(new UnmarkFinTransferFlagParam { CBRANCHCODE = "HO" })));
+            Assert.Equal("Financial Transfer Flag Details Does Not Exist.", TestDb.Refused(() => unmark.getUnmarkFinTransferFlagList(new UnmarkFinTransferFlagParam { CBRANCHCODE = "HO" })));
             Assert.StartsWith("02", unmark.setUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam { UnmarkList = new List<modUnmarkFinTransferFlag> { marked } }));
             Assert.Equal("01No client selected.", unmark.setUnmarkFinTransferFlag(new UnmarkFinTransferFlagParam()));
         }

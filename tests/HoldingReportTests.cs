@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using System.ServiceModel;
 using BusinessLogicLayer.MainReports.ClientWiseDetails;
 using BusinessLogicLayer.MainReports.HoldingStatment;
 using BusinessLogicLayer.MainReports.IsinWiseDetails;
@@ -28,11 +27,6 @@ namespace BusinessLogicLayer.Tests
                 ISINMaster, CustomerStatusMaster, FamilyMaster, BranchMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
             Save();
-        }
-
-        private static string Refused(System.Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         /// <summary>
@@ -97,7 +91,7 @@ namespace BusinessLogicLayer.Tests
             var promoter = Assert.Single(promoters);
             Assert.Equal(Ravi + " " + Beta + " 20 Pool Account", promoter.CCLIENTBOID + " " + promoter.CISINCODE + " " + promoter.NHOLDINGTYPE + " " + promoter.CHOLDINGTYPEDESCRIPTION);
 
-            Assert.Equal("Categorywise Holding Details Not Found", Refused(() => category.getCategorywiseHldng(new modCategoryWiseHoldingparam { CustStatusCode = 1, HoldingDate = April1 })));
+            Assert.Equal("Categorywise Holding Details Not Found", TestDb.Refused(() => category.getCategorywiseHldng(new modCategoryWiseHoldingparam { CustStatusCode = 1, HoldingDate = April1 })));
         }
 
         [Fact]
@@ -123,10 +117,10 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { Alpha + " Free Balance 10 110", Beta + " Pool Account 40 800" }, pune.Select(h => h.CISINCODE + " " + h.CHOLDINGDES + " " + h.NFREEBALANCE + " " + h.NHOLDINGVALUE));
             Assert.Equal("Alpha Ltd", pune[0].CISINNAME);
             param.ReportName = ReportName.Holding;
-            Assert.Equal("Record Not Found", Refused(() => statement.getHoldingStatementBrFm(param)));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => statement.getHoldingStatementBrFm(param)));
             param.ReportName = ReportName.Branchwiseholding;
             param.BranchCode = "XX";
-            Assert.Equal("Record Not Found", Refused(() => statement.getHoldingStatementBrFm4Report(param)));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => statement.getHoldingStatementBrFm4Report(param)));
         }
 
         [Fact]
@@ -140,8 +134,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Beta Ltd", Assert.Single(TestDb.Unpack<List<modHoldingTypeWise>>(typeWise.getParticularISIN(" ine000b01012"))).CISINNAME);
             Assert.Equal("Ravi Rao", Assert.Single(TestDb.Unpack<List<HoldingTypeWiseParam>>(typeWise.getParticularBOID(Ravi))).CBONAME);
             Assert.Contains(TestDb.Unpack<List<HoldingTypeWiseParam>>(typeWise.getHoldingType()), t => t.CHOLDINGTYPE == 14 && t.CHOLDINGTYPEDESC == "Pledged");
-            Assert.Equal("Client BOID not Found", Refused(() => typeWise.getParticularBOID("1203320000009999")));
-            Assert.Equal("ISIN not Found", Refused(() => typeWise.getParticularISIN("INE999Z01019")));
+            Assert.Equal("Client BOID not Found", TestDb.Refused(() => typeWise.getParticularBOID("1203320000009999")));
+            Assert.Equal("ISIN not Found", TestDb.Refused(() => typeWise.getParticularISIN("INE999Z01019")));
         }
 
         [Fact]
@@ -156,7 +150,7 @@ namespace BusinessLogicLayer.Tests
 
             var ashaBeta = TestDb.Unpack<List<modHoldingTypeWise>>(typeWise.getHoldingTypeDetails(new HoldingTypeWiseParam { CBOID = Asha, CISINCODE = Beta, HoldingDate = May15 }));
             Assert.Equal("Pledged", Assert.Single(ashaBeta).CHOLDINGTYPEDESC);
-            Assert.Equal("Details not Found", Refused(() => typeWise.getHoldingTypeDetails(new HoldingTypeWiseParam { CHOLDINGTYPE = 15, HoldingDate = May15 })));
+            Assert.Equal("Details not Found", TestDb.Refused(() => typeWise.getHoldingTypeDetails(new HoldingTypeWiseParam { CHOLDINGTYPE = 15, HoldingDate = May15 })));
         }
 
         [Fact]
@@ -169,7 +163,7 @@ namespace BusinessLogicLayer.Tests
             var pool = Assert.Single((List<modSettlementwiseholding>)container[0]);
             Assert.Equal(Ravi + " NR Normal Rolling 2026081 40 800", pool.CCLIENTBOID + " " + pool.CMARKETCODE + " " + pool.CMARKETTYPEDESC + " " + pool.CSETTLEMENTNO + " " + pool.NFREEBALANCE + " " + pool.HOLDINGVALUE);
             Assert.StartsWith("Holding note", (string)container[1]);
-            Assert.Equal("No Records found.", Refused(() => settlement.getSettlementwiseHolding(new modSettlementwiseholdingParam { FromClientCode = Asha, ToClientCode = AshaHuf, HoldingDate = May15 })));
+            Assert.Equal("No Records found.", TestDb.Refused(() => settlement.getSettlementwiseHolding(new modSettlementwiseholdingParam { FromClientCode = Asha, ToClientCode = AshaHuf, HoldingDate = May15 })));
         }
 
         [Fact]
@@ -184,7 +178,7 @@ namespace BusinessLogicLayer.Tests
             var holders = (List<modIsinWiseHolding>)container[1];
             Assert.Equal(new[] { Asha + " 1 1100", Ravi + " 2 110" }, holders.Select(h => h.CCLIENTBOID + " " + h.NINDEX + " " + h.NHOLDINGVALUE));
             Assert.Equal(Alpha, param.ToClientCode);
-            Assert.Equal("Isin Details Not Found.", Refused(() => isinWise.getIsinDetails(new IsinWiseParam { HoldingDate = April1 })));
+            Assert.Equal("Isin Details Not Found.", TestDb.Refused(() => isinWise.getIsinDetails(new IsinWiseParam { HoldingDate = April1 })));
         }
 
         [Fact]
@@ -197,7 +191,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal(new[] { Asha + " Pledged", Ravi + " Pool Account" }, holders.Select(h => h.CCLIENTBOID + " " + h.CHOLDINGDES));
             Assert.Equal("LD22", report[1].CLDCLIENTCODE);
-            Assert.Equal("Isin Wise Holding Details Not Found.", Refused(() => new bllIsinWiseHolding(TestDb.User()).getIsinWiseHolding(new IsinWiseParam { FromClientCode = "INE999Z01019", ToClientCode = "INE999Z01019", HoldingDate = May15 })));
+            Assert.Equal("Isin Wise Holding Details Not Found.", TestDb.Refused(() => new bllIsinWiseHolding(TestDb.User()).getIsinWiseHolding(new IsinWiseParam { FromClientCode = "INE999Z01019", ToClientCode = "INE999Z01019", HoldingDate = May15 })));
         }
 
         [Fact]
@@ -215,7 +209,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Shah", alpha[0].CFAMILYNAME);
             Assert.Equal("IPO Allotment", ((List<modIsinWiseTransaction>)transactions.getIsinWiseTransactionXtraReport(
                 new IsinWiseParam { FromClientCode = Beta, ToClientCode = Beta, FromDate = April1, ToDate = April30 })["IsinWiseTransaction"])[1].CTRANTYPEDESCRIPTION);
-            Assert.Equal("Isin Wise Transaction Details Not Found.", Refused(() => transactions.getIsinWiseTransactionDetails(
+            Assert.Equal("Isin Wise Transaction Details Not Found.", TestDb.Refused(() => transactions.getIsinWiseTransactionDetails(
                 new IsinWiseParam { FromClientCode = "INE999Z01019", ToClientCode = "INE999Z01019", FromDate = April1, ToDate = April30 })));
         }
 
@@ -234,8 +228,8 @@ namespace BusinessLogicLayer.Tests
                 allottees.Select(a => a.CCLIENTBOID + " " + a.NQUANTITY + " " + a.NNSDLDPMTRANSACTIONNO + " " + a.CBRANCHNAME + " " + a.CLDCODE));
 
             param.CISINCODE = Alpha;
-            Assert.Equal("Records not found for selected ISIN.", Refused(() => ipo.bllgetIPOAllotmentDetails(param)));
-            Assert.Equal("ISIN not found for selected Criteria.", Refused(() => ipo.bllgetISINIPOAllotmentDetails(new modIPOAllotmentDetailsParam { FromDate = May15, ToDate = May15 })));
+            Assert.Equal("Records not found for selected ISIN.", TestDb.Refused(() => ipo.bllgetIPOAllotmentDetails(param)));
+            Assert.Equal("ISIN not found for selected Criteria.", TestDb.Refused(() => ipo.bllgetISINIPOAllotmentDetails(new modIPOAllotmentDetailsParam { FromDate = May15, ToDate = May15 })));
         }
 
         [Fact]
@@ -280,8 +274,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(AshaHuf + " Closed 15", huf.CCLIENTBOID + " " + huf.CDPSTATUSDESCRIPTION + " " + Assert.Single(huf.NSDLTransactionList).CRNQUANTITY);
             param.StatusList[1].Metadata = false;
             param.StatusList.Add(new modDPStatus { CDPSTATUS = "02", Metadata = true });
-            Assert.Equal("Records not found for selected criteria.", Refused(() => statement.getTransactionHoldingFinanceRecords(param)));
-            Assert.Equal("Record not Found for given Client", Refused(() => statement.getTransactionHoldingFinanceRecords(
+            Assert.Equal("Records not found for selected criteria.", TestDb.Refused(() => statement.getTransactionHoldingFinanceRecords(param)));
+            Assert.Equal("Record not Found for given Client", TestDb.Refused(() => statement.getTransactionHoldingFinanceRecords(
                 new modTransactionHoldingFinanceParam { FromClientCode = "9", ToClientCode = "9" })));
         }
 
@@ -300,7 +294,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(400d, transactions[0].BAL);
             Assert.Equal(new DateTime(1980, 2, 1), transactions[0].DDATEOFBIRTH);
             Assert.Equal(new[] { 0d, 1, 1, 1, 1 }, transactions.Select(t => t.ORD));
-            Assert.Equal("Record Not Found", Refused(() => pan.getPanwiseDetails(new modPANwiseHoldingCriteria { ReportName = ReportName.DP595, CITPANNUMBER = "ZZZZZ0000Z", HoldingDate = May15 })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => pan.getPanwiseDetails(new modPANwiseHoldingCriteria { ReportName = ReportName.DP595, CITPANNUMBER = "ZZZZZ0000Z", HoldingDate = May15 })));
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.ServiceModel;
 using BusinessLogicLayer.MainReports;
 using BusinessLogicLayer.MainReports.Controls;
 using Model;
@@ -24,11 +23,6 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"TRUNCATE Holding, ClientTransaction, ClosingRateMaster, Ledger, ReportNotes, ClientMaster, ISINMaster, BranchMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
-        }
-
-        private static string Refused(System.Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         /// <summary>
@@ -91,8 +85,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { April30, new DateTime(2026, 5, 31) }, ((List<modFromToDate>)container[container.Indexer["From"]]).ConvertAll(d => d.Date));
             Assert.Equal(4, ((List<modFromToDate>)container[container.Indexer["To"]]).Count);
             Assert.Equal(new DateTime(2026, 4, 28), ((List<modFromToDate>)holding.getToDates(new DateTime(2026, 4, 1), April30).Data)[0].Date);
-            Assert.Equal("Transaction not found in Login year.", Refused(() => holding.getFromDates(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31))));
-            Assert.Equal("Record Not Found", Refused(() => holding.GetDateTo(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31))));
+            Assert.Equal("Transaction not found in Login year.", TestDb.Refused(() => holding.getFromDates(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31))));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => holding.GetDateTo(new DateTime(2025, 1, 1), new DateTime(2025, 12, 31))));
         }
 
         [Fact]
@@ -143,18 +137,18 @@ namespace BusinessLogicLayer.Tests
 
             var noHolding = Statement(ReportType.Print, April30);
             noHolding.FromDate = new DateTime(2026, 4, 15);
-            Assert.Equal("Holding not found for 15/04/2026.", Refused(() => holding.GetClientwiseHolding(noHolding)));
-            Assert.Equal("Holding not found for 15/04/2026.", Refused(() => holding.GetClienScreenHolding(noHolding)));
+            Assert.Equal("Holding not found for 15/04/2026.", TestDb.Refused(() => holding.GetClientwiseHolding(noHolding)));
+            Assert.Equal("Holding not found for 15/04/2026.", TestDb.Refused(() => holding.GetClienScreenHolding(noHolding)));
 
             var noRates = Statement(ReportType.Print, new DateTime(2026, 5, 1));
-            Assert.Equal("~999~Closing rates not found for 01/05/2026; the last earlier rates are used.", Refused(() => holding.GetClientwiseHolding(noRates)));
+            Assert.Equal("~999~Closing rates not found for 01/05/2026; the last earlier rates are used.", TestDb.Refused(() => holding.GetClientwiseHolding(noRates)));
 
             noRates.NoHolding = true;
             var lines = (List<modHoldingXReport>)((ListContainer)holding.GetClientwiseHolding(noRates).Data)[0];
             Assert.Equal(11.0, lines[0].RATE);
 
             noHolding.NoHolding = true;
-            Assert.Equal("Record not Found", Refused(() => holding.GetClientwiseHolding(noHolding)));
+            Assert.Equal("Record not Found", TestDb.Refused(() => holding.GetClientwiseHolding(noHolding)));
         }
 
         [Fact]
@@ -197,7 +191,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(Ravi, Assert.Single((List<modClientwiseHoldingDetails>)Assert.Single(screen)).CCLIENTBOID);
 
             Assert.Equal(2, ((List<modReportClients>)((ListContainer)holding.getClientList(new HoldingReportParam { FromDate = April30 }).Data)[0]).Count);
-            Assert.Equal("Record Not Found", Refused(() => holding.getClient(new HoldingReportParam { FromDate = April30, FromClientCode = "9" })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => holding.getClient(new HoldingReportParam { FromDate = April30, FromClientCode = "9" })));
         }
 
         [Fact]
@@ -237,7 +231,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "80", "0", "0", "0" }, new[] { lines[0].NQUANTITY, lines[1].DRNQUANTITY, lines[3].NQUANTITY, lines[3].CRNQUANTITY });
             Assert.StartsWith("Transaction note 1", (string)container[2]);
 
-            Assert.Equal("Record not Found", Refused(() => new bllTransaction(TestDb.User()).GetTransactionRecords(new TransactionReportParam
+            Assert.Equal("Record not Found", TestDb.Refused(() => new bllTransaction(TestDb.User()).GetTransactionRecords(new TransactionReportParam
             { ReportType = ReportType.All, FromDate = new DateTime(2026, 4, 1), ToDate = April30, FromClientCode = Ravi })));
         }
 
@@ -267,11 +261,11 @@ namespace BusinessLogicLayer.Tests
 
             var dates = (List<modFromToDate>)transaction.GetTransactionDate(TestDb.User(), new DateTime(2026, 4, 1), April30).Data;
             Assert.Equal(new[] { 5, 8, 12 }, dates.ConvertAll(d => d.Date.Day));
-            Assert.Equal("Record Not Found", Refused(() => transaction.GetTransactionDate(TestDb.User(), new DateTime(2025, 1, 1), new DateTime(2025, 1, 31))));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => transaction.GetTransactionDate(TestDb.User(), new DateTime(2025, 1, 1), new DateTime(2025, 1, 31))));
 
             var clients = (List<modReportClients>)transaction.getClientRecords(new TransactionReportParam { FromClientCode = Ravi, ToClientCode = Ravi }).Data;
             Assert.Equal("Head Office", Assert.Single(clients).CBRANCHNAME);
-            Assert.Equal("Record not Found", Refused(() => transaction.getClientRecords(new TransactionReportParam { FromClientCode = "9" })));
+            Assert.Equal("Record not Found", TestDb.Refused(() => transaction.getClientRecords(new TransactionReportParam { FromClientCode = "9" })));
         }
 
         [Fact]
@@ -310,14 +304,14 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(1100m, rows[0]["Value"]);
             Assert.Equal(April30, rows[0]["Holding Date"]);
             Assert.Equal(120m, ((List<Dictionary<string, object>>)((ListContainer)global.getFilteredGlobalHoldingData(new modGlobalHolding()).Data)[0])[0]["Quantity"]);
-            Assert.Equal("Client Query Record Not Found", Refused(() => global.getFilteredGlobalHoldingData(new modGlobalHolding { CISINCODE = "INE999Z01019" })));
+            Assert.Equal("Client Query Record Not Found", TestDb.Refused(() => global.getFilteredGlobalHoldingData(new modGlobalHolding { CISINCODE = "INE999Z01019" })));
         }
 
         [Fact]
         public void BranchesAreListedForReportFilters()
         {
             var reports = new bllReportsControl(TestDb.User());
-            Assert.Equal("Record Not Found", Refused(() => reports.GetBranches(TestDb.User())));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => reports.GetBranches(TestDb.User())));
 
             TestDb.Exec("INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office'), ('PN', 'Pune')");
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.MISReports.Register;
 using BusinessLogicLayer.Transactions;
@@ -54,11 +53,6 @@ namespace BusinessLogicLayer.Tests
                 boid, number, Isin, type, date, drCr, quantity, (object)counter ?? DBNull.Value, serial);
         }
 
-        private static string Fault(Action report)
-        {
-            return Assert.Throws<FaultException>(report).Message;
-        }
-
         [Fact]
         public void AccountOpeningRegisterListsTheOpeningDayChargesOfAccountsOpenedInThePeriod()
         {
@@ -74,7 +68,7 @@ namespace BusinessLogicLayer.Tests
             var charge = Assert.Single(TestDb.Unpack<List<modAccountOpeningCharges>>(bll.getAccountOpening(new modAccountOpeningChargesParam { DFROMDATE = From, DTODATE = To })));
             Assert.Equal(new object[] { BoA, "Asha Rao", new DateTime(2025, 4, 2), 500, "Account Opening Charges" },
                 new object[] { charge.CCLIENTBOID, charge.CCLIENTNAME, charge.DTRANSACTIONDATE, charge.NRATEAPPLIED, charge.CDESCRIPTION });
-            Assert.Equal("Record not found", Fault(() => bll.getAccountOpening(new modAccountOpeningChargesParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
+            Assert.Equal("Record not found", TestDb.Refused(() => bll.getAccountOpening(new modAccountOpeningChargesParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
         }
 
         [Fact]
@@ -89,7 +83,7 @@ namespace BusinessLogicLayer.Tests
             var slips = TestDb.Unpack<List<modInwardInstruction>>(bll.getInwardReportDetails(new modInwardInstructionParam { DFROMDATE = From, DTODATE = To }));
             Assert.Equal(new[] { "105 Asha Rao 2 150 Account Transfer", "7 Asha Rao 1 30 Repurchase Request" },
                 slips.ConvertAll(s => string.Format("{0} {1} {2} {3} {4}", s.CSERIALNO, s.CCLIENTNAME, s.NNOOFINSTRUCTION, s.NTOTALQTY, s.CBookTypeDesc)));
-            Assert.Equal("Records not found.", Fault(() => bll.getInwardReportDetails(new modInwardInstructionParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
+            Assert.Equal("Records not found.", TestDb.Refused(() => bll.getInwardReportDetails(new modInwardInstructionParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
         }
 
         [Fact]
@@ -108,7 +102,7 @@ namespace BusinessLogicLayer.Tests
                 both.ConvertAll(d => string.Format("{0} {1} {2} {3} {4} {5}", d.CINOUTFLAG, d.CBOID, d.CName, d.Receivedby, d.RefNo, d.DocumentDesc)));
             var outward = Assert.Single(TestDb.Unpack<List<modInwardOutwardreg>>(bll.getInwardOutwardreg(new InwardOutwardregParam { DFROMDATE = From, DTODATE = To, CINOUTFLAG = "O" })));
             Assert.Equal(new object[] { To, "Mis Hand", "tester" }, new object[] { outward.ReceivedDate, outward.Dispatchby, outward.Operator });
-            Assert.Equal("Inward Outward Documents Details Not Found", Fault(() => bll.getInwardOutwardreg(new InwardOutwardregParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
+            Assert.Equal("Inward Outward Documents Details Not Found", TestDb.Refused(() => bll.getInwardOutwardreg(new InwardOutwardregParam { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
         }
 
         [Fact]
@@ -126,7 +120,7 @@ namespace BusinessLogicLayer.Tests
                 new object[] { link.CCLIENTBOID, link.CPOANAME, link.DCREATIONDATE, link.DDEACTIVATIONDATE, link.CSECONDHOLDERNAME, link.CBRANCHCODE, link.CLDCLIENTCODE });
             Assert.Equal(new DateTime(2025, 1, 1), Assert.Single(TestDb.Unpack<List<modPOARegister>>(bll.getPOARegisterDetails(
                 new modPOARegisterReportParam { DFROMDATE = new DateTime(2024, 1, 1), DTODATE = new DateTime(2024, 12, 31) }))).DDEACTIVATIONDATE);
-            Assert.Equal("Record Not Found", Fault(() => bll.getPOARegisterDetails(new modPOARegisterReportParam { DFROMDATE = From, DTODATE = To, CPOAID = "1201090000009999" })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => bll.getPOARegisterDetails(new modPOARegisterReportParam { DFROMDATE = From, DTODATE = To, CPOAID = "1201090000009999" })));
         }
 
         [Fact]
@@ -171,7 +165,7 @@ namespace BusinessLogicLayer.Tests
                 new object[] { noPan.CCLIENTBOID, noPan.CBRANCHNAME, noPan.CFAMILYNAME, noPan.CDPSTATUSDESCRIPTION, noPan.CEXTRADETAILS });
             var debit = Assert.Single(TestDb.Unpack<List<modExceptionalReport>>(bll.getExceptionalReport(new modExceptionalCriteria { CEXCEPTIONTYPE = "DEBITBALANCE", DASONDATE = To })));
             Assert.Equal(new object[] { BoB, 199.5 }, new object[] { debit.CCLIENTBOID, debit.CEXTRADETAILS });
-            Assert.Equal("No records found.", Fault(() => bll.getExceptionalReport(new modExceptionalCriteria { CEXCEPTIONTYPE = "UNKNOWN" })));
+            Assert.Equal("No records found.", TestDb.Refused(() => bll.getExceptionalReport(new modExceptionalCriteria { CEXCEPTIONTYPE = "UNKNOWN" })));
         }
 
         [Fact]
@@ -226,7 +220,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "11 10 125 maker checker", "12 4 50 maker checker" },
                 lines.ConvertAll(l => string.Format("{0} {1} {2} {3} {4}", l.NSERIALNO, l.NQUANTITY, l.NVALUE, l.CMAKER, l.CHECKER)));
             Assert.Equal(3, ((List<modMakerChekerInstruction>)report(other, null)).Count);
-            Assert.Equal("Record not Fround", Fault(() => bll.getMakerChekerReportDetails(new modMakerChekerReportParam { ReportName = other, CINSTRUCTIONTYPE = "DISStop", DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
+            Assert.Equal("Record not Fround", TestDb.Refused(() => bll.getMakerChekerReportDetails(new modMakerChekerReportParam { ReportName = other, CINSTRUCTIONTYPE = "DISStop", DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
         }
 
         [Fact]
@@ -243,14 +237,14 @@ namespace BusinessLogicLayer.Tests
             var file = Assert.Single(TestDb.Unpack<List<modDigitalInstructionsImportDetails>>(new bllDigitalInstructionsImportDetails(TestDb.User()).getDigitalInstructionImportDetails(
                 new modDigitalInstructionsImportDetails { DFROMDATE = From, DTODATE = To })));
             Assert.Equal(new object[] { new DateTime(2025, 4, 5), "edis1.txt", "edis1.sig", "Imported" }, new object[] { file.DIMPORTDATE, file.CIMPORTFILENAME, file.CSIGNFILENAME, file.CSTATUS });
-            Assert.Equal("Record Not Found", Fault(() => new bllDigitalInstructionsImportDetails(TestDb.User()).getDigitalInstructionImportDetails(
+            Assert.Equal("Record Not Found", TestDb.Refused(() => new bllDigitalInstructionsImportDetails(TestDb.User()).getDigitalInstructionImportDetails(
                 new modDigitalInstructionsImportDetails { DFROMDATE = From.AddYears(-1), DTODATE = From.AddDays(-1) })));
 
             var bll = new bllImportedInstructionsDetails(TestDb.User());
             var batches = TestDb.Unpack<List<modImportedInstructionsDetails>>(bll.getImportedInstructionsDetails(new modImportedInstructionsDetails { DFROMDATE = From, DTODATE = To }));
             Assert.Equal(new[] { "7 2 Entered Account Transfer maker", "8 1 Verified Inter Depository maker" },
                 batches.ConvertAll(b => string.Format("{0} {1} {2} {3} {4}", b.NIMPBATCHNO, b.NTOTAL, b.CSTATUS, b.CTYPE, b.CMAKER)));
-            Assert.Equal("Record Not Found", Fault(() => bll.getImportedInstructionsDetails(new modImportedInstructionsDetails { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => bll.getImportedInstructionsDetails(new modImportedInstructionsDetails { DFROMDATE = To.AddDays(1), DTODATE = To.AddDays(9) })));
         }
 
         [Fact]

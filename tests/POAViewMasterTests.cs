@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.ServiceModel;
 using BusinessLogicLayer.Masters.POA;
 using BusinessLogicLayer.Masters.SetupAccounts.BoAccounts;
 using BusinessLogicLayer.Masters.ViewDetail;
@@ -51,11 +50,6 @@ namespace BusinessLogicLayer.Tests
             }
         }
 
-        private static string Refused(System.Action job)
-        {
-            return Assert.Throws<FaultException>(job).Message;
-        }
-
         [Fact]
         public void PoaLinksAreSavedPerHolderAndLoadedWithTheClient()
         {
@@ -72,7 +66,7 @@ namespace BusinessLogicLayer.Tests
             var link = Assert.Single(container.GetSourceOfType<List<modPOADetails>>(0));
             Assert.Equal(new[] { "S", "A", "C", "Broker POA" }, new[] { link.CHOLDERFLAG, link.CADDDELFLAG, link.CPOATYPE, link.CPOANAME });
             Assert.Equal(new DateTime(2025, 4, 1), link.DCREATIONDATE);
-            Assert.Equal("Record not found", Refused(() => poaMaster.getClientDetails("1000000000000099")));
+            Assert.Equal("Record not found", TestDb.Refused(() => poaMaster.getClientDetails("1000000000000099")));
         }
 
         [Fact]
@@ -82,13 +76,13 @@ namespace BusinessLogicLayer.Tests
             SavePoa(Poa, "Broker POA");
             SavePoa("2000000000000002", "Closed POA", "05");
             var poaMaster = new bllPOAMaster(TestDb.User());
-            Func<string, string, string, string> save = (boid, holder, poa) => Refused(() => poaMaster.SavePOAMaster(new modPOAMaster { CBOID = boid, CHOLDERFLAG = holder, CADDDELFLAG = "A", CPOAID = poa }));
+            Func<string, string, string, string> save = (boid, holder, poa) => TestDb.Refused(() => poaMaster.SavePOAMaster(new modPOAMaster { CBOID = boid, CHOLDERFLAG = holder, CADDDELFLAG = "A", CPOAID = poa }));
 
             Assert.Equal("Client not found.", save("1000000000000099", "F", Poa));
             Assert.Equal("The client has no such holder.", save(Boid, "S", Poa));
             Assert.Equal("POA not found.", save(Boid, "F", "2000000000000099"));
             Assert.Equal("The POA is not active.", save(Boid, "F", "2000000000000002"));
-            Assert.Equal("The POA is not linked to this holder.", Refused(() => poaMaster.SavePOAMaster(new modPOAMaster { CBOID = Boid, CADDDELFLAG = "D", CPOAID = Poa })));
+            Assert.Equal("The POA is not linked to this holder.", TestDb.Refused(() => poaMaster.SavePOAMaster(new modPOAMaster { CBOID = Boid, CADDDELFLAG = "D", CPOAID = Poa })));
             poaMaster.SavePOAMaster(new modPOAMaster { CBOID = Boid, CPOAID = Poa, CADDDELFLAG = "A" });
             Assert.Equal("The POA is already linked to this holder.", save(Boid, "F", Poa));
             Assert.Equal("POA link removed; it waits for verification.", poaMaster.SavePOAMaster(new modPOAMaster { CBOID = Boid, CADDDELFLAG = "D", CPOAID = Poa }));
@@ -104,16 +98,16 @@ namespace BusinessLogicLayer.Tests
 
             var pending = Assert.Single(TestDb.Unpack<List<modPOAVerify>>(checker.getVerifyUnverifyRecords(ApproveType.Verify)));
             Assert.Equal(new[] { "Asha", "F", "A", "maker", "" }, new[] { pending.CCLIENTNAME, pending.CHOLDER, pending.CADDDELETE, pending.CMAKER, pending.CCHECKER });
-            Assert.Equal("The maker of a change cannot verify it.", Refused(() => new bllPOAVerifyUnverify(TestDb.User("maker")).SavePOAVerifyUnverify(pending)));
+            Assert.Equal("The maker of a change cannot verify it.", TestDb.Refused(() => new bllPOAVerifyUnverify(TestDb.User("maker")).SavePOAVerifyUnverify(pending)));
 
             Assert.Equal("POA change verified successfully.", checker.SavePOAVerifyUnverify(pending));
-            Assert.Equal("Record not found", Refused(() => checker.getVerifyUnverifyRecords(ApproveType.Verify)));
+            Assert.Equal("Record not found", TestDb.Refused(() => checker.getVerifyUnverifyRecords(ApproveType.Verify)));
             var verified = Assert.Single(TestDb.Unpack<List<modPOAVerify>>(checker.getVerifyUnverifyRecords(ApproveType.UnVerify)));
             Assert.Equal("checker", verified.CCHECKER);
             Assert.Equal("Y", Assert.Single(TestDb.Unpack<List<modBoSignatureScan>>(new bllBoSignatureScan(TestDb.User()).getPendingSigntureClients())).CPOA);
 
             Assert.Equal("POA change unverified successfully.", checker.SavePOAVerifyUnverify(verified));
-            Assert.Equal("The POA change is not verified.", Refused(() => checker.SavePOAVerifyUnverify(verified)));
+            Assert.Equal("The POA change is not verified.", TestDb.Refused(() => checker.SavePOAVerifyUnverify(verified)));
             Assert.Equal("N", Assert.Single(TestDb.Unpack<List<modBoSignatureScan>>(new bllBoSignatureScan(TestDb.User()).getPendingSigntureClients())).CPOA);
         }
 
@@ -156,9 +150,9 @@ namespace BusinessLogicLayer.Tests
 
             scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid, CHOLDERFLAG = "S", PSCANNEDIMAGE = Png() });
             scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", PSCANNEDIMAGE = Png() });
-            Assert.Equal("Client Scan Signature Details Not Found.", Refused(() => pending.getPendingSigntureClients()));
-            Assert.Equal("The client has no such holder.", Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", CHOLDERFLAG = "S", PSCANNEDIMAGE = Png() })));
-            Assert.Equal("No scanned image.", Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid })));
+            Assert.Equal("Client Scan Signature Details Not Found.", TestDb.Refused(() => pending.getPendingSigntureClients()));
+            Assert.Equal("The client has no such holder.", TestDb.Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", CHOLDERFLAG = "S", PSCANNEDIMAGE = Png() })));
+            Assert.Equal("No scanned image.", TestDb.Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid })));
         }
 
         [Fact]
@@ -170,7 +164,7 @@ namespace BusinessLogicLayer.Tests
             var client = (modCustomerBOID)Serialization.Client.Deserialize(scan.getReScanClientDetails("REF0001"));
 
             Assert.Equal(new[] { Boid, "Asha", "REF0001" }, new[] { client.CCLIENTBOID, client.CCLIENTNAME, client.CREFERENCENO });
-            Assert.Equal("Clients Details Does Not Exist.", Refused(() => scan.getReScanClientDetails("1000000000000099")));
+            Assert.Equal("Clients Details Does Not Exist.", TestDb.Refused(() => scan.getReScanClientDetails("1000000000000099")));
         }
 
         [Fact]
@@ -184,7 +178,7 @@ namespace BusinessLogicLayer.Tests
             var all = TestDb.Unpack<ListContainer>(mailer.getClPassMailerDetails(new modClientPasswordMailerparam())).GetSourceOfType<List<modClientPasswordMailer>>(0);
             Assert.Equal(new[] { "pw1", "pw3" }, all.ConvertAll(m => m.CPASSWORD));
             Assert.Equal("MG Road", all[0].CCLIENTADDRESS1);
-            Assert.Equal("Client Password Mailer Record Not Found", Refused(() => mailer.getClPassMailerDetails(new modClientPasswordMailerparam { FromClientCode = "1000000000000002", ToClientCode = "1000000000000002" })));
+            Assert.Equal("Client Password Mailer Record Not Found", TestDb.Refused(() => mailer.getClPassMailerDetails(new modClientPasswordMailerparam { FromClientCode = "1000000000000002", ToClientCode = "1000000000000002" })));
         }
 
         [Fact]
@@ -201,8 +195,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new DateTime(2025, 5, 2), second.DPANCARDRECDATE);
             var first = Assert.Single(TestDb.Unpack<List<modDocumentReceived>>(documents.getDocumentReceived(Boid, "F")));
             Assert.Equal("", first.CPANCARDNUMBER);
-            Assert.Equal("Client Holder Details Not Found", Refused(() => documents.getDocumentReceived(Boid, "T")));
-            Assert.Equal("The client has no such holder.", Refused(() => documents.setDocumentReceived(new modDocumentReceived { CCLIENTBOID = Boid, CHOLDERFLAG = "T" })));
+            Assert.Equal("Client Holder Details Not Found", TestDb.Refused(() => documents.getDocumentReceived(Boid, "T")));
+            Assert.Equal("The client has no such holder.", TestDb.Refused(() => documents.setDocumentReceived(new modDocumentReceived { CCLIENTBOID = Boid, CHOLDERFLAG = "T" })));
         }
 
         [Fact]
@@ -221,8 +215,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "INE000000001Y", "INE000000002N" }, banned.ConvertAll(b => b.CISINCode + b.CIsBanned));
 
             TestDb.Exec("TRUNCATE BPMaster, ISINMaster CASCADE");
-            Assert.Equal("Business Partner Master Details Not Found", Refused(() => new bllBp(TestDb.User()).getBPId()));
-            Assert.Equal("No Records found.", Refused(() => new bllBannedPoorDetails(TestDb.User()).getBAnnedPoorDetails()));
+            Assert.Equal("Business Partner Master Details Not Found", TestDb.Refused(() => new bllBp(TestDb.User()).getBPId()));
+            Assert.Equal("No Records found.", TestDb.Refused(() => new bllBannedPoorDetails(TestDb.User()).getBAnnedPoorDetails()));
         }
 
         [Fact]
@@ -265,7 +259,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "INE000000001", "INE000000002" }, search("", "ISIN", null, null).ConvertAll(r => r.CISINCODE));
             Assert.Equal(new[] { "D2", "D3" }, search("D", "DRN", new DateTime(2025, 5, 1), null).ConvertAll(r => r.CDRNCODE));
             Assert.Equal("D1", Assert.Single(search("", "DRN", null, new DateTime(2025, 4, 30))).CDRNCODE);
-            Assert.Equal("DRN Master Details Does Not Exist.", Refused(() => uds.getRTAMaster("X", "DRN", null, null)));
+            Assert.Equal("DRN Master Details Does Not Exist.", TestDb.Refused(() => uds.getRTAMaster("X", "DRN", null, null)));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using BusinessLogicLayer.Masters.Slipbook;
 using Model;
 using Model.Helper;
@@ -53,11 +52,6 @@ namespace BusinessLogicLayer.Tests
             });
         }
 
-        private static string Fault(Action action)
-        {
-            return Assert.Throws<FaultException>(action).Message;
-        }
-
         [Fact]
         public void InwardMakesTheBooksOfTheSeriesAndShowsTheirIssueAndTotals()
         {
@@ -89,9 +83,9 @@ namespace BusinessLogicLayer.Tests
             string saved = SaveInward(1001, 1020, 11);
             long first = long.Parse(saved.Split(' ')[1]);
 
-            Assert.Equal("Slips of 1011 to 1030 are already received in book 12.", Fault(() => SaveInward(1011, 1030, 21)));
-            Assert.Equal("Slips 2001 to 2015 do not make whole books of 10 slips.", Fault(() => SaveInward(2001, 2015, 21)));
-            Assert.Equal("Books 12 to 13 of tag L already exist.", Fault(() => SaveInward(2001, 2020, 12)));
+            Assert.Equal("Slips of 1011 to 1030 are already received in book 12.", TestDb.Refused(() => SaveInward(1011, 1030, 21)));
+            Assert.Equal("Slips 2001 to 2015 do not make whole books of 10 slips.", TestDb.Refused(() => SaveInward(2001, 2015, 21)));
+            Assert.Equal("Books 12 to 13 of tag L already exist.", TestDb.Refused(() => SaveInward(2001, 2020, 12)));
 
             TestDb.Exec("UPDATE CompanyParameter SET CAUTOGENERATESLIPBOOKNO = 'Y' WHERE NFIRMNUMBER = 1");
             saved = SaveInward(2001, 2020, 0);
@@ -100,7 +94,7 @@ namespace BusinessLogicLayer.Tests
             Assert.EndsWith("books 13 to 16 of tag L.", SaveInward(2001, 2020, 0, second, 5));
 
             Assign(11, ClientA);
-            Assert.Equal("Books of this inward are already issued or destroyed: it cannot be changed.", Fault(() => SaveInward(1001, 1020, 11, first, 5)));
+            Assert.Equal("Books of this inward are already issued or destroyed: it cannot be changed.", TestDb.Refused(() => SaveInward(1001, 1020, 11, first, 5)));
         }
 
         [Fact]
@@ -144,15 +138,15 @@ namespace BusinessLogicLayer.Tests
             var assign = new bllAssignSlip(TestDb.User());
             string status;
 
-            Assert.Equal("This Book is Already Issued", Fault(() => assign.getBookDetails(11, "L", "Y")));
-            Assert.Equal("This Book is Already Destroyed", Fault(() => assign.getBookDetails(12, "L", "Y")));
-            Assert.Equal("No Record found for the Book No.", Fault(() => assign.getBookDetails(11, "L", "N")));
-            Assert.Equal("Records not found.", Fault(() => assign.getBooknoHelp("L", "Y")));
-            Assert.Equal("Book 11 is already issued.", Fault(() => Assign(11, ClientB)));
-            Assert.Equal("Book 12 is already destroyed.", Fault(() => Assign(12, ClientB)));
+            Assert.Equal("This Book is Already Issued", TestDb.Refused(() => assign.getBookDetails(11, "L", "Y")));
+            Assert.Equal("This Book is Already Destroyed", TestDb.Refused(() => assign.getBookDetails(12, "L", "Y")));
+            Assert.Equal("No Record found for the Book No.", TestDb.Refused(() => assign.getBookDetails(11, "L", "N")));
+            Assert.Equal("Records not found.", TestDb.Refused(() => assign.getBooknoHelp("L", "Y")));
+            Assert.Equal("Book 11 is already issued.", TestDb.Refused(() => Assign(11, ClientB)));
+            Assert.Equal("Book 12 is already destroyed.", TestDb.Refused(() => Assign(12, ClientB)));
             TestDb.Exec("UPDATE SlipBook SET CALLOTED = 'N' WHERE CSLIPBOOKTAG = 'L' AND NBOOKNUMBER = 12");
-            Assert.Equal("Account IN300001S0000099 not found.", Fault(() => Assign(12, "IN300001S0000099")));
-            Assert.Equal("No Record Found", Fault(() => assign.getClientSlipDetails("IN300001S0000099", "Client", out status)));
+            Assert.Equal("Account IN300001S0000099 not found.", TestDb.Refused(() => Assign(12, "IN300001S0000099")));
+            Assert.Equal("No Record Found", TestDb.Refused(() => assign.getClientSlipDetails("IN300001S0000099", "Client", out status)));
         }
 
         [Fact]
@@ -171,10 +165,10 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Asha Shah", book.CCLIENTNAME);
             Assert.Equal("maker", book.COPERATOR);
 
-            Assert.Equal("The user who issued the book cannot verify it.", Fault(() => new bllVerifySlipBook(TestDb.User("maker")).SaveVerifyBook(book)));
+            Assert.Equal("The user who issued the book cannot verify it.", TestDb.Refused(() => new bllVerifySlipBook(TestDb.User("maker")).SaveVerifyBook(book)));
             Assert.Equal("Book 11 verified.", verify.SaveVerifyBook(book));
-            Assert.Equal("Book 11 is already verified.", Fault(() => verify.SaveVerifyBook(book)));
-            Assert.Equal("No Records found.", Fault(() => verify.getVerifyBooks(April1, April2)));
+            Assert.Equal("Book 11 is already verified.", TestDb.Refused(() => verify.SaveVerifyBook(book)));
+            Assert.Equal("No Records found.", TestDb.Refused(() => verify.getVerifyBooks(April1, April2)));
         }
 
         [Fact]
@@ -195,9 +189,9 @@ namespace BusinessLogicLayer.Tests
             books[0].CSLIPBOOKTAG = "L";
             Assert.Equal("99Book 11 issued to " + ClientA + ".", auto.SaveAutoDISIssuence(new ListContainer { new List<modAssignSlip> { books[0] } }));
 
-            Assert.Equal("Slip Book(s) Already Issued to Clients opened on given date.", Fault(() => auto.getNewAccounts(Opened)));
-            Assert.Equal("New Account details not found.", Fault(() => auto.getNewAccounts(Opened.AddDays(1))));
-            Assert.Equal("Book details not found.", Fault(() => auto.getBookDetails(5, "L")));
+            Assert.Equal("Slip Book(s) Already Issued to Clients opened on given date.", TestDb.Refused(() => auto.getNewAccounts(Opened)));
+            Assert.Equal("New Account details not found.", TestDb.Refused(() => auto.getNewAccounts(Opened.AddDays(1))));
+            Assert.Equal("Book details not found.", TestDb.Refused(() => auto.getBookDetails(5, "L")));
         }
     }
 }

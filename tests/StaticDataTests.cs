@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
-using System.ServiceModel;
 using Model;
 using Model.Files;
 using Model.Helper;
@@ -29,11 +28,6 @@ namespace BusinessLogicLayer.Tests
         private static bllStaticData Static()
         {
             return new bllStaticData(TestDb.User());
-        }
-
-        private static string Refused(System.Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         private static void AddBranchAndClient()
@@ -111,7 +105,7 @@ namespace BusinessLogicLayer.Tests
             var package = (ListContainer)((modZipClass)clients[0]).Data;
             Assert.Equal(2, ((List<modCustomerBOID>)package[16]).Count);
             Assert.Empty((ListContainer)lists.getUDSClients(new Package(), ReportName.Holding).Data);
-            Assert.Equal("Record Not Found.", Refused(() => lists.getUDSData(ReportName.FeesSchedule)));
+            Assert.Equal("Record Not Found.", TestDb.Refused(() => lists.getUDSData(ReportName.FeesSchedule)));
         }
 
         [Fact]
@@ -150,11 +144,11 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Null(lists.GetBranchMasterCode());
             Assert.Null(lists.GetBankCode());
-            Assert.Equal("Record Not Found", Refused(() => lists.GetBranches()));
-            Assert.Equal("Cash Bank Code Not Found", Refused(() => lists.getCashBankCode(CashBank.Bank)));
-            Assert.Equal("Invalid Lock In Code...", Refused(() => lists.getLockInCode(9)));
-            Assert.Equal("Rejection Code Not Found", Refused(() => lists.getRejctionCode("R9")));
-            Assert.Equal("Dispatch Mode not Found", Refused(() => lists.getDispatchMode()));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => lists.GetBranches()));
+            Assert.Equal("Cash Bank Code Not Found", TestDb.Refused(() => lists.getCashBankCode(CashBank.Bank)));
+            Assert.Equal("Invalid Lock In Code...", TestDb.Refused(() => lists.getLockInCode(9)));
+            Assert.Equal("Rejection Code Not Found", TestDb.Refused(() => lists.getRejctionCode("R9")));
+            Assert.Equal("Dispatch Mode not Found", TestDb.Refused(() => lists.getDispatchMode()));
         }
 
         [Fact]
@@ -168,19 +162,19 @@ namespace BusinessLogicLayer.Tests
 
             var client = TestDb.Unpack<modCustomerBOID>(lookup.getClient(Boid, "HO", "F1", "F1"));
             Assert.Equal(new[] { "Zeta", "03", "LD01" }, new[] { client.CCLIENTNAME, client.CCLIENTSTATUS, client.CLDCLIENTCODE });
-            Assert.Equal("Invalid Client Code.", Refused(() => lookup.getClient(Boid, "PN", "", "")));
-            Assert.Equal("Invalid Client Code.", Refused(() => lookup.getClient("1000000000000003", "", "", "")));
+            Assert.Equal("Invalid Client Code.", TestDb.Refused(() => lookup.getClient(Boid, "PN", "", "")));
+            Assert.Equal("Invalid Client Code.", TestDb.Refused(() => lookup.getClient("1000000000000003", "", "", "")));
             Assert.Equal("Broker POA", TestDb.Unpack<modCustomerBOID>(lookup.getClient("SIG1", "", "", "", true)).CCLIENTNAME);
-            Assert.Equal("Invalid Client / POA Code.", Refused(() => lookup.getClient("SIG9", "", "", "", true)));
+            Assert.Equal("Invalid Client / POA Code.", TestDb.Refused(() => lookup.getClient("SIG9", "", "", "", true)));
 
             var branch = TestDb.Unpack<modCustomerBOID>(lookup.getSingleRecord(ReportName.BranchMaker, new Dictionary<string, object> { { "CODE", "PN" }, { "X", 1 } }));
             Assert.Equal(new[] { "PN", "Pune" }, new[] { branch.CCLIENTBOID, branch.CCLIENTNAME });
             Assert.Equal("Zeta", TestDb.Unpack<modCustomerBOID>(lookup.getSingleRecord(ReportName.ClientMaster, new Dictionary<string, object> { { "BOID", Boid } })).CCLIENTNAME);
-            Assert.Equal("Invalid  Code.", Refused(() => lookup.getSingleRecord(ReportName.FamilyMaker, new Dictionary<string, object> { { "CODE", "F9" } })));
+            Assert.Equal("Invalid  Code.", TestDb.Refused(() => lookup.getSingleRecord(ReportName.FamilyMaker, new Dictionary<string, object> { { "CODE", "F9" } })));
 
             Assert.Equal("Individual", TestDb.Unpack<modPOA>(lookup.getSinglePOA("2000000000000001")).CPOAIDTYPEDESC);
             Assert.Equal("Blue Dart", Assert.Single(TestDb.Unpack<List<modCourierMaster>>(lookup.getCourierMasterCode("BD"))).CCOURIERNAME);
-            Assert.Equal("Invalid Courier Code !!!", Refused(() => lookup.getCourierMasterCode("XX")));
+            Assert.Equal("Invalid Courier Code !!!", TestDb.Refused(() => lookup.getCourierMasterCode("XX")));
             Assert.Equal("zeta@mail.com", lookup.getEmailID(Boid));
             Assert.Equal(string.Empty, lookup.getEmailID("1000000000000002"));
         }
@@ -194,9 +188,9 @@ namespace BusinessLogicLayer.Tests
             var lookup = Static();
 
             Assert.Equal("Acme Ltd", Assert.Single(TestDb.Unpack<List<modISINDetail>>(lookup.getParticularIsinId("ine000000001"))).Ccompanyname);
-            Assert.Equal("ISIN is Suspended for Debit", Refused(() => lookup.getParticularIsinId("INE000000002")));
+            Assert.Equal("ISIN is Suspended for Debit", TestDb.Refused(() => lookup.getParticularIsinId("INE000000002")));
             Assert.Equal("03", TestDb.Unpack<List<modISINDetail>>(lookup.getParticularIsinId("INE000000002", true))[0].CSECURITYSTATUS);
-            Assert.Equal("Record Not Found", Refused(() => lookup.getParticularIsinId("INE000000009")));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => lookup.getParticularIsinId("INE000000009")));
             Assert.Equal(2, TestDb.Unpack<List<modISINDetail>>(lookup.getAllIsinId()).Count);
 
             Assert.Equal(new[] { "Alpha DP", "Zen Broking" }, TestDb.Unpack<List<modBPIDDetail>>(lookup.getAllBPID(null, false)).ConvertAll(b => b.Cbpname));
@@ -234,7 +228,7 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void TheExecutionDateLockComesAfterTheYearsHolidays()
         {
-            Assert.Equal("No records found.", Refused(() => Static().getExecutionDateLock()));
+            Assert.Equal("No records found.", TestDb.Refused(() => Static().getExecutionDateLock()));
             TestDb.Exec(@"INSERT INTO HolidayMaster (CFINANCIALYEAR, DHOLIDAYDATE, CHOLIDAYDESCRIPTION, COPERATOR)
                 VALUES ('2026-2027', '2026-08-15', 'Independence Day', 'tester'), ('2025-2026', '2026-01-26', 'Republic Day', 'tester')");
 
@@ -268,7 +262,7 @@ namespace BusinessLogicLayer.Tests
             {
                 connection.Open();
                 new NpgsqlCommand("TRUNCATE FirmMaster", connection).ExecuteNonQuery();
-                Assert.Equal("LD Firm Details Does Not Exist.", Refused(() => new bllStaticData(user).getLDFirmList(user.CLDCONNECTIONSTRING)));
+                Assert.Equal("LD Firm Details Does Not Exist.", TestDb.Refused(() => new bllStaticData(user).getLDFirmList(user.CLDCONNECTIONSTRING)));
                 new NpgsqlCommand("INSERT INTO FirmMaster VALUES ('1'), ('2')", connection).ExecuteNonQuery();
             }
 

@@ -39,6 +39,14 @@ namespace BusinessLogicLayer.Tests
             return user;
         }
 
+        /// <summary>
+        /// The message of the fault a refused job raises.
+        /// </summary>
+        public static string Refused(Action job)
+        {
+            return Assert.Throws<System.ServiceModel.FaultException>(job).Message;
+        }
+
         public static T Unpack<T>(Model.Settings.modZipClass zip)
         {
             return (T)Serialization.Client.Deserialize(zip);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
-using System.ServiceModel;
 using BusinessLogicLayer.Utility;
 using BusinessLogicLayer.Utility.Addon;
 using BusinessLogicLayer.Utility.Ld_Demat;
@@ -56,11 +55,6 @@ namespace BusinessLogicLayer.Tests
             return Convert.ToString(TestDb.Scalar(sql));
         }
 
-        private static string Refused(System.Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
-        }
-
         private static void Client(string boid, string name, string ldCode = null, string extra = "", string values = "")
         {
             TestDb.Exec("INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CLDCLIENTCODE, DACCOUNTOPENINGDATE" + extra + ") VALUES (1, @p0, @p1, @p2, DATE '2026-04-10'" + values + ")",
@@ -93,7 +87,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.StartsWith("02", bll.setDeleteImportedInstructions(new DeleteImportedInstructionsParam { NIMPBATCHNO = 8 }));
             Assert.Equal("992 instruction(s) of imported batch 7 deleted.", bll.setDeleteImportedInstructions(param));
-            Assert.Equal("Imported Instructions Details Does Not Exist.", Refused(() => bll.getDeleteImportedInstructions(param)));
+            Assert.Equal("Imported Instructions Details Does Not Exist.", TestDb.Refused(() => bll.getDeleteImportedInstructions(param)));
         }
 
         [Fact]
@@ -113,10 +107,10 @@ namespace BusinessLogicLayer.Tests
 
             param.Details = new List<modChangeExecutionDate> { line };
             param.DNEWEXECUTIONDATE = DateTime.Today.AddDays(-1);
-            Assert.Equal("The new execution date is before today.", Refused(() => bll.SetProcedure(param)));
+            Assert.Equal("The new execution date is before today.", TestDb.Refused(() => bll.SetProcedure(param)));
             param.DNEWEXECUTIONDATE = DateTime.Today.AddDays(1);
             Assert.Equal(string.Format("Execution date of 1 instruction(s) changed to {0:dd/MM/yyyy}.", param.DNEWEXECUTIONDATE), bll.SetProcedure(param));
-            Assert.Equal("Execution Date Details Not Found", Refused(() => bll.getChangeExecutionDate(param)));
+            Assert.Equal("Execution Date Details Not Found", TestDb.Refused(() => bll.getChangeExecutionDate(param)));
         }
 
         [Fact]
@@ -140,7 +134,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("99LD code saved for 1 client(s).", bll.setClientAccountVerification(param));
             Assert.Equal("Match", ((List<modClientAccountVerification>)bll.getClientAccountVerification(param).Data)[1].cMatchUnMatch);
             TestDb.Exec("UPDATE ClientMaster SET CLDCLIENTCODE = ''");
-            Assert.Equal("Client Verification Details Does Not Exist.", Refused(() => bll.getClientAccountVerification(param)));
+            Assert.Equal("Client Verification Details Does Not Exist.", TestDb.Refused(() => bll.getClientAccountVerification(param)));
         }
 
         [Fact]
@@ -169,7 +163,7 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllPrintLabel(User());
             var param = new modPrintLabelParam { CFROMCLIENTBOID = "1201090000000001", CTOCLIENTBOID = "1201090000000001" };
 
-            Assert.Equal("Format details not found.", Refused(() => bll.getPrintLabelDetails(param)));
+            Assert.Equal("Format details not found.", TestDb.Refused(() => bll.getPrintLabelDetails(param)));
             TestDb.Exec("INSERT INTO LabelFormat (NFIRMNUMBER, NLABELROWS, NLABELCOLS, NLABELHEIGHT, NLABELWIDTH) VALUES (1, 8, 3, 35, 70)");
             var labels = TestDb.Unpack<ListContainer>(bll.getPrintLabelDetails(param));
             Assert.Equal("12 MG Road", Assert.Single((List<modPrintLabel>)labels[0]).CCLIENTADDRESS1);
@@ -199,7 +193,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "Success", "Family not found in the branch" }, result.ConvertAll(r => r.CRESULT));
             var moved = (List<modBranchFamilyChange>)TestDb.Unpack<ListContainer>(bll.getRecords(new Package(), DateTime.Today, DateTime.Today, "1201090000000001"))[0];
             Assert.Equal(("PN", "F2"), (moved[0].COLDBRANCHCODE, moved[0].COLDFAMILYCODE));
-            Assert.Equal("Invalid File Name.", Refused(() => bll.SetBranchFamily("../move.csv", "U")));
+            Assert.Equal("Invalid File Name.", TestDb.Refused(() => bll.SetBranchFamily("../move.csv", "U")));
         }
 
         [Fact]
@@ -213,7 +207,7 @@ namespace BusinessLogicLayer.Tests
 
             var restricted = Assert.Single(TestDb.Unpack<List<modLDRestrictOutwardDetails>>(bll.getOutwardDetails(user.CLDCONNECTIONSTRING)));
             Assert.Equal(("1201090000000001", "A01"), (restricted.CCLIENTBOID, restricted.CLDCLIENTCODE));
-            Assert.Equal("No Records found.", Refused(() => bll.getOutwardDetails("")));
+            Assert.Equal("No Records found.", TestDb.Refused(() => bll.getOutwardDetails("")));
 
             File.WriteAllText(Path.Combine(user.COUTPUTFOLDERPATH, "restrict.csv"), "1201090000000001,Asha Rao,A01\r\n");
             Assert.Equal("99Outward transfers restricted for 1 client(s).", bll.SaveOutwardDetails("restrict.csv"));
@@ -238,9 +232,9 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal((Beta, 5.0, 0.0), (orphan.LdISINCode, orphan.LdQty, orphan.Slip));
 
             Assert.Equal("1 LD demat posting(s) updated.", bll.SetLDDematProcedure(param));
-            Assert.Equal("Ld Demat Update Details Not Found", Refused(() => bll.getLdDematUpdate(param)));
+            Assert.Equal("Ld Demat Update Details Not Found", TestDb.Refused(() => bll.getLdDematUpdate(param)));
             Assert.Equal("1 LD demat posting(s) deleted.", bll.SetLDDematDeleteProcedure(param));
-            Assert.Equal("No LD demat posting to delete.", Refused(() => bll.SetLDDematDeleteProcedure(param)));
+            Assert.Equal("No LD demat posting to delete.", TestDb.Refused(() => bll.SetLDDematDeleteProcedure(param)));
         }
 
         [Fact]
@@ -265,7 +259,7 @@ namespace BusinessLogicLayer.Tests
             File.WriteAllText(Path.Combine(user.COUTPUTFOLDERPATH, "poa.csv"), "A01,Y\n");
             Assert.Equal("99POA updated for 1 LD client(s).", bll.savePOADetails("F1", "poa.csv"));
             Assert.Equal("M", TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING))[0].MATCH_UNMATCH);
-            Assert.Equal("Records Not Found", Refused(() => bll.getDetails(to, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING)));
+            Assert.Equal("Records Not Found", TestDb.Refused(() => bll.getDetails(to, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING)));
         }
 
         [Fact]
@@ -282,7 +276,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("99SPICE POA flag saved for 1 LD client(s).", bll.setClientSpicePOAVerification(new List<modClientSpicePOAVerification> { row }));
             Assert.Equal("Match", Assert.Single((List<modClientSpicePOAVerification>)bll.getClientSpicePOAVerification(param).Data).CMATCHUnMATCH);
             TestDb.Exec("UPDATE ClientMaster SET CLDCLIENTCODE = NULL");
-            Assert.Equal("Client Spice POA Verification Details Does Not Exist.", Refused(() => bll.getClientSpicePOAVerification(param)));
+            Assert.Equal("Client Spice POA Verification Details Does Not Exist.", TestDb.Refused(() => bll.getClientSpicePOAVerification(param)));
         }
 
         [Fact]
@@ -296,7 +290,7 @@ namespace BusinessLogicLayer.Tests
             var bll = new bllSendEmail(User());
             var mode = new modSendEmailInst { NINSTRUCTIONMODE = "1", NBATCHNO = "5" };
 
-            Assert.Equal("Subject is required.", Refused(() => bll.UpdateEmailSubject(new modSendEmailSub { CBODY = "x" })));
+            Assert.Equal("Subject is required.", TestDb.Refused(() => bll.UpdateEmailSubject(new modSendEmailSub { CBODY = "x" })));
             Assert.Equal("E-mail subject and body saved.", bll.UpdateEmailSubject(new modSendEmailSub { CSUBJECT = "Instruction executed", CBODY = "Dear client" }));
             var screen = TestDb.Unpack<ListContainer>(bll.getInstMode(mode));
             Assert.Contains((List<modSendEmailInst>)screen[0], m => m.NINSTRUCTIONMODE == "1" && m.CINSTMODEDESCRIPTION == "Physical Slip");
@@ -307,8 +301,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "", "No Email ID" }, mails.ConvertAll(m => m.CSTATUS));
             Assert.Equal(("41", 10, "ALPHA"), (mails[0].CSERIALNO, mails[0].NQUANTITY, mails[0].CISINSHORTNAME));
             Assert.Equal("E-mail status saved on 2 instruction(s).", bll.UpdateEmailStatus(mails, 904));
-            Assert.Equal("No instruction found.", Refused(() => bll.UpdateEmailStatus(mails, 925)));
-            Assert.Equal("Details Not Found.", Refused(() => bll.getClientMailDetails(new modSendEmailInst { NINSTRUCTIONMODE = "1", NBATCHNO = "6" })));
+            Assert.Equal("No instruction found.", TestDb.Refused(() => bll.UpdateEmailStatus(mails, 925)));
+            Assert.Equal("Details Not Found.", TestDb.Refused(() => bll.getClientMailDetails(new modSendEmailInst { NINSTRUCTIONMODE = "1", NBATCHNO = "6" })));
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ServiceModel;
 using BusinessLogicLayer.Utility;
 using Model;
 using Model.Helper;
@@ -18,11 +17,6 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec("TRUNCATE DailyHitLog, DataLockDates, ReportNotes, ClientInstruction, PledgeInstruction, ClientMaster, ISINMaster, ReasonMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
-        }
-
-        private static string Refused(Action call)
-        {
-            return Assert.Throws<FaultException>(() => call()).Message;
         }
 
         [Fact]
@@ -52,14 +46,14 @@ namespace BusinessLogicLayer.Tests
 
             hits.gethitDetails(new modDailyHitReportParam { DTRANSDATE = DateTime.Today, COPERATOR = "meena" }, out total);
             Assert.Equal("1", total);
-            Assert.Equal("No Records found.", Refused(() => hits.gethitDetails(new modDailyHitReportParam { DTRANSDATE = DateTime.Today.AddDays(-1) }, out total)));
+            Assert.Equal("No Records found.", TestDb.Refused(() => hits.gethitDetails(new modDailyHitReportParam { DTRANSDATE = DateTime.Today.AddDays(-1) }, out total)));
         }
 
         [Fact]
         public void LockDatesAreSavedAndAKindNeverLockedReadsAs1900()
         {
             var locks = new bllLockUnlockDataFiles(TestDb.User());
-            Assert.Equal("Record Not Found.", Refused(() => locks.getdates()));
+            Assert.Equal("Record Not Found.", TestDb.Refused(() => locks.getdates()));
 
             var dates = new modLockUnlockDataFiles { IDTRANDATE = new DateTime(2026, 3, 31), IDHOLDDATE = new DateTime(2026, 3, 30), IDCBRECDATE = new DateTime(2026, 3, 29),
                 IDCBPAYDATE = new DateTime(2026, 3, 28), IDJVDATE = new DateTime(2026, 3, 27), IDBILLDATE = new DateTime(2026, 3, 26), IDINSTDATE = new DateTime(2026, 3, 25) };
@@ -77,7 +71,7 @@ namespace BusinessLogicLayer.Tests
         public void ReportNotesAreSavedPerStatementAndListedByLine()
         {
             var notes = new bllReportNotes(TestDb.User());
-            Assert.Equal("Record Not Found", Refused(() => notes.getReportsNotes()));
+            Assert.Equal("Record Not Found", TestDb.Refused(() => notes.getReportsNotes()));
 
             var lines = new List<modReportNotes>();
             for (int i = 1; i <= 10; i++)
@@ -92,7 +86,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Transaction note 10", ((List<modReportNotes>)container[1])[4].Note);
             Assert.All((List<modReportNotes>)container[2], n => Assert.Equal(string.Empty, n.Note));
 
-            Assert.Equal("Report notes not saved: 5 lines expected for each statement.", Refused(() => notes.UpdateReportNotes(lines.GetRange(0, 7))));
+            Assert.Equal("Report notes not saved: 5 lines expected for each statement.", TestDb.Refused(() => notes.UpdateReportNotes(lines.GetRange(0, 7))));
         }
 
         private static void AddExportedInstructions()
@@ -121,8 +115,8 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Batch 7 re-initialised: 2 instructions can be exported again.", batches.SaveBatchReInitial(0, ExecDate, 7));
             Assert.Equal(8, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(0, ExecDate))).VALUEMEMBER);
-            Assert.Equal("Batch 7 of 04/05/2026 not found.", Refused(() => batches.SaveBatchReInitial(0, ExecDate, 7)));
-            Assert.Equal("Record not Found", Refused(() => batches.getInstructionDetail(0, ExecDate, 7)));
+            Assert.Equal("Batch 7 of 04/05/2026 not found.", TestDb.Refused(() => batches.SaveBatchReInitial(0, ExecDate, 7)));
+            Assert.Equal("Record not Found", TestDb.Refused(() => batches.getInstructionDetail(0, ExecDate, 7)));
         }
 
         [Fact]
@@ -139,10 +133,10 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(9, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(1, ExecDate))).VALUEMEMBER);
             var closure = Assert.Single(TestDb.Unpack<List<modAccountClosureTransmission>>(batches.getInstructionDetail(18, ExecDate, 3)));
             Assert.Equal(("Asha", "20000001", "Account closure"), (closure.CLNAME, closure.COTHERCLIENTBOID, closure.CTRANSREASON));
-            Assert.Equal("Record not Found", Refused(() => batches.getBatchNo(5, ExecDate)));
+            Assert.Equal("Record not Found", TestDb.Refused(() => batches.getBatchNo(5, ExecDate)));
             var pledge = Assert.Single(TestDb.Unpack<List<modPledgeConfirmation>>(batches.getInstructionDetail(9, ExecDate, 4)));
             Assert.Equal((501L, "Asha", "Ravi", 40.0), (pledge.NSLIPNO, pledge.CPLEDGORCLIENT, pledge.CPLEDGORCLIENTNAME, pledge.NQUANTITY.Value));
-            Assert.Equal("Record not Found", Refused(() => batches.getBatchNo(6, ExecDate)));
+            Assert.Equal("Record not Found", TestDb.Refused(() => batches.getBatchNo(6, ExecDate)));
         }
     }
 }
