@@ -24,11 +24,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static object Unpack(Model.Settings.modZipClass zip)
-        {
-            return Serialization.Client.Deserialize(zip);
-        }
-
         private static void SaveCharge(string tariff, int feeCode, string description, DateTime start, double? fixedAmount = 10, string setAsDefault = "N")
         {
             Assert.StartsWith("99", new bllChargesMaster(TestDb.User()).SaveCharges(new modChargeMaster
@@ -45,15 +40,15 @@ namespace BusinessLogicLayer.Tests
             SaveCharge("STD", 901, "Debit transaction", new DateTime(2026, 4, 1));
             var charges = new bllChargesMaster(TestDb.User());
 
-            var line = Assert.Single((List<modChargeMaster>)Unpack(charges.getChargesMaster("STD")));
+            var line = Assert.Single((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMaster("STD")));
             Assert.Equal(0.012345, line.NPERCENTAGE);
             Assert.Equal("STD tariff", line.CFEESMAINDESCRIPTION);
             Assert.Equal("Y", line.CHOLDINGCHECK);
             Assert.Equal("tester", line.COPERATOR);
             Assert.Equal(DateTime.MinValue, line.DCHARGESENDDATE);
-            Assert.Null(Unpack(charges.getChargesMaster("NONE")));
+            Assert.Null(TestDb.Unpack<object>(charges.getChargesMaster("NONE")));
 
-            var tariff = Assert.Single((List<modFeesCodes>)Unpack(charges.getFeesDescription()));
+            var tariff = Assert.Single((List<modFeesCodes>)TestDb.Unpack<object>(charges.getFeesDescription()));
             Assert.Equal(5, tariff.NAMCCODE);
         }
 
@@ -65,13 +60,13 @@ namespace BusinessLogicLayer.Tests
             SaveCharge("NEW", 901, "Debit", new DateTime(2026, 7, 1), 15, "Y");
             var charges = new bllChargesMaster(TestDb.User());
 
-            var defaults = (List<modChargeMaster>)Unpack(charges.getDefaultChargesMaster());
+            var defaults = (List<modChargeMaster>)TestDb.Unpack<object>(charges.getDefaultChargesMaster());
             Assert.Equal(new[] { "NEW", "NEW" }, defaults.ConvertAll(c => c.CFEESMAINCODE));
             Assert.Equal(new DateTime(2026, 6, 30), defaults[0].DCHARGESENDDATE);
 
-            var inMay = Assert.Single((List<modChargeMaster>)Unpack(charges.getChargesMasterRpt(new modChargeMaster { CFEESMAINCODE = "NEW", DCHARGESTARTDATE = new DateTime(2026, 5, 15) })));
+            var inMay = Assert.Single((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMasterRpt(new modChargeMaster { CFEESMAINCODE = "NEW", DCHARGESTARTDATE = new DateTime(2026, 5, 15) })));
             Assert.Equal(12.0, inMay.NFIXEDAMOUNT);
-            Assert.Equal(3, ((List<modChargeMaster>)Unpack(charges.getChargesMasterRpt(new modChargeMaster()))).Count);
+            Assert.Equal(3, ((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMasterRpt(new modChargeMaster()))).Count);
         }
 
         [Fact]
@@ -82,7 +77,7 @@ namespace BusinessLogicLayer.Tests
                 { CFEESMAINCODE = "STD", NFEESCODE = 901, NMINIMUM = 60, NMAXIMUM = 50, DCHARGESTARTDATE = new DateTime(2026, 4, 1) }));
             Assert.StartsWith("03", charges.SaveCharges(new modChargeMaster
                 { CFEESMAINCODE = "STD", NFEESCODE = 901, DCHARGESTARTDATE = new DateTime(2026, 4, 1), DCHARGESENDDATE = new DateTime(2026, 3, 1) }));
-            Assert.Null(Unpack(charges.getFeesDescription()));
+            Assert.Null(TestDb.Unpack<object>(charges.getFeesDescription()));
         }
 
         [Fact]
@@ -129,7 +124,7 @@ namespace BusinessLogicLayer.Tests
             SaveCharge("NEW", 901, "Debit", new DateTime(2026, 5, 1));
             var change = new bllChangeFeesCode(TestDb.User());
 
-            var codes = (List<modChargesMaster>)Unpack(change.getChargeCodes());
+            var codes = (List<modChargesMaster>)TestDb.Unpack<object>(change.getChargeCodes());
             Assert.Equal(new DateTime(2026, 5, 1), codes.Find(c => c.CFEESMAINCODE == "NEW").DFROMDATE);
 
             change.SaveChangeFeesCode(new ChangeFeesCodeEntity { CCLIENTBOID = Boid, CFEESMAINCODE = "STD", DFROMDATE = new DateTime(2026, 4, 1) });
@@ -178,8 +173,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Pledge", edited.CFEESDESCRIPTION);
             Assert.Equal(9m, edited.NCHARGES);
 
-            Assert.Equal(new long[] { 901, 902 }, ((List<modClientSpecificChargesFees>)Unpack(specific.getFeesCode())).ConvertAll(f => f.NFEESCODE));
-            Assert.Equal("STD", Assert.Single((List<modClientSpecificChargesMainfees>)Unpack(specific.getFeesMainCode())).CFEESMAINCODE);
+            Assert.Equal(new long[] { 901, 902 }, ((List<modClientSpecificChargesFees>)TestDb.Unpack<object>(specific.getFeesCode())).ConvertAll(f => f.NFEESCODE));
+            Assert.Equal("STD", Assert.Single((List<modClientSpecificChargesMainfees>)TestDb.Unpack<object>(specific.getFeesMainCode())).CFEESMAINCODE);
         }
 
         [Fact]
@@ -187,8 +182,8 @@ namespace BusinessLogicLayer.Tests
         {
             var specific = new bllClientSpecificCharges(TestDb.User());
             Assert.Equal("Client Specific Charges Details Does Not Exist.", Assert.Throws<FaultException>(() => specific.GetClientSpecificCharges()).Message);
-            Assert.Null(Unpack(specific.getFeesCode()));
-            Assert.Null(Unpack(specific.getFeesMainCode()));
+            Assert.Null(TestDb.Unpack<object>(specific.getFeesCode()));
+            Assert.Null(TestDb.Unpack<object>(specific.getFeesMainCode()));
 
             SaveCharge("STD", 901, "Debit", new DateTime(2026, 4, 1));
             Assert.Throws<FaultException>(() => specific.SetClientSpecificCharges(new modClientSpecificCharges { CFEESMAINCODE = "STD", NFEESCODE = 999, CDPID = "IN300001" }));

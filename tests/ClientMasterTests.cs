@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Drawing;
 using System.IO;
 using System.ServiceModel;
 using BusinessLogicLayer.Masters.SetupAccounts.BoAccounts;
@@ -46,16 +45,6 @@ namespace BusinessLogicLayer.Tests
             };
         }
 
-        private static byte[] Png()
-        {
-            using (var bitmap = new Bitmap(2, 2))
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                return stream.ToArray();
-            }
-        }
-
         private static Model.User.modUsers Exporter()
         {
             var user = TestDb.User();
@@ -86,7 +75,7 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO RemissierDetails VALUES (1, @p0, 'R1', 'RS');
                 INSERT INTO CoparcenerMaster (NFIRMNUMBER, CCLIENTBOID, NCOPARCENERMEMBERID, CCOPARCENERORMEMBERNAME, NCOPARCENERORMEMBER, NGENDER)
                     VALUES (1, @p0, 1, 'Suresh', 1, 1), (1, @p0, 2, 'Gita', 2, 2);", Boid);
-            TestDb.Exec("INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", Boid, Png());
+            TestDb.Exec("INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", Boid, TestDb.Png());
             client.CCLIENTNAME = "Ramesh K Shah";
             Assert.Equal("99Client account saved successfully.", Save(client, "clerk"));
 
@@ -256,7 +245,7 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO POADetails (CCLIENTBOID, CHOLDERFLAG, CPOAID, DCREATIONDATE, CMAKER, CCHECKER) VALUES (@p0, 'F', '2000000000000001', '2024-05-01', 'tester', 'checker'),
                     (@p0, 'F', '2000000000000002', '2024-05-01', 'tester', NULL);
                 INSERT INTO POASignatory (CPOAID, CSIGNATORYID, CSIGN) VALUES ('2000000000000001', 'S1', @p1);
-                INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", Boid, Png());
+                INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", Boid, TestDb.Png());
             var user = Exporter();
             var export = new bllExportPOAClientMapping(user);
 

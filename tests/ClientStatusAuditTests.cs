@@ -45,11 +45,6 @@ namespace BusinessLogicLayer.Tests
                 boid, name, branch, pan ?? "", opened, closed ?? "", mobile ?? "");
         }
 
-        private static modUsers User()
-        {
-            return TestDb.User();
-        }
-
         [Fact]
         public void AccountsOpenedAndClosedAreCountedPerBranchAndZoomed()
         {
@@ -57,7 +52,7 @@ namespace BusinessLogicLayer.Tests
             Client(Second, "Kavita Rao", "HO", "2024-05-02", "2024-06-30");
             Client(Third, "Anil Joshi", "PN", "2025-01-01");
             TestDb.Exec("INSERT INTO FeesClientDetails VALUES (@p0, 'STD', '2024-05-02')", Second);
-            var report = new bllClientOpenClose(User());
+            var report = new bllClientOpenClose(TestDb.User());
             var period = new ClientOpenCloseParam { DFROMDATE = new DateTime(2024, 4, 1), DTODATE = new DateTime(2025, 3, 31) };
 
             var branches = (List<modClientOpenClose>)((ListContainer)report.getClientOpenClose(period).Data)[0];
@@ -83,7 +78,7 @@ namespace BusinessLogicLayer.Tests
             Client(Third, "Anil Joshi", "PN", "2025-01-01", mobile: "9800000003", pan: "PQRST5678K");
             TestDb.Exec(@"UPDATE ClientMaster SET CSHMOBILENO = '9800000001', CSHITPANNUMBER = 'abcde1234f', CEMAILADDRESS = 'Shah@Example.com' WHERE CCLIENTBOID = @p0;
                 UPDATE ClientMaster SET CEMAILADDRESS = 'shah@example.com' WHERE CCLIENTBOID = @p1", Second, Third);
-            var report = new bllClientDuplicationValues(User());
+            var report = new bllClientDuplicationValues(TestDb.User());
 
             var mobiles = TestDb.Unpack<List<modClientDuplicationValues>>(report.getClientDuplicationValuesDetails(new modClientDuplicationValues()));
             Assert.Equal(new[] { First + " First Holder", Second + " Second Holder" }, mobiles.Select(m => m.CCLIENTBOID + " " + m.CHOLDER));
@@ -107,16 +102,16 @@ namespace BusinessLogicLayer.Tests
                 ('INSTRUCTION', 'E', 'DPM7.001', '2024-05-04', '17:00', 'maker', '2024-05-04', '17:00:00', '17:00:05', 12, 'Exported', 'Success', 7, 'Delivery'),
                 ('BulkInstruction', 'E', 'DPM8.001', '2024-06-01', '17:00', 'maker', '2024-06-01', '17:00:00', '17:00:05', 3, 'Exported', 'Success', 8, NULL)");
 
-            var runs = TestDb.Unpack<List<modFileImportExport>>(new bllFileImportExportReport(User()).getFileImportExportReportDetails(
+            var runs = TestDb.Unpack<List<modFileImportExport>>(new bllFileImportExportReport(TestDb.User()).getFileImportExportReportDetails(
                 new modFileImportExportReport { DFROMDATE = new DateTime(2024, 5, 1), DTODATE = new DateTime(2024, 5, 31) }));
             Assert.Equal(new[] { "Import TRN01.txt 02/05/2024 10:15 40", "Export DPM7.001 04/05/2024 17:00 12" },
                 runs.Select(r => string.Join(" ", r.CIMPEXPFILES, r.CFILENAME, r.CFILEDATETINE, r.NNOOFRECORDS)));
 
-            var batches = (List<modExportInstructionSummary>)new bllExportInstructionSummary(User()).getExportInstructionSummary(new DateTime(2024, 5, 1), new DateTime(2024, 6, 30)).Data;
+            var batches = (List<modExportInstructionSummary>)new bllExportInstructionSummary(TestDb.User()).getExportInstructionSummary(new DateTime(2024, 5, 1), new DateTime(2024, 6, 30)).Data;
             Assert.Equal(new[] { "7 Delivery 12 Exported", "8 BulkInstruction 3 Exported" }, batches.Select(b => string.Join(" ", b.NBATCHNO, b.CINSTTYPENAME, b.NNOOFRECORDS, b.CSTATUS)));
 
-            Assert.Equal("Record Not Found", TestDb.Refused(() => new bllExportInstructionSummary(User()).getExportInstructionSummary(new DateTime(2023, 1, 1), new DateTime(2023, 1, 2))));
-            Assert.Equal("Record Not found", TestDb.Refused(() => new bllFileImportExportReport(User()).getFileImportExportReportDetails(
+            Assert.Equal("Record Not Found", TestDb.Refused(() => new bllExportInstructionSummary(TestDb.User()).getExportInstructionSummary(new DateTime(2023, 1, 1), new DateTime(2023, 1, 2))));
+            Assert.Equal("Record Not found", TestDb.Refused(() => new bllFileImportExportReport(TestDb.User()).getFileImportExportReportDetails(
                 new modFileImportExportReport { DFROMDATE = new DateTime(2023, 1, 1), DTODATE = new DateTime(2023, 1, 2) })));
         }
 
@@ -126,7 +121,7 @@ namespace BusinessLogicLayer.Tests
             Client(First, "Ramesh Shah", "HO", "2024-05-10", pan: "ABCDE1234F");
             Client(Second, "Kavita Rao", "HO", "2020-01-01", "2024-05-20");
             TestDb.Exec("INSERT INTO FeesClientDetails VALUES (@p0, 'STD', '2024-05-10')", First);
-            var report = new bllClientAcOpenDetails(User());
+            var report = new bllClientAcOpenDetails(TestDb.User());
             var criteria = new ClientAcOpenDetilsParam { ReportName = Model.Settings.ReportName.ClientAccountOpenDetails, DFROMDATE = new DateTime(2024, 5, 1), DTODATE = new DateTime(2024, 5, 31) };
 
             var opened = Assert.Single((List<modClientAcOpenDetails>)report.getClientAcOpenDetails(criteria).Data);
@@ -150,7 +145,7 @@ namespace BusinessLogicLayer.Tests
             Client(Third, "Anil Joshi", "HO", "2024-01-10", "2024-03-31");
             TestDb.Exec(@"INSERT INTO FeesClientDetails VALUES (@p0, 'STD', '2024-01-10', '2024-12-31'), (@p1, 'STD', '2024-01-10', NULL)", First, Second);
 
-            var errors = TestDb.Unpack<List<modClientFeesCodeErrorDetails>>(new bllClientFeesCodeErrorDetails(User()).getClientFeesCodeErrorDetails());
+            var errors = TestDb.Unpack<List<modClientFeesCodeErrorDetails>>(new bllClientFeesCodeErrorDetails(TestDb.User()).getClientFeesCodeErrorDetails());
 
             var error = Assert.Single(errors);
             Assert.Equal(new object[] { First, "STD", new DateTime(2024, 12, 31) }, new object[] { error.CCLIENTBOID, error.CFEESMAINCODE, error.DTODATE });
@@ -166,7 +161,7 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES
                     (1, @p0, 'INE000000001', '2024-01-31', 5, 5), (1, @p0, 'INE000000001', '2024-03-31', 10, 10);
                 INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE000000001', '2024-03-28', 12.5)", First, Second);
-            var report = new bllDormantAccount(User());
+            var report = new bllDormantAccount(TestDb.User());
             var period = new DormantAccountParam { DFROMDATE = new DateTime(2024, 4, 1), DTODATE = new DateTime(2024, 9, 30) };
 
             var dormant = Assert.Single((List<modDormantAccount>)((ListContainer)report.getDormantAccount(period).Data)[0]);
@@ -184,7 +179,7 @@ namespace BusinessLogicLayer.Tests
             Client(First, "Ramesh Shah", "HO", "2024-01-10", pan: "ABCDE1234F");
             Client(Second, "Kavita Rao", "HO", "2024-01-10", pan: "ZZZZZ9999Z");
             TestDb.Exec("UPDATE ClientMaster SET CSECONDHOLDERNAME = 'Ramesh Shah', CSHITPANNUMBER = 'ABCDE1234F' WHERE CCLIENTBOID = @p0", Second);
-            var user = User();
+            var user = TestDb.User();
             user.COUTPUTFOLDERPATH = Path.Combine(Path.GetTempPath(), "ClientStatusAuditTests");
             var report = new bllClientAccountStatus(user);
 
@@ -207,7 +202,7 @@ namespace BusinessLogicLayer.Tests
         {
             Client(First, "Ramesh Shah", "HO", "2024-01-10");
             Client(Second, "Kavita Rao", "PN", "2024-01-10");
-            var report = new bllClientBillingFrequencyDetails(User());
+            var report = new bllClientBillingFrequencyDetails(TestDb.User());
 
             var frequency = Assert.Single(TestDb.Unpack<List<modClientBillingFrequency>>(report.getClientBillingFrequencyDetails()));
             Assert.Equal(new object[] { 4, "Monthly", 2 }, new object[] { frequency.NBILLFREQUENCY, frequency.CBILLINGDESCRIPTION, frequency.NCOUNT });
@@ -235,7 +230,7 @@ namespace BusinessLogicLayer.Tests
             client.CCLIENTNAME = "Ramesh K Shah";
             client.CNOMINEENAME = "Meena R Shah";
             Assert.Equal("99Client account saved successfully.", new bllClientMaster(TestDb.User("clerk")).ConfigurationClientMaster(client));
-            var report = new bllSummaryReport(User());
+            var report = new bllSummaryReport(TestDb.User());
 
             var summary = (ListContainer)report.getClientInfo(new modSummaryReportparam { CCLIENTBOID = First, DFROMDATE = DateTime.Today, DTODATE = DateTime.Today }).Data;
             var change = Assert.Single((List<modSummaryReport>)summary[0]);
@@ -259,13 +254,13 @@ namespace BusinessLogicLayer.Tests
             client.CBRANCHCODE = "PN";
             Assert.StartsWith("99", new bllClientMaster(TestDb.User("clerk")).ConfigurationClientMaster(client));
 
-            var clients = TestDb.Unpack<List<modDetailReport>>(new bllDetailReport(User()).getDetailReportDetails(
+            var clients = TestDb.Unpack<List<modDetailReport>>(new bllDetailReport(TestDb.User()).getDetailReportDetails(
                 new modDetailReportparam { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today, COPTION = "Nominee Details" }));
             var row = Assert.Single(clients);
-            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => new bllDetailReport(User()).getDetailReportDetails(
+            Assert.Equal("Summary Report Client Details Not Found", TestDb.Refused(() => new bllDetailReport(TestDb.User()).getDetailReportDetails(
                 new modDetailReportparam { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today, COPTION = "Client Name" })));
 
-            var zoom = new bllDetailReportZoom(User());
+            var zoom = new bllDetailReportZoom(TestDb.User());
             var nominee = Assert.Single(TestDb.Unpack<List<NomineeDetails>>(zoom.getDetailReportZoomDetails("Nominee Details", row)));
             Assert.Equal(new object[] { "Meena Shah", "Meena R Shah", new DateTime(2015, 1, 1), new DateTime(2015, 2, 1) },
                 new object[] { nominee.Cnomineenameold, nominee.Cnomineenamenew, nominee.Dnomineeminordobold, nominee.Dnomineeminordobnew });
@@ -284,7 +279,7 @@ namespace BusinessLogicLayer.Tests
             Assert.StartsWith("99", charges.SaveCharges(line));
             line.NFIXEDAMOUNT = 12.5;
             Assert.StartsWith("99", new bllChargesMaster(TestDb.User("checker")).SaveCharges(line));
-            var report = new bllChargesMasterAuditReport(User());
+            var report = new bllChargesMasterAuditReport(TestDb.User());
 
             Assert.Equal("Standard", Assert.Single(TestDb.Unpack<List<modChargesMasterAuditReport>>(report.getFessMainDetails())).CFEESMAINDESCRIPTION);
             var changes = TestDb.Unpack<List<modChargesMasterAuditReport>>(report.getFessRefreshDetails(new modChargesMasterAuditReport { CFEESMAINCODE = "STD" }, DateTime.Today, DateTime.Today));
@@ -305,7 +300,7 @@ namespace BusinessLogicLayer.Tests
                 new modMenu { MenuName = "mnuClient", IsAuthorized = true }));
             users.InsertUpdateUser(new modCreateUser { UserName = "sita", Password = "pw", ConfirmPassword = "pw", AdminRole = true }, null);
             users.InsertUpdateUser(new modCreateUser { UserName = "ravi", Password = "", ConfirmPassword = "", AdminRole = false }, null);
-            var report = new bllUserRightChanges(User());
+            var report = new bllUserRightChanges(TestDb.User());
 
             Assert.Equal(new[] { "ravi", "sita" }, TestDb.Unpack<List<FillAllComboBox>>(report.getAllUsers()).Select(u => u.DISPLAYMEMBER));
             var ravi = TestDb.Unpack<List<FillUserRightsChangesDetails>>(report.getUserRightsChangesDetails(new modUserRightChanges { USERNAME = "ravi" }, false));

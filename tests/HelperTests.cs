@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
 using Model;
 using Model.Helper;
 using Model.Masters;
@@ -71,28 +69,18 @@ namespace BusinessLogicLayer.Tests
             Assert.Null(helper.FillClientPanCard("ZZZZZ9999Z", null));
         }
 
-        private static byte[] Png()
-        {
-            using (var bitmap = new Bitmap(2, 2))
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                return stream.ToArray();
-            }
-        }
-
         [Fact]
         public void SignaturesComeWithPoaScansAndAuthorisedSignatories()
         {
             const string boid = "1000000000000009";
             TestDb.Exec("TRUNCATE CustomerSignMaster, POADetails, POASignatory, POAMaster, InstructionScan, AuthoSign, CorporateSignatory CASCADE");
-            TestDb.Exec("INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", boid, Png());
+            TestDb.Exec("INSERT INTO CustomerSignMaster (CCLIENTBOID, PSCANNEDIMAGE) VALUES (@p0, @p1)", boid, TestDb.Png());
             TestDb.Exec("INSERT INTO POAMaster VALUES ('2000000000000001', 'Broker POA', 'C')");
-            TestDb.Exec("INSERT INTO POASignatory VALUES ('2000000000000001', 'S1', @p0)", Png());
+            TestDb.Exec("INSERT INTO POASignatory VALUES ('2000000000000001', 'S1', @p0)", TestDb.Png());
             TestDb.Exec("INSERT INTO POADetails (CCLIENTBOID, CPOAID) VALUES (@p0, '2000000000000001')", boid);
-            TestDb.Exec("INSERT INTO InstructionScan (NFIRMNUMBER, NTRANSACTION, PSCANNEDIMAGE) VALUES (1, 55, @p0)", Png());
+            TestDb.Exec("INSERT INTO InstructionScan (NFIRMNUMBER, NTRANSACTION, PSCANNEDIMAGE) VALUES (1, 55, @p0)", TestDb.Png());
             TestDb.Exec("INSERT INTO AuthoSign VALUES (@p0, 1, 'A', 10, 'Director', 'Board')", boid);
-            TestDb.Exec("INSERT INTO CorporateSignatory VALUES (@p0, 1, 'Ravi', 'Single', '2024-01-01', 1, @p1)", boid, Png());
+            TestDb.Exec("INSERT INTO CorporateSignatory VALUES (@p0, 1, 'Ravi', 'Single', '2024-01-01', 1, @p1)", boid, TestDb.Png());
             CYLEDOR.Global.IsBranch = "N";
 
             var container = (ListContainer)new bllHelper(TestDb.User()).GetSignature(boid, "55").Data;

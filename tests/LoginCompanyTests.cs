@@ -21,11 +21,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static object Unpack(Model.Settings.modZipClass zip)
-        {
-            return Serialization.Client.Deserialize(zip);
-        }
-
         private static void SaveCompany(string dpid = "IN300001", string name = "Sahyadri Securities")
         {
             Assert.Equal("Company created successfully.", new bllCreateCompany(TestDb.User()).InsertCompany(new modCreateCompany
@@ -51,7 +46,7 @@ namespace BusinessLogicLayer.Tests
             SaveCompany();
             SaveCompany("IN300002", "Konkan Capital");
 
-            var list = (List<modCreateCompany>)Unpack(companies.getCompanyList());
+            var list = (List<modCreateCompany>)TestDb.Unpack<object>(companies.getCompanyList());
             Assert.Equal(new[] { 1, 2 }, list.Select(c => c.CompanyFirmNumber));
             Assert.Equal(411004, list[0].Pincode);
             Assert.Equal(new byte[] { 1, 2, 3 }, list[0].LicenceByte);
@@ -70,7 +65,7 @@ namespace BusinessLogicLayer.Tests
                 FinancialYear = "2026-2027", StartDate = new DateTime(2026, 4, 1), EndDate = new DateTime(2027, 3, 31)
             }));
 
-            var year = Assert.Single((List<modCreateFinancialYear>)Unpack(years.getFinancialList()));
+            var year = Assert.Single((List<modCreateFinancialYear>)TestDb.Unpack<object>(years.getFinancialList()));
             Assert.Equal("Sahyadri Securities", year.CompanyName);
             Assert.Equal(new DateTime(2027, 3, 31), year.EndDate);
 
@@ -91,7 +86,7 @@ namespace BusinessLogicLayer.Tests
             SaveYear("2025-2026", 2025);
             SaveYear("2026-2027", 2026);
 
-            var list = (List<modCompany>)Unpack(new bllLogin(TestDb.User()).GetAuthenticated());
+            var list = (List<modCompany>)TestDb.Unpack<object>(new bllLogin(TestDb.User()).GetAuthenticated());
 
             Assert.Equal(new[] { "2026-2027", "2025-2026" }, list.Select(c => c.CFinancialYear));
             Assert.Equal(new DateTime(2026, 4, 1), list[0].StartDate);
@@ -109,7 +104,7 @@ namespace BusinessLogicLayer.Tests
             {
                 var user = TestDb.User();
                 user.Password = password;
-                var branches = (modBranchLogin)Unpack(new bllLogin(user).getCheckLogin(company, out bool result, out string error, out int days, out bool signature));
+                var branches = (modBranchLogin)TestDb.Unpack<object>(new bllLogin(user).getCheckLogin(company, out bool result, out string error, out int days, out bool signature));
                 Assert.False(result);
                 Assert.Equal(0, days);
                 Assert.Null(branches.UserBranch);
@@ -133,7 +128,7 @@ namespace BusinessLogicLayer.Tests
         {
             SaveCompany();
             Assert.Equal(1, new bllLicenseApp(TestDb.User()).UpdateLicense("IN300001", new byte[] { 9 }));
-            Assert.Equal(new byte[] { 9 }, ((List<modCreateCompany>)Unpack(new bllCreateCompany(TestDb.User()).getCompanyList()))[0].LicenceByte);
+            Assert.Equal(new byte[] { 9 }, ((List<modCreateCompany>)TestDb.Unpack<object>(new bllCreateCompany(TestDb.User()).getCompanyList()))[0].LicenceByte);
             Assert.Equal(0, new bllLogin(TestDb.User()).UpdateLic("IN399999", new byte[] { 9 }));
             Assert.Throws<FaultException>(() => new bllLicenseApp(TestDb.User()).UpdateLicense("IN399999", new byte[] { 9 }));
         }
@@ -147,7 +142,7 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO UserMenuRights (COPERATOR, CCONTROLNAME, CISADD, CISEDIT, CQUICKLAUNCH) VALUES ('tester', 'mnuZone', 'Y', 'N', '4'), ('DEFAULT', 'mnuZone', 'N', 'N', NULL);
                 INSERT INTO UserMenuRights (COPERATOR, CCONTROLNAME, CISADD) VALUES ('DEFAULT', 'mnuBranch', 'Y')");
 
-            var menu = (List<modMenu>)Unpack(bllLogin.GetAllMenu(TestDb.User()));
+            var menu = (List<modMenu>)TestDb.Unpack<object>(bllLogin.GetAllMenu(TestDb.User()));
 
             Assert.Equal(new[] { "mnuZone", "mnuBranch", "mnuBill" }, menu.Select(m => m.MenuName));
             Assert.True(menu[0].IsAuthorized && menu[0].Add && menu[0].VFEdit && !menu[0].Edit && !menu[0].VFDelete);
@@ -167,7 +162,7 @@ namespace BusinessLogicLayer.Tests
                 NDORMANTDAYS = 180, NROUNDOFF = 1, CHOLIDAYCHECK = "Y", CFTPPATH = "ftp://dp/ ", CINVOICENOPREFIX = "GST", CISPRINTVOUCHER = "Y"
             }));
 
-            var container = (ListContainer)Unpack(new bllLogin(user).GetSelectedCompanyDetails(new modCompany { NFirmNumber = 1, CFinancialYear = "2026-2027" }));
+            var container = (ListContainer)TestDb.Unpack<object>(new bllLogin(user).GetSelectedCompanyDetails(new modCompany { NFirmNumber = 1, CFinancialYear = "2026-2027" }));
 
             var company = (modCompany)container[0];
             Assert.Equal("2026-2027", company.CFinancialYear);
@@ -184,12 +179,12 @@ namespace BusinessLogicLayer.Tests
         public void CompanyParametersAreReadBackAndAMissingRowGivesNull()
         {
             var user = TestDb.User();
-            Assert.Null(Unpack(new bllCompanyParameter(user).getCompanyParameter()));
+            Assert.Null(TestDb.Unpack<object>(new bllCompanyParameter(user).getCompanyParameter()));
             Assert.Equal("03Company not found.", new bllCompanyParameter(user).UpdateCompanyParameter(new modCompanyParameter()));
             SaveCompany();
             new bllCompanyParameter(user).UpdateCompanyParameter(new modCompanyParameter { N908REVERIFICATIONAMOUNT = 500000, NROUNDOFF = 0.5, CFTPUSERID = " dp " });
 
-            var parameter = (modCompanyParameter)Unpack(new bllCompanyParameter(user).getCompanyParameter());
+            var parameter = (modCompanyParameter)TestDb.Unpack<object>(new bllCompanyParameter(user).getCompanyParameter());
 
             Assert.Equal(1, parameter.NFIRMNUMBER);
             Assert.Equal(500000L, parameter.N908REVERIFICATIONAMOUNT);
@@ -204,12 +199,12 @@ namespace BusinessLogicLayer.Tests
             login.UserConfig(new modUserConfig { CKEY = modUserConfig.Theme, CVALUE = "Office" });
             login.UserConfig(new modUserConfig { CKEY = modUserConfig.Theme, CVALUE = "Black" });
 
-            var settings = (Dictionary<string, string>)Unpack(login.getUserConfigDetails());
+            var settings = (Dictionary<string, string>)TestDb.Unpack<object>(login.getUserConfigDetails());
 
             Assert.Equal("Black", settings[modUserConfig.Theme]);
             Assert.Equal("Merriweather(Regular)", settings[modUserConfig.Font]);
             Assert.Null(settings[modUserConfig.ExcelSettings]);
-            Assert.Equal("DeepBlue", ((Dictionary<string, string>)Unpack(new bllLogin(TestDb.User("other")).getUserConfigDetails()))[modUserConfig.Theme]);
+            Assert.Equal("DeepBlue", ((Dictionary<string, string>)TestDb.Unpack<object>(new bllLogin(TestDb.User("other")).getUserConfigDetails()))[modUserConfig.Theme]);
         }
 
         [Fact]
@@ -219,7 +214,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("App config details not found.", Assert.Throws<FaultException>(() => settings.getAppSettings()).Message);
             Assert.StartsWith("99", settings.SetAppConfigdetails(new modUsers { DBFileDirectory = @"\\db\share", DBServerPassword = "s3cret", CDOWNLOADURL = "http://dp/dl" }, null));
 
-            var container = (ListContainer)Unpack(settings.getAppSettings());
+            var container = (ListContainer)TestDb.Unpack<object>(settings.getAppSettings());
 
             var app = Assert.Single((List<modUsers>)container[0]);
             Assert.Equal("s3cret", app.DBServerPassword);
@@ -227,7 +222,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(25, ((modSMTPSettings)container[1]).NPORT);
             Assert.NotEqual("s3cret", new DataAccessLayer.Utility.dalAppSettings(TestDb.User()).getAppConfigDetails().Rows[0]["CDATABASEMAPPATHPASSWORD"]);
 
-            var login = (ListContainer)Unpack(new bllLogin(TestDb.User()).getDefaultDBLocation(TestDb.User()));
+            var login = (ListContainer)TestDb.Unpack<object>(new bllLogin(TestDb.User()).getDefaultDBLocation(TestDb.User()));
             Assert.Equal(@"\\db\share", ((List<modUsers>)login[0])[0].DBFileDirectory);
             Assert.False(((modSMTPSettings)login[1]).ENABLESSL);
             Assert.False(string.IsNullOrEmpty((string)login[2]));
@@ -243,14 +238,14 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal(new byte[] { 2 }, layouts.GetUserLayoutConfig(new GridControlLayoutSC { CKEY = "grdClient", NLAYOUTID = 2 }, user));
 
-            var list = (List<GridControlLayoutSC>)Unpack(layouts.GetUserAllLayoutConfig("grdClient", user));
+            var list = (List<GridControlLayoutSC>)TestDb.Unpack<object>(layouts.GetUserAllLayoutConfig("grdClient", user));
             Assert.Equal(new[] { "Short", "Wide" }, list.Select(l => l.CLAYOUTNAME));
             Assert.Equal(new[] { false, true }, list.Select(l => l.ISDEFAULT));
 
             layouts.OperateLayoutConfig(new GridControlLayoutSC { CKEY = "grdClient", NLAYOUTID = 1 }, "Delete", user);
             layouts.ClearAllDefaultLayoutConfig("grdClient", user);
-            Assert.False(Assert.Single((List<GridControlLayoutSC>)Unpack(layouts.GetUserAllLayoutConfig("grdClient", user))).ISDEFAULT);
-            Assert.Empty((List<GridControlLayoutSC>)Unpack(new GridControlLayoutBLL(TestDb.User("other")).GetUserAllLayoutConfig("grdClient", user)));
+            Assert.False(Assert.Single((List<GridControlLayoutSC>)TestDb.Unpack<object>(layouts.GetUserAllLayoutConfig("grdClient", user))).ISDEFAULT);
+            Assert.Empty((List<GridControlLayoutSC>)TestDb.Unpack<object>(new GridControlLayoutBLL(TestDb.User("other")).GetUserAllLayoutConfig("grdClient", user)));
         }
     }
 }

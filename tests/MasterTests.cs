@@ -16,11 +16,6 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static List<object> Unpack(Model.Settings.modZipClass zip)
-        {
-            return (List<object>)Serialization.Client.Deserialize(zip);
-        }
-
         private static void SaveBranch(string code, string name)
         {
             Assert.StartsWith("99", new bllBranchMaster(TestDb.User()).ConfigurationBranchMaster(new modBranch { CBRANCHCODE = code, CBRANCHNAME = name, CBRANCHCITY = "Pune" }));
@@ -35,17 +30,17 @@ namespace BusinessLogicLayer.Tests
                 new modBranch { CBRANCHCODE = "PN", CBRANCHNAME = "Pune Camp", CROCODE = "RW", DACTIVATEDATE = new DateTime(2024, 4, 1) }));
             var branches = new bllBranchMaster(TestDb.User());
 
-            var all = Unpack(branches.GetBranch(0, "", "", ""));
+            var all = TestDb.Unpack<List<object>>(branches.GetBranch(0, "", "", ""));
             var page = (List<modBranch>)all[0];
             Assert.Equal(new[] { "HO", "PN" }, page.ConvertAll(b => b.CBRANCHCODE));
             Assert.Equal(2, page[1].T1);
             Assert.Equal("West", page[1].CRONAME);
             Assert.Equal("RW", Assert.Single((List<modRegion>)all[1]).CROCODE);
 
-            var found = (List<modBranch>)Unpack(branches.GetBranch(0, "CBRANCHNAME", "LIKE", "%camp%"))[0];
+            var found = (List<modBranch>)TestDb.Unpack<List<object>>(branches.GetBranch(0, "CBRANCHNAME", "LIKE", "%camp%"))[0];
             Assert.Equal(new DateTime(2024, 4, 1), Assert.Single(found).DACTIVATEDATE);
-            Assert.Null(Unpack(branches.GetBranch(1, "CBRANCHNAME", "LIKE", "%camp%"))[0]);
-            Assert.Null(Unpack(branches.GetBranch(0, "CBRANCHNAME; DROP TABLE BranchMaster", "=", "x"))[0]);
+            Assert.Null(TestDb.Unpack<List<object>>(branches.GetBranch(1, "CBRANCHNAME", "LIKE", "%camp%"))[0]);
+            Assert.Null(TestDb.Unpack<List<object>>(branches.GetBranch(0, "CBRANCHNAME; DROP TABLE BranchMaster", "=", "x"))[0]);
         }
 
         [Fact]
@@ -86,7 +81,7 @@ namespace BusinessLogicLayer.Tests
             var subFamilies = new bllSubFamilyMaster(TestDb.User());
             Assert.StartsWith("99", subFamilies.ConfigurationSubFamilyMaster("A", "S1", "Shah Junior", "F1", "", "", "", "Pune", "MH", "India", "411001"));
 
-            var listed = Unpack(subFamilies.GetSubFamilyMaster("HO"));
+            var listed = TestDb.Unpack<List<object>>(subFamilies.GetSubFamilyMaster("HO"));
             Assert.Equal("Shah", Assert.Single((List<modSubFamilyMaster>)listed[0]).CFAMILYNAME);
             Assert.Equal("F1", Assert.Single((List<modFamilyCode>)listed[1]).CFAMILYCODE);
 
@@ -128,7 +123,7 @@ namespace BusinessLogicLayer.Tests
             var accounts = new bllGeneralAccounts(TestDb.User());
             Assert.StartsWith("99", accounts.ConfigurationGeneralAccounts("A", "RENT", "Office Rent", "EXP", "HO", ""));
 
-            var listed = Unpack(accounts.GetGeneralAccounts());
+            var listed = TestDb.Unpack<List<object>>(accounts.GetGeneralAccounts());
             var account = Assert.Single((List<modGeneralAccounts>)listed[0]);
             Assert.Equal("Expenses", account.CACCOUNTGROUPTYPE);
             Assert.Equal("HO", account.CBRANCH);
@@ -145,7 +140,7 @@ namespace BusinessLogicLayer.Tests
             series.ConfigurationVoucherSeries(new modVoucherSeries { CSERIESCODE = "BR04", CSERIESTAG = "BR", CSERIESTYPE = "Monthly", CSERIESMONTH = "04", CBRANCHCODE = "HO", CBANKCODE = "HDFC", NCORRELATE = 1 });
             series.ConfigurationVoucherSeries(new modVoucherSeries { CSERIESCODE = "JV", CSERIESTAG = "JV", CSERIESTYPE = "Yearly", CSERIESMONTH = "04", CBANKCODE = "HDFC", NCORRELATE = 0 });
 
-            var listed = Unpack(series.GetVoucherSeries());
+            var listed = TestDb.Unpack<List<object>>(series.GetVoucherSeries());
             var rows = (List<modVoucherSeries>)listed[0];
             Assert.Equal("04", rows[0].CSERIESMONTH);
             Assert.Equal("Apr", rows[0].CSERIESMONTHNAME);

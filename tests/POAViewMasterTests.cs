@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.IO;
 using BusinessLogicLayer.Masters.POA;
 using BusinessLogicLayer.Masters.SetupAccounts.BoAccounts;
 using BusinessLogicLayer.Masters.ViewDetail;
@@ -38,16 +36,6 @@ namespace BusinessLogicLayer.Tests
         private static void SavePoa(string id, string name, string status = "01")
         {
             TestDb.Exec("INSERT INTO POAMaster (CPOAID, CPOANAME, CPOAIDTYPE, CDPSTATUS) VALUES (@p0, @p1, 'C', @p2)", id, name, status);
-        }
-
-        private static byte[] Png()
-        {
-            using (var bitmap = new Bitmap(2, 2))
-            using (var stream = new MemoryStream())
-            {
-                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                return stream.ToArray();
-            }
         }
 
         [Fact]
@@ -116,7 +104,7 @@ namespace BusinessLogicLayer.Tests
         {
             SavePoa(Poa, "Broker POA");
             SavePoa("2000000000000002", "Other POA");
-            TestDb.Exec("INSERT INTO POASignatory (CPOAID, CSIGNATORYID, CSIGN, CSIGNATORYSTATUS, DACTIVATIONDATE) VALUES (@p0, 'S1', @p1, 'Active', '2024-01-01')", Poa, Png());
+            TestDb.Exec("INSERT INTO POASignatory (CPOAID, CSIGNATORYID, CSIGN, CSIGNATORYSTATUS, DACTIVATIONDATE) VALUES (@p0, 'S1', @p1, 'Active', '2024-01-01')", Poa, TestDb.Png());
             var corporate = new bllPOAMasterCorporate(TestDb.User());
 
             Assert.Equal("POA details saved successfully.", corporate.SavePOAMasterCorporate(new modPOAMasterCorporate { CPOAID = Poa, CPOASHORTNAME = "BRK",
@@ -144,14 +132,14 @@ namespace BusinessLogicLayer.Tests
             var scan = new bllSaveScannedDocuments(TestDb.User());
             var pending = new bllBoSignatureScan(TestDb.User());
 
-            Assert.Equal("99Signature saved successfully.", scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid, CHOLDERFLAG = "F", PSCANNEDIMAGE = Png() }));
+            Assert.Equal("99Signature saved successfully.", scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid, CHOLDERFLAG = "F", PSCANNEDIMAGE = TestDb.Png() }));
             var list = TestDb.Unpack<List<modBoSignatureScan>>(pending.getPendingSigntureClients());
             Assert.Equal(new[] { Boid + "Y", "1000000000000002N" }, list.ConvertAll(c => c.CBOID + c.CISSCANNED));
 
-            scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid, CHOLDERFLAG = "S", PSCANNEDIMAGE = Png() });
-            scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", PSCANNEDIMAGE = Png() });
+            scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid, CHOLDERFLAG = "S", PSCANNEDIMAGE = TestDb.Png() });
+            scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", PSCANNEDIMAGE = TestDb.Png() });
             Assert.Equal("Client Scan Signature Details Not Found.", TestDb.Refused(() => pending.getPendingSigntureClients()));
-            Assert.Equal("The client has no such holder.", TestDb.Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", CHOLDERFLAG = "S", PSCANNEDIMAGE = Png() })));
+            Assert.Equal("The client has no such holder.", TestDb.Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = "1000000000000002", CHOLDERFLAG = "S", PSCANNEDIMAGE = TestDb.Png() })));
             Assert.Equal("No scanned image.", TestDb.Refused(() => scan.SetClientSignature(new modScanControl { CCLIENTBOID = Boid })));
         }
 

@@ -47,6 +47,19 @@ namespace BusinessLogicLayer.Tests
             return Assert.Throws<System.ServiceModel.FaultException>(job).Message;
         }
 
+        /// <summary>
+        /// A small PNG image, for the scans and signatures the jobs store.
+        /// </summary>
+        public static byte[] Png()
+        {
+            using (var bitmap = new System.Drawing.Bitmap(2, 2))
+            using (var stream = new System.IO.MemoryStream())
+            {
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+
         public static T Unpack<T>(Model.Settings.modZipClass zip)
         {
             return (T)Serialization.Client.Deserialize(zip);
