@@ -37,7 +37,8 @@ namespace DataAccessLayer
                             ORDER BY D.CHOLDERFLAG, D.DCREATIONDATE LIMIT 1) AS POAID,
                         (SELECT F.CFEESMAINCODE FROM FeesClientDetails F WHERE F.CCLIENTBOID = Q.CCLIENTBOID AND F.DFROMDATE <= CURRENT_DATE
                             AND (F.DTODATE IS NULL OR F.DTODATE >= CURRENT_DATE) ORDER BY F.DFROMDATE DESC LIMIT 1) AS FEESCODE,
-                        TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS CLASTTRAN, CAST(NULL AS TEXT) AS CLASTBILL,
+                        TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS CLASTTRAN,
+                        TO_CHAR((SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1), 'DD/MM/YYYY') AS CLASTBILL,
                         CASE WHEN Q.DACCOUNTOPENINGDATE < CURRENT_DATE - 365 AND (T.DLASTTRAN IS NULL OR T.DLASTTRAN < CURRENT_DATE - 365)
                             THEN 'Y' ELSE 'N' END AS DORMANT,
                         CAST(0 AS NUMERIC) AS NLDBALANCE,
@@ -49,6 +50,7 @@ namespace DataAccessLayer
                     firm, boid);
                 if (client.Rows.Count == 0)
                     return null;
+                client.Rows[0]["NLDBALANCE"] = new Transactions.dalClientInstruction(CurModUser).LdBalance(CurModUser.CLDCONNECTIONSTRING, boid);
                 ds.Tables.Add(client);
 
                 ds.Tables.Add(GetDataTable(connection, null, "clientholding", @"SELECT H.NFIRMNUMBER, H.CCLIENTBOID, H.NBENACCOUNTTYPE, H.CISINCODE,

@@ -23,7 +23,7 @@ namespace BusinessLogicLayer.Tests
         public ClientInstructionTests()
         {
             TestDb.Exec(@"TRUNCATE ClientMaster, Holding, ClosingRateMaster, ClientTransaction, ClientInstruction, InstructionScan, SlipBookIssue, StopSlip,
-                POADetails, POATargetClientMapping, SettlementMaster, CompanyParameter CASCADE");
+                POADetails, POATargetClientMapping, SettlementMaster, CompanyParameter, BillMaster CASCADE");
             TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p3, 'Alpha Ltd'), (@p4, 'Beta Ltd') ON CONFLICT (CISINCODE) DO UPDATE SET CCOMPANYNAME = EXCLUDED.CCOMPANYNAME;
                 INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES ('T', 904, 1, 'Gift'), ('T', 904, 2, 'Sale'),
                 ('T', 925, 1, 'Transfer to own account'), ('DS', 0, 1, 'Lost') ON CONFLICT DO NOTHING;
@@ -74,7 +74,8 @@ namespace BusinessLogicLayer.Tests
                     VALUES ('LD9', 'JV', 1, 1, '2026-05-01', 'LD011', 300, 0), ('LD9', 'JV', 1, 2, '2026-05-02', 'LD011', 0, 75)", connection).ExecuteNonQuery();
             }
             TestDb.Exec(@"INSERT INTO CompanyMaster (NFIRMNUMBER, CDPID, CCOMPANYNAME) VALUES (1, 'IN300001', 'Sample DP') ON CONFLICT DO NOTHING;
-                INSERT INTO CompanyParameter (NFIRMNUMBER, CLDFIRMNUMBER) VALUES (1, 'LD9')");
+                INSERT INTO CompanyParameter (NFIRMNUMBER, CLDFIRMNUMBER) VALUES (1, 'LD9');
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE) VALUES (1, 9101, @p0, '2026-04-30'), (1, 9102, @p0, '2026-05-31')", Client);
             var user = TestDb.User();
             user.CLDCONNECTIONSTRING = ConfigurationManager.AppSettings["LDConnectionString"];
             var slips = new bllClientInstruction(user);
@@ -95,6 +96,7 @@ namespace BusinessLogicLayer.Tests
                 new object[] { header.CCLIENTNAME, header.NOOFINSTRUCTION, header.TOTALQUANTITY, header.LDFINANCE, header.FINANCIALBALANCELD,
                     header.EXECUTIONDATE, header.ISSUEDATE, header.INSTRUCTIONMODEID, header.CTRANSFERREASON, header.CONSIDARATIONAMOUNT });
             Assert.Equal("This is the first Transaction for this Account.", header.RESULTMESSAGE);
+            Assert.Equal(new DateTime(2026, 5, 31), header.LASTBILL);
             Assert.Equal("PENDING", status);
             var off = Assert.Single((List<modOffMarket>)loaded[1]);
             Assert.Equal(new object[] { "15", "Ravi Kumar", 2, 4500L, "IN30000210000009" },
@@ -121,7 +123,7 @@ namespace BusinessLogicLayer.Tests
             slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "20"), Off(IsinB, "5")));
             Assert.Equal("2~25", TestDb.Scalar("SELECT COUNT(*) || '~' || TRIM_SCALE(SUM(NQUANTITY)) FROM ClientInstruction WHERE NSERIALNO = 1002"));
 
-            TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'V' WHERE NSERIALNO = 1002");
+            TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1 WHERE NSERIALNO = 1002");
             Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", TestDb.Refused(() => slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "1")))));
             Assert.Equal("Slip no. is not exists or Already Exported/Verified.Cannot Edit", TestDb.Refused(() => slips.saveClientInstruction(Slip(1003, "U", Off(IsinA, "1")))));
         }
@@ -137,15 +139,18 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Slip no. not found in Master", TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 9999, CSERIALNOPFX = "" }, out status)));
             Assert.Equal("Slip no. not found in Master", TestDb.Refused(() => slips.saveClientInstruction(Slip(9999, "I", Off(IsinA, "1")))));
             Assert.Equal("This Account is Closed.", TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1021, CSERIALNOPFX = "" }, out status)));
+            TestDb.Exec("UPDATE ClientMaster SET CCLIENTSTATUS = '10' WHERE CCLIENTBOID = @p0", Closed);
             Assert.Equal("This Account is Closed.", TestDb.Refused(() => slips.saveClientInstruction(Slip(1021, "I", Off(IsinA, "1")))));
 
             var frozen = (modClientInstruction)((ListContainer)slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1011, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal("Client is freezed for Court order", frozen.CISFREEZE);
             Assert.Equal("Client is freezed for Court order", TestDb.Refused(() => slips.saveClientInstruction(Slip(1011, "I", Off(IsinA, "1")))));
 
-            Assert.Equal("Quantity 45 of INE000B01012 is more than the free holding 40 of IN30000110000011.",
+            Assert.Equal("Quantity 45 of INE000B01012 is more than the free holding 40.",
                 TestDb.Refused(() => slips.saveClientInstruction(Slip(1001, "I", Off(IsinB, "40"), Off(IsinB, "5")))));
             Assert.Equal(0L, TestDb.Scalar("SELECT COUNT(*) FROM ClientInstruction"));
+            Assert.Equal("Slip No 1002 saved successfully.", slips.saveClientInstruction(Slip(1002, "I", Off(IsinB, "30"))));
+            Assert.Equal("Quantity 20 of INE000B01012 is more than the free holding 10.", TestDb.Refused(() => slips.saveClientInstruction(Slip(1003, "I", Off(IsinB, "20")))));
         }
 
         [Fact]
@@ -201,7 +206,7 @@ namespace BusinessLogicLayer.Tests
             header = (modClientCombinedInstructions)((ListContainer)combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal(3, header.INSTRUCTIONMODEID);
 
-            TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'E'");
+            TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1");
             Assert.Equal("Slip No is Already Exported/Verified.Cannot Edit",
                 TestDb.Refused(() => combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status)));
         }
@@ -266,7 +271,7 @@ namespace BusinessLogicLayer.Tests
 
             string remark;
             Assert.Equal("Instruction for this Serial No Already Exist", TestDb.Refused(() => poa.getSerialIsStop(POASlip("I"), out remark)));
-            TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'V'");
+            TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1");
             Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", TestDb.Refused(() => poa.instructiondetails(POASlip("U"))));
         }
 

@@ -170,15 +170,26 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO ClientInstruction (NFIRMNUMBER, NTRANSACTION, NSERIALNO, CSLIPBOOKTAG, CCLIENTBOID) VALUES (1, 1, 1001, 'S', @p0), (1, 2, 1002, 'S', @p0);
                 INSERT INTO DematRequest (NFIRMNUMBER, CCLIENTBOID, CISINCODE, CDRFNUMBER, CTYPEOFSECURITIES, NTOTALQUANTITY, DENTRYDATE) VALUES (1, @p0, 'INE000B01012', 'D1', '1', 25, '2025-05-10');
                 INSERT INTO RematRequest (NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NRRNNUMBER, NTYPEOFSECURITIES, CTYPEOFLOT, NTOTALQUANTITY, DENTRYDATE)
-                    VALUES (1, @p0, 'INE000A01011', 'R1', 123456789012, 2, 'Market Lot', 5, '2025-05-20')", Boid);
+                    VALUES (1, @p0, 'INE000A01011', 'R1', 123456789012, 2, 'Market Lot', 5, '2025-05-20');
+                DELETE FROM BillMaster WHERE CCLIENTBOID = @p0;
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE) VALUES (1, 9201, @p0, '2025-09-30');
+                INSERT INTO CompanyParameter (NFIRMNUMBER, CLDFIRMNUMBER) VALUES (1, 'LD7') ON CONFLICT (NFIRMNUMBER) DO UPDATE SET CLDFIRMNUMBER = 'LD7'", Boid);
+            using (var ld = new Npgsql.NpgsqlConnection(System.Configuration.ConfigurationManager.AppSettings["LDConnectionString"]))
+            {
+                ld.Open();
+                new Npgsql.NpgsqlCommand(@"DELETE FROM JournalVoucher WHERE FIRMNUMBER = 'LD7'; INSERT INTO JournalVoucher (FIRMNUMBER, SERIESCODE, VOUCHERNO, LINENO,
+                    VOUCHERDATE, OOWNCODE, DEBIT, CREDIT) VALUES ('LD7', 'JV', 1, 1, '2025-09-01', 'LD01', 500, 0)", ld).ExecuteNonQuery();
+            }
+            var user = TestDb.User();
+            user.CLDCONNECTIONSTRING = System.Configuration.ConfigurationManager.AppSettings["LDConnectionString"];
             var request = new modClientInformation { ClientBOID = Boid, DFROMDATE = new DateTime(2025, 4, 1) };
             var all = new Package { Client = true, Holding = true, Transaction = true, Financial = true, Instruction = true, Fees = true, Demat = true, Remat = true };
 
-            var sections = (ListContainer)new bllClientInformation(TestDb.User()).GetclientInfo(request, all).Data;
+            var sections = (ListContainer)new bllClientInformation(user).GetclientInfo(request, all).Data;
 
             var client = Assert.Single((List<modClientInformation>)sections[0]);
             Assert.Equal(new[] { "Ramesh Shah", "STD", "01/06/2025", "Head Office" }, new[] { client.CCLIENTNAME, client.FeesCode, client.LastTran, client.BranchName });
-            Assert.Equal("0 Cr", client.LDBALANCE);
+            Assert.Equal(new[] { "500 Dr", "30/09/2025" }, new[] { client.LDBALANCE, client.LastBill });
             Assert.Equal(18, client.NFINBALANCE);
             var holding = Assert.Single((List<modHoldingXReport>)sections[1]);
             Assert.Equal(new[] { 70.0, 10, 700 }, new[] { holding.QTY, holding.RATE, holding.VALUE });

@@ -86,7 +86,7 @@ namespace BusinessLogicLayer.Tests
             noTarget.OtherClientID = "";
             Assert.Equal("Enter the other DP ID and client ID to transfer the holding to.", Assert.Throws<FaultException>(() => closure.SetProcedure(noTarget)).Message);
 
-            TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'E' WHERE NSUBTRANSACTION = 2");
+            TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1 WHERE NSUBTRANSACTION = 2");
             var edit = Closure(Client, 501);
             edit.IMUACT = "U";
             edit.TransactionNO = 1;
@@ -125,8 +125,8 @@ namespace BusinessLogicLayer.Tests
         private static void Line(long transaction, int fileType, string market, int days, int quantity, string status = "A")
         {
             TestDb.Exec(@"INSERT INTO ClientInstruction (NFIRMNUMBER, NTRANSACTION, NSERIALNO, CSLIPBOOKTAG, NFILETYPE, CCLIENTBOID, CISINCODE, NQUANTITY,
-                CMARKETCODE, DDATEOFISSUE, DEXECUTIONDATE, CTARGETCLIENTID, NINSTRUCTIONMODE, CSTATUSFLAG) VALUES (1, @p0, 300 + @p0, 'L', @p1, @p2,
-                'INE000A01011', @p3, @p4, CURRENT_DATE - 5, CURRENT_DATE + @p5, '1201090000000001', 1, @p6)",
+                CMARKETCODE, DDATEOFISSUE, DEXECUTIONDATE, CTARGETCLIENTID, NINSTRUCTIONMODE, NBATCHNO) VALUES (1, @p0, 300 + @p0, 'L', @p1, @p2,
+                'INE000A01011', @p3, @p4, CURRENT_DATE - 5, CURRENT_DATE + @p5, '1201090000000001', 1, CASE WHEN @p6 = 'E' THEN 1 END)",
                 transaction, fileType, Client, quantity, (object)market ?? DBNull.Value, days, status);
         }
 
@@ -250,9 +250,9 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"INSERT INTO ClientInstruction (NFIRMNUMBER, NTRANSACTION, NSERIALNO, CSLIPBOOKTAG, NFILETYPE, CCLIENTBOID, CISINCODE, NQUANTITY,
                 CMARKETCODE, CCCID, CSETTLEMENTNO, DDATEOFISSUE, DEXECUTIONDATE, COTHERDPID, COTHERCLIENTBOID, CTARGETCLIENTID, NTRANSFERREASONCODE,
-                NCONSIDERATION, NINSTRUCTIONMODE, CSTATUSFLAG, CPOOLACCOUNTNO, CFROMMARKETCODE, CTOMARKETCODE, COTHERCCID) VALUES (1, @p0, @p1, @p2, @p3,
+                NCONSIDERATION, NINSTRUCTIONMODE, NBATCHNO, CPOOLACCOUNTNO, CFROMMARKETCODE, CTOMARKETCODE, COTHERCCID) VALUES (1, @p0, @p1, @p2, @p3,
                 @p4, 'INE000A01011', 10, @p5, 'IN001002', '2026101', DATE '2026-06-01', DATE '2026-06-02', 'IN300002', 'IN30000210000009',
-                '1201090000000001', 1, 1500, 1, @p6, @p4, 'NR', 'NR', 'IN001002')", transaction, slip, tag, fileType, Client, (object)market ?? DBNull.Value, status);
+                '1201090000000001', 1, 1500, 1, CASE WHEN @p6 = 'E' THEN 1 END, @p4, 'NR', 'NR', 'IN001002')", transaction, slip, tag, fileType, Client, (object)market ?? DBNull.Value, status);
         }
 
         private static Model.ListContainer Common(Model.Settings.InstructionType type, Model.Settings.Action action, long slip, string tag)

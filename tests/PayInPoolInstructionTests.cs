@@ -262,13 +262,25 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void AnExportedSlipCannotBeEdited()
+        public void AnEnteredSlipReachesTheCheckerOnceVerifiedCannotBeEditedAndOnceRejectedFreesItsQuantity()
         {
-            SavePayIn(101, 10);
-            TestDb.Exec("UPDATE ClientInstruction SET CSTATUSFLAG = 'E'");
+            SavePayIn(101, 60);
+            var check = new modVerifyInstruction { InstructionType = InstructionType.PAY_IN };
+            var line = Assert.Single(((ListContainer)new bllVerifyInstruction(TestDb.User("checker1")).GetVerifyInstruction(check, 0).Data).GetSourceOfType<List<VInstructionPayIn>>(0));
+            Assert.Equal("101", line.Nserialno);
+            check.Transactions = new List<long> { long.Parse(line.Ntransaction) };
+            Assert.Equal("1 instruction(s) verified successfully.", new bllVerifyInstruction(TestDb.User("checker1")).GetVInstructionResult(check));
 
             Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", Assert.Throws<FaultException>(() => LoadPayIn(101, "S", Model.Settings.Action.Modify)).Message);
             Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", Assert.Throws<FaultException>(() => SavePayIn(101, 5, Model.Settings.Action.Modify)).Message);
+            Assert.Equal("Quantity 50 of INE000A01001 is more than the free holding 40.", Assert.Throws<FaultException>(() => SavePayIn(102, 50)).Message);
+
+            Assert.Equal("1 instruction(s) unverified successfully.", new bllUnVerifyTransaction(TestDb.User("checker1")).UnVInstructionResult(check));
+            TestDb.Exec("INSERT INTO RejectionMaster (CREJECTIONCODE, CREJECTIONREASON) VALUES ('R1', 'Signature mismatch') ON CONFLICT DO NOTHING");
+            check.RejectionCodes = new List<string> { "R1" };
+            Assert.Equal("1 instruction(s) rejected successfully.", new bllRejectInstruction(TestDb.User("checker1")).GetRejInstructionResult(check));
+            Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", Assert.Throws<FaultException>(() => SavePayIn(101, 5, Model.Settings.Action.Modify)).Message);
+            Assert.Equal("Slip 102 saved successfully.", SavePayIn(102, 100));
         }
     }
 }

@@ -49,7 +49,8 @@ namespace DataAccessLayer.Transactions
         /// <summary>
         /// "I" enters the instruction on slip Slipno1 (used once) for a client that is neither
         /// frozen nor closed, and closes the account on the execution date; "U" edits the
-        /// instruction TransactionNO while every line is still "A". "99" and the message.
+        /// instruction TransactionNO while every line is still entered ("A", LineStatus). "99" and
+        /// the message.
         /// </summary>
         public string SetProcedure(modAccountClosureInstructions vmodAccountClosureInstructions)
         {
@@ -66,7 +67,7 @@ namespace DataAccessLayer.Transactions
             {
                 if (m.IMUACT == "U")
                 {
-                    DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", @"SELECT CSTATUSFLAG FROM ClientInstruction
+                    DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", "SELECT " + dalPayInInstruction.LineStatus + @" AS CSTATUSFLAG FROM ClientInstruction X
                         WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND NTRANSACTION = @p2 AND CACCOUNTCLOSUREFLAG IS NOT NULL", values);
                     if (lines.Rows.Count == 0)
                         return "11Account closure instruction not found.";
@@ -80,7 +81,7 @@ namespace DataAccessLayer.Transactions
                         values).ExecuteNonQuery();
                     return "99Account closure instruction updated.";
                 }
-                string error = dalClientInstruction.CheckClient(connection, transaction, CurModUser.FirmNumber, Convert.ToString(values[1]));
+                string error = dalPayInInstruction.CheckClient(connection, transaction, CurModUser.FirmNumber, Convert.ToString(values[1]));
                 if (error != null)
                     return error;
                 ExecuteNonQuery(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE");
@@ -94,9 +95,9 @@ namespace DataAccessLayer.Transactions
                     new object[0]).ExecuteScalar());
                 Command(connection, transaction, @"INSERT INTO ClientInstruction (NFIRMNUMBER, NTRANSACTION, NSUBTRANSACTION, NSERIALNO, CSERIALNOPFX,
                         CSLIPBOOKTAG, NFILETYPE, CCLIENTBOID, CISINCODE, NQUANTITY, COTHERDPID, COTHERCLIENTBOID, NTRANSFERREASONCODE, DDATEOFISSUE,
-                        DEXECUTIONDATE, CSTATUSFLAG, CMAKER, NINSTRUCTIONMODE, CISLOOSESLIP, CDEMISEINDICATORFLAG, CACCOUNTCLOSUREFLAG)
+                        DEXECUTIONDATE, CSTATUSFLAG, CSTATUS, CMAKER, NINSTRUCTIONMODE, CISLOOSESLIP, CDEMISEINDICATORFLAG, CACCOUNTCLOSUREFLAG)
                     SELECT @p0, @p2, ROW_NUMBER() OVER (ORDER BY F.CISINCODE), @p12, '  ', 'L', @p11, @p1, F.CISINCODE, F.NFREEBALANCE, @p5, @p6, @p7,
-                        @p3, @p4, 'A', @p13, 1, @p8, @p9, @p10
+                        @p3, @p4, 'A', 'A', @p13, 1, @p8, @p9, @p10
                     FROM (" + FreeHolding + ") F", values).ExecuteNonQuery();
                 Command(connection, transaction, @"UPDATE ClientMaster SET CCLIENTSTATUS = '05', DACCOUNTCLOSUREDATE = @p4
                     WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1", values).ExecuteNonQuery();

@@ -33,7 +33,7 @@ namespace DataAccessLayer.Transactions
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS CStatusCode, CAST(0 AS DOUBLE PRECISION) AS nldfinance,
                     " + dalAccountClosureInstructions.DPBalance + @" AS ndpfinance,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS CDormant,
-                    T.DLASTTRAN AS CLastTran, CAST(NULL AS DATE) AS CLastBill,
+                    T.DLASTTRAN AS CLastTran, (SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1) AS CLastBill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS CStatus,
                     (SELECT COUNT(*) || '~' || COALESCE(TRIM_SCALE(SUM(X.NQUANTITY)), 0) FROM ClientInstruction X WHERE " + Pending + @"
                         AND X.NFILETYPE IN (904, 925)) AS noofinstandtotqty
@@ -51,7 +51,7 @@ namespace DataAccessLayer.Transactions
                 X.CISINCODE AS Cisincode, I.CCOMPANYNAME AS Ccompanyname, TRIM_SCALE(X.NQUANTITY) AS Nquantity, X.NTRANSACTION AS Ntransaction,
                 X.COTHERDPID AS Cotherdpid, B.CBPNAME AS Cbpname, X.COTHERCLIENTBOID AS Cotherclientboid, X.CTARGETCLIENTID AS Ctargetclientid,
                 X.COTHERSETTLEMENT AS Cothersettlement, X.CINSTRUCTIONREFERENCENO AS Cinstructionreferenceno, COALESCE(X.NINSTRUCTIONMODE, 0) AS NINSTRUCTIONMODE,
-                COALESCE(IM.CINSTMODEDESCRIPTION, '') AS Cinstmodedescription, X.CSTATUSFLAG AS Cstatusflag, X.DENTRYDATE AS EntryDate
+                COALESCE(IM.CINSTMODEDESCRIPTION, '') AS Cinstmodedescription, " + dalPayInInstruction.LineStatus + @" AS Cstatusflag, X.DENTRYDATE AS EntryDate
             FROM ClientInstruction X
             LEFT JOIN ISINMaster I ON I.CISINCODE = X.CISINCODE
             LEFT JOIN MarketTypeMaster M ON M.CCCID = X.CCCID AND M.CMARKETCODE = X.CMARKETCODE
@@ -87,7 +87,7 @@ namespace DataAccessLayer.Transactions
                 CurModUser.LoginName };
             return InTransaction((connection, transaction) =>
             {
-                string error = dalClientInstruction.CheckClient(connection, transaction, CurModUser.FirmNumber, Convert.ToString(values[1]));
+                string error = dalPayInInstruction.CheckClient(connection, transaction, CurModUser.FirmNumber, Convert.ToString(values[1]));
                 if (error != null)
                     return error;
                 if (m.CACTION == "U")

@@ -93,7 +93,7 @@ namespace DataAccessLayer.Transactions
                 string owner = m.CCLIENTBOID;
                 DateTime? issuedOn;
                 string error = dalClientInstruction.CheckSlip(c, t, CurModUser.FirmNumber, SlipBookTag, m.SLIPNO, m.CSERIALNOPFX, m.CACTION, ref owner, out issuedOn)
-                    ?? dalClientInstruction.CheckClient(c, t, CurModUser.FirmNumber, owner);
+                    ?? dalPayInInstruction.CheckClient(c, t, CurModUser.FirmNumber, owner);
                 if (error != null)
                     return error;
                 Dictionary<string, decimal> quantities = new Dictionary<string, decimal>();
@@ -141,7 +141,7 @@ namespace DataAccessLayer.Transactions
                         { "CBUYERSNAMES", dalPayInInstruction.Text(l.CBUYERSNAMES) }, { "CBUYERSBANKNAME", dalPayInInstruction.Text(l.CBUYERSBANKNAME) },
                         { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) }, { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
                 }
-                error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
+                error = dalPayInInstruction.CheckHolding(c, t, CurModUser.FirmNumber, SlipBookTag, m.SLIPNO, m.CSERIALNOPFX, quantities);
                 if (error != null)
                     return error;
                 foreach (Dictionary<string, object> line in lines)

@@ -58,7 +58,7 @@ namespace DataAccessLayer.Transactions
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS Statuscode, CAST(0 AS DOUBLE PRECISION) AS Ldbalance,
                     COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L
                         WHERE L.NFIRMNUMBER = I.NFIRMNUMBER AND L.CACCOUNTCODE = I.CCLIENTBOID), 0) AS dpfinance,
-                    T.DLASTTRAN AS Lasttran, CAST(NULL AS DATE) AS Lastbill,
+                    T.DLASTTRAN AS Lasttran, (SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = I.NFIRMNUMBER AND CCLIENTBOID = I.CCLIENTBOID) AS Lastbill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS ClientStatus,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS Dormant,
                     (SELECT COUNT(*) || '~' || COALESCE(TRIM_SCALE(SUM(X.NQUANTITY)), 0) FROM ClientInstruction X WHERE X.NFIRMNUMBER = I.NFIRMNUMBER
@@ -78,7 +78,8 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// The client's balance in the LD back office (debit - credit of its LD account in the
-        /// company's LD firm); 0 without a connection or an LD code.
+        /// company's LD firm, of every firm when the company names none); 0 without a connection or
+        /// an LD code.
         /// </summary>
         internal double LdBalance(string vLDConnection, string vBoid)
         {
@@ -91,7 +92,7 @@ namespace DataAccessLayer.Transactions
             using (NpgsqlConnection ld = new NpgsqlConnection(vLDConnection))
             {
                 ld.Open();
-                return Convert.ToDouble(GetDataTable(ld, null, "JournalVoucher", "SELECT COALESCE(SUM(DEBIT - CREDIT), 0) FROM JournalVoucher WHERE FIRMNUMBER = @p0 AND OOWNCODE = @p1",
+                return Convert.ToDouble(GetDataTable(ld, null, "JournalVoucher", "SELECT COALESCE(SUM(DEBIT - CREDIT), 0) FROM JournalVoucher WHERE (@p0 = '' OR FIRMNUMBER = @p0) AND OOWNCODE = @p1",
                     Convert.ToString(code.Rows[0]["CLDFIRMNUMBER"]), Convert.ToString(code.Rows[0]["CLDCLIENTCODE"])).Rows[0][0]);
             }
         }
@@ -112,7 +113,7 @@ namespace DataAccessLayer.Transactions
                     B.CBPNAME AS Cbpname, X.COTHERCLIENTBOID AS Cotherclientboid, X.CTARGETCLIENTID AS Ctargetclientid, X.COTHERSETTLEMENT AS Cothersettlement,
                     X.CINSTRUCTIONREFERENCENO AS Cinstructionreferenceno, COALESCE(X.NINSTRUCTIONMODE, 0) AS NINSTRUCTIONMODE,
                     COALESCE(IM.CINSTMODEDESCRIPTION, '') AS Cinstmodedescription, X.DENTRYDATE AS EntryDate, COALESCE(X.NTRANSFERREASONCODE, 0) AS Ntransferreasoncode,
-                    COALESCE(R.CREASONDESCRIPTION, '') AS Ctransferreason, COALESCE(X.NCONSIDERATION, 0) AS nconsideration, X.CSTATUSFLAG AS Cstatusflag,
+                    COALESCE(R.CREASONDESCRIPTION, '') AS Ctransferreason, COALESCE(X.NCONSIDERATION, 0) AS nconsideration, " + dalPayInInstruction.LineStatus + @" AS Cstatusflag,
                     X.CREFRENCE AS Crefrence, X.CPOAID, X.CBUYERSBANKACCOUNTNUMBER, X.CBUYERSBANKNAME, X.CBUYERSNAMES, X.DPAYMENTINSTRUMENTDATE,
                     COALESCE(CAST(X.NMODEOFPAYMENT AS TEXT), '') AS NMODEOFPAYMENT, X.CPAYMENTTRANSACTIONREFNO
                 FROM ClientInstruction X
@@ -136,7 +137,7 @@ namespace DataAccessLayer.Transactions
         /// <summary>
         /// Finds the book of the slip (of vOwner when given) and checks that the slip is not stopped
         /// and, for a new slip, not used yet; for an edit ("U"/"Edit") that it has lines, all still
-        /// entered ('A'), which are then removed to be saved anew. Null when the slip may be saved,
+        /// entered ('A', dalPayInInstruction.LineStatus), which are then removed to be saved anew. Null when the slip may be saved,
         /// else the status; vOwner and vIssuedOn are set from the book.
         /// </summary>
         internal static string CheckSlip(NpgsqlConnection c, NpgsqlTransaction t, int vFirm, string vTag, long? vSlipNo, string vPrefix, string vAction,
@@ -155,8 +156,8 @@ namespace DataAccessLayer.Transactions
             DataTable stop = GetDataTable(c, t, "StopSlip", StopSql, vFirm, vTag, prefix, vSlipNo);
             if (stop.Rows.Count > 0)
                 return "02Serial No is Stopped Due to" + Convert.ToString(stop.Rows[0][0]);
-            DataTable used = GetDataTable(c, t, "ClientInstruction", @"SELECT COUNT(*) AS NCOUNT, COUNT(*) FILTER (WHERE COALESCE(CSTATUSFLAG, '') <> 'A') AS NDONE
-                FROM ClientInstruction WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1 AND CSERIALNOPFX = @p2 AND NSERIALNO = @p3", vFirm, vTag, prefix, vSlipNo);
+            DataTable used = GetDataTable(c, t, "ClientInstruction", @"SELECT COUNT(*) AS NCOUNT, COUNT(*) FILTER (WHERE " + dalPayInInstruction.LineStatus + @" <> 'A') AS NDONE
+                FROM ClientInstruction X WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1 AND CSERIALNOPFX = @p2 AND NSERIALNO = @p3", vFirm, vTag, prefix, vSlipNo);
             long count = Convert.ToInt64(used.Rows[0]["NCOUNT"]), done = Convert.ToInt64(used.Rows[0]["NDONE"]);
             if (IsEdit(vAction))
             {
@@ -173,46 +174,6 @@ namespace DataAccessLayer.Transactions
         internal static bool IsEdit(string vAction)
         {
             return vAction == "U" || vAction == "Edit";
-        }
-
-        /// <summary>
-        /// Null when the account may deliver: it exists, is not closed (status "05") and is frozen
-        /// neither by the depository nor by the back office.
-        /// </summary>
-        internal static string CheckClient(NpgsqlConnection c, NpgsqlTransaction t, int vFirm, string vBoid)
-        {
-            DataTable client = GetDataTable(c, t, "ClientMaster", @"SELECT CCLIENTSTATUS, COALESCE(CFREEZEACCOUNT, 'N') AS CFREEZEACCOUNT, CFREEZEREASON,
-                COALESCE(CBACKOFFICEFREEZE, 'N') AS CBACKOFFICEFREEZE, CBACKOFFICEFREEZEREASON FROM ClientMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1", vFirm, vBoid);
-            if (client.Rows.Count == 0)
-                return string.Format("05Client ID not found. Client ID:{0}", vBoid);
-            DataRow dr = client.Rows[0];
-            if (Convert.ToString(dr["CCLIENTSTATUS"]) == "05")
-                return "06This Account is Closed.";
-            if (Convert.ToString(dr["CFREEZEACCOUNT"]) == "Y" || Convert.ToString(dr["CBACKOFFICEFREEZE"]) == "Y")
-            {
-                string reason = !string.IsNullOrWhiteSpace(Convert.ToString(dr["CFREEZEREASON"])) ? Convert.ToString(dr["CFREEZEREASON"]) : Convert.ToString(dr["CBACKOFFICEFREEZEREASON"]);
-                return "07Client is freezed " + (string.IsNullOrWhiteSpace(reason) ? string.Empty : "for " + reason);
-            }
-            return null;
-        }
-
-        /// <summary>
-        /// Null when every client holds, free, at its latest holding date at least the quantity the
-        /// slip delivers of each ISIN (quantities keyed "boid|isin").
-        /// </summary>
-        internal static string CheckHolding(NpgsqlConnection c, NpgsqlTransaction t, int vFirm, Dictionary<string, decimal> vQuantities)
-        {
-            foreach (KeyValuePair<string, decimal> q in vQuantities)
-            {
-                string[] key = q.Key.Split('|');
-                object free = GetDataTable(c, t, "Holding", @"SELECT COALESCE(SUM(NFREEBALANCE), 0) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1
-                    AND CISINCODE = @p2 AND NBENACCOUNTTYPE = 11 AND DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)",
-                    vFirm, key[0], key[1]).Rows[0][0];
-                if (q.Value > Convert.ToDecimal(free))
-                    return string.Format("08Quantity {0} of {1} is more than the free holding {2} of {3}.", q.Value.ToString("0.###", CultureInfo.InvariantCulture),
-                        key[1], Convert.ToDecimal(free).ToString("0.###", CultureInfo.InvariantCulture), key[0]);
-            }
-            return null;
         }
 
         /// <summary>
@@ -244,6 +205,7 @@ namespace DataAccessLayer.Transactions
             line["NTRANSACTION"] = transaction;
             line["NSUBTRANSACTION"] = 1;
             line["CSTATUSFLAG"] = "A";
+            line["CSTATUS"] = "A";
             line["CMAKER"] = vUser.LoginName;
             line["DENTRYDATE"] = DateTime.Today;
             line["DINSTDATETIME"] = DateTime.Now;
@@ -314,7 +276,7 @@ namespace DataAccessLayer.Transactions
                 string owner = m.CCLIENTBOID;
                 DateTime? issuedOn;
                 string error = CheckSlip(c, t, CurModUser.FirmNumber, SlipBookTag, m.SLIPNO, m.CSERIALNOPFX, m.CACTION, ref owner, out issuedOn)
-                    ?? CheckClient(c, t, CurModUser.FirmNumber, owner);
+                    ?? dalPayInInstruction.CheckClient(c, t, CurModUser.FirmNumber, owner);
                 if (error != null)
                     return error;
                 Dictionary<string, decimal> quantities = new Dictionary<string, decimal>();
@@ -341,7 +303,7 @@ namespace DataAccessLayer.Transactions
                         { "CBUYERSBANKNAME", dalPayInInstruction.Text(l.CBUYERSBANKNAME) }, { "CBUYERSBANKACCOUNTNUMBER", dalPayInInstruction.Text(l.CBUYERSBANKACCOUNTNUMBER) },
                         { "CPAYMENTTRANSACTIONREFNO", dalPayInInstruction.Text(l.CPAYMENTTRANSACTIONREFNO) } });
                 }
-                error = CheckHolding(c, t, CurModUser.FirmNumber, quantities);
+                error = dalPayInInstruction.CheckHolding(c, t, CurModUser.FirmNumber, SlipBookTag, m.SLIPNO, m.CSERIALNOPFX, quantities);
                 if (error != null)
                     return error;
                 foreach (Dictionary<string, object> line in lines)

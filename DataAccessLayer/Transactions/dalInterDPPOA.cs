@@ -68,7 +68,7 @@ namespace DataAccessLayer.Transactions
                     string boid = (l.CBOID ?? string.Empty).Trim();
                     if (GetDataTable(c, t, "POADetails", string.Format(dalPOAInstructionDetails.POALink, "@p0", "@p1", "@p2"), boid, poa, m.EXECUTIONDATE.Date).Rows.Count == 0)
                         return string.Format("13Client {0} is not given to POA {1}.", boid, poa);
-                    error = dalClientInstruction.CheckClient(c, t, CurModUser.FirmNumber, boid);
+                    error = dalPayInInstruction.CheckClient(c, t, CurModUser.FirmNumber, boid);
                     if (error != null)
                         return error;
                     decimal? qty = dalClientInstruction.Quantity(l.QUANTITY);
@@ -80,7 +80,7 @@ namespace DataAccessLayer.Transactions
                         { "CSETTLEMENTNO", dalPayInInstruction.Text(l.SETTELMENTNO) }, { "COTHERSETTLEMENT", dalPayInInstruction.Text(l.COTHERSETTLEMENT) },
                         { "CINSTRUCTIONREFERENCENO", dalPayInInstruction.Text(l.CINSTRUCTIONREFERENCENO) }, { "NTRANSFERREASONCODE", l.NTRANSFERREASONCODE } });
                 }
-                error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
+                error = dalPayInInstruction.CheckHolding(c, t, CurModUser.FirmNumber, SlipBookTag, m.SLIPNO, m.CSERIALNOPFX, quantities);
                 if (error != null)
                     return error;
                 foreach (Dictionary<string, object> line in lines)

@@ -55,25 +55,8 @@ namespace DataAccessLayer.Transactions
             dt.Columns["DISSUEDATE"].ColumnName = "ISSUEDATE";
             dt.Columns.Add("LDFINANCE", typeof(decimal));
             foreach (DataRow dr in dt.Rows)
-                dr["LDFINANCE"] = LDBalance(vmodInst.CLDCONNECTION, Convert.ToString(dr["CLDCLIENTCODE"]));
+                dr["LDFINANCE"] = Convert.ToDecimal(new dalClientInstruction(CurModUser).LdBalance(vmodInst.CLDCONNECTION, Convert.ToString(dr["CCLIENTBOID"])));
             return dt;
-        }
-
-        /// <summary>
-        /// The balance (debit less credit) of the client's LD code in the LD database's journal.
-        /// </summary>
-        private decimal LDBalance(string vLDConnection, string vLDClientCode)
-        {
-            if (string.IsNullOrWhiteSpace(vLDConnection) || string.IsNullOrWhiteSpace(vLDClientCode))
-                return 0;
-            string ldFirm = Convert.ToString(ExecuteScalar("SELECT COALESCE(CLDFIRMNUMBER, '') FROM CompanyParameter WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber)) ?? string.Empty;
-            using (NpgsqlConnection connection = new NpgsqlConnection(vLDConnection))
-            {
-                connection.Open();
-                using (NpgsqlCommand command = Command(connection, null, @"SELECT COALESCE(SUM(DEBIT - CREDIT), 0) FROM JournalVoucher
-                    WHERE OOWNCODE = @p0 AND (@p1 = '' OR FIRMNUMBER = @p1)", new object[] { vLDClientCode.Trim(), ldFirm.Trim() }))
-                    return Convert.ToDecimal(command.ExecuteScalar());
-            }
         }
 
         /// <summary>
@@ -84,7 +67,7 @@ namespace DataAccessLayer.Transactions
             return GetDataTable("ClientInstruction", @"SELECT X.CMARKETCODE, X.CSETTLEMENTNO, X.CISINCODE, I.CCOMPANYNAME,
                     COALESCE(X.NTRANSFERREASONCODE, 0) AS NTRANSFERREASONCODE, COALESCE(R.CREASONDESCRIPTION, '') AS CTRANSFERREASON, X.NQUANTITY,
                     X.CINSTRUCTIONREFERENCENO, COALESCE(M.CMARKETTYPEDESC, '') AS CMARKETTYPEDESC, X.NTRANSACTION, X.CTARGETCLIENTID,
-                    COALESCE(X.NINSTRUCTIONMODE, 0) AS NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, X.CSTATUSFLAG, X.DENTRYDATE AS ENTRYDATE, X.COTHERSETTLEMENT,
+                    COALESCE(X.NINSTRUCTIONMODE, 0) AS NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, " + dalPayInInstruction.LineStatus + @" AS CSTATUSFLAG, X.DENTRYDATE AS ENTRYDATE, X.COTHERSETTLEMENT,
                     X.CCCID, TRIM(COALESCE(M.CMARKETTYPEDESC, '')) || '#' || COALESCE(X.CMARKETCODE, '') || '-' || COALESCE(X.CCCID, '') AS FINALMARKETCODE,
                     COALESCE(X.NCONSIDERATION, 0) AS NCONSIDERATION, X.CBUYERSBANKACCOUNTNUMBER, X.CBUYERSBANKNAME, X.CBUYERSNAMES, X.DPAYMENTINSTRUMENTDATE,
                     X.NMODEOFPAYMENT, X.CPAYMENTTRANSACTIONREFNO, X.DDATEOFISSUE, X.DEXECUTIONDATE

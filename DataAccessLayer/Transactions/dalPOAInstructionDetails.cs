@@ -83,7 +83,7 @@ namespace DataAccessLayer.Transactions
                     string boid = (l.BOID ?? string.Empty).Trim();
                     if (GetDataTable(c, t, "POADetails", string.Format(POALink, "@p0", "@p1", "@p2"), boid, poa, m.DEXECUTIONDATE.Date).Rows.Count == 0)
                         return string.Format("13Client {0} is not given to POA {1}.", boid, poa);
-                    error = dalClientInstruction.CheckClient(c, t, CurModUser.FirmNumber, boid);
+                    error = dalPayInInstruction.CheckClient(c, t, CurModUser.FirmNumber, boid);
                     if (error != null)
                         return error;
                     decimal? qty = dalClientInstruction.Quantity(l.NQUANTITY);
@@ -93,7 +93,7 @@ namespace DataAccessLayer.Transactions
                     lines.Add(new Dictionary<string, object> { { "CCLIENTBOID", boid }, { "CISINCODE", l.ISINCODE }, { "NQUANTITY", qty.Value },
                         { "COTHERDPID", dalPayInInstruction.Text(l.COTHERDPID) }, { "COTHERCLIENTBOID", dalPayInInstruction.Text(l.COTHERCLIENTBOID) } });
                 }
-                error = dalClientInstruction.CheckHolding(c, t, CurModUser.FirmNumber, quantities);
+                error = dalPayInInstruction.CheckHolding(c, t, CurModUser.FirmNumber, tag, m.SLIPNO, m.CSERIALNOPFX, quantities);
                 if (error != null)
                     return error;
                 foreach (Dictionary<string, object> line in lines)

@@ -31,6 +31,10 @@ namespace DataAccessLayer.Transactions
         internal const string SlipLines = "NFIRMNUMBER = @p0 AND NSERIALNO = @p1 AND CSLIPBOOKTAG = @p2 AND TRIM(CSERIALNOPFX) = @p3";
         internal const string SlipLinesX = "X.NFIRMNUMBER = @p0 AND X.NSERIALNO = @p1 AND X.CSLIPBOOKTAG = @p2 AND TRIM(X.CSERIALNOPFX) = @p3";
 
+        // The state of a line (alias X) as the entry screens read it (CSTATUSFLAG): 'A' entered, 'V'
+        // verified, 'R' rejected by the checker (CSTATUS), 'E' exported (NBATCHNO); only 'A' may be edited.
+        internal const string LineStatus = "CASE WHEN X.NBATCHNO IS NOT NULL THEN 'E' ELSE COALESCE(X.CSTATUS, 'A') END";
+
         /// <summary>
         /// The slip in the books issued to its client with the client's status, balance, dormancy
         /// and the instructions already on it ("count~quantity"); dates as dd/MM/yyyy text,
@@ -42,7 +46,8 @@ namespace DataAccessLayer.Transactions
                 COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '0') AS CSTATUSCODE, C.CLDCLIENTCODE,
                 (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
                     WHERE L.NFIRMNUMBER = B.NFIRMNUMBER AND L.CACCOUNTCODE = B.CCLIENTBOID) AS DPFINANCE,
-                TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS LASTTRAN, CAST(NULL AS TEXT) AS LASTBILL,
+                TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS LASTTRAN,
+                TO_CHAR((SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = B.NFIRMNUMBER AND CCLIENTBOID = B.CCLIENTBOID), 'DD/MM/YYYY') AS LASTBILL,
                 CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS DORMANT,
                 (SELECT COUNT(*) || '~' || CAST(COALESCE(SUM(X.NQUANTITY), 0) AS BIGINT) FROM ClientInstruction X
                     WHERE X.NFIRMNUMBER = @p0 AND X.NSERIALNO = @p1 AND X.CSLIPBOOKTAG = @p2 AND TRIM(X.CSERIALNOPFX) = @p3) AS NOOFINSTANDTOTQTY
@@ -94,7 +99,8 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// Checks a slip before its lines are saved: it must be in a book issued to a client; a new
-        /// slip must be neither stopped nor used, an edited one must have lines all still "A".
+        /// slip must be neither stopped nor used, an edited one must have lines all still entered
+        /// ("A", LineStatus).
         /// The client must be neither closed nor frozen. Gives the slip's client, or the refusal as
         /// a status string.
         /// </summary>
@@ -107,7 +113,7 @@ namespace DataAccessLayer.Transactions
                 return "02Slip No does not Exist in the Master";
             vClientBOID = Convert.ToString(slip.Rows[0]["CCLIENTBOID"]);
             ExecuteNonQuery(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE");
-            DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", "SELECT NTRANSACTION, CSTATUSFLAG FROM ClientInstruction WHERE " + SlipLines,
+            DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", "SELECT X.NTRANSACTION, " + LineStatus + " AS CSTATUSFLAG FROM ClientInstruction X WHERE " + SlipLinesX,
                 vFirmNumber, vSlipNo, vSlipBookTag, Prefix(vPrefix));
             if (vIsNew)
             {
@@ -151,8 +157,8 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// Each ISIN's quantity on the slip must be positive and within the client's free (or pool)
-        /// holding less the quantities of its instructions on other slips not yet exported; null
-        /// when it is.
+        /// holding less the quantities of its instructions on other slips not yet exported nor
+        /// rejected; null when it is.
         /// </summary>
         internal static string CheckHolding(NpgsqlConnection connection, NpgsqlTransaction transaction, CurrentSlip vSlip,
             IEnumerable<KeyValuePair<string, decimal>> vQuantities)
@@ -168,11 +174,27 @@ namespace DataAccessLayer.Transactions
                 decimal free = Convert.ToDecimal(Command(connection, transaction, @"SELECT
                     COALESCE((SELECT SUM(NFREEBALANCE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2 AND NBENACCOUNTTYPE IN (11, 20)
                         AND DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)), 0)
-                    - COALESCE((SELECT SUM(NQUANTITY) FROM ClientInstruction WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2
-                        AND CSTATUSFLAG = 'A' AND NOT (NSERIALNO = @p3 AND CSLIPBOOKTAG = @p4 AND TRIM(CSERIALNOPFX) = @p5)), 0)",
+                    - COALESCE((SELECT SUM(NQUANTITY) FROM ClientInstruction X WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2
+                        AND " + LineStatus + @" IN ('A', 'V') AND NOT (NSERIALNO = @p3 AND CSLIPBOOKTAG = @p4 AND TRIM(CSERIALNOPFX) = @p5)), 0)",
                     new object[] { vSlip.FirmNumber, vSlip.ClientBOID, isin.Key, vSlip.SlipNo, vSlip.SlipBookTag, Prefix(vSlip.Prefix) }).ExecuteScalar());
                 if (quantity > free)
                     return string.Format("12Quantity {0:0.###} of {1} is more than the free holding {2:0.###}.", quantity, isin.Key, free);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The same check for quantities keyed "boid|isin", client by client, on the slip given.
+        /// </summary>
+        internal static string CheckHolding(NpgsqlConnection connection, NpgsqlTransaction transaction, int vFirmNumber, string vSlipBookTag, long? vSlipNo,
+            string vPrefix, Dictionary<string, decimal> vQuantities)
+        {
+            foreach (var client in vQuantities.GroupBy(q => q.Key.Split('|')[0]))
+            {
+                string error = CheckHolding(connection, transaction, new CurrentSlip { FirmNumber = vFirmNumber, SlipNo = vSlipNo, SlipBookTag = vSlipBookTag,
+                    Prefix = vPrefix, ClientBOID = client.Key }, client.Select(q => new KeyValuePair<string, decimal>(q.Key.Split('|')[1], q.Value)));
+                if (error != null)
+                    return error;
             }
             return null;
         }
@@ -197,6 +219,7 @@ namespace DataAccessLayer.Transactions
                 line["CCLIENTBOID"] = vSlip.ClientBOID;
                 line["CMAKER"] = vSlip.Maker;
                 line["CSTATUSFLAG"] = "A";
+                line["CSTATUS"] = "A";
                 string[] columns = line.Keys.ToArray();
                 Command(connection, transaction, string.Format("INSERT INTO ClientInstruction ({0}) VALUES ({1})", string.Join(", ", columns),
                     string.Join(", ", columns.Select((c, i) => "@p" + i))), columns.Select(c => line[c]).ToArray()).ExecuteNonQuery();
@@ -323,7 +346,7 @@ namespace DataAccessLayer.Transactions
         {
             return GetDataTable("ClientInstruction", @"SELECT X.NSERIALNO, COALESCE(M.CMARKETTYPEDESC, '') AS CMARKETTYPEDESC, X.CMARKETCODE, X.CCCID, X.CSETTLEMENTNO,
                     X.DDATEOFISSUE, X.DEXECUTIONDATE, X.CISINCODE, I.CCOMPANYNAME, X.NQUANTITY, X.CINSTRUCTIONREFERENCENO, X.NTRANSACTION, X.NINSTRUCTIONMODE,
-                    D.CINSTMODEDESCRIPTION, X.NFILETYPE, X.CSTATUSFLAG, X.CMAKER, X.DINSTDATETIME
+                    D.CINSTMODEDESCRIPTION, X.NFILETYPE, " + LineStatus + @" AS CSTATUSFLAG, X.CMAKER, X.DINSTDATETIME
                 FROM ClientInstruction X" + LineJoins + "WHERE " + SlipLinesX + " ORDER BY X.NTRANSACTION",
                 CurModUser.FirmNumber, vSlipNo, "S", Prefix(vPrefix));
         }
@@ -332,7 +355,7 @@ namespace DataAccessLayer.Transactions
         {
             return GetDataTable("ClientInstruction", @"SELECT X.NSERIALNO, COALESCE(M.CMARKETTYPEDESC, '') AS CMARKETTYPEDESC, X.CMARKETCODE, X.CCCID, X.CCLIENTBOID,
                     X.CSETTLEMENTNO, X.DDATEOFISSUE, X.DEXECUTIONDATE, X.CISINCODE, I.CCOMPANYNAME, X.NQUANTITY, X.CINSTRUCTIONREFERENCENO, X.NTRANSACTION,
-                    X.COTHERCLIENTBOID, X.NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, X.COTHERDPID, X.CSTATUSFLAG, COALESCE(X.NCONSIDERATION, 0) AS NCONSIDERATION,
+                    X.COTHERCLIENTBOID, X.NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, X.COTHERDPID, " + LineStatus + @" AS CSTATUSFLAG, COALESCE(X.NCONSIDERATION, 0) AS NCONSIDERATION,
                     X.CBUYERSBANKACCOUNTNUMBER, X.CBUYERSBANKNAME, X.CBUYERSNAMES, X.DPAYMENTINSTRUMENTDATE, X.NMODEOFPAYMENT, X.CPAYMENTTRANSACTIONREFNO,
                     COALESCE(X.NTRANSFERREASONCODE, 0) AS NTRANSFERREASONCODE, COALESCE(R.CREASONDESCRIPTION, '') AS CTRANSFERREASON
                 FROM ClientInstruction X" + LineJoins + @"LEFT JOIN ReasonMaster R ON R.CREASONTYPE = 'T' AND R.NFILETYPE = X.NFILETYPE AND R.NREASONCODE = X.NTRANSFERREASONCODE
@@ -345,7 +368,7 @@ namespace DataAccessLayer.Transactions
             return GetDataTable("ClientInstruction", @"SELECT X.CFROMMARKETCODE, X.CCCID, X.CTOMARKETCODE, X.COTHERCCID, X.NSERIALNO, X.CPOOLACCOUNTNO,
                     X.CFROMSETTLEMENTNO, X.CTOSETTLEMENTNO, X.DDATEOFISSUE, X.DEXECUTIONDATE, X.CISINCODE, I.CCOMPANYNAME, X.NQUANTITY, X.CINSTRUCTIONREFERENCENO,
                     COALESCE(F.CMARKETTYPEDESC, '') AS CFROMMARKET, COALESCE(T.CMARKETTYPEDESC, '') AS CTOMARKET, X.NTRANSACTION, X.NINSTRUCTIONMODE,
-                    D.CINSTMODEDESCRIPTION, X.CSTATUSFLAG
+                    D.CINSTMODEDESCRIPTION, " + LineStatus + @" AS CSTATUSFLAG
                 FROM ClientInstruction X LEFT JOIN ISINMaster I ON I.CISINCODE = X.CISINCODE
                 LEFT JOIN MarketTypeMaster F ON F.CCCID = X.CCCID AND F.CMARKETCODE = X.CFROMMARKETCODE
                 LEFT JOIN MarketTypeMaster T ON T.CCCID = X.COTHERCCID AND T.CMARKETCODE = X.CTOMARKETCODE

@@ -152,7 +152,7 @@ namespace DataAccessLayer.Transactions
                 }
                 else if (count > 0)
                     return "04Instruction for this Serial No Already Exist";
-                string error = dalClientInstruction.CheckClient(c, t, firm, owner);
+                string error = dalPayInInstruction.CheckClient(c, t, firm, owner);
                 if (error != null)
                     return error;
                 decimal qty = Convert.ToDecimal(m.NQUANTITY), free = FreeHolding(c, t, firm, owner, m.CISINCODE.Trim());

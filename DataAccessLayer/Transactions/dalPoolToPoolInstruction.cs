@@ -44,7 +44,7 @@ namespace DataAccessLayer.Transactions
         {
             return GetDataTable("ClientInstruction", @"SELECT X.NSERIALNO, X.CCLIENTBOID, X.CMARKETCODE, X.CSETTLEMENTNO, X.DDATEOFISSUE, X.DEXECUTIONDATE,
                     X.CISINCODE, I.CCOMPANYNAME, X.NQUANTITY, X.CINSTRUCTIONREFERENCENO, COALESCE(M.CMARKETTYPEDESC, '') AS CMARKETTYPEDESC, X.NTRANSACTION,
-                    X.CCMID AS CCCMID, X.NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, X.CSTATUSFLAG, X.CCCID
+                    X.CCMID AS CCCMID, X.NINSTRUCTIONMODE, D.CINSTMODEDESCRIPTION, " + dalPayInInstruction.LineStatus + @" AS CSTATUSFLAG, X.CCCID
                 FROM ClientInstruction X" + dalPayInInstruction.LineJoins + "WHERE " + dalPayInInstruction.SlipLinesX + " ORDER BY X.NTRANSACTION",
                 CurModUser.FirmNumber, vmodInst.SLIPNO, Tag, dalPayInInstruction.Prefix(vmodInst.CSERIALNOPFX));
         }
