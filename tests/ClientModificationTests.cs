@@ -162,8 +162,8 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("1 request(s) verified, 0 rejected.", checker.SaveBoModifyVerifyReject(WriteFile("decisions.txt", transactionNo + ",V")));
 
-            Assert.Equal("Ravi K Sharma|ABCDE9999Z|2015-03-05|checker",
-                TestDb.Scalar("SELECT CCLIENTNAME || '|' || CITPANNUMBER || '|' || DNOMINEEMINORDOB || '|' || CMODIFIEDBY FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
+            Assert.Equal("Ravi K Sharma|ABCDE9999Z|2015-03-05|checker|Y", TestDb.Scalar(
+                "SELECT CCLIENTNAME || '|' || CITPANNUMBER || '|' || DNOMINEEMINORDOB || '|' || CMODIFIEDBY || '|' || CPOAFLAG FROM ClientMaster WHERE CCLIENTBOID = @p0", Boid));
             Assert.Equal("F P1 D|S P2 A", TestDb.Scalar(@"SELECT STRING_AGG(CHOLDERFLAG || ' ' || CPOAID || ' ' || CADDDELFLAG, '|' ORDER BY CPOAID) FROM POADetails
                 WHERE CCLIENTBOID = @p0 AND CCHECKER = 'checker' AND DDEACTIVATIONDATE IS NOT NULL = (CADDDELFLAG = 'D')", Boid));
             Assert.Equal("Mohan", TestDb.Scalar("SELECT STRING_AGG(CCOPARCENERORMEMBERNAME, '|') FROM CoparcenerMaster WHERE CCLIENTBOID = @p0", Boid));

@@ -2,6 +2,7 @@ using System.Data;
 using Model.Masters.POA;
 using Model.Settings;
 using Model.User;
+using Npgsql;
 
 namespace DataAccessLayer.Masters.POA
 {
@@ -49,11 +50,19 @@ namespace DataAccessLayer.Masters.POA
                     return "04The POA change is not verified.";
                 Command(connection, transaction, "UPDATE POADetails SET CCHECKER = @p3 WHERE CCLIENTBOID = @p0 AND CHOLDERFLAG = @p1 AND CPOAID = @p2",
                     new object[] { boid, holder, poaId, verify ? CurModUser.LoginName : null }).ExecuteNonQuery();
-                Command(connection, transaction, @"UPDATE ClientMaster C SET CPOAFLAG = CASE WHEN EXISTS (SELECT 1 FROM POADetails D WHERE D.CCLIENTBOID = C.CCLIENTBOID
-                    AND D.CADDDELFLAG = 'A' AND D.CCHECKER IS NOT NULL) THEN 'Y' ELSE 'N' END WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1",
-                    new object[] { CurModUser.FirmNumber, boid }).ExecuteNonQuery();
+                SetPOAFlag(connection, transaction, CurModUser.FirmNumber, boid);
                 return verify ? "99POA change verified successfully." : "99POA change unverified successfully.";
             });
+        }
+
+        /// <summary>
+        /// The client's POA flag follows its verified links.
+        /// </summary>
+        internal static void SetPOAFlag(NpgsqlConnection connection, NpgsqlTransaction transaction, int vFirmNumber, string vBoid)
+        {
+            Command(connection, transaction, @"UPDATE ClientMaster C SET CPOAFLAG = CASE WHEN EXISTS (SELECT 1 FROM POADetails D WHERE D.CCLIENTBOID = C.CCLIENTBOID
+                AND D.CADDDELFLAG = 'A' AND D.CCHECKER IS NOT NULL) THEN 'Y' ELSE 'N' END WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1",
+                new object[] { vFirmNumber, vBoid }).ExecuteNonQuery();
         }
     }
 }

@@ -135,15 +135,16 @@ namespace DataAccessLayer.Masters.SetupAcccounts.BoAccounts
 
         /// <summary>
         /// Copies a request to the client master; its POA rows add or end the client's POA links
-        /// and its coparcener rows, when it has any, replace the client's coparceners.
+        /// (the client's POA flag follows them) and its coparcener rows, when it has any, replace
+        /// the client's coparceners.
         /// </summary>
         private void Apply(NpgsqlConnection connection, NpgsqlTransaction transaction, int vTransactionNo)
         {
             IEnumerable<string> sets = Enumerable.Range(0, ClientMasterFields.Length / 2).Select(i => ClientMasterFields[2 * i] + " = " + ClientMasterFields[2 * i + 1])
                 .Concat(SameFields.Select(f => f + " = R." + f));
-            Command(connection, transaction, string.Format(@"UPDATE ClientMaster C SET {0}, CMODIFIEDBY = @p1, DMODIFIEDDATE = CURRENT_DATE
-                FROM ClientModificationRequest R WHERE R.NTRANSACTIONNO = @p0 AND C.NFIRMNUMBER = R.NFIRMNUMBER AND C.CCLIENTBOID = R.CCLIENTBOID",
-                string.Join(", ", sets)), new object[] { vTransactionNo, CurModUser.LoginName }).ExecuteNonQuery();
+            string boid = Convert.ToString(Command(connection, transaction, string.Format(@"UPDATE ClientMaster C SET {0}, CMODIFIEDBY = @p1, DMODIFIEDDATE = CURRENT_DATE
+                FROM ClientModificationRequest R WHERE R.NTRANSACTIONNO = @p0 AND C.NFIRMNUMBER = R.NFIRMNUMBER AND C.CCLIENTBOID = R.CCLIENTBOID RETURNING C.CCLIENTBOID",
+                string.Join(", ", sets)), new object[] { vTransactionNo, CurModUser.LoginName }).ExecuteScalar());
 
             Command(connection, transaction, @"INSERT INTO POADetails (CCLIENTBOID, CHOLDERFLAG, CPOAID, CADDDELFLAG, CPOATYPE, CPOASTATUS, DCREATIONDATE,
                 DDEACTIVATIONDATE, CMAKER, CCHECKER)
@@ -155,6 +156,7 @@ namespace DataAccessLayer.Masters.SetupAcccounts.BoAccounts
                 CPOATYPE = COALESCE(EXCLUDED.CPOATYPE, POADetails.CPOATYPE), CPOASTATUS = COALESCE(EXCLUDED.CPOASTATUS, POADetails.CPOASTATUS),
                 DCREATIONDATE = COALESCE(POADetails.DCREATIONDATE, EXCLUDED.DCREATIONDATE), DDEACTIVATIONDATE = EXCLUDED.DDEACTIVATIONDATE,
                 CMAKER = EXCLUDED.CMAKER, CCHECKER = EXCLUDED.CCHECKER", new object[] { vTransactionNo, CurModUser.LoginName }).ExecuteNonQuery();
+            DataAccessLayer.Masters.POA.dalPOAVerifyUnverify.SetPOAFlag(connection, transaction, CurModUser.FirmNumber, boid);
 
             Command(connection, transaction, @"DELETE FROM CoparcenerMaster C USING ClientModificationRequest R WHERE R.NTRANSACTIONNO = @p0
                 AND C.NFIRMNUMBER = R.NFIRMNUMBER AND C.CCLIENTBOID = R.CCLIENTBOID
