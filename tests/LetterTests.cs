@@ -126,7 +126,7 @@ namespace BusinessLogicLayer.Tests
         {
             CYLEDOR.Company._Current = new CYLEDOR.Company { CDPID = "IN300001" };
             TestDb.Exec(@"INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NLEDGERDEBITAMT, NLEDGERCREDITAMT) VALUES
-                (1, '1208140000000001', '2026-04-02', 'B1', 420, 0), (1, '1208140000000002', '2026-04-02', 'B2', 80, 0)");
+                (1, '1208140000000001', '2026-04-02', 'B1', 1700.75, 0), (1, '1208140000000002', '2026-04-02', 'B2', 80, 0)");
             string phone = "020-" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var param = Param<DebitIntimationParam>();
             param.ReportType1 = ReportType1.Email;
@@ -142,6 +142,7 @@ namespace BusinessLogicLayer.Tests
             string mail = TestMail.WaitFor(phone);
             Assert.Contains("asha@example.com", mail);
             Assert.Contains("Outstanding dues on Demat Account", mail);
+            Assert.Contains("Rs. 1700.75</b>", mail);
         }
 
         [Fact]
