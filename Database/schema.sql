@@ -2594,7 +2594,8 @@ CREATE TRIGGER FeesCodeAudit AFTER INSERT OR UPDATE OR DELETE ON ChargesMaster F
 
 -- Audit of changes to users' rights (in place of the DBA_AUDIT_TRAIL of database accounts): role
 -- grants (UserRole) and menu rights (UserMenuRights), recorded by the triggers below. USERNAME is
--- the database login that made the change, GRANTEE the user whose rights changed.
+-- the user who saved the change (the setting cyledor.username of its transaction; else the database
+-- login), GRANTEE the user whose rights changed; OS_USERNAME stays empty (no OS login reaches here).
 CREATE TABLE DBAuditTrail (
     NAUDITID       BIGSERIAL PRIMARY KEY,
     TTIMESTAMP     TIMESTAMP NOT NULL DEFAULT clock_timestamp(),
@@ -2612,7 +2613,7 @@ CREATE TABLE DBAuditTrail (
 CREATE FUNCTION UserRoleAuditTrigger() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
     INSERT INTO DBAuditTrail (USERNAME, USERHOST, TERMINAL, OBJECTNAME, ACTION_NAME, GRANTEE, PRIV_USED)
-    VALUES (session_user, inet_client_addr(), current_setting('application_name'), COALESCE(NEW.ROLENAME, OLD.ROLENAME),
+    VALUES (COALESCE(NULLIF(current_setting('cyledor.username', TRUE), ''), session_user), inet_client_addr(), current_setting('application_name'), COALESCE(NEW.ROLENAME, OLD.ROLENAME),
         CASE TG_OP WHEN 'INSERT' THEN 'GRANT ROLE' WHEN 'DELETE' THEN 'REVOKE ROLE' ELSE 'ALTER ROLE' END,
         COALESCE(NEW.GRANTEE, OLD.GRANTEE), 'GRANT ANY ROLE');
     RETURN NULL;
@@ -2627,7 +2628,7 @@ BEGIN
         RETURN NULL;
     END IF;
     INSERT INTO DBAuditTrail (USERNAME, USERHOST, TERMINAL, OBJECTNAME, ACTION_NAME, SYS_PRIVILEGE, GRANTEE, PRIV_USED)
-    VALUES (session_user, inet_client_addr(), current_setting('application_name'), COALESCE(NEW.CCONTROLNAME, OLD.CCONTROLNAME),
+    VALUES (COALESCE(NULLIF(current_setting('cyledor.username', TRUE), ''), session_user), inet_client_addr(), current_setting('application_name'), COALESCE(NEW.CCONTROLNAME, OLD.CCONTROLNAME),
         CASE WHEN TG_OP = 'DELETE' OR NEW.AUTHORIZED <> 'Y' THEN 'REVOKE' ELSE 'GRANT' END,
         CASE WHEN TG_OP <> 'DELETE' THEN NULLIF(concat_ws(',', CASE WHEN NEW.CISADD = 'Y' THEN 'ADD' END, CASE WHEN NEW.CISEDIT = 'Y' THEN 'EDIT' END,
             CASE WHEN NEW.CISDELETE = 'Y' THEN 'DELETE' END, CASE WHEN NEW.CISIMPORT = 'Y' THEN 'IMPORT' END, CASE WHEN NEW.CISEXPORT = 'Y' THEN 'EXPORT' END,

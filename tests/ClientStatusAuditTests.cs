@@ -295,7 +295,7 @@ namespace BusinessLogicLayer.Tests
         public void RoleAndMenuRightGrantsOfAUserAreInTheTrail()
         {
             TestDb.Exec("INSERT INTO MenuMaster (CCONTROLNAME, CCAPTIONPROMPT, NINDEXNUMBER, CMAINMENU) VALUES ('mnuClient', 'Client Master', 1, 'Masters')");
-            var users = new bllCreateUser(TestDb.User());
+            var users = new bllCreateUser(TestDb.User("admin"));
             Assert.Equal("Menu rights saved successfully.", users.InsertUpdateUser(new modCreateUser { UserName = "ravi", Password = "pw", ConfirmPassword = "pw", AdminRole = true },
                 new modMenu { MenuName = "mnuClient", IsAuthorized = true }));
             users.InsertUpdateUser(new modCreateUser { UserName = "sita", Password = "pw", ConfirmPassword = "pw", AdminRole = true }, null);
@@ -305,7 +305,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "ravi", "sita" }, TestDb.Unpack<List<FillAllComboBox>>(report.getAllUsers()).Select(u => u.DISPLAYMEMBER));
             var ravi = TestDb.Unpack<List<FillUserRightsChangesDetails>>(report.getUserRightsChangesDetails(new modUserRightChanges { USERNAME = "ravi" }, false));
             Assert.Equal(new[] { "GRANT ROLE CYLEDOR_ADMIN", "GRANT mnuClient", "REVOKE ROLE CYLEDOR_ADMIN" }, ravi.Select(r => r.Action_objectname + " " + r.Objectname));
-            Assert.All(ravi, r => Assert.Equal("ravi", r.Dba_audit_trail_grantee));
+            Assert.All(ravi, r => Assert.Equal("ravi by admin", r.Dba_audit_trail_grantee + " by " + r.Username));
             Assert.Equal(4, TestDb.Unpack<List<FillUserRightsChangesDetails>>(report.getUserRightsChangesDetails(
                 new modUserRightChanges { DFROMDATE = DateTime.Today, DTODATE = DateTime.Today }, true)).Count);
             Assert.Equal("Record Not Found", TestDb.Refused(() => report.getUserRightsChangesDetails(new modUserRightChanges { USERNAME = "ravi", DFROMDATE = DateTime.Today.AddDays(1) }, false)));

@@ -101,6 +101,7 @@ namespace DataAccessLayer.Utility
                             PROFILE = COALESCE(NULLIF(@p2, ''), 'DEFAULT'), ACCOUNT_STATUS = @p3 WHERE USERNAME = @p0";
                     using (NpgsqlCommand command = Command(connection, transaction, sql, new object[] { vUserName, vPassword, vProfile ?? string.Empty, vStatus }))
                         command.ExecuteNonQuery();
+                    ExecuteNonQuery(connection, transaction, "SELECT set_config('cyledor.username', @p0, TRUE)", CurModUser.LoginName);
                     if (vAdminRole.HasValue)
                         using (NpgsqlCommand command = Command(connection, transaction, vAdminRole.Value
                             ? "INSERT INTO UserRole (GRANTEE, ROLENAME) VALUES (@p0, 'CYLEDOR_ADMIN') ON CONFLICT DO NOTHING"
@@ -127,7 +128,8 @@ namespace DataAccessLayer.Utility
                 return "99Menu rights unchanged.";
             string vControl = vMenu.MenuName ?? vMenu.CControlName;
             string vOperator = vSavedUser ?? CurModUser.LoginName;
-            int vRows = ExecuteNonQuery(@"INSERT INTO UserMenuRights (COPERATOR, CCONTROLNAME, AUTHORIZED, CRESTRICT, CISIMPORT, CISADD, CISEXPORT, CISEDIT,
+            int vRows = ExecuteNonQuery(@"SELECT set_config('cyledor.username', @p11, TRUE);
+                INSERT INTO UserMenuRights (COPERATOR, CCONTROLNAME, AUTHORIZED, CRESTRICT, CISIMPORT, CISADD, CISEXPORT, CISEDIT,
                     CISDELETE, CISVERIFY, CISUNVERIFY, CISOTHER, CISDISABLEMASK, CRIGHTS)
                 SELECT @p0, M.CCONTROLNAME, CASE WHEN @p2 THEN 'Y' ELSE 'N' END, CASE WHEN @p2 THEN 'N' ELSE 'Y' END, COALESCE(@p3, P.CISIMPORT),
                     COALESCE(@p4, P.CISADD), COALESCE(@p5, P.CISEXPORT), COALESCE(@p6, P.CISEDIT), COALESCE(@p7, P.CISDELETE), COALESCE(@p8, P.CISVERIFY),
@@ -142,7 +144,7 @@ namespace DataAccessLayer.Utility
                     CISUNVERIFY = COALESCE(@p9, UserMenuRights.CISUNVERIFY), CISOTHER = COALESCE(@p10, UserMenuRights.CISOTHER)",
                 vOperator, vControl ?? string.Empty, vMenu.IsAuthorized, Flag(vMenu.VFImport, vMenu.Import), Flag(vMenu.VFAdd, vMenu.Add),
                 Flag(vMenu.VFExport, vMenu.Export), Flag(vMenu.VFEdit, vMenu.Edit), Flag(vMenu.VFDelete, vMenu.Delete), Flag(vMenu.VFVerify, vMenu.Verify),
-                Flag(vMenu.VFUnVerify, vMenu.UnVerify), Flag(vMenu.VFOthers, vMenu.Others));
+                Flag(vMenu.VFUnVerify, vMenu.UnVerify), Flag(vMenu.VFOthers, vMenu.Others), CurModUser.LoginName);
             if (vRows == 0)
                 return string.Format("02Menu option {0} not found.", vControl);
             return "99Menu rights saved successfully.";
