@@ -273,20 +273,20 @@ namespace BusinessLogicLayer.Tests
             {
                 connection.Open();
                 new NpgsqlCommand(@"TRUNCATE DematTransfer; INSERT INTO DematTransfer (FIRMNUMBER, EXECDATE, SLIPNO, ISINCODE, DPID, BOID, QUANTITY) VALUES
-                    ('LD1', DATE '2026-12-10', '101', 'INE000X01011', 'IN300001', 'IN30000170000001', 10),
-                    ('LD1', DATE '2026-12-10', '102', 'INE000X01011', 'IN300001', 'IN30000170000001', 15),
-                    ('LD1', DATE '2026-12-10', '900', 'INE000X01011', 'IN300001', 'IN30000170000001', 5)", connection).ExecuteNonQuery();
+                    ('LD1', DATE '2026-12-10', '101', 'INE000X01011', 'IN300002', '10000001', 10),
+                    ('LD1', DATE '2026-12-10', '102', 'INE000X01011', 'IN300002', '10000001', 15),
+                    ('LD1', DATE '2026-12-10', '900', 'INE000X01011', 'IN300002', '10000001', 5)", connection).ExecuteNonQuery();
             }
-            Line(1, "S", 904, 10);
-            Line(2, "S", 904, 20);
+            Line(1, "L", 904, 10, "V", ", COTHERDPID, COTHERCLIENTBOID", ", 'IN300002', '10000001'");
+            Line(2, "L", 904, 20, "V", ", COTHERDPID, COTHERCLIENTBOID", ", 'IN300002', '10000001'");
             user.CLDCONNECTIONSTRING = ld;
             var comparison = new bllLDDematComparison(user);
             var parameters = new modLDDematComparison { DEXECDATE = new DateTime(2026, 12, 10) };
 
             var rows = (List<modLDDematComparison>)((ListContainer)comparison.getLDDematDetails(parameters).Data)[0];
             Assert.Equal(2, rows.Count);
-            Assert.Equal(new object[] { "102", 20d, 15d }, new object[] { rows[0].CSLIPNO, rows[0].QUANTITY, rows[0].LDQUANTITY });
-            Assert.Equal(new object[] { null, null, Boid, 5d }, new object[] { rows[1].CSLIPNO, rows[1].QUANTITY, rows[1].LDBOID, rows[1].LDQUANTITY });
+            Assert.Equal(new object[] { "102", "10000001", 20d, 15d }, new object[] { rows[0].CSLIPNO, rows[0].BOID, rows[0].QUANTITY, rows[0].LDQUANTITY });
+            Assert.Equal(new object[] { "900", null, "10000001", 5d }, new object[] { rows[1].CSLIPNO, rows[1].QUANTITY, rows[1].LDBOID, rows[1].LDQUANTITY });
             Assert.EndsWith("LdDematComparisonA.csv", comparison.getFile(parameters));
             Assert.Equal("Records not found.", Assert.Throws<FaultException>(() => comparison.getLDDematDetails(new modLDDematComparison { DEXECDATE = new DateTime(2026, 1, 1) })).Message);
         }

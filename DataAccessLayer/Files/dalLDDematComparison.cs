@@ -19,17 +19,18 @@ namespace DataAccessLayer.Files
 
         /// <summary>
         /// Writes Downloads\LdDematComparisonA.csv under the base directory, one line a slip line
-        /// found on one side only or differing in ISIN or quantity (DP fields, then LD fields,
-        /// blank for the missing side); its path.
+        /// found on one side only or differing in ISIN or quantity (DP fields with the counter
+        /// account, then LD fields, blank for the missing side but the slip number); its path. The
+        /// lines pair as in the LD demat update.
         /// </summary>
         public string getLDDematComparisonDetails(modLDDematComparison param)
         {
             DateTime? execDate = param == null ? null : param.DEXECDATE;
             DataTable dp = GetDataTable("ClientInstruction", @"SELECT X.DEXECUTIONDATE, CAST(X.NSERIALNO AS TEXT) AS CSLIPNO, X.CISINCODE, COALESCE(I.CCOMPANYNAME, '') AS CSCRIPTNAME,
-                    @p2 AS DPID, X.CCLIENTBOID AS BOID, X.NQUANTITY
+                    X.COTHERDPID AS DPID, X.COTHERCLIENTBOID AS BOID, X.NQUANTITY
                 FROM ClientInstruction X LEFT JOIN ISINMaster I ON I.CISINCODE = X.CISINCODE
                 WHERE X.NFIRMNUMBER = @p0 AND X.CSTATUS = 'V' AND (CAST(@p1 AS DATE) IS NULL OR X.DEXECUTIONDATE = @p1)
-                ORDER BY X.DEXECUTIONDATE, X.NSERIALNO", CurModUser.FirmNumber, (object)execDate ?? DBNull.Value, CurModUser.DPID ?? string.Empty);
+                ORDER BY X.DEXECUTIONDATE, X.NSERIALNO", CurModUser.FirmNumber, (object)execDate ?? DBNull.Value);
             DataTable ld = new DataTable("DematTransfer");
             if (!string.IsNullOrWhiteSpace(CurModUser.CLDCONNECTIONSTRING))
             {
@@ -46,7 +47,7 @@ namespace DataAccessLayer.Files
             List<DataRow> unmatched = ld.Rows.Cast<DataRow>().ToList();
             foreach (DataRow d in dp.Rows)
             {
-                DataRow l = unmatched.FirstOrDefault(r => Text(r["SLIPNO"]) == Text(d["CSLIPNO"]) && Text(r["BOID"]) == Text(d["BOID"]));
+                DataRow l = DataAccessLayer.Utility.Ld_Demat.dalLdDematUpdate.Pair(unmatched, d["CSLIPNO"], d["CISINCODE"]);
                 if (l != null)
                     unmatched.Remove(l);
                 if (l != null && Text(l["ISINCODE"]) == Text(d["CISINCODE"]) && Convert.ToDecimal(l["QUANTITY"]) == Convert.ToDecimal(d["NQUANTITY"]))
@@ -80,7 +81,7 @@ namespace DataAccessLayer.Files
         private static string Line(DataRow d, DataRow l)
         {
             return string.Join(",",
-                d == null ? string.Empty : Date(d["DEXECUTIONDATE"]), d == null ? string.Empty : Text(d["CSLIPNO"]), d == null ? string.Empty : Text(d["CISINCODE"]),
+                d == null ? string.Empty : Date(d["DEXECUTIONDATE"]), d == null ? Text(l["SLIPNO"]) : Text(d["CSLIPNO"]), d == null ? string.Empty : Text(d["CISINCODE"]),
                 d == null ? string.Empty : Text(d["CSCRIPTNAME"]).Replace(",", " "), d == null ? string.Empty : Text(d["DPID"]), d == null ? string.Empty : Text(d["BOID"]),
                 d == null ? string.Empty : Quantity(d["NQUANTITY"]),
                 l == null ? string.Empty : Date(l["EXECDATE"]), l == null ? string.Empty : Text(l["ISINCODE"]), l == null ? string.Empty : Text(l["DPID"]),

@@ -54,8 +54,7 @@ namespace DataAccessLayer.Utility.Ld_Demat
             DataTable ld = LDTransfers(vLdDematUpdateparam, dt.Rows.Cast<DataRow>().Select(r => Text(r["NSERIALNO"])).ToArray());
             foreach (DataRow row in dt.Rows.Cast<DataRow>().ToList())
             {
-                List<DataRow> slip = ld == null ? new List<DataRow>() : ld.Rows.Cast<DataRow>().Where(t => Text(t["SLIPNO"]) == Text(row["NSERIALNO"])).ToList();
-                DataRow transfer = slip.FirstOrDefault(t => Text(t["ISINCODE"]) == Text(row["CISINCODE"])) ?? slip.FirstOrDefault();
+                DataRow transfer = ld == null ? null : Pair(ld.Rows.Cast<DataRow>(), row["NSERIALNO"], row["CISINCODE"]);
                 if (transfer == null || Differs(row, transfer) == false)
                 {
                     dt.Rows.Remove(row);
@@ -68,6 +67,15 @@ namespace DataAccessLayer.Utility.Ld_Demat
                 row["GIVQTY"] = transfer["QUANTITY"];
             }
             return dt;
+        }
+
+        /// <summary>
+        /// The LD row of a DP line: of the rows of its slip number, the one of its ISIN, else the first.
+        /// </summary>
+        internal static DataRow Pair(IEnumerable<DataRow> ld, object vSlipNo, object vISINCode)
+        {
+            List<DataRow> slip = ld.Where(t => Text(t["SLIPNO"]) == Text(vSlipNo)).ToList();
+            return slip.FirstOrDefault(t => Text(t["ISINCODE"]) == Text(vISINCode)) ?? slip.FirstOrDefault();
         }
 
         private static bool Differs(DataRow dp, DataRow ld)
