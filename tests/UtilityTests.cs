@@ -4,6 +4,7 @@ using BusinessLogicLayer.Utility;
 using Model;
 using Model.Helper;
 using Model.Transactions;
+using Model.Transactions.Remat;
 using Model.Utility;
 using Xunit;
 
@@ -136,7 +137,31 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Record not Found", TestDb.Refused(() => batches.getBatchNo(5, ExecDate)));
             var pledge = Assert.Single(TestDb.Unpack<List<modPledgeConfirmation>>(batches.getInstructionDetail(9, ExecDate, 4)));
             Assert.Equal((501L, "Asha", "Ravi", 40.0), (pledge.NSLIPNO, pledge.CPLEDGORCLIENT, pledge.CPLEDGORCLIENTNAME, pledge.NQUANTITY.Value));
-            Assert.Equal("Record not Found", TestDb.Refused(() => batches.getBatchNo(6, ExecDate)));
+        }
+
+        [Fact]
+        public void DematRematAndFreezeBatchesAreListedAndReInitialised()
+        {
+            AddExportedInstructions();
+            TestDb.Exec(@"TRUNCATE DematRequest, RematRequest, FreezeUnfreeze CASCADE;
+                INSERT INTO DematRequest (NFIRMNUMBER, CCLIENTBOID, CISINCODE, CDRFNUMBER, NTOTALQUANTITY, NNOOFCERTIFICATES, DENTRYDATE, CSTATUSFLAG, NBATCHNO)
+                    VALUES (1, '1000000000000001', 'INE000000001', 'DRF12', 100, 2, @p0, 'V', 12);
+                INSERT INTO RematRequest (NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CSTATUSFLAG, NBATCHNO)
+                    VALUES (1, '1000000000000002', 'INE000000001', 'RRF3', 10, @p0, 'V', 3);
+                INSERT INTO FreezeUnfreeze (NFIRMNUMBER, CFREEZEFLAG, CFREEZEREFERENCENO, CCLIENTBOID, CISINCODE, NQUANTITY, DEXECUTIONDATE, CSTATUSFLAG, NBATCHNO)
+                    VALUES (1, 'F', 'FRZ4', '1000000000000002', 'INE000000001', 40, @p0, 'V', 4)", ExecDate);
+            var batches = new bllReInitializeBatchNumber(TestDb.User());
+
+            Assert.Equal(12, Assert.Single(TestDb.Unpack<List<FillAllComboBox>>(batches.getBatchNo(6, ExecDate))).VALUEMEMBER);
+            var demat = Assert.Single(TestDb.Unpack<List<modRematEntry>>(batches.getInstructionDetail(6, ExecDate, 12)));
+            Assert.Equal(("DRF12", 2, "Asha", 100.0), (demat.CRRFNUMBER, demat.NNOOFCERTIFICATE, demat.CCLIENTNAME, demat.NQUANTITY.Value));
+            Assert.Equal("RRF3", Assert.Single(TestDb.Unpack<List<modRematEntry>>(batches.getInstructionDetail(7, ExecDate, 3))).CRRFNUMBER);
+            var freeze = Assert.Single(TestDb.Unpack<List<modFreezeUnFreeze>>(batches.getInstructionDetail(20, ExecDate, 4)));
+            Assert.Equal(("Ravi", "Freeze", "FRZ4", 40.0), (freeze.CCLIENTNAME, freeze.CFREEZEDESC, freeze.CBPINSTID, freeze.NQUANTITY.Value));
+
+            Assert.Equal("Batch 12 re-initialised: 1 instructions can be exported again.", batches.SaveBatchReInitial(6, ExecDate, 12));
+            Assert.Equal("Batch 4 re-initialised: 1 instructions can be exported again.", batches.SaveBatchReInitial(20, ExecDate, 4));
+            Assert.Equal("Record not Found", TestDb.Refused(() => batches.getBatchNo(20, ExecDate)));
         }
     }
 }
