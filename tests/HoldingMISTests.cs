@@ -190,7 +190,7 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void NetworthSplitsClearingMembersPromotersAndBanks()
+        public void NetworthSplitsClearingMembersPromotersAndBanksAndNoHoldingIsRefused()
         {
             Client(BoC, "Clearing Member", 6);
             Client(BoD, "Bank", 10);
@@ -200,13 +200,15 @@ namespace BusinessLogicLayer.Tests
             Hold(BoD, IsinX, D1, 30);
             Hold(BoA, IsinX, D1, 40);
 
-            var row = Assert.Single((List<NetworthCalculatorparam>)Data(new bllNetworthCalculator(TestDb.User()).getNetworthCalculator(
+            var calculator = new bllNetworthCalculator(TestDb.User());
+            var row = Assert.Single((List<NetworthCalculatorparam>)Data(calculator.getNetworthCalculator(
                 new NetworthCalculatorparam { FinancialYear = "2025-2026", AsONDate = D1, NetworthofCompany = 100000, AllowedNetworth = 10000 })));
 
             Assert.Equal("2025-2026", row.FinancialYear);
             Assert.Equal(10000, row.AllowedNetworth);
             Assert.Equal(new double[] { 1000, 2000, 3000, 10000, 9000, 9, 4 },
                 new[] { row.ClearingMembervalue, row.PromotorsHolding, row.BanksHolding, row.All, row.ValueofHolding, row.PercentHolding, row.PercentHoldingNetworth });
+            Assert.Equal("Networth Calculator Details Not Found", TestDb.Refused(() => calculator.getNetworthCalculator(new NetworthCalculatorparam { AsONDate = D1.AddDays(-1) })));
         }
 
         [Fact]
