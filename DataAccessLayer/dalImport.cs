@@ -269,7 +269,7 @@ namespace DataAccessLayer
                     (connection, f) => ExecuteNonQuery(connection, null, @"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE,
                         DTRANSACTIONDATE, CDRCR, CRNQUANTITY, DRNQUANTITY, NQUANTITY, NSERIALNO, CSETTLEMENTNO, CCMBPID, CCOUNTERCODE, CNSDLDESCRIPTION)
                         SELECT C.NFIRMNUMBER, C.CCLIENTBOID, @p2, @p3, @p4, @p5, CASE WHEN @p5 = 'C' THEN @p6 ELSE 0 END, CASE WHEN @p5 = 'D' THEN @p6 ELSE 0 END,
-                        CASE WHEN @p5 = 'C' THEN @p6 ELSE -@p6 END, @p7, @p8, @p9, @p10, @p11 FROM ClientMaster C
+                        @p6, @p7, @p8, @p9, @p10, @p11 FROM ClientMaster C
                         WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1 AND EXISTS (SELECT 1 FROM ISINMaster WHERE CISINCODE = @p3)
                         ON CONFLICT (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID) DO NOTHING",
                         CurModUser.FirmNumber, f[0], Rate(f[3]), f[5], Date(f[2]), f[6], Rate(f[8]), Rate(f[4]), f[10], f[12], f[9],
@@ -909,7 +909,7 @@ namespace DataAccessLayer
             return ImportLines(importFile, new[] { "LineNo", "ISINCode", "DPMTranNo", "Quantity", "TranDate" }, f => Rate(f[2]) == null
                 ? "DPM transaction number must be a number." : Rate(f[3]) == null ? "Quantity must be a number." : Date(f[4]) == null
                 ? "Transaction date must be dd/MM/yyyy." : null, (connection, f) => ExecuteNonQuery(connection, null, @"UPDATE ClientTransaction SET CCORPACTIONRATE = @p5
-                    WHERE NFIRMNUMBER = @p0 AND NNSDLDPMTRANSACTIONNO = @p1 AND CISINCODE = @p2 AND DTRANSACTIONDATE = @p3 AND ABS(NQUANTITY) = @p4",
+                    WHERE NFIRMNUMBER = @p0 AND NNSDLDPMTRANSACTIONNO = @p1 AND CISINCODE = @p2 AND DTRANSACTIONDATE = @p3 AND NQUANTITY = @p4",
                     CurModUser.FirmNumber, Rate(f[2]), f[1], Date(f[4]), Rate(f[3]), flag), ref vResultMsg, "Transaction not found.");
         }
 

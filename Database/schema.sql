@@ -1776,7 +1776,8 @@ CREATE TABLE TransactionTypeMaster (
     CNSDLDESCRIPTION      VARCHAR(100)
 );
 
--- Depository transactions of a client (credits CRNQUANTITY, debits DRNQUANTITY). CCORPACTIONRATE
+-- Depository transactions of a client (credits CRNQUANTITY, debits DRNQUANTITY; NQUANTITY the quantity
+-- either way, CDRCR the side). CCORPACTIONRATE
 -- marks a corporate-action transaction from the depository's rate files: L below, M above the rate.
 CREATE TABLE ClientTransaction (
     NFIRMNUMBER            INTEGER NOT NULL,

@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
+using BusinessLogicLayer.MISReports;
+using BusinessLogicLayer.Transactions.BillDataGeneration;
 using Model.Files;
 using Model.Helper;
+using Model.MISReports;
+using Model.Transactions.BillDataGeneration;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -213,15 +217,29 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void StatementOfTransactionsIsStoredOncePerDpmTransaction()
+        public void ImportedDebitIsValuedAndBilledOnItsQuantity()
         {
-            Upload("sot.csv", Client + ",HO,10/12/2026,5001,77," + Isin + ",D,IN300002,15,10000001,2026240,IN001002,IN565999",
-                Client + ",HO,10/12/2026,5001,77," + Isin + ",D,IN300002,15,10000001,2026240,IN001002,IN565999");
+            TestDb.Exec(@"TRUNCATE BillMaster, BillDetail, ChargesMaster, FeesCodeMaster CASCADE;
+                INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('IMP', 'Import tariff');
+                INSERT INTO ChargesMaster (CFEESMAINCODE, NFEESCODE, CFEESDESCRIPTION, NPERCENTAGE, NMINIMUM, NFIXEDAMOUNT, CAPPLYSERVICETAX, DCHARGESTARTDATE)
+                    VALUES ('IMP', 10, 'Debit charges', 1, 5, 0, 'N', '2026-01-01');
+                INSERT INTO FeesClientDetails (CCLIENTBOID, CFEESMAINCODE, DFROMDATE) VALUES ('1209990000000001', 'IMP', '2026-01-01')");
             string result;
+            Upload("rates.csv", "10/12/2026," + Isin + ",Import Test Ltd,40", "11/12/2026," + Isin + ",Import Test Ltd,44");
+            Import<List<modImportClosingRateMaster>>(modTypes.ImportTypes.imClosingRateMaster, "rates.csv", out result);
+            string debit = Client + ",HO,11/12/2026,5002,78," + Isin + ",D,IN300002,20,10000001,2026240,IN001002,IN565999";
+            Upload("sot.csv", Client + ",HO,10/12/2026,5001,77," + Isin + ",C,IN300002,100,10000001,2026240,IN001002,IN565999", debit, debit);
             var rows = Import<List<modImportStatementOfTransaction>>(modTypes.ImportTypes.imgStatementOfTransaction, "sot.csv", out result);
+            Assert.Equal(new[] { "Success", "Success", "Failed" }, rows.ConvertAll(r => r.Result));
 
-            Assert.Equal(new[] { "Success", "Failed" }, rows.ConvertAll(r => r.Result));
-            Assert.Equal("-15.000:15.000", Scalar("SELECT NQUANTITY || ':' || DRNQUANTITY FROM ClientTransaction WHERE NNSDLDPMTRANSACTIONNO = 5001"));
+            var user = TestDb.User();
+            var valuation = Assert.Single(TestDb.Unpack<List<modTransactionValuation>>(new bllTransactionValuation(user).getTransactionValuation(
+                new TransactionValuationParam { DFROMDATE = new DateTime(2026, 12, 10), DTODATE = new DateTime(2026, 12, 11) })));
+            Assert.Equal(4880, valuation.NQUANTITY_VALUE);
+            // 1% of 20 x 44, above the minimum of 5
+            var bill = Assert.Single(TestDb.Unpack<List<modBillPrepartion>>(new bllBillPrepartion(user).GetBillPreparationDetails(
+                new BillPreparationParam { FromDate = new DateTime(2026, 12, 1), ToDate = new DateTime(2026, 12, 31) }, out result)));
+            Assert.Equal(8.80, bill.nBillAmount, 2);
         }
 
         [Fact]
