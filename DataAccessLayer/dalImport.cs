@@ -257,23 +257,25 @@ namespace DataAccessLayer
         /// <summary>
         /// DP holdings ("HoldDate,ClientBOId,ISINCode,Quantity,BLFlag,LockCode,LockinRelDate": B = free,
         /// L = locked balance) and the statement of transactions ("BOID,Branch,TranDate,DPMTranNo,
-        /// DMTranNo,ISINCode,DC,CounterDP,Quantity,CounterBenID,Settlement,CCID,CMBPID", D = debit,
-        /// C = credit) of the company's clients; other types are refused.
+        /// DMTranNo,ISINCode,DC,CounterDP,Quantity,CounterBenID,Settlement,CCID,CMBPID,TranType", D = debit,
+        /// C = credit, TranType of TransactionTypeMaster) of the company's clients; other types are refused.
         /// </summary>
         public DataTable InsertImportTransaction(modImportFiles importFile, ref string vResultMsg, string LDConnection)
         {
             if (importFile.FileType == modTypes.ImportTypes.imgStatementOfTransaction)
                 return ImportLines(importFile, new[] { "BOID", "Branch", "TranDate", "DPMTranNo", "DMTranNo", "ISINCode", "DC", "CounterDP", "Quantity",
-                    "CounterBenID", "Settlement", "CCID", "CMBPID" }, f => Date(f[2]) == null ? "Transaction date must be dd/MM/yyyy." : Rate(f[3]) == null
-                    ? "DPM transaction number must be a number." : Rate(f[8]) == null ? "Quantity must be a number." : f[6] != "D" && f[6] != "C" ? "DC must be D or C." : null,
+                    "CounterBenID", "Settlement", "CCID", "CMBPID", "TranType" }, f => Date(f[2]) == null ? "Transaction date must be dd/MM/yyyy." : Rate(f[3]) == null
+                    ? "DPM transaction number must be a number." : Rate(f[8]) == null ? "Quantity must be a number." : f[6] != "D" && f[6] != "C" ? "DC must be D or C."
+                    : Number(f[13]) == null ? "Transaction type must be a number." : null,
                     (connection, f) => ExecuteNonQuery(connection, null, @"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE,
-                        DTRANSACTIONDATE, CDRCR, CRNQUANTITY, DRNQUANTITY, NQUANTITY, NSERIALNO, CSETTLEMENTNO, CCMBPID, CCOUNTERCODE, CNSDLDESCRIPTION)
+                        DTRANSACTIONDATE, CDRCR, CRNQUANTITY, DRNQUANTITY, NQUANTITY, NSERIALNO, CSETTLEMENTNO, CCMBPID, CCOUNTERCODE, CNSDLDESCRIPTION, NTRANSACTIONTYPE)
                         SELECT C.NFIRMNUMBER, C.CCLIENTBOID, @p2, @p3, @p4, @p5, CASE WHEN @p5 = 'C' THEN @p6 ELSE 0 END, CASE WHEN @p5 = 'D' THEN @p6 ELSE 0 END,
-                        @p6, @p7, @p8, @p9, @p10, @p11 FROM ClientMaster C
+                        @p6, @p7, @p8, @p9, @p10, @p11, Y.NTRANSACTIONTYPE FROM ClientMaster C JOIN TransactionTypeMaster Y ON Y.NTRANSACTIONTYPE = @p12
                         WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1 AND EXISTS (SELECT 1 FROM ISINMaster WHERE CISINCODE = @p3)
                         ON CONFLICT (NFIRMNUMBER, NNSDLDPMTRANSACTIONNO, CCLIENTBOID) DO NOTHING",
                         CurModUser.FirmNumber, f[0], Rate(f[3]), f[5], Date(f[2]), f[6], Rate(f[8]), Rate(f[4]), f[10], f[12], f[9],
-                        string.IsNullOrEmpty(f[7]) ? null : "Counter DP " + f[7]), ref vResultMsg, "Client or ISIN not found, or transaction already imported.");
+                        string.IsNullOrEmpty(f[7]) ? null : "Counter DP " + f[7], Number(f[13])), ref vResultMsg,
+                        "Client, ISIN or transaction type not found, or transaction already imported.");
             if (importFile.FileType == modTypes.ImportTypes.imImpInterSettTransFile || importFile.FileType == modTypes.ImportTypes.imImpInterDepoTransFile
                 || importFile.FileType == modTypes.ImportTypes.imPayInTransFile || importFile.FileType == modTypes.ImportTypes.imPayOutTransFile
                 || importFile.FileType == modTypes.ImportTypes.imFaxDelInstPOATransFile || importFile.FileType == modTypes.ImportTypes.imPoolToPoolFile

@@ -1777,7 +1777,7 @@ CREATE TABLE TransactionTypeMaster (
 );
 
 -- Depository transactions of a client (credits CRNQUANTITY, debits DRNQUANTITY; NQUANTITY the quantity
--- either way, CDRCR the side). CCORPACTIONRATE
+-- either way, CDRCR the side; NTRANSACTIONTYPE of TransactionTypeMaster). CCORPACTIONRATE
 -- marks a corporate-action transaction from the depository's rate files: L below, M above the rate.
 CREATE TABLE ClientTransaction (
     NFIRMNUMBER            INTEGER NOT NULL,

@@ -22,7 +22,7 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"TRUNCATE ClientMaster, BranchMaster, FamilyMaster, GroupMaster, FeesCodeMaster, FeesClientDetails, ChargesMaster, SmsDetails,
                 POAMaster, POADetails, POASignatory, CustomerSignMaster, RemissierMaster, RemissierScheme, RemissierDetails, CoparcenerMaster, ISINMaster,
-                Holding, ClosingRateMaster, ClientTransaction, TransactionTypeMaster, Ledger, SlipBookIssue, ClientInstruction, DematRequest, RematRequest CASCADE");
+                Holding, ClosingRateMaster, ClientTransaction, Ledger, SlipBookIssue, ClientInstruction, DematRequest, RematRequest CASCADE");
             TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office');
                 INSERT INTO FamilyMaster (CFAMILYCODE, CFAMILYNAME, CBRANCHCODE) VALUES ('F1', 'Shah', 'HO');
                 INSERT INTO CustomerStatusMaster VALUES (1, 'Individual') ON CONFLICT DO NOTHING;

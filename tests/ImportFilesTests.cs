@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
+using BusinessLogicLayer.MainReports.IsinWiseDetails;
 using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.Transactions.BillDataGeneration;
 using Model.Files;
 using Model.Helper;
+using Model.MainReports.IsinWiseDetails;
 using Model.MISReports;
 using Model.Transactions.BillDataGeneration;
 using Xunit;
@@ -227,8 +229,8 @@ namespace BusinessLogicLayer.Tests
             string result;
             Upload("rates.csv", "10/12/2026," + Isin + ",Import Test Ltd,40", "11/12/2026," + Isin + ",Import Test Ltd,44");
             Import<List<modImportClosingRateMaster>>(modTypes.ImportTypes.imClosingRateMaster, "rates.csv", out result);
-            string debit = Client + ",HO,11/12/2026,5002,78," + Isin + ",D,IN300002,20,10000001,2026240,IN001002,IN565999";
-            Upload("sot.csv", Client + ",HO,10/12/2026,5001,77," + Isin + ",C,IN300002,100,10000001,2026240,IN001002,IN565999", debit, debit);
+            string debit = Client + ",HO,11/12/2026,5002,78," + Isin + ",D,IN300002,20,10000001,2026240,IN001002,IN565999,5";
+            Upload("sot.csv", Client + ",HO,10/12/2026,5001,77," + Isin + ",C,IN300002,100,10000001,2026240,IN001002,IN565999,5", debit, debit);
             var rows = Import<List<modImportStatementOfTransaction>>(modTypes.ImportTypes.imgStatementOfTransaction, "sot.csv", out result);
             Assert.Equal(new[] { "Success", "Success", "Failed" }, rows.ConvertAll(r => r.Result));
 
@@ -240,6 +242,20 @@ namespace BusinessLogicLayer.Tests
             var bill = Assert.Single(TestDb.Unpack<List<modBillPrepartion>>(new bllBillPrepartion(user).GetBillPreparationDetails(
                 new BillPreparationParam { FromDate = new DateTime(2026, 12, 1), ToDate = new DateTime(2026, 12, 31) }, out result)));
             Assert.Equal(8.80, bill.nBillAmount, 2);
+        }
+
+        [Fact]
+        public void ImportedIpoCreditsReachTheAllotmentReportAndUnknownTypesAreRefused()
+        {
+            Upload("sotipo.csv", Client + ",HO,10/12/2026,5101,79," + Isin + ",C,,60,,,,,9", Client + ",HO,10/12/2026,5102,80," + Isin + ",C,,5,,,,,77");
+            string result;
+            var rows = Import<List<modImportStatementOfTransaction>>(modTypes.ImportTypes.imgStatementOfTransaction, "sotipo.csv", out result);
+            Assert.Equal(new[] { "", "Client, ISIN or transaction type not found, or transaction already imported." }, rows.ConvertAll(r => r.Reason));
+
+            var ipo = new bllIPOAllotmentDetails(TestDb.User());
+            var param = new modIPOAllotmentDetailsParam { CISINCODE = Isin, FromDate = new DateTime(2026, 12, 1), ToDate = new DateTime(2026, 12, 31) };
+            Assert.Equal(Isin, Assert.Single(TestDb.Unpack<List<modIPOAllotmentDetailsParam>>(ipo.bllgetISINIPOAllotmentDetails(param))).CISINCODE);
+            Assert.Equal(60, Assert.Single(TestDb.Unpack<List<modIPOAllotmentDetails>>(ipo.bllgetIPOAllotmentDetails(param))).NQUANTITY);
         }
 
         [Fact]
