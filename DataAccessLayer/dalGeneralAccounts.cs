@@ -17,10 +17,10 @@ namespace DataAccessLayer
         public string ConfigGeneralAccounts(string EntryCode, string AccountCode, string AccountName, string GroupCode, string BranchCode, string GSTNumber)
         {
             return SaveByEntryCode(EntryCode,
-                @"INSERT INTO AccountMaster (NFIRMNUMBER, CACCOUNTCODE, CACCOUNTNAME, CGROUPCODE, CBRANCHCODE, CGSTNUMBER)
-                  VALUES (@p0, @p1, @p2, NULLIF(@p3, ''), NULLIF(@p4, ''), @p5)",
-                @"UPDATE AccountMaster SET CACCOUNTNAME = @p2, CGROUPCODE = NULLIF(@p3, ''), CBRANCHCODE = NULLIF(@p4, ''), CGSTNUMBER = @p5
-                  WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = @p1", "Account",
+                @"INSERT INTO AccountMaster (NFIRMNUMBER, CACCOUNTCODE, CACCOUNTNAME, CGROUPCODE, CBRANCHCODE, CGSTNUMBER, CCASHBANK)
+                  VALUES (@p0, @p1, @p2, NULLIF(@p3, ''), NULLIF(@p4, ''), @p5, (SELECT CCASHBANK FROM GroupMaster WHERE CGROUPCODE = @p3))",
+                @"UPDATE AccountMaster SET CACCOUNTNAME = @p2, CGROUPCODE = NULLIF(@p3, ''), CBRANCHCODE = NULLIF(@p4, ''), CGSTNUMBER = @p5,
+                  CCASHBANK = (SELECT CCASHBANK FROM GroupMaster WHERE CGROUPCODE = @p3) WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = @p1", "Account",
                 CurModUser.FirmNumber, AccountCode, AccountName, GroupCode, BranchCode, GSTNumber);
         }
     }

@@ -110,15 +110,23 @@ CREATE TABLE RemissierMaster (
 );
 
 -- Account groups of client and ledger accounts. CGROUPTYPE is the schedule of the group: 'L'
--- liability, 'A' asset (balance sheet), 'E' expense, 'I' income (profit and loss).
+-- liability, 'A' asset (balance sheet), 'E' expense, 'I' income (profit and loss). CCASHBANK
+-- marks the group of cash ('C') or bank ('B') accounts.
 CREATE TABLE GroupMaster (
     CGROUPCODE  VARCHAR(10) PRIMARY KEY,
     CGROUPNAME  VARCHAR(100) NOT NULL,
     CREMARKS    VARCHAR(200),
-    CGROUPTYPE  CHAR(1)
+    CGROUPTYPE  CHAR(1),
+    CCASHBANK   CHAR(1)
 );
 
--- Chart of accounts; CCASHBANK is 'C' for cash, 'B' for bank accounts, NULL otherwise.
+INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME, CGROUPTYPE, CCASHBANK) VALUES ('CAP', 'Capital', 'L', NULL),
+    ('RES', 'Reserves and Surplus', 'L', NULL), ('CL', 'Current Liabilities', 'L', NULL), ('FA', 'Fixed Assets', 'A', NULL),
+    ('DEB', 'Sundry Debtors', 'A', NULL), ('BANK', 'Bank Accounts', 'A', 'B'), ('CASH', 'Cash in Hand', 'A', 'C'),
+    ('INC', 'Income', 'I', NULL), ('EXP', 'Expenses', 'E', NULL);
+
+-- Chart of accounts; CCASHBANK is 'C' for cash, 'B' for bank accounts (taken from the group when
+-- the account is saved), NULL otherwise.
 CREATE TABLE AccountMaster (
     NFIRMNUMBER    INTEGER NOT NULL DEFAULT 1,
     CACCOUNTCODE   VARCHAR(16) PRIMARY KEY,

@@ -20,7 +20,7 @@ namespace BusinessLogicLayer.Tests
 
         public ClientMasterTests()
         {
-            TestDb.Exec(@"TRUNCATE ClientMaster, BranchMaster, FamilyMaster, GroupMaster, FeesCodeMaster, FeesClientDetails, ChargesMaster, SmsDetails,
+            TestDb.Exec(@"TRUNCATE ClientMaster, BranchMaster, FamilyMaster, FeesCodeMaster, FeesClientDetails, ChargesMaster, SmsDetails,
                 POAMaster, POADetails, POASignatory, CustomerSignMaster, RemissierMaster, RemissierScheme, RemissierDetails, CoparcenerMaster, ISINMaster,
                 Holding, ClosingRateMaster, ClientTransaction, TransactionTypeMaster, Ledger, SlipBookIssue, ClientInstruction, DematRequest, RematRequest CASCADE");
             TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office');

@@ -23,7 +23,7 @@ namespace BusinessLogicLayer.Tests
         public FinancialReportTests()
         {
             TestDb.Exec(@"TRUNCATE Ledger, OpeningBalance, CashBankVoucher, CashBankVoucherDetail, JournalVoucher, VoucherSeries, DebitorsAgeing, Holding,
-                ClosingRateMaster, ClientMaster, AccountMaster, GroupMaster, FamilyMaster, BranchMaster CASCADE");
+                ClosingRateMaster, ClientMaster, AccountMaster, FamilyMaster, BranchMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
             Save();
         }
@@ -32,17 +32,19 @@ namespace BusinessLogicLayer.Tests
         /// Year 2026-2027 opens with capital 10000 (credit) in the HDFC bank (debit); the year before
         /// opened with 8000 and earned 100 of fees. In April rent of 1500.50 is paid from the bank
         /// (BP/1) and Asha is billed 500 (JV/1); in May she pays 200 by an SBI cheque (BR/1) and
-        /// Ravi of Pune, frozen, is billed 300.75 (JV/2). Asha holds 100 Alpha worth 11 each.
+        /// Ravi of Pune, frozen, is billed 300.75 (JV/2). Asha holds 100 Alpha worth 11 each. The
+        /// accounts are saved through their screen under the shipped groups.
         /// </summary>
         private static void Save()
         {
             TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office'), ('PN', 'Pune');
-                INSERT INTO FamilyMaster (CFAMILYCODE, CFAMILYNAME, CBRANCHCODE) VALUES ('F1', 'Shah', 'HO');
-                INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME, CGROUPTYPE) VALUES ('CAP', 'Capital', 'L'), ('BNK', 'Bank and Cash', 'A'),
-                    ('DEB', 'Sundry Debtors', 'A'), ('EXP', 'Expenses', 'E'), ('INC', 'Income', 'I');
-                INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CGROUPCODE, CBRANCHCODE, CCASHBANK) VALUES ('CAPITAL', 'Capital Account', 'CAP', 'HO', NULL),
-                    ('HDFC', 'HDFC Bank', 'BNK', 'HO', 'B'), ('RENT', 'Office Rent', 'EXP', 'HO', NULL), ('FEES', 'DP Fees', 'INC', 'HO', NULL);
-                INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CBRANCHCODE, CFAMILYCODE, CGROUPCODE, CCLIENTMOBILENO, CPOAFLAG, CFREEZEACCOUNT) VALUES
+                INSERT INTO FamilyMaster (CFAMILYCODE, CFAMILYNAME, CBRANCHCODE) VALUES ('F1', 'Shah', 'HO')");
+            var accounts = new bllGeneralAccounts(TestDb.User());
+            accounts.ConfigurationGeneralAccounts("A", "CAPITAL", "Capital Account", "CAP", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "HDFC", "HDFC Bank", "BANK", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "RENT", "Office Rent", "EXP", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "FEES", "DP Fees", "INC", "HO", "");
+            TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CBRANCHCODE, CFAMILYCODE, CGROUPCODE, CCLIENTMOBILENO, CPOAFLAG, CFREEZEACCOUNT) VALUES
                     (1, @p0, 'Asha Shah', 'HO', 'F1', 'DEB', '9876543210', 'Y', 'N'), (1, @p1, 'Ravi Rao', 'PN', NULL, 'DEB', NULL, 'N', 'Y');
                 INSERT INTO OpeningBalance (NFIRMNUMBER, CFINANCIALYEAR, CACCOUNTCODE, CBRANCHCODE, NOPENING, CDEBITCREDIT) VALUES
                     (1, '2026-2027', 'CAPITAL', 'HO', 10000, 'Credit'), (1, '2026-2027', 'HDFC', 'HO', 10000, 'Debit'),
@@ -86,7 +88,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Asha Shah", ((List<modTrialBalance>)((ListContainer)report.getTrialBalance(May1, May31, "", false, ReportSortOrder.Name, "Trial").Data)[0])[0].CACCOUNTNAME);
 
             var groups = (List<modTrialBalance>)((ListContainer)report.getTrialBalance(April1, May31, "", true, ReportSortOrder.Code, "Trial").Data)[0];
-            Assert.Equal(new[] { "BNK", "CAP", "DEB", "EXP", "INC" }, groups.Select(g => g.CACCOUNTCODE));
+            Assert.Equal(new[] { "BANK", "CAP", "DEB", "EXP", "INC" }, groups.Select(g => g.CACCOUNTCODE));
             Assert.Equal(600.75, groups.Single(g => g.CACCOUNTCODE == "DEB").NCLDEBIT);
 
             var pune = report.getTrialBalance4Report(April1, May31, "PN", false, "Trial");
@@ -136,7 +138,7 @@ namespace BusinessLogicLayer.Tests
             var lines = TestDb.Unpack<List<modBalanceSheet>>(report.getBalanceSheet(April1, new DateTime(2027, 3, 31)));
 
             Assert.Equal(2, lines.Count);
-            Assert.Equal(new object[] { "CAP", 10000.0, 8000.0, "BNK", 8699.50, 8100.0 },
+            Assert.Equal(new object[] { "CAP", 10000.0, 8000.0, "BANK", 8699.50, 8100.0 },
                 new object[] { lines[0].cLibilityCode, lines[0].nLibilityAmt, lines[0].nLibilityPrvsAmt, lines[0].cAssetCode, lines[0].nAssetAmt, lines[0].nAssetPrvsAmt });
             Assert.Equal(new object[] { "", 0.0, "Sundry Debtors", 600.75, 0.0 },
                 new object[] { lines[1].cLibilityCode, lines[1].nLibilityAmt, lines[1].cAssetName, lines[1].nAssetAmt, lines[1].nAssetPrvsAmt });
@@ -259,7 +261,7 @@ namespace BusinessLogicLayer.Tests
 
             var accounts = TestDb.Unpack<List<modGeneralAccounts>>(report.getVoucherReport(new ReportBase { ReportName = ReportName.GeneralAccounts }));
             Assert.Equal(new[] { "CAPITAL", "FEES", "HDFC", "RENT" }, accounts.Select(a => a.CACCOUNTCODE));
-            Assert.Equal("Bank and Cash", accounts[2].CACCOUNTGROUPTYPE);
+            Assert.Equal("Bank Accounts", accounts[2].CACCOUNTGROUPTYPE);
             Assert.Equal("Record Not Found", TestDb.Refused(() => report.getVoucherReport(new ReportBase { ReportName = ReportName.VoucherSeriesReport, BranchCode = "PN" })));
         }
 

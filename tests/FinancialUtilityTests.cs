@@ -193,7 +193,9 @@ namespace BusinessLogicLayer.Tests
 
         private static void SetUpCashBank()
         {
-            TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CBRANCHCODE, CCASHBANK) VALUES ('HDFC', 'HDFC Bank', 'HO', 'B'), ('RENT', 'Rent', 'HO', NULL)");
+            var accounts = new bllGeneralAccounts(User());
+            accounts.ConfigurationGeneralAccounts("A", "HDFC", "HDFC Bank", "BANK", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "RENT", "Rent", "EXP", "HO", "");
             TestDb.Exec("INSERT INTO VoucherSeries (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CSERIESTAG, NLASTSERIESNO, CBRANCHCODE, CBANKCODE) VALUES (1, '2026-2027', 'CB1', 'CB', 0, 'HO', 'HDFC')");
             AddClient(Client1, "L1", "Y");
         }

@@ -12,7 +12,7 @@ namespace BusinessLogicLayer.Tests
     {
         public GeneralMasterTests()
         {
-            TestDb.Exec(@"TRUNCATE GroupMaster, NarrationMaster, ISINRateExclude, DebarredMaster, RejectionMaster, SmsOutputType, SmsProvider,
+            TestDb.Exec(@"TRUNCATE NarrationMaster, ISINRateExclude, DebarredMaster, RejectionMaster, SmsOutputType, SmsProvider,
                 PledgeePreference, PromoterDefinition, ISINMaster, SecurityTypeMaster, BPMaster, ClientMaster CASCADE");
             CYLEDOR.Global.IsBranch = "N";
         }
@@ -21,11 +21,10 @@ namespace BusinessLogicLayer.Tests
         public void GroupsAreAddedEditedAndListed()
         {
             var groups = new bllGroupMaster(TestDb.User());
-            Assert.Null(TestDb.Unpack<List<modGroupMaster>>(groups.GetGroupMaster()));
             groups.ConfigurationGroupMaster(new modGroupMaster { CGROUPCODE = "DR", CGROUPNAME = "Debtors" });
             Assert.Equal("Group saved successfully.", groups.ConfigurationGroupMaster(new modGroupMaster { CGROUPCODE = "DR", CGROUPNAME = "Sundry Debtors", CREMARKS = "Clients" }));
 
-            var group = Assert.Single(TestDb.Unpack<List<modGroupMaster>>(groups.GetGroupMaster()));
+            var group = Assert.Single(TestDb.Unpack<List<modGroupMaster>>(groups.GetGroupMaster()), g => g.CGROUPCODE == "DR");
             Assert.Equal("Sundry Debtors", group.CGROUPNAME);
             Assert.Equal("Clients", group.CREMARKS);
         }

@@ -412,7 +412,8 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void BankStatementLinesAreStoredAgainstABankAccount()
         {
-            TestDb.Exec("INSERT INTO AccountMaster (NFIRMNUMBER, CACCOUNTCODE, CACCOUNTNAME, CCASHBANK) VALUES (1, 'IMPBANK', 'Import Bank', 'B') ON CONFLICT (CACCOUNTCODE) DO UPDATE SET CCASHBANK = 'B'");
+            TestDb.Exec("DELETE FROM AccountMaster WHERE CACCOUNTCODE = 'IMPBANK'");
+            new bllGeneralAccounts(TestDb.User()).ConfigurationGeneralAccounts("A", "IMPBANK", "Import Bank", "BANK", "", "");
             var files = new bllImportFiles(TestDb.User());
             Assert.Contains(TestDb.Unpack<List<FillAllComboBox>>(files.getBankName(null)), b => b.StringValueMember == "IMPBANK");
 

@@ -12,7 +12,7 @@ namespace BusinessLogicLayer.Tests
         public MasterTests()
         {
             TestDb.Exec(@"TRUNCATE ZoneMaster, RegionMaster, BranchMaster, FamilyMaster, SubFamilyMaster, CourierMaster, HolidayMaster,
-                RemissierMaster, GroupMaster, AccountMaster, VoucherSeries CASCADE");
+                RemissierMaster, AccountMaster, VoucherSeries CASCADE");
             CYLEDOR.Global.IsBranch = "N";
         }
 
@@ -119,7 +119,6 @@ namespace BusinessLogicLayer.Tests
         public void GeneralAccountsComeWithGroupAndBranchLists()
         {
             SaveBranch("HO", "Head Office");
-            TestDb.Exec("INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME) VALUES ('EXP', 'Expenses')");
             var accounts = new bllGeneralAccounts(TestDb.User());
             Assert.StartsWith("99", accounts.ConfigurationGeneralAccounts("A", "RENT", "Office Rent", "EXP", "HO", ""));
 
@@ -127,7 +126,7 @@ namespace BusinessLogicLayer.Tests
             var account = Assert.Single((List<modGeneralAccounts>)listed[0]);
             Assert.Equal("Expenses", account.CACCOUNTGROUPTYPE);
             Assert.Equal("HO", account.CBRANCH);
-            Assert.Single((List<modGroupCode>)listed[1]);
+            Assert.Contains((List<modGroupCode>)listed[1], g => g.CACCOUNTGROUPTYPE == "Expenses");
             Assert.Single((List<modBranchCode>)listed[2]);
         }
 
@@ -135,7 +134,7 @@ namespace BusinessLogicLayer.Tests
         public void VoucherSeriesShowTheMonthOnlyForMonthlySeriesAndTheBankOnlyWhenCorrelated()
         {
             SaveBranch("HO", "Head Office");
-            TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CCASHBANK) VALUES ('HDFC', 'HDFC Bank', 'B')");
+            new bllGeneralAccounts(TestDb.User()).ConfigurationGeneralAccounts("A", "HDFC", "HDFC Bank", "BANK", "HO", "");
             var series = new bllVoucherSeries(TestDb.User());
             series.ConfigurationVoucherSeries(new modVoucherSeries { CSERIESCODE = "BR04", CSERIESTAG = "BR", CSERIESTYPE = "Monthly", CSERIESMONTH = "04", CBRANCHCODE = "HO", CBANKCODE = "HDFC", NCORRELATE = 1 });
             series.ConfigurationVoucherSeries(new modVoucherSeries { CSERIESCODE = "JV", CSERIESTAG = "JV", CSERIESTYPE = "Yearly", CSERIESMONTH = "04", CBANKCODE = "HDFC", NCORRELATE = 0 });

@@ -18,7 +18,7 @@ namespace BusinessLogicLayer.Tests
 
         public StaticDataTests()
         {
-            TestDb.Exec(@"TRUNCATE ClientMaster, BranchMaster, RegionMaster, ZoneMaster, FamilyMaster, GroupMaster, AccountMaster, CourierMaster,
+            TestDb.Exec(@"TRUNCATE ClientMaster, BranchMaster, RegionMaster, ZoneMaster, FamilyMaster, AccountMaster, CourierMaster,
                 HolidayMaster, RemissierMaster, RemissierScheme, POAMaster, POASignatory, DocumentMaster, DispatchMaster, StateMaster, BankMaster,
                 AadhaarNonUpdationReasonMaster, FeesCodeMaster, LockInMaster, RejectionMaster, ReasonMaster, ISINMaster, BPMaster,
                 ClientInstruction, PledgeInstruction, DataLockDates, UserSettings CASCADE");
@@ -37,6 +37,17 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CBRANCHCODE, CFAMILYCODE, CCLIENTSTATUS, CLDCLIENTCODE, CEMAILADDRESS)
                 VALUES (1, @p0, 'Zeta', 'HO', 'F1', '03', 'LD01', ' zeta@mail.com '), (1, '1000000000000002', 'Asha', 'PN', 'F2', '12', NULL, NULL),
                        (2, '1000000000000003', 'Other firm', 'HO', 'F1', '01', NULL, NULL)", Boid);
+        }
+
+        /// <summary>
+        /// A cash, a bank and a rent account saved through the accounts screen under the shipped groups.
+        /// </summary>
+        private static void SaveAccounts()
+        {
+            var accounts = new bllGeneralAccounts(TestDb.User());
+            accounts.ConfigurationGeneralAccounts("A", "CASH", "Cash in hand", "CASH", "", "");
+            accounts.ConfigurationGeneralAccounts("A", "HDFC", "HDFC Current", "BANK", "", "");
+            accounts.ConfigurationGeneralAccounts("A", "RENT", "Rent", "EXP", "", "");
         }
 
         [Fact]
@@ -81,7 +92,7 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void TheOptionalListsFollowInFlagOrder()
         {
-            TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CCASHBANK) VALUES ('CASH', 'Cash in hand', 'C'), ('HDFC', 'HDFC Current', 'B')");
+            SaveAccounts();
             TestDb.Exec("INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES ('INE000000001', 'Acme Ltd')");
 
             var both = (ListContainer)Static().getRecords(new Package { CashBank = true, CashBankType = CashBank.Bank, ISIN = true }).Data;
@@ -114,8 +125,7 @@ namespace BusinessLogicLayer.Tests
             AddBranchAndClient();
             TestDb.Exec("INSERT INTO ZoneMaster (CZOCODE, CZONAME) VALUES ('W', 'West')");
             TestDb.Exec("INSERT INTO RegionMaster (CROCODE, CRONAME, CZOCODE) VALUES ('RW', 'Mumbai', 'W')");
-            TestDb.Exec("INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME) VALUES ('G1', 'Debtors')");
-            TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CCASHBANK) VALUES ('CASH', 'Cash in hand', 'C'), ('HDFC', 'HDFC Current', 'B'), ('RENT', 'Rent', NULL)");
+            SaveAccounts();
             TestDb.Exec("INSERT INTO LockInMaster VALUES (1, 'IPO lock-in'), (2, 'Preferential')");
             TestDb.Exec("INSERT INTO RejectionMaster VALUES ('R2', 'Signature differs'), ('R1', 'Slip torn')");
             TestDb.Exec("INSERT INTO DispatchMaster VALUES (0, NULL), (1, 'Courier')");
@@ -125,7 +135,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Mumbai", Assert.Single(lists.GetRegion()).CRONAME);
             Assert.Equal("West", Assert.Single(lists.GetZonalMasterCode()).CZONAME);
             Assert.Equal("Rao", Assert.Single(lists.GetFamilyMasterCode("PN")).CFAMILYNAME);
-            Assert.Equal("Debtors", Assert.Single(lists.GetGroupCode()).CACCOUNTGROUPTYPE);
+            Assert.Equal("Sundry Debtors", lists.GetGroupCode().Find(g => g.CACCOUNTGROUPCODE == "DEB").CACCOUNTGROUPTYPE);
             Assert.Equal("HDFC", Assert.Single(lists.GetBankCode()).CBANKCODE);
             Assert.Equal("CASH", Assert.Single(lists.getCashBankCode(CashBank.Cash)).CACCOUNTCODE);
             Assert.Equal(2, ((List<modBranchCode>)lists.GetBranches().Data).Count);

@@ -22,14 +22,15 @@ namespace BusinessLogicLayer.Tests
         public VoucherLedgerTests()
         {
             TestDb.Exec(@"TRUNCATE Ledger, CashBankVoucher, CashBankVoucherDetail, JournalVoucher, BankStatement, VoucherSeries, OpeningBalance,
-                DataLockDates, AccountMaster, GroupMaster, ClientMaster, BranchMaster, FinancialYear CASCADE");
+                DataLockDates, AccountMaster, ClientMaster, BranchMaster, FinancialYear CASCADE");
             TestDb.Exec(@"INSERT INTO CompanyMaster (NFIRMNUMBER, CDPID, CCOMPANYNAME) VALUES (1, 'IN300001', 'Test DP') ON CONFLICT DO NOTHING;
                 INSERT INTO FinancialYear VALUES (1, '2026-2027', '2026-04-01', '2027-03-31');
-                INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('H.O.', 'Head Office'), ('PN', 'Pune');
-                INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME) VALUES ('BANK', 'Bank Accounts'), ('INC', 'Income');
-                INSERT INTO AccountMaster (NFIRMNUMBER, CACCOUNTCODE, CACCOUNTNAME, CBRANCHCODE, CGROUPCODE, CCASHBANK) VALUES
-                    (1, 'HDFC01', 'HDFC Bank', 'H.O.', 'BANK', 'B'), (1, 'CASH01', 'Cash', 'H.O.', 'BANK', 'C'), (1, 'FEES', 'DP Fees', 'H.O.', 'INC', NULL);
-                INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CBRANCHCODE, CEMAILADDRESS, CITPANNUMBER, CBANKACCOUNTNUMBER, NBANKACCOUNTTYPE, CBANKNAME, CIFSCCODE)
+                INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('H.O.', 'Head Office'), ('PN', 'Pune')");
+            var accounts = new bllGeneralAccounts(TestDb.User());
+            accounts.ConfigurationGeneralAccounts("A", "HDFC01", "HDFC Bank", "BANK", "H.O.", "");
+            accounts.ConfigurationGeneralAccounts("A", "CASH01", "Cash", "CASH", "H.O.", "");
+            accounts.ConfigurationGeneralAccounts("A", "FEES", "DP Fees", "INC", "H.O.", "");
+            TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CBRANCHCODE, CEMAILADDRESS, CITPANNUMBER, CBANKACCOUNTNUMBER, NBANKACCOUNTTYPE, CBANKNAME, CIFSCCODE)
                     VALUES (1, '" + Client + @"', 'Asha Shah', 'PN', 'asha@example.com', 'ABCDE1234F', '001122', 10, 'SBI', 'SBIN0000001');
                 INSERT INTO VoucherSeries (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CSERIESDESCRIPTION, CSERIESTAG, CSERIESTYPE, NLASTSERIESNO, CBRANCHCODE, CBANKCODE) VALUES
                     (1, '2026-2027', 'HB', 'HDFC receipts', 'BR', 'Yearly', 0, 'H.O.', 'HDFC01'), (1, '2026-2027', 'HBP', 'HDFC payments', 'BP', 'Yearly', 0, 'PN', 'HDFC01'),
