@@ -1327,12 +1327,12 @@ CREATE TABLE BSDAMaster (
     PRIMARY KEY (CFEESMAINCODE, NHOLDINGVALUATIONFROM, DCHARGESTARTDATE)
 );
 
--- Opening balance of a ledger account in a branch for a financial year; CDEBITCREDIT 'Debit' or
--- 'Credit'.
+-- Opening balance of a ledger account (a LedgerAccount: of the chart or a client, checked by the
+-- trigger OpeningBalanceAccount) in a branch for a financial year; CDEBITCREDIT 'Debit' or 'Credit'.
 CREATE TABLE OpeningBalance (
     NFIRMNUMBER     INTEGER NOT NULL,
     CFINANCIALYEAR  VARCHAR(9) NOT NULL,
-    CACCOUNTCODE    VARCHAR(16) NOT NULL REFERENCES AccountMaster (CACCOUNTCODE),
+    CACCOUNTCODE    VARCHAR(16) NOT NULL,
     CBRANCHCODE     VARCHAR(10) NOT NULL REFERENCES BranchMaster (CBRANCHCODE),
     NOPENING        NUMERIC(15,2),
     CDEBITCREDIT    VARCHAR(6) NOT NULL DEFAULT 'Debit',
@@ -2055,6 +2055,16 @@ CREATE VIEW LedgerAccount AS
     UNION ALL
     SELECT C.NFIRMNUMBER, C.CCLIENTBOID, C.CCLIENTNAME, C.CGROUPCODE, C.CBRANCHCODE FROM ClientMaster C
     WHERE NOT EXISTS (SELECT 1 FROM AccountMaster A WHERE A.CACCOUNTCODE = C.CCLIENTBOID);
+
+-- The foreign key of OpeningBalance.CACCOUNTCODE to LedgerAccount.
+CREATE FUNCTION OpeningBalanceAccountTrigger() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM LedgerAccount WHERE CACCOUNTCODE = NEW.CACCOUNTCODE) THEN
+        RAISE foreign_key_violation USING DETAIL = format('Key (caccountcode)=(%s) is not present in LedgerAccount.', NEW.CACCOUNTCODE);
+    END IF;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER OpeningBalanceAccount BEFORE INSERT OR UPDATE ON OpeningBalance FOR EACH ROW EXECUTE FUNCTION OpeningBalanceAccountTrigger();
 
 -- Client-wise debtors ageing saved as on a date (SaveDebitorsAgeingClientWise): the balance, its
 -- ages (NNETFINALDRCR1 newest), the free holding and its value.

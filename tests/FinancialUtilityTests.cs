@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using BusinessLogicLayer.MainReports;
 using BusinessLogicLayer.Utility;
 using BusinessLogicLayer.Utility.Addon;
 using Model;
 using Model.Helper;
+using Model.MainReports;
+using Model.Settings;
 using Model.Transactions;
 using Model.User;
 using Model.Utility;
@@ -86,29 +89,40 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void ClosingBalancesAreListedAndCarriedIntoTheNextYear()
+        public void ClientAndBalanceSheetBalancesCarryIntoTheNextYearAndIncomeClosesIntoTheChosenAccount()
         {
             TestDb.Exec("INSERT INTO FinancialYear VALUES (1, '2027-2028', '2027-04-01', '2028-03-31')");
-            TestDb.Exec("INSERT INTO AccountMaster (CACCOUNTCODE, CACCOUNTNAME, CBRANCHCODE) VALUES ('BANK', 'HDFC Bank', 'HO'), ('FEES', 'DP Fees', 'HO'), ('CAP', 'Capital', 'HO')");
+            var accounts = new bllGeneralAccounts(User());
+            accounts.ConfigurationGeneralAccounts("A", "BANK", "HDFC Bank", "BANK", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "FEES", "DP Fees", "INC", "HO", "");
+            accounts.ConfigurationGeneralAccounts("A", "CAP", "Capital", "CAP", "HO", "");
+            AddClient(Client1, "L1", "N");
+            AddClient(Client2, "L2", "N", "PN");
             TestDb.Exec("INSERT INTO OpeningBalance (NFIRMNUMBER, CFINANCIALYEAR, CACCOUNTCODE, CBRANCHCODE, NOPENING, CDEBITCREDIT) VALUES (1, '2026-2027', 'BANK', 'HO', 1000, 'Debit'), (1, '2026-2027', 'CAP', 'HO', 1000, 'Credit')");
             AddLedger("BANK", "HO", new DateTime(2026, 5, 1), 500, 0);
             AddLedger("FEES", "HO", new DateTime(2026, 5, 1), 0, 500);
+            AddLedger(Client1, "HO", new DateTime(2026, 6, 1), 180, 0);
+            AddLedger("FEES", "HO", new DateTime(2026, 6, 1), 0, 180);
+            AddLedger(Client2, "PN", new DateTime(2026, 6, 1), 200.25m, 0);
             AddLedger("FEES", "PN", new DateTime(2026, 6, 1), 0, 200.25m);
             AddLedger("BANK", "HO", new DateTime(2027, 4, 5), 999, 0);
             var export = new bllExportClosingBalToNewYear(User());
 
             var balances = TestDb.Unpack<List<modExportClosingBalToNewYear>>(export.getbllExportClosingDetails());
-            Assert.Equal(new[] { "HO BANK 1500 ", "HO CAP  1000", "HO FEES  500", "PN FEES  200.25" },
+            Assert.Equal(new[] { "HO " + Client1 + " 180 ", "HO BANK 1500 ", "HO CAP  1000", "PN " + Client2 + " 200.25 " },
                 balances.Select(b => string.Format("{0} {1} {2} {3}", b.CBRANCHCODE, b.CACCOUNTCODE, b.Debit, b.Credit)));
-            Assert.Equal("HDFC Bank", balances[0].CACCOUNTNAME);
+            Assert.Equal("Client 1", balances[0].CACCOUNTNAME);
             var lists = TestDb.Unpack<ListContainer>(export.getAllAccountDetails("2026-2027"));
             Assert.Equal(new[] { "BANK", "CAP", "FEES" }, ((List<modExportClientDetails>)lists[0]).Select(a => a.CAccountCode));
             Assert.Equal(new[] { "2027-2028" }, (List<string>)lists[1]);
 
             Assert.Equal("99Closing balances of 5 account(s) carried to 2027-2028.", export.saveClosingBal(new modExportClientDetails { CAccountCode = "CAP", CAccountName = "Capital" }));
-            // Pune's fees credit is balanced by a debit to the chosen account in Pune.
-            Assert.Equal("PN CAP 200.25 Debit", DP("SELECT CBRANCHCODE || ' ' || CACCOUNTCODE || ' ' || NOPENING || ' ' || CDEBITCREDIT FROM OpeningBalance WHERE CFINANCIALYEAR = '2027-2028' AND CBRANCHCODE = 'PN' AND CACCOUNTCODE = 'CAP'"));
-            Assert.Equal(0m, DP("SELECT SUM(CASE WHEN CDEBITCREDIT = 'Debit' THEN NOPENING ELSE -NOPENING END) FROM OpeningBalance WHERE CFINANCIALYEAR = '2027-2028'"));
+            var next = User();
+            next.FinancialYear = "2027-2028";
+            var openings = (List<modTrialBalance>)((ListContainer)new bllTrialBalance(next).getTrialBalance(new DateTime(2027, 4, 1), new DateTime(2027, 4, 1), "", false, ReportSortOrder.Code, "Trial").Data)[0];
+            // The fees (880.25) do not carry: they close into the capital, 680 in HO and 200.25 in Pune.
+            Assert.Equal(new[] { Client1 + " 180 0", Client2 + " 200.25 0", "BANK 1500 0", "CAP 0 1880.25" },
+                openings.Select(o => string.Format("{0} {1} {2}", o.CACCOUNTCODE, o.NOPDEBIT, o.NOPCREDIT)));
         }
 
         [Fact]

@@ -15,18 +15,19 @@ namespace DataAccessLayer.Utility
     {
         public dalExportClosingBalToNewYear(modUsers oUser) : base(oUser) { }
 
-        // Per branch and account of the chart: the opening balance of the year plus its ledger
-        // lines (debit - credit); + is a debit balance. Zero balances are left out.
+        // Per branch and ledger account (the chart and the clients): the opening balance of the
+        // year plus its ledger lines (debit - credit); + is a debit balance. Zero balances and the
+        // income and expense accounts are left out: the save closes their net into its account.
         private const string ClosingBalanceSql = @"WITH Y AS (SELECT DSTARTDATE, DENDDATE FROM FinancialYear WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1),
             B AS (SELECT O.CBRANCHCODE, O.CACCOUNTCODE, CASE WHEN O.CDEBITCREDIT = 'Credit' THEN -COALESCE(O.NOPENING, 0) ELSE COALESCE(O.NOPENING, 0) END AS NAMOUNT
                     FROM OpeningBalance O WHERE O.NFIRMNUMBER = @p0 AND O.CFINANCIALYEAR = @p1
                   UNION ALL
                   SELECT COALESCE(L.CBRANCHCODE, A.CBRANCHCODE), L.CACCOUNTCODE, L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT
-                    FROM Ledger L JOIN Y ON L.DLEDGERDATE BETWEEN Y.DSTARTDATE AND Y.DENDDATE JOIN AccountMaster A ON A.CACCOUNTCODE = L.CACCOUNTCODE
+                    FROM Ledger L JOIN Y ON L.DLEDGERDATE BETWEEN Y.DSTARTDATE AND Y.DENDDATE JOIN LedgerAccount A ON A.NFIRMNUMBER = L.NFIRMNUMBER AND A.CACCOUNTCODE = L.CACCOUNTCODE
                     WHERE L.NFIRMNUMBER = @p0)
             SELECT B.CBRANCHCODE, B.CACCOUNTCODE, A.CACCOUNTNAME, SUM(B.NAMOUNT) AS NBALANCE
-            FROM B JOIN AccountMaster A ON A.CACCOUNTCODE = B.CACCOUNTCODE AND A.NFIRMNUMBER = @p0
-            GROUP BY B.CBRANCHCODE, B.CACCOUNTCODE, A.CACCOUNTNAME HAVING SUM(B.NAMOUNT) <> 0
+            FROM B JOIN LedgerAccount A ON A.CACCOUNTCODE = B.CACCOUNTCODE AND A.NFIRMNUMBER = @p0 LEFT JOIN GroupMaster G ON G.CGROUPCODE = A.CGROUPCODE
+            WHERE COALESCE(G.CGROUPTYPE, '') NOT IN ('I', 'E') GROUP BY B.CBRANCHCODE, B.CACCOUNTCODE, A.CACCOUNTNAME HAVING SUM(B.NAMOUNT) <> 0
             ORDER BY B.CBRANCHCODE, B.CACCOUNTCODE";
 
         public DataTable getExportClosingBalDetails()
@@ -52,8 +53,8 @@ namespace DataAccessLayer.Utility
         /// <summary>
         /// Replaces the opening balances of the year after the user's year with the closing
         /// balances of the user's year, in one transaction. Where a branch's balances do not net
-        /// to zero, the difference goes to the given account in that branch, so that each
-        /// branch's openings balance.
+        /// to zero (the net of its income and expense accounts, which do not carry), the difference
+        /// goes to the given account in that branch, so that each branch's openings balance.
         /// </summary>
         public string SaveClosingBal(modExportClientDetails vmodExportClient)
         {
