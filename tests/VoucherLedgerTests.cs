@@ -44,9 +44,9 @@ namespace BusinessLogicLayer.Tests
                 NAMOUNT = amount, CCHEQUENUMBER = "500100", CDEBITCREDIT = "D", PAYMENTDETAILS = new List<modPaymentDetaill>(lines) };
         }
 
-        private static modPaymentDetaill Line(string account, int debit, int credit, string narration = "Fees received")
+        private static modPaymentDetaill Line(string account, int debit, int credit, string narration = "Fees received", string cheque = null)
         {
-            return new modPaymentDetaill { CACCOUNTCODE = account, NDEBITAMOUNT = debit, NCREDITAMOUNT = credit, CNARRATION = narration };
+            return new modPaymentDetaill { CACCOUNTCODE = account, NDEBITAMOUNT = debit, NCREDITAMOUNT = credit, CNARRATION = narration, CCHEQUE = cheque };
         }
 
         private static string SaveReceipt(DateTime date, int amount)
@@ -222,12 +222,12 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void AutoReconciliationProposesMatchesAndSavesThemOnBothSides()
+        public void AutoReconciliationProposesMatchesByTheLineOrHeaderChequeAndSavesThemOnBothSides()
         {
-            SaveReceipt(new DateTime(2026, 5, 4), 1500);
+            new bllPaymentEntry(TestDb.User()).SavePaymentDetail(Receipt(new DateTime(2026, 5, 4), 1500, Line(Client, 0, 1500, cheque: "772202")));
             SavePayment(new DateTime(2026, 5, 5), 700, "000777");
             TestDb.Exec(@"INSERT INTO BankStatement (CBANKCODE, NENTRYNUMBER, DTRANDATE, CCHEQUENO, CPARTICULARS, NDEBITAMOUNT, NCREDITAMOUNT) VALUES
-                ('HDFC01', 1, '2026-05-07', '500100', 'Clearing', 0, 1500), ('HDFC01', 2, '2026-05-08', '000777', 'Cheque paid', 700, 0),
+                ('HDFC01', 1, '2026-05-07', '772202', 'Clearing', 0, 1500), ('HDFC01', 2, '2026-05-08', '000777', 'Cheque paid', 700, 0),
                 ('HDFC01', 3, '2026-05-09', '', 'Bank charges', 50, 0)");
             var reco = new bllAutoReconciliation(TestDb.User());
 

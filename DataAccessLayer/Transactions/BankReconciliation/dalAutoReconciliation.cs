@@ -17,8 +17,8 @@ namespace DataAccessLayer.Transactions.BankReconciliation
         /// <summary>
         /// Two tables: the open statement lines of the account, each with the open voucher proposed
         /// for it in CVOUCHERNUMBER (a deposit to a receipt, a withdrawal to a payment, of the same
-        /// amount; recoType "C" also needs the same cheque number, any other type prefers it and
-        /// then the earliest voucher), and the open vouchers (cash book: receipts as debits,
+        /// amount; recoType "C" also needs the same cheque number, a line's before the header's,
+        /// any other type prefers it and then the earliest voucher), and the open vouchers (cash book: receipts as debits,
         /// payments as credits), a proposed one with CUPD "Y" and the statement line in NCOL.
         /// </summary>
         public DataSet getAutoRecoData(string accountCode, string recoType)
@@ -28,7 +28,9 @@ namespace DataAccessLayer.Transactions.BankReconciliation
             DataTable bank = GetDataTable("BankStatement", @"SELECT DTRANDATE, CCHEQUENO, CPARTICULARS, NDEBITAMOUNT, NCREDITAMOUNT, COALESCE(CVOUCHERNUMBER, '') AS CVOUCHERNUMBER,
                 NENTRYNUMBER, NBANKRECO, CDEPOSITBRANCH FROM BankStatement WHERE NFIRMNUMBER = @p0 AND CBANKCODE = @p1 AND NBANKRECO = 0 ORDER BY DTRANDATE, NENTRYNUMBER",
                 CurModUser.FirmNumber, account);
-            DataTable book = GetDataTable("CashBankVoucher", @"SELECT H.CVOUCHERNUMBER, H.DCASHBANKDATE, COALESCE(H.CCHEQUENUMBER, '') AS CCHEQUENO,
+            DataTable book = GetDataTable("CashBankVoucher", @"SELECT H.CVOUCHERNUMBER, H.DCASHBANKDATE,
+                COALESCE((SELECT D.CRECEIPTCHEQUENO FROM CashBankVoucherDetail D WHERE D.NFIRMNUMBER = H.NFIRMNUMBER AND D.CFINANCIALYEAR = H.CFINANCIALYEAR
+                    AND D.CSERIESCODE = H.CSERIESCODE AND D.CVOUCHERNUMBER = H.CVOUCHERNUMBER AND D.CRECEIPTCHEQUENO <> '' ORDER BY D.NLINENO LIMIT 1), H.CCHEQUENUMBER, '') AS CCHEQUENO,
                 (SELECT D.CENTRYDESCRIPTION FROM CashBankVoucherDetail D WHERE D.NFIRMNUMBER = H.NFIRMNUMBER AND D.CFINANCIALYEAR = H.CFINANCIALYEAR
                     AND D.CSERIESCODE = H.CSERIESCODE AND D.CVOUCHERNUMBER = H.CVOUCHERNUMBER ORDER BY D.NLINENO LIMIT 1) AS CENTRYDESCRIPTION,
                 CASE WHEN H.CDEBITCREDIT = 'C' THEN H.NVOUCHERAMOUNT ELSE 0 END AS NCREDITAMOUNT, CASE WHEN H.CDEBITCREDIT = 'D' THEN H.NVOUCHERAMOUNT ELSE 0 END AS NDEBITAMOUNT,
