@@ -110,15 +110,23 @@ CREATE TABLE RemissierMaster (
 );
 
 -- Account groups of client and ledger accounts. CGROUPTYPE is the schedule of the group: 'L'
--- liability, 'A' asset (balance sheet), 'E' expense, 'I' income (profit and loss).
+-- liability, 'A' asset (balance sheet), 'E' expense, 'I' income (profit and loss). CCASHBANK
+-- marks the group of cash ('C') or bank ('B') accounts.
 CREATE TABLE GroupMaster (
     CGROUPCODE  VARCHAR(10) PRIMARY KEY,
     CGROUPNAME  VARCHAR(100) NOT NULL,
     CREMARKS    VARCHAR(200),
-    CGROUPTYPE  CHAR(1)
+    CGROUPTYPE  CHAR(1),
+    CCASHBANK   CHAR(1)
 );
 
--- Chart of accounts; CCASHBANK is 'C' for cash, 'B' for bank accounts, NULL otherwise.
+INSERT INTO GroupMaster (CGROUPCODE, CGROUPNAME, CGROUPTYPE, CCASHBANK) VALUES ('CAP', 'Capital', 'L', NULL),
+    ('RES', 'Reserves and Surplus', 'L', NULL), ('CL', 'Current Liabilities', 'L', NULL), ('FA', 'Fixed Assets', 'A', NULL),
+    ('DEB', 'Sundry Debtors', 'A', NULL), ('BANK', 'Bank Accounts', 'A', 'B'), ('CASH', 'Cash in Hand', 'A', 'C'),
+    ('INC', 'Income', 'I', NULL), ('EXP', 'Expenses', 'E', NULL);
+
+-- Chart of accounts; CCASHBANK is 'C' for cash, 'B' for bank accounts (taken from the group when
+-- the account is saved), NULL otherwise.
 CREATE TABLE AccountMaster (
     NFIRMNUMBER    INTEGER NOT NULL DEFAULT 1,
     CACCOUNTCODE   VARCHAR(16) PRIMARY KEY,
@@ -1319,12 +1327,12 @@ CREATE TABLE BSDAMaster (
     PRIMARY KEY (CFEESMAINCODE, NHOLDINGVALUATIONFROM, DCHARGESTARTDATE)
 );
 
--- Opening balance of a ledger account in a branch for a financial year; CDEBITCREDIT 'Debit' or
--- 'Credit'.
+-- Opening balance of a ledger account (a LedgerAccount: of the chart or a client, checked by the
+-- trigger OpeningBalanceAccount) in a branch for a financial year; CDEBITCREDIT 'Debit' or 'Credit'.
 CREATE TABLE OpeningBalance (
     NFIRMNUMBER     INTEGER NOT NULL,
     CFINANCIALYEAR  VARCHAR(9) NOT NULL,
-    CACCOUNTCODE    VARCHAR(16) NOT NULL REFERENCES AccountMaster (CACCOUNTCODE),
+    CACCOUNTCODE    VARCHAR(16) NOT NULL,
     CBRANCHCODE     VARCHAR(10) NOT NULL REFERENCES BranchMaster (CBRANCHCODE),
     NOPENING        NUMERIC(15,2),
     CDEBITCREDIT    VARCHAR(6) NOT NULL DEFAULT 'Debit',
@@ -2048,6 +2056,16 @@ CREATE VIEW LedgerAccount AS
     UNION ALL
     SELECT C.NFIRMNUMBER, C.CCLIENTBOID, C.CCLIENTNAME, C.CGROUPCODE, C.CBRANCHCODE FROM ClientMaster C
     WHERE NOT EXISTS (SELECT 1 FROM AccountMaster A WHERE A.CACCOUNTCODE = C.CCLIENTBOID);
+
+-- The foreign key of OpeningBalance.CACCOUNTCODE to LedgerAccount.
+CREATE FUNCTION OpeningBalanceAccountTrigger() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM LedgerAccount WHERE CACCOUNTCODE = NEW.CACCOUNTCODE) THEN
+        RAISE foreign_key_violation USING DETAIL = format('Key (caccountcode)=(%s) is not present in LedgerAccount.', NEW.CACCOUNTCODE);
+    END IF;
+    RETURN NEW;
+END $$;
+CREATE TRIGGER OpeningBalanceAccount BEFORE INSERT OR UPDATE ON OpeningBalance FOR EACH ROW EXECUTE FUNCTION OpeningBalanceAccountTrigger();
 
 -- Client-wise debtors ageing saved as on a date (SaveDebitorsAgeingClientWise): the balance, its
 -- ages (NNETFINALDRCR1 newest), the free holding and its value.
