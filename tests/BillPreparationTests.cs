@@ -142,6 +142,11 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Shah", Assert.Single((List<modCustomerBOID>)clients[0]).CCLIENTNAME);
             Assert.Equal(long.Parse(bill.cBillNo), Assert.Single((List<modManualBillamendments>)TestDb.Unpack<ListContainer>(amend.getFiterData("BillNo", To, To))[0]).NBILLNUMBER);
             Assert.Throws<FaultException>(() => amend.getFiterData("Client", From, From));
+            TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('PN', 'Pune') ON CONFLICT DO NOTHING;
+                INSERT INTO FamilyMaster (CFAMILYCODE, CFAMILYNAME, CBRANCHCODE) VALUES ('F1', 'Shah family', 'PN') ON CONFLICT DO NOTHING;
+                UPDATE ClientMaster SET CBRANCHCODE = 'PN', CFAMILYCODE = 'F1' WHERE CCLIENTBOID = '1201000000000001'");
+            Assert.Equal("PN", Assert.Single((List<modBranchCode>)TestDb.Unpack<ListContainer>(amend.getFiterData("Branch", To, To))[0]).CBRANCHCODE);
+            Assert.Equal("F1", Assert.Single((List<modFamilyCode>)TestDb.Unpack<ListContainer>(amend.getFiterData("Family", To, To))[0]).CFAMILYCODE);
 
             var lines = TestDb.Unpack<List<modManualBillamendments>>(amend.getBillDetails(new modManualBillamendments { NBILLNUMBER = long.Parse(bill.cBillNo) }));
             Assert.Equal(2, lines.Count);

@@ -25,8 +25,8 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
             string select;
             switch (FilterCondition)
             {
-                case "Branch": select = "SELECT DISTINCT C.CBRANCHCODE, R.CBRANCHNAME FROM {0} JOIN BranchMaster R ON R.CBRANCHCODE = C.CBRANCHCODE ORDER BY 1"; break;
-                case "Family": select = "SELECT DISTINCT C.CFAMILYCODE AS familycode, F.CFAMILYNAME FROM {0} JOIN FamilyMaster F ON F.CFAMILYCODE = C.CFAMILYCODE ORDER BY 1"; break;
+                case "Branch": select = "SELECT DISTINCT C.CBRANCHCODE, R.CBRANCHNAME FROM BranchMaster R, {0} AND R.CBRANCHCODE = C.CBRANCHCODE ORDER BY 1"; break;
+                case "Family": select = "SELECT DISTINCT C.CFAMILYCODE AS familycode, F.CFAMILYNAME FROM FamilyMaster F, {0} AND F.CFAMILYCODE = C.CFAMILYCODE ORDER BY 1"; break;
                 case "Client": select = "SELECT DISTINCT B.CCLIENTBOID, C.CCLIENTNAME FROM {0} ORDER BY 1"; break;
                 case "BillNo": select = "SELECT B.NBILLNUMBER FROM {0} ORDER BY 1"; break;
                 case "Amount": select = "SELECT DISTINCT B.NBILLAMOUNT FROM {0} ORDER BY 1"; break;
