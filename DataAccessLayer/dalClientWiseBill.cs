@@ -24,7 +24,7 @@ namespace DataAccessLayer
         public DataTable getClientWiseBill(modClientWiseBill vmodClientWiseBill)
         {
             return GetDataTable("ClientWiseBill", @"SELECT B.NBILLNUMBER AS BILLNO, D.NFEESCODE,
-                    COALESCE((SELECT MIN(CM.CFEESDESCRIPTION) FROM ChargesMaster CM WHERE CM.NFEESCODE = D.NFEESCODE), '') AS CFEESDESCRIPTION,
+                    COALESCE(" + MainReports.dalGlobalBill.FeeDescription("D.NFEESCODE") + @", '') AS CFEESDESCRIPTION,
                     SUM(D.NCHARGES) AS NBILLVALUE, SUM(D.NSDLCHARGE) AS NSDLCHARGE
                 FROM BillMaster B JOIN BillDetail D ON D.NFIRMNUMBER = B.NFIRMNUMBER AND D.NBILLNUMBER = B.NBILLNUMBER
                 WHERE B.NFIRMNUMBER = @p0 AND B.CCLIENTBOID = @p1 AND B.DBILLDATE = @p2

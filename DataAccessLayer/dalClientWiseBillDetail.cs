@@ -15,7 +15,7 @@ namespace DataAccessLayer
         {
             return GetDataTable("ClientWiseBillDetail", @"SELECT D.DTRANSACTIONDATE, B.DBILLDATE, COALESCE(D.CISINCODE, '') AS CISINCODE,
                     COALESCE(I.CCOMPANYNAME, '') AS ISINNAME,
-                    COALESCE((SELECT MIN(CM.CFEESDESCRIPTION) FROM ChargesMaster CM WHERE CM.NFEESCODE = D.NFEESCODE), '') AS CFEESDESCRIPTION,
+                    COALESCE(" + MainReports.dalGlobalBill.FeeDescription("D.NFEESCODE") + @", '') AS CFEESDESCRIPTION,
                     COALESCE(D.CDRCR, '') AS CDRCR, D.NQUANTITY, D.NVALUE, D.NCHARGES, D.NSDLCHARGE
                 FROM BillMaster B JOIN BillDetail D ON D.NFIRMNUMBER = B.NFIRMNUMBER AND D.NBILLNUMBER = B.NBILLNUMBER
                     LEFT JOIN ISINMaster I ON I.CISINCODE = D.CISINCODE

@@ -1,11 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using BusinessLogicLayer.MainReports;
+using BusinessLogicLayer.Masters;
+using BusinessLogicLayer.Masters.SetupAccounts;
 using BusinessLogicLayer.Transactions.BillDataGeneration;
 using BusinessLogicLayer.Utility.Addon;
 using Model;
+using Model.MainReports;
 using Model.Masters;
+using Model.Masters.SetupAccounts;
+using Model.MISReports.Register;
+using Model.Settings;
 using Model.User;
 using Model.Transactions.BillDataGeneration;
 using Model.Utility.Addon;
@@ -20,12 +28,12 @@ namespace BusinessLogicLayer.Tests
 
         public BillPreparationTests()
         {
-            TestDb.Exec(@"TRUNCATE BillMaster, BillDetail, BillControl, AdditionalCharges, ClientTransaction, ClosingRateMaster, Holding,
+            TestDb.Exec(@"TRUNCATE BillMaster, BillDetail, BillControl, AdditionalCharges, ClientTransaction, ClosingRateMaster, Holding, ReportNotes,
                 FeesClientDetails, ChargesMaster, FeesCodeMaster CASCADE");
             TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, '1201000000000001', 'Shah'), (1, '1201000000000002', 'Mehta') ON CONFLICT DO NOTHING;
                 UPDATE StateMaster SET CSETASDEFAULT = 'N';
-                INSERT INTO StateMaster (NSTATECODE, CSTATENAME, NCGSTPERCENT, NSGSTPERCENT, CSETASDEFAULT) VALUES (27, 'Maharashtra', 9, 9, 'Y')
-                    ON CONFLICT (NSTATECODE) DO UPDATE SET NCGSTPERCENT = 9, NSGSTPERCENT = 9, CSETASDEFAULT = 'Y';
+                INSERT INTO StateMaster (NSTATECODE, CSTATENAME, NCGSTPERCENT, NSGSTPERCENT, CSETASDEFAULT, CGSTNUMBER) VALUES (27, 'Maharashtra', 9, 9, 'Y', '27AAACD1234E1Z5')
+                    ON CONFLICT (NSTATECODE) DO UPDATE SET NCGSTPERCENT = 9, NSGSTPERCENT = 9, CSETASDEFAULT = 'Y', CGSTNUMBER = EXCLUDED.CGSTNUMBER;
                 INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('T1', 'Tariff');
                 INSERT INTO ChargesMaster (CFEESMAINCODE, NFEESCODE, CFEESDESCRIPTION, NPERCENTAGE, NMINIMUM, NFIXEDAMOUNT, CAPPLYSERVICETAX, DCHARGESTARTDATE) VALUES
                     ('T1', 10, 'Debit charges', 0.1, 20, 0, 'Y', '2026-01-01'), ('T1', 11, 'Service fee', 0, 0, 5, 'N', '2026-01-01');
@@ -81,6 +89,74 @@ namespace BusinessLogicLayer.Tests
             var refused = Assert.Throws<FaultException>(() => new bllBillPrepartion(user).GetBillPreparationDetails(
                 new BillPreparationParam { FromDate = From, ToDate = new DateTime(2026, 5, 31) }, out message));
             Assert.Equal("Bill Details Does Not Exist.", refused.Message);
+        }
+
+        [Fact]
+        public void AClientChargedNothingGetsNoBillAndUsesNoInvoiceNumber()
+        {
+            new bllChangeFeesCode(user).SaveChangeFeesCode(new ChangeFeesCodeEntity { CCLIENTBOID = "1201000000000002", CFEESMAINCODE = "T1", DFROMDATE = From });
+            TestDb.Exec(@"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CDRCR, NQUANTITY)
+                VALUES (1, '1201000000000002', 503, 'INE000A01011', '2026-05-04', 'D', 10)");
+            Assert.Equal("1201000000000001", Assert.Single(Prepare(From, out string message)).cBoid);
+            var may = Assert.Single(TestDb.Unpack<List<modBillPrepartion>>(new bllBillPrepartion(user).GetBillPreparationDetails(
+                new BillPreparationParam { FromDate = To.AddDays(1), ToDate = new DateTime(2026, 5, 31) }, out message)));
+            Assert.Equal(new[] { "1201000000000002", "2" }, new[] { may.cBoid, may.cBillNo });
+        }
+
+        [Fact]
+        public void AmcIsBilledToHoldersWhenTheHoldingCheckIsSetAndAtTheBsdaSlab()
+        {
+            Assert.StartsWith("99", new bllChargesMaster(user).SaveCharges(new modChargeMaster { CFEESMAINCODE = "SILVR", CFEESMAINDESCRIPTION = "Silver",
+                CHOLDINGCHECK = "Y", NFEESCODE = 900, CFEESDESCRIPTION = "AMC", NFIXEDAMOUNT = 75, DCHARGESTARTDATE = new DateTime(2026, 1, 1) }));
+            foreach (string boid in new[] { "1201000000000001", "1201000000000002" })
+                new bllChangeFeesCode(user).SaveChangeFeesCode(new ChangeFeesCodeEntity { CCLIENTBOID = boid, CFEESMAINCODE = "SILVR", DFROMDATE = From });
+            TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, '1201000000000001', 'INE000A01011', '2026-04-30', 10)");
+            // the holder only: 75 + 6.75 + 6.75
+            Assert.Equal(88.5, Assert.Single(Prepare(From, out string message)).nBillAmount, 2);
+            var amc = Assert.Single((List<modClientWiseBill>)new bllClientWiseBill(user).getClientWiseBill(new modClientWiseBill { CCLIENTBOID = "1201000000000001", DSTSRTBILLDATE = To }).Data);
+            Assert.Equal(new object[] { 900, "AMC", 75.0 }, new object[] { amc.NFEESCODE, amc.CFEESDESCRIPTION, amc.NBILLVALUE });
+
+            // a BSDA tariff charges the slab of the holding's value, 10 x 500: 20 + 1.80 + 1.80
+            TestDb.Exec("INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE000A01011', '2026-04-30', 500)");
+            new bllBSDAMaster(user).saveBSDAValuationdata(new List<modFeesCodes> { new modFeesCodes { CFEESMAINCODE = "SILVR", CISBSDA = true } },
+                new List<modBSDAMaster> { new modBSDAMaster { NVALUATIONTO = 50000, NCHARGES = 20, DSTARTDATE = new DateTime(2026, 1, 1) } });
+            Assert.Equal(23.6, Assert.Single(Prepare(From, out message)).nBillAmount, 2);
+        }
+
+        private static modClientDetailsX CombinedBill(modUsers user)
+        {
+            return Assert.Single((List<modClientDetailsX>)new bllCombinedBill(user).getCombinedBillRecord(new modCombinedBillParam { ReportType = ReportType.XtraReport })["CombinedBill"]);
+        }
+
+        [Fact]
+        public void PrintedBillsShowThePreparedBillWithAnUntaxedFeeAndTheGstinOfTheDefaultState()
+        {
+            // taxable 50, untaxed 5, CGST and SGST 4.50 each
+            Assert.Equal(64.0, Assert.Single(Prepare(From, out string message)).nBillAmount, 2);
+            var invoice = Assert.Single(TestDb.Unpack<ListContainer>(new bllGSTTaxPayable(user).getGSTTaxPayableDetails(new modGSTTaxPayableParam { DFROMDATE = From, DTODATE = To }))
+                .GetSourceOfKey<List<modGSTTaxPayable>>("DetailsList"));
+            Assert.Equal(new[] { "27AAACD1234E1Z5", "Maharashtra" }, new[] { invoice.CGSTNUMBER, invoice.CCLBRSERVICESTATE });
+
+            var global = Assert.Single(((ListContainer)new bllGlobalBill(user).getGlobalBillRecord(new GlobalBillReportParam { ReportType = ReportType.Print,
+                FromDate = To, ToDate = To, IsGSTBill = true, IsAccountingInformation = true }).Data).GetSourceOfKey<List<modClientDetailsX>>("GlobalBill"));
+            Assert.Equal(64.0, Assert.Single(global.BillInformation).CURBILLAMT, 2);
+            Assert.Equal(64.0, global.BillDetailsList.Sum(l => l.NGSTTOTAL), 2);
+            Assert.Equal(9.0, CombinedBill(user).CombinedBillDetails.Find(b => b.CFEESDESCRIPTION == "GST").NTOTAL, 2);
+        }
+
+        [Fact]
+        public void AFeeOfAnotherTariffIsNamedByItsDescriptionOnTheCombinedBillAndAsAnOpeningCharge()
+        {
+            Assert.StartsWith("99", new bllChargesMaster(user).SaveCharges(new modChargeMaster { CFEESMAINCODE = "T2", CFEESMAINDESCRIPTION = "Courier tariff",
+                NFEESCODE = 12, CFEESDESCRIPTION = "Courier charges", NFIXEDAMOUNT = 40, DCHARGESTARTDATE = new DateTime(2026, 1, 1) }));
+            var charges = new bllAdditionalCharges(user);
+            Assert.StartsWith("99", charges.SaveDetails(new DateTime(2026, 4, 3), WriteFile("opening.csv", "1201000000000001,12,200")));
+            Assert.Equal("Courier charges", Assert.Single((List<modAdditionalCharges>)TestDb.Unpack<ListContainer>(charges.getAdditionalChargesDetails(new DateTime(2026, 4, 3)))[0]).CNSDLDESCRIPTION);
+            TestDb.Exec("UPDATE ClientMaster SET DACCOUNTOPENINGDATE = '2026-04-03' WHERE CCLIENTBOID = '1201000000000001'");
+            Prepare(From, out string message);
+            Assert.Equal("Courier charges", Assert.Single(TestDb.Unpack<List<modAccountOpeningCharges>>(new MISReports.Register.bllAccountOpening(user).getAccountOpening(
+                new modAccountOpeningChargesParam { DFROMDATE = From, DTODATE = To }))).CDESCRIPTION);
+            Assert.Equal(new[] { "Debit charges", "Service fee", "Courier charges", "GST" }, CombinedBill(user).CombinedBillDetails.ConvertAll(b => b.CFEESDESCRIPTION));
         }
 
         [Fact]
@@ -178,7 +254,8 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void BillsOfADateAreDeletedByRange()
         {
-            TestDb.Exec("INSERT INTO FeesClientDetails (CCLIENTBOID, CFEESMAINCODE, DFROMDATE) VALUES ('1201000000000002', 'T1', '2026-01-01')");
+            TestDb.Exec(@"INSERT INTO FeesClientDetails (CCLIENTBOID, CFEESMAINCODE, DFROMDATE) VALUES ('1201000000000002', 'T1', '2026-01-01');
+                INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CDRCR, NQUANTITY) VALUES (1, '1201000000000002', 503, 'INE000A01011', '2026-04-02', 'D', 10)");
             Assert.Equal(2, Prepare(From, out string message).Count);
             var deletion = new bllBillDeletion(user);
             Assert.Equal(To, Assert.Single(TestDb.Unpack<List<Model.MainReports.modFromToDate>>(deletion.getBillDate())).Date);

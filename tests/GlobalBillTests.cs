@@ -29,18 +29,19 @@ namespace BusinessLogicLayer.Tests
 
         /// <summary>
         /// A bill of 30 April 2026 for April at 9% CGST and 9% SGST: two debits (fee 100) and the AMC lines
-        /// 900/901 of the given value.
+        /// 900/901 of the given value, totalled as the bill run totals it.
         /// </summary>
         private static void SaveBill(double amc)
         {
+            decimal taxable = 43 + (decimal)amc, gst = Math.Round(taxable * 0.09m, 2);
             TestDb.Exec(@"INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NBILLAMOUNT,
                     NCGSTPERCENT, NSGSTPERCENT, CGSTNUMBER, CCLBRSERVICESTATE, CCORPERSERVICESTATE)
-                    VALUES (1, 7, @p0, '2026-04-30', '2026-04-01', '2026-04-30', 0, 9, 9, '27AAAPL1234C1Z5', 'Maharashtra', 'Maharashtra');
+                    VALUES (1, 7, @p0, '2026-04-30', '2026-04-01', '2026-04-30', @p2, 9, 9, '27AAAPL1234C1Z5', 'Maharashtra', 'Maharashtra');
                 INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, CISINCODE, CDRCR, NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NSDLCHARGE) VALUES
                     (1, 7, @p0, '2026-04-10', 'INE000G01011', 'D', 10, 1000, 100, 12.5, 4.5),
                     (1, 7, @p0, '2026-04-20', 'INE000G01011', 'D', 5, 500, 100, 12.5, 4.5),
                     (1, 7, @p0, '2026-04-30', NULL, NULL, 0, 0, 900, @p1, 0),
-                    (1, 7, @p0, '2026-04-30', NULL, NULL, 0, 0, 901, 18, 0)", Boid, (decimal)amc);
+                    (1, 7, @p0, '2026-04-30', NULL, NULL, 0, 0, 901, 18, 0)", Boid, (decimal)amc, taxable + 2 * gst);
         }
 
         private static modClientWiseBill Request()

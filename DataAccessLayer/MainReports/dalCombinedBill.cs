@@ -17,8 +17,7 @@ namespace DataAccessLayer.MainReports
 
         /// <summary>
         /// Combined bill pack of every client's latest bill: clientdetails (with OPENING, the ledger
-        /// balance before the bill period), billdetails (the charge lines per fee code and their GST at
-        /// the bill's rates), transactionstatement (holding on the period end and the period's transactions
+        /// balance before the bill period), billdetails (the charge lines per fee code and the bill's GST), transactionstatement (holding on the period end and the period's transactions
         /// with their charges), financialdetails (ledger lines of the period) and reportnotes.
         /// </summary>
         public DataSet getCombinedBillRecord(modCombinedBillParam vCombinedBillParam)
@@ -33,20 +32,14 @@ namespace DataAccessLayer.MainReports
                     FROM LB JOIN (" + dalClientMaster.ClientSelect + @") C ON C.NFIRMNUMBER = LB.NFIRMNUMBER AND C.CCLIENTBOID = LB.CCLIENTBOID
                     ORDER BY C.CCLIENTBOID", firm));
                 ds.Tables.Add(GetDataTable(connection, null, "billdetails", LastBill + @", F AS (
-                        SELECT LB.CCLIENTBOID, D.NFEESCODE AS NORDER, COALESCE(MAX(M.CFEESDESCRIPTION), 'Charges ' || D.NFEESCODE) AS CFEESDESCRIPTION,
-                            SUM(D.NCHARGES) AS TOTAL, ROUND(SUM(D.NCHARGES) * LB.NCGSTPERCENT / 100, 2) + ROUND(SUM(D.NCHARGES) * LB.NSGSTPERCENT / 100, 2)
-                                + ROUND(SUM(D.NCHARGES) * LB.NUGSTPERCENT / 100, 2) + ROUND(SUM(D.NCHARGES) * LB.NIGSTPERCENT / 100, 2) AS TAX,
-                            LB.CGSTNUMBER, LB.CCLBRSERVICESTATE
+                        SELECT LB.CCLIENTBOID, D.NFEESCODE AS NORDER, COALESCE(" + dalGlobalBill.FeeDescription("D.NFEESCODE") + @", 'Charges ' || D.NFEESCODE) AS CFEESDESCRIPTION,
+                            SUM(D.NCHARGES) AS TOTAL, LB.NCGSTVALUE + LB.NSGSTVALUE + LB.NUGSTVALUE + LB.NIGSTVALUE AS TAX, LB.CGSTNUMBER, LB.CCLBRSERVICESTATE
                         FROM LB JOIN BillDetail D ON D.NFIRMNUMBER = LB.NFIRMNUMBER AND D.NBILLNUMBER = LB.NBILLNUMBER
-                        LEFT JOIN ChargesMaster M ON M.NFEESCODE = D.NFEESCODE
-                            AND M.CFEESMAINCODE = (SELECT F.CFEESMAINCODE FROM FeesClientDetails F WHERE F.CCLIENTBOID = LB.CCLIENTBOID
-                                AND F.DFROMDATE <= LB.DBILLDATE ORDER BY F.DFROMDATE DESC LIMIT 1)
-                            AND M.DCHARGESTARTDATE <= LB.DBILLDATE AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= LB.DBILLDATE)
-                        GROUP BY LB.CCLIENTBOID, D.NFEESCODE, LB.CGSTNUMBER, LB.CCLBRSERVICESTATE, LB.NCGSTPERCENT, LB.NSGSTPERCENT, LB.NUGSTPERCENT, LB.NIGSTPERCENT)
+                        GROUP BY LB.CCLIENTBOID, D.NFEESCODE, LB.CGSTNUMBER, LB.CCLBRSERVICESTATE, LB.NCGSTVALUE, LB.NSGSTVALUE, LB.NUGSTVALUE, LB.NIGSTVALUE)
                     SELECT CCLIENTBOID, CFEESDESCRIPTION, TOTAL, CGSTNUMBER, CCLBRSERVICESTATE FROM (
                         SELECT CCLIENTBOID, NORDER, CFEESDESCRIPTION, TOTAL, CGSTNUMBER, CCLBRSERVICESTATE FROM F
                         UNION ALL
-                        SELECT CCLIENTBOID, 2147483647, 'GST', SUM(TAX), MAX(CGSTNUMBER), MAX(CCLBRSERVICESTATE) FROM F GROUP BY CCLIENTBOID HAVING SUM(TAX) <> 0) X
+                        SELECT CCLIENTBOID, 2147483647, 'GST', MAX(TAX), MAX(CGSTNUMBER), MAX(CCLBRSERVICESTATE) FROM F GROUP BY CCLIENTBOID HAVING MAX(TAX) <> 0) X
                     ORDER BY CCLIENTBOID, NORDER", firm));
                 ds.Tables.Add(GetDataTable(connection, null, "transactionstatement", LastBill + @"SELECT CCLIENTBOID, ISIN, PARTICULARS, TRANSNO, TRANDATE,
                         FREE, DEMAT, REMAT, PLEDGE, TAXSAV, CLRATE, CHARGES FROM (

@@ -43,21 +43,37 @@ namespace DataAccessLayer.MainReports
         }
 
         /// <summary>
+        /// The description of a fee code (the SQL expression given) across all tariffs, null when
+        /// no charge line has the code.
+        /// </summary>
+        internal static string FeeDescription(string feeCode)
+        {
+            return "(SELECT MIN(M.CFEESDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = " + feeCode + ")";
+        }
+
+        /// <summary>
         /// The bill pack of the bills dated FromDate to ToDate of the client range: GB the bills,
-        /// BL their charge lines per fee code with the GST of each line at the bill's rates, BT a
-        /// bill's total (its lines with their GST); only the bills numbered after afterBill.
+        /// BL their charge lines per fee code with the GST of each taxed line at the bill's rates,
+        /// rounded so that the lines add up to the bill's GST, BT a bill's total (the prepared
+        /// amount); only the bills numbered after afterBill.
         /// </summary>
         private DataSet BillPack(GlobalBillReportParam param, NpgsqlConnection connection, NpgsqlTransaction transaction, long afterBill)
         {
             List<object> values = new List<object> { CurModUser.FirmNumber, param.FromDate.Date, param.ToDate.Date, afterBill };
             string bills = @"WITH GB AS (SELECT B.* FROM BillMaster B JOIN ClientMaster C ON C.NFIRMNUMBER = B.NFIRMNUMBER AND C.CCLIENTBOID = B.CCLIENTBOID
                     WHERE B.NFIRMNUMBER = @p0 AND B.DBILLDATE BETWEEN @p1 AND @p2 AND B.NBILLNUMBER > @p3" + dalHolding.ClientFilter(param, values) + @"),
-                BL AS (SELECT GB.NFIRMNUMBER, GB.NBILLNUMBER, GB.CCLIENTBOID, D.NFEESCODE, SUM(D.NCHARGES) AS NBILLVALUE,
-                        ROUND(SUM(D.NCHARGES) * GB.NCGSTPERCENT / 100, 2) AS NCGSTVALUE, ROUND(SUM(D.NCHARGES) * GB.NSGSTPERCENT / 100, 2) AS NSGSTVALUE,
-                        ROUND(SUM(D.NCHARGES) * GB.NUGSTPERCENT / 100, 2) AS NUGSTVALUE, ROUND(SUM(D.NCHARGES) * GB.NIGSTPERCENT / 100, 2) AS NIGSTVALUE
+                BF AS (SELECT GB.NFIRMNUMBER, GB.NBILLNUMBER, GB.CCLIENTBOID, D.NFEESCODE, SUM(D.NCHARGES) AS NBILLVALUE,
+                        SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN 0 ELSE D.NCHARGES END) AS TAXABLE, GB.NCGSTPERCENT, GB.NSGSTPERCENT, GB.NUGSTPERCENT, GB.NIGSTPERCENT
                     FROM GB JOIN BillDetail D ON D.NFIRMNUMBER = GB.NFIRMNUMBER AND D.NBILLNUMBER = GB.NBILLNUMBER
+                    LEFT JOIN " + dalBillPrepartion.FeeTax + @" T ON T.NFEESCODE = D.NFEESCODE
                     GROUP BY GB.NFIRMNUMBER, GB.NBILLNUMBER, GB.CCLIENTBOID, D.NFEESCODE, GB.NCGSTPERCENT, GB.NSGSTPERCENT, GB.NUGSTPERCENT, GB.NIGSTPERCENT),
-                BT AS (SELECT NFIRMNUMBER, NBILLNUMBER, SUM(NBILLVALUE + NCGSTVALUE + NSGSTVALUE + NUGSTVALUE + NIGSTVALUE) AS TOTAL FROM BL GROUP BY NFIRMNUMBER, NBILLNUMBER) ";
+                BC AS (SELECT BF.*, SUM(TAXABLE) OVER (PARTITION BY NFIRMNUMBER, NBILLNUMBER ORDER BY NFEESCODE) AS UPTO FROM BF),
+                BL AS (SELECT NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, NFEESCODE, NBILLVALUE,
+                        ROUND(UPTO * NCGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NCGSTPERCENT / 100, 2) AS NCGSTVALUE,
+                        ROUND(UPTO * NSGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NSGSTPERCENT / 100, 2) AS NSGSTVALUE,
+                        ROUND(UPTO * NUGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NUGSTPERCENT / 100, 2) AS NUGSTVALUE,
+                        ROUND(UPTO * NIGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NIGSTPERCENT / 100, 2) AS NIGSTVALUE FROM BC),
+                BT AS (SELECT NFIRMNUMBER, NBILLNUMBER, NBILLAMOUNT AS TOTAL FROM GB) ";
             object[] v = values.ToArray();
             DataSet ds = new DataSet();
             ds.Tables.Add(GetDataTable(connection, transaction, "clientdetails", bills + "SELECT " + dalHolding.ClientColumns + @", C.CCLIENTFAXNO, C.CCLIENTGSTNO,
@@ -65,7 +81,7 @@ namespace DataAccessLayer.MainReports
                 FROM GB JOIN (" + dalClientMaster.ClientSelect + @") C ON C.NFIRMNUMBER = GB.NFIRMNUMBER AND C.CCLIENTBOID = GB.CCLIENTBOID
                 ORDER BY C.CCLIENTBOID, GB.DBILLDATE, GB.NBILLNUMBER", v));
             ds.Tables.Add(GetDataTable(connection, transaction, "billdetails", bills + @"SELECT BL.CCLIENTBOID, BL.NFEESCODE,
-                    COALESCE((SELECT MIN(M.CFEESDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = BL.NFEESCODE), 'Charges ' || BL.NFEESCODE) AS CFEESDESCRIPTION,
+                    COALESCE(" + FeeDescription("BL.NFEESCODE") + @", 'Charges ' || BL.NFEESCODE) AS CFEESDESCRIPTION,
                     BL.NBILLVALUE, CAST(GB.NBILLNUMBER AS VARCHAR) AS NBILLNUMBER, GB.DBILLDATE, GB.DSTARTTRANSACTIONDATE, GB.DENDTRANSACTIONDATE, BL.NFEESCODE AS NORDER,
                     COALESCE(GB.CGSTNUMBER, '') AS CGSTNUMBER, COALESCE(GB.CCORPERSERVICESTATE, '') AS CCORPERSERVICESTATE,
                     COALESCE((SELECT MIN(S.CGSTSTATECODE) FROM StateMaster S WHERE S.CSTATENAME = GB.CCORPERSERVICESTATE), '') AS CGSTSTATECODE,
@@ -107,7 +123,7 @@ namespace DataAccessLayer.MainReports
             ds.Tables.Add(GetDataTable(connection, transaction, "transactionstatementcharged", bills + @"SELECT D.NFIRMNUMBER, D.CCLIENTBOID, D.DTRANSACTIONDATE,
                     COALESCE(D.CISINCODE, 'XXXXXXXXXXXX') AS CISINCODE, COALESCE(I.CCOMPANYNAME, '') AS CCOMPANYNAME,
                     CAST(COALESCE(D.NNSDLDPMTRANSACTIONNO, 0) AS VARCHAR) AS NNSDLDPMTRANSACTIONNO, D.NQUANTITY, COALESCE(T.NTRANSACTIONTYPE, 0) AS NTRANSACTIONTYPE,
-                    COALESCE(T.CNSDLDESCRIPTION, (SELECT MIN(M.CFEESDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = D.NFEESCODE), '') AS CNSDLDESCRIPTION,
+                    COALESCE(T.CNSDLDESCRIPTION, " + FeeDescription("D.NFEESCODE") + @", '') AS CNSDLDESCRIPTION,
                     D.NRATEAPPLIED, COALESCE((SELECT R.CLOSINGRATE FROM ClosingRateMaster R WHERE R.CISINCODE = D.CISINCODE
                         AND R.DTRANSACTIONDATE <= D.DTRANSACTIONDATE ORDER BY R.DTRANSACTIONDATE DESC LIMIT 1), 0) AS MARKETRATE, D.NCHARGES AS VALUE
                 FROM GB JOIN BillDetail D ON D.NFIRMNUMBER = GB.NFIRMNUMBER AND D.NBILLNUMBER = GB.NBILLNUMBER
@@ -127,8 +143,8 @@ namespace DataAccessLayer.MainReports
                 LEFT JOIN ISINMaster I ON I.CISINCODE = T.CISINCODE
                 ORDER BY T.CCLIENTBOID, T.CISINCODE, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO", v));
             ds.Tables.Add(GetDataTable(connection, transaction, "transactionstatementall_1", bills + @"SELECT D.CCLIENTBOID, D.NFIRMNUMBER, 0 AS NTRANSACTIONTYPE,
-                    COALESCE((SELECT MIN(M.CFEESDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = D.NFEESCODE), 'AMC') AS CTRANTYPEDESCRIPTION,
-                    '0' AS NNSDLDPMTRANSACTIONNO, COALESCE((SELECT MIN(M.CFEESDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = D.NFEESCODE), 'AMC') AS CNSDLDESCRIPTION,
+                    COALESCE(" + FeeDescription("D.NFEESCODE") + @", 'AMC') AS CTRANTYPEDESCRIPTION,
+                    '0' AS NNSDLDPMTRANSACTIONNO, COALESCE(" + FeeDescription("D.NFEESCODE") + @", 'AMC') AS CNSDLDESCRIPTION,
                     0 AS CRNQUANTITY, D.NCHARGES AS NRATEAPPLIED, 0 AS DRNQUANTITY, 0 AS MARKETRATE
                 FROM GB JOIN BillDetail D ON D.NFIRMNUMBER = GB.NFIRMNUMBER AND D.NBILLNUMBER = GB.NBILLNUMBER
                 WHERE D.NFEESCODE BETWEEN 900 AND 904 AND D.NCHARGES <> 0

@@ -12,7 +12,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         public DataTable getAdditionalChargesDetails(DateTime TransDate)
         {
             return GetDataTable("AdditionalCharges", @"SELECT A.CCLIENTBOID, C.CCLIENTNAME, A.NFEESCODE,
-                COALESCE(A.CNSDLDESCRIPTION, (SELECT MAX(M.CNSDLDESCRIPTION) FROM ChargesMaster M WHERE M.NFEESCODE = A.NFEESCODE)) AS CNSDLDESCRIPTION,
+                COALESCE(A.CNSDLDESCRIPTION, " + MainReports.dalGlobalBill.FeeDescription("A.NFEESCODE") + @") AS CNSDLDESCRIPTION,
                 A.NMANUALRATE, A.ROWID, A.CDELETED
                 FROM AdditionalCharges A LEFT JOIN ClientMaster C ON C.NFIRMNUMBER = A.NFIRMNUMBER AND C.CCLIENTBOID = A.CCLIENTBOID
                 WHERE A.NFIRMNUMBER = @p0 AND A.DTRANSACTIONDATE = @p1 ORDER BY A.ROWID", CurModUser.FirmNumber, TransDate.Date);

@@ -9,8 +9,9 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
 {
     /// <summary>
     /// Bill run for a period: one bill per client with a fee scheme, one BillDetail line per debit
-    /// transaction and charge line of the scheme (fee codes below 900) and per additional charge;
-    /// the bill total is the charges plus CGST/SGST of the default state on the taxable charges.
+    /// transaction and charge line of the scheme (fee codes below 900), per additional charge and per
+    /// AMC line of the scheme (fee codes 900 to 904); the bill total is the charges plus CGST/SGST of
+    /// the default state on the taxable charges.
     /// </summary>
     public class dalBillPrepartion : dalBase
     {
@@ -70,7 +71,12 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
 
         /// <summary>
         /// Bills dated ToDate, numbered after the last bill, for each client with a fee scheme in
-        /// the period: the charges of its debit transactions and additional charges not yet on a bill.
+        /// the period: the charges of its debit transactions, additional charges and AMC lines not yet
+        /// on a bill; a client charged nothing gets no bill. An AMC line of the tariff in force on
+        /// ToDate is charged on the holding value of the last holding date of the period (the client's
+        /// specific charge, else the BSDA slab of a BSDA tariff for fee 900, else the line's charge);
+        /// none when the company excludes AMC, the client closed (unless the company charges closed
+        /// clients) or, with the tariff's holding check, holds nothing.
         /// </summary>
         internal static int GenerateBills(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, DateTime from, DateTime to)
         {
@@ -90,9 +96,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                         NQUANTITY, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, CCLRATE, NMANUALRATE)
                     SELECT @p0, @p1, T.CCLIENTBOID, T.DTRANSACTIONDATE, T.NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.CDRCR, T.NQUANTITY,
                         ROUND(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0), 2), M.NFEESCODE,
-                        ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
-                            ELSE LEAST(GREATEST(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0) * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
-                                CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2),
+                        ROUND(" + Charge("T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0)") + @", 2),
                         COALESCE(M.NPERCENTAGE, 0), COALESCE(R.CLOSINGRATE, 0), -1
                     FROM ClientTransaction T
                     JOIN FeesClientDetails F ON F.CCLIENTBOID = T.CCLIENTBOID AND F.DFROMDATE <= T.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= T.DTRANSACTIONDATE)
@@ -107,10 +111,47 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                     WHERE A.NFIRMNUMBER = @p0 AND A.CCLIENTBOID = @p2 AND A.CDELETED <> 'Y' AND A.DTRANSACTIONDATE BETWEEN @p3 AND @p4
                     AND NOT EXISTS (SELECT 1 FROM BillDetail X WHERE X.NFIRMNUMBER = A.NFIRMNUMBER AND X.CCLIENTBOID = A.CCLIENTBOID AND X.NNSDLDPMTRANSACTIONNO IS NULL
                         AND X.DTRANSACTIONDATE = A.DTRANSACTIONDATE AND X.NFEESCODE = A.NFEESCODE)", firm, billNo, boid, from, to);
+                ExecuteNonQuery(cn, tx, @"INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NVALUE, NFEESCODE, NCHARGES, NRATEAPPLIED, NMANUALRATE)
+                    SELECT @p0, @p1, C.CCLIENTBOID, @p4, V.NVALUE, M.NFEESCODE, ROUND(COALESCE(S.NCHARGES, Z.NCHARGES, " + Charge("V.NVALUE") + @"), 2),
+                        COALESCE(M.NPERCENTAGE, 0), -1
+                    FROM ClientMaster C LEFT JOIN CompanyParameter P ON P.NFIRMNUMBER = C.NFIRMNUMBER
+                    JOIN FeesClientDetails F ON F.CCLIENTBOID = C.CCLIENTBOID AND F.DFROMDATE <= @p4 AND (F.DTODATE IS NULL OR F.DTODATE >= @p4)
+                    JOIN FeesCodeMaster K ON K.CFEESMAINCODE = F.CFEESMAINCODE
+                    JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE AND M.NFEESCODE BETWEEN 900 AND 904 AND M.DCHARGESTARTDATE <= @p4
+                        AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= @p4)
+                    CROSS JOIN LATERAL (SELECT COUNT(*) AS NHELD, COALESCE(SUM(H.NFREEBALANCE * COALESCE(R.CLOSINGRATE, 0)), 0) AS NVALUE FROM Holding H
+                        LEFT JOIN ClosingRateMaster R ON R.CISINCODE = H.CISINCODE AND R.DTRANSACTIONDATE = H.DHOLDINGDATE
+                        WHERE H.NFIRMNUMBER = C.NFIRMNUMBER AND H.CCLIENTBOID = C.CCLIENTBOID AND H.NFREEBALANCE > 0
+                            AND H.DHOLDINGDATE = (SELECT MAX(X.DHOLDINGDATE) FROM Holding X WHERE X.NFIRMNUMBER = C.NFIRMNUMBER AND X.CCLIENTBOID = C.CCLIENTBOID
+                                AND X.DHOLDINGDATE BETWEEN @p3 AND @p4)) V
+                    LEFT JOIN LATERAL (SELECT B.NCHARGES FROM BSDAMaster B WHERE K.CSELECT = '1' AND M.NFEESCODE = 900 AND B.CFEESMAINCODE = K.CFEESMAINCODE
+                        AND V.NVALUE BETWEEN B.NHOLDINGVALUATIONFROM AND B.NHOLDINGVALUATIONTO AND B.DCHARGESTARTDATE <= @p4
+                        AND (B.DCHARGEENDDATE IS NULL OR B.DCHARGEENDDATE >= @p4) ORDER BY B.DCHARGESTARTDATE DESC LIMIT 1) Z ON TRUE
+                    LEFT JOIN LATERAL (SELECT S.NCHARGES FROM ClientSpecificCharges S WHERE S.CFEESMAINCODE = M.CFEESMAINCODE AND S.NFEESCODE = M.NFEESCODE
+                        AND S.CCLIENTBOID = C.CCLIENTBOID AND COALESCE(S.DCHARGESTARTDATE, @p4) <= @p4 AND COALESCE(S.DCHARGEENDDATE, @p4) >= @p4
+                        ORDER BY S.DCHARGESTARTDATE DESC LIMIT 1) S ON TRUE
+                    WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p2 AND COALESCE(P.CEXCLUDEAMC, 'N') <> 'Y' AND (COALESCE(K.CHOLDINGCHECK, 'N') <> 'Y' OR V.NHELD > 0)
+                        AND (C.DACCOUNTCLOSUREDATE IS NULL OR C.DACCOUNTCLOSUREDATE > @p4 OR P.CCHARGEAMCFORCLOSEDCLIENT = 'Y')
+                        AND NOT EXISTS (SELECT 1 FROM BillDetail X WHERE X.NFIRMNUMBER = C.NFIRMNUMBER AND X.CCLIENTBOID = C.CCLIENTBOID AND X.NNSDLDPMTRANSACTIONNO IS NULL
+                            AND X.NFEESCODE = M.NFEESCODE AND X.DTRANSACTIONDATE BETWEEN @p3 AND @p4)
+                    ORDER BY M.NFEESCODE", firm, billNo, boid, from, to);
                 TotalBill(cn, tx, firm, billNo);
-                count++;
+                if (ExecuteNonQuery(cn, tx, "DELETE FROM BillMaster WHERE NFIRMNUMBER = @p0 AND NBILLNUMBER = @p1 AND NBILLAMOUNT = 0", firm, billNo) > 0)
+                    billNo--;
+                else
+                    count++;
             }
             return count;
+        }
+
+        /// <summary>
+        /// The charge of charge line M on a value: its fixed amount, else its percentage of the
+        /// value within its minimum and maximum (no maximum when 0).
+        /// </summary>
+        private static string Charge(string value)
+        {
+            return @"CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT ELSE LEAST(GREATEST(" + value + @" * COALESCE(M.NPERCENTAGE, 0) / 100,
+                COALESCE(M.NMINIMUM, 0)), CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END";
         }
 
         /// <summary>
@@ -131,20 +172,26 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         }
 
         /// <summary>
+        /// CAPPLYSERVICETAX per fee code: 'N' (untaxed) when any charge line of the code says so.
+        /// </summary>
+        internal const string FeeTax = "(SELECT NFEESCODE, MIN(CAPPLYSERVICETAX) AS CAPPLYSERVICETAX FROM ChargesMaster GROUP BY NFEESCODE)";
+
+        /// <summary>
         /// Totals a bill from its lines: taxable and non-taxable charges (a line's fee code taxed
         /// when its charge line says so, additional charges taxed), CGST/SGST at the default
-        /// state's rates, and the bill amount.
+        /// state's rates with its GSTIN and name as the place of service, and the bill amount.
         /// </summary>
         internal static void TotalBill(NpgsqlConnection cn, NpgsqlTransaction tx, int firm, long billNo)
         {
-            ExecuteNonQuery(cn, tx, @"UPDATE BillMaster B SET NTAXABLEAMT = S.TAXABLE, NNONTAXABLEAMT = S.NONTAXABLE,
+            ExecuteNonQuery(cn, tx, @"UPDATE BillMaster B SET NTAXABLEAMT = S.TAXABLE, NNONTAXABLEAMT = S.NONTAXABLE, CGSTNUMBER = G.GSTIN, CCLBRSERVICESTATE = G.STATE,
                     NCGSTPERCENT = G.CGST, NSGSTPERCENT = G.SGST, NCGSTVALUE = ROUND(S.TAXABLE * G.CGST / 100, 2), NSGSTVALUE = ROUND(S.TAXABLE * G.SGST / 100, 2),
                     NBILLAMOUNT = S.TAXABLE + S.NONTAXABLE + ROUND(S.TAXABLE * G.CGST / 100, 2) + ROUND(S.TAXABLE * G.SGST / 100, 2)
                 FROM (SELECT COALESCE(SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN 0 ELSE D.NCHARGES END), 0) AS TAXABLE,
                              COALESCE(SUM(CASE WHEN T.CAPPLYSERVICETAX = 'N' THEN D.NCHARGES ELSE 0 END), 0) AS NONTAXABLE
-                      FROM BillDetail D LEFT JOIN (SELECT NFEESCODE, MIN(CAPPLYSERVICETAX) AS CAPPLYSERVICETAX FROM ChargesMaster GROUP BY NFEESCODE) T ON T.NFEESCODE = D.NFEESCODE
+                      FROM BillDetail D LEFT JOIN " + FeeTax + @" T ON T.NFEESCODE = D.NFEESCODE
                       WHERE D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1) S,
-                     (SELECT COALESCE(MAX(NCGSTPERCENT), 0) AS CGST, COALESCE(MAX(NSGSTPERCENT), 0) AS SGST FROM StateMaster WHERE CSETASDEFAULT = 'Y') G
+                     (SELECT COALESCE(MAX(NCGSTPERCENT), 0) AS CGST, COALESCE(MAX(NSGSTPERCENT), 0) AS SGST, COALESCE(MAX(CGSTNUMBER), '') AS GSTIN,
+                        COALESCE(MAX(CSTATENAME), '') AS STATE FROM StateMaster WHERE CSETASDEFAULT = 'Y') G
                 WHERE B.NFIRMNUMBER = @p0 AND B.NBILLNUMBER = @p1", firm, billNo);
         }
 
@@ -158,9 +205,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                 FROM BillDetail X LEFT JOIN ClosingRateMaster R ON R.CISINCODE = X.CISINCODE AND R.DTRANSACTIONDATE = X.DTRANSACTIONDATE
                 WHERE X.ROWID = D.ROWID AND D.NFIRMNUMBER = @p0 AND D.NBILLNUMBER = @p1 AND D.NNSDLDPMTRANSACTIONNO IS NOT NULL", firm, billNo);
             ExecuteNonQuery(cn, tx, @"UPDATE BillDetail D SET NRATEAPPLIED = COALESCE(M.NPERCENTAGE, 0),
-                    NCHARGES = ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
-                        ELSE LEAST(GREATEST(D.NVALUE * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
-                            CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2)
+                    NCHARGES = ROUND(" + Charge("D.NVALUE") + @", 2)
                 FROM FeesClientDetails F JOIN ChargesMaster M ON M.CFEESMAINCODE = F.CFEESMAINCODE
                 WHERE F.CCLIENTBOID = D.CCLIENTBOID AND F.DFROMDATE <= D.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= D.DTRANSACTIONDATE)
                     AND M.NFEESCODE = D.NFEESCODE AND M.DCHARGESTARTDATE <= D.DTRANSACTIONDATE AND (M.DCHARGESENDDATE IS NULL OR M.DCHARGESENDDATE >= D.DTRANSACTIONDATE)
