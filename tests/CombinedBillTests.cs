@@ -14,7 +14,7 @@ namespace BusinessLogicLayer.Tests
     {
         public CombinedBillTests()
         {
-            TestDb.Exec("TRUNCATE FeesClientDetails, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes CASCADE");
+            TestDb.Exec("TRUNCATE FeesClientDetails, ChargesMaster, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes CASCADE");
             TestDb.Exec(@"INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('STD', 'Standard'), ('GOLD', 'Gold')
                 ON CONFLICT DO NOTHING");
             CYLEDOR.Global.IsBranch = "N";
