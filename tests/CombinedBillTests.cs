@@ -14,7 +14,7 @@ namespace BusinessLogicLayer.Tests
     {
         public CombinedBillTests()
         {
-            TestDb.Exec("TRUNCATE FeesClientDetails, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes CASCADE");
+            TestDb.Exec("TRUNCATE FeesClientDetails, ChargesMaster, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes CASCADE");
             TestDb.Exec(@"INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('STD', 'Standard'), ('GOLD', 'Gold')
                 ON CONFLICT DO NOTHING");
             CYLEDOR.Global.IsBranch = "N";
@@ -34,8 +34,8 @@ namespace BusinessLogicLayer.Tests
                     ('STD', 100, 'Transaction charges', '2020-01-01'), ('STD', 900, 'AMC', '2020-01-01') ON CONFLICT DO NOTHING;
                 INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CLDCLIENTCODE) VALUES (1, @p0, 'Gita Iyer', 'LD7');
                 INSERT INTO FeesClientDetails (CCLIENTBOID, CFEESMAINCODE, DFROMDATE) VALUES (@p0, 'STD', '2025-04-01');
-                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NBILLAMOUNT,
-                    NCGSTPERCENT, NSGSTPERCENT, CGSTNUMBER, CCLBRSERVICESTATE) VALUES (1, 11, @p0, '2026-04-30', '2026-04-01', '2026-04-30', 143, 9, 9, '27AAACB1234C1Z5', 'Maharashtra');
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NBILLAMOUNT, NCGSTPERCENT, NSGSTPERCENT,
+                    NCGSTVALUE, NSGSTVALUE, CGSTNUMBER, CCLBRSERVICESTATE) VALUES (1, 11, @p0, '2026-04-30', '2026-04-01', '2026-04-30', 147.5, 9, 9, 11.25, 11.25, '27AAACB1234C1Z5', 'Maharashtra');
                 INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NNSDLDPMTRANSACTIONNO, CISINCODE, NFEESCODE, NCHARGES) VALUES
                     (1, 11, @p0, '2026-04-10', 501, 'INE000G01011', 100, 12.5), (1, 11, @p0, '2026-04-20', 502, 'INE000G01011', 100, 12.5),
                     (1, 11, @p0, '2026-04-30', NULL, NULL, 900, 100);
