@@ -115,6 +115,7 @@ namespace BusinessLogicLayer.Tests
         {
             long accepted = SaveDemat("DRF300", true, 70);
             long rejected = SaveDemat("DRF301", true, 30);
+            SaveDemat("DRF302", false, 5);
             var checker = User("checker");
             var approval = new bllDematVerifyUnverifyReject(checker);
 
@@ -143,8 +144,9 @@ namespace BusinessLogicLayer.Tests
         {
             long tran = SaveDemat("DRF400", false, 100);
             var checker = User("checker");
-            TestDb.Exec("UPDATE DematRequest SET CREQUESTTYPE = 'LockIn' WHERE NTRANSACTION = @p0", (int)tran);
-            new bllDematVerifyUnverifyReject(checker).SetDematApproval(default(DateTime), File(checker, tran + ",V"), FormType.LockIn);
+            var approval = new bllDematVerifyUnverifyReject(checker);
+            Assert.Equal("DRF400", Assert.Single((List<modDematVerifyUnverifyReject>)((ListContainer)approval.getDematApprovalDetails("A", new DateTime(2026, 6, 1), FormType.LoanOfferInitiate).Data)[0]).CDRFNUMBER);
+            approval.SetDematApproval(default(DateTime), File(checker, tran + ",V"), FormType.LoanOfferInitiate);
             Assert.Equal(100m, Balance(11));
             var rejection = new Transactions.Demat.bllDematRejection(checker);
 
@@ -194,7 +196,6 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, @p1, 11, '2026-05-31', 50)", Client, Isin);
             long big = SaveRemat("RRF200", 9200, 80);
             long small = SaveRemat("RRF201", 9201, 30);
-            TestDb.Exec("UPDATE RematRequest SET CREQUESTTYPE = 'LoanOfferInitiate'");
             var checker = User("checker");
             var approval = new bllRematVerifyUnverifyReject(checker);
 
@@ -235,8 +236,7 @@ namespace BusinessLogicLayer.Tests
             SaveDemat("500", false, 20);
             long verified = SaveDemat("501", false, 30);
             long rejected = SaveDemat("502", false, 40);
-            TestDb.Exec("UPDATE DematRequest SET CREQUESTTYPE = 'LockIn'");
-            new bllDematVerifyUnverifyReject(checker).SetDematApproval(default(DateTime), File(checker, verified + ",V", rejected + ",V"), FormType.LockIn);
+            new bllDematVerifyUnverifyReject(checker).SetDematApproval(default(DateTime), File(checker, verified + ",V", rejected + ",V"), FormType.LoanOfferInitiate);
             new Transactions.Demat.bllDematRejection(checker).SetDematRejection(File(checker, "502,10,5,Signature mismatch"), "A");
         }
 
@@ -294,7 +294,6 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, @p1, 11, '2026-05-31', 100)", Client, Isin);
             long sent = SaveRemat("RRF600", 9600, 25);
             long refused = SaveRemat("RRF601", 9601, 15);
-            TestDb.Exec("UPDATE RematRequest SET CREQUESTTYPE = 'LoanOfferInitiate'");
             var checker = User("checker");
             new bllRematVerifyUnverifyReject(checker).SetRematApproval(File(checker, sent + ",V", refused + ",R,Wrong lot"), FormType.LoanOfferInitiate);
 

@@ -43,8 +43,8 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO DematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CDRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CREQUESTTYPE, CMAKER, CCHECKER, CSTATUSFLAG) VALUES
                 (21, 1, @p0, @p1, 'DRF1', 5, '2026-06-01', 'LockIn', 'maker1', NULL, 'A'),
                 (22, 1, @p0, @p1, 'DRF2', 100, '2026-06-01', NULL, 'maker1', 'checker1', 'V');
-                INSERT INTO RematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CREQUESTTYPE, CMAKER, CSTATUSFLAG) VALUES
-                (31, 1, @p0, @p1, 'RRF1', 3, '2026-06-01', 'LoanOfferInitiate', 'maker1', 'A')", Client, Isin);
+                INSERT INTO RematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CMAKER, CSTATUSFLAG) VALUES
+                (31, 1, @p0, @p1, 'RRF1', 3, '2026-06-01', 'maker1', 'A')", Client, Isin);
             CYLEDOR.Global.IsBranch = "N";
         }
 

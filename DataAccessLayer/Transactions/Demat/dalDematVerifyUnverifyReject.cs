@@ -7,7 +7,8 @@ using Npgsql;
 namespace DataAccessLayer.Transactions.Demat
 {
     /// <summary>
-    /// Demat requests (DematRequest) by status; CREQUESTTYPE names the form a request came from.
+    /// Demat requests (DematRequest) by status; CREQUESTTYPE names the form a request came from
+    /// (none: every form but LockIn).
     /// </summary>
     public class dalDematVerifyUnverifyReject : dalBase
     {
@@ -30,7 +31,7 @@ namespace DataAccessLayer.Transactions.Demat
             return GetDataTable("DematRequest", @"SELECT Q.*, D.CREFNO, D.DDISPATCHDATE, D.CREJECTIONREASON, COALESCE(C.CSECONDHOLDERNAME, '') AS CSECONDHOLDERNAME,
                     COALESCE(C.CTHIRDHOLDERNAME, '') AS CTHIRDHOLDERNAME, S.CDPSTATUSDESCRIPTION, I.NFACEVALUE, K.CCERTIFICATENUMBER, K.CFOLIONUMBER,
                     K.NSTARTDISTINCTIVENO, K.NENDDISTINCTIVENO
-                FROM (" + DematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, '') = @p2
+                FROM (" + DematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2
                     AND (CAST(@p3 AS DATE) IS NULL OR X.DENTRYDATE = @p3)) Q
                 JOIN DematRequest D ON D.NTRANSACTION = Q.NTRANSACTION
                 LEFT JOIN ClientMaster C ON C.NFIRMNUMBER = D.NFIRMNUMBER AND C.CCLIENTBOID = D.CCLIENTBOID
@@ -67,7 +68,7 @@ namespace DataAccessLayer.Transactions.Demat
                         if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
                             throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
                         DataTable row = GetDataTable(c, t, "DematRequest", @"SELECT CDRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG,
-                            COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS FROM DematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, '') = @p2 FOR UPDATE",
+                            COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS FROM DematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 FOR UPDATE",
                             CurModUser.FirmNumber, tran, vReport.ToString());
                         if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
                             throw new Refused(string.Format("03Demat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));

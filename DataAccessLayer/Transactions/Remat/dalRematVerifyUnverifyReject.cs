@@ -6,7 +6,8 @@ using Model.User;
 namespace DataAccessLayer.Transactions.Remat
 {
     /// <summary>
-    /// Remat requests (RematRequest) by status; CREQUESTTYPE names the form a request came from.
+    /// Remat requests (RematRequest) by status; CREQUESTTYPE names the form a request came from
+    /// (none: every form but LockIn).
     /// </summary>
     public class dalRematVerifyUnverifyReject : dalBase
     {
@@ -28,7 +29,7 @@ namespace DataAccessLayer.Transactions.Remat
         {
             return GetDataTable("RematRequest", @"SELECT Q.*, COALESCE(R.CSECONDHOLDER, C.CSECONDHOLDERNAME, '') AS CSECONDHOLDER,
                     COALESCE(R.CTHIRDHOLDER, C.CTHIRDHOLDERNAME, '') AS CTHIRDHOLDER
-                FROM (" + RematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, '') = @p2
+                FROM (" + RematSql + @"COALESCE(X.CSTATUSFLAG, 'A') = @p1 AND COALESCE(X.CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2
                     AND (CAST(@p3 AS DATE) IS NULL OR X.DENTRYDATE = @p3)) Q
                 JOIN RematRequest R ON R.NTRANSACTION = Q.NTRANSACTION
                 LEFT JOIN ClientMaster C ON C.NFIRMNUMBER = R.NFIRMNUMBER AND C.CCLIENTBOID = R.CCLIENTBOID
@@ -42,7 +43,7 @@ namespace DataAccessLayer.Transactions.Remat
         public DataTable getRematDates(string vRematStatus, FormType vReport)
         {
             return GetDataTable("RematRequest", @"SELECT DISTINCT DENTRYDATE FROM RematRequest WHERE NFIRMNUMBER = @p0 AND COALESCE(CSTATUSFLAG, 'A') = @p1
-                AND COALESCE(CREQUESTTYPE, '') = @p2 ORDER BY DENTRYDATE", CurModUser.FirmNumber, vRematStatus ?? string.Empty, vReport.ToString());
+                AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 ORDER BY DENTRYDATE", CurModUser.FirmNumber, vRematStatus ?? string.Empty, vReport.ToString());
         }
 
         /// <summary>
@@ -71,7 +72,7 @@ namespace DataAccessLayer.Transactions.Remat
                         if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
                             throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
                         DataTable row = GetDataTable(c, t, "RematRequest", @"SELECT CRRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG
-                            FROM RematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, '') = @p2 FOR UPDATE",
+                            FROM RematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 FOR UPDATE",
                             CurModUser.FirmNumber, tran, vReport.ToString());
                         if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
                             throw new Refused(string.Format("03Remat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
