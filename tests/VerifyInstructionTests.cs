@@ -163,6 +163,14 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void AllVerifyMovesTheHoldingOfDematAndRematAsTheirApprovalsDo()
+        {
+            var rows = AllVerifyRows("checker1", InstructionType.LockIn, InstructionType.LoanOfferInitiate);
+            Assert.Equal("992 instruction(s) verified successfully.", new bllAllVerifyInstruction(TestDb.User("checker1")).SaveAllDetails(Save("VerifyList", rows)));
+            Assert.Equal(77m, TestDb.Scalar("SELECT NFREEBALANCE FROM Holding WHERE NBENACCOUNTTYPE = 11")); // 75 + demat 5 - remat 3
+        }
+
+        [Fact]
         public void AllVerifyRefusesMakersOwnRowsAndStaleRows()
         {
             var rows = AllVerifyRows("maker1", InstructionType.Transfer, InstructionType.LockIn);

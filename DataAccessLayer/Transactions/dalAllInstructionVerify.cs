@@ -95,6 +95,8 @@ namespace DataAccessLayer.Transactions
                     using (NpgsqlCommand command = Command(connection, transaction, sql, values))
                         if (command.ExecuteNonQuery() == 0)
                             throw new Refused(string.Format("05Instruction {0} is no longer pending.", row.NSERIALNO));
+                    if (vMode == Mode.Verify && target[1] == "CSTATUSFLAG")
+                        Demat.dalDematVerifyUnverifyReject.VerifyHolding(connection, transaction, vUser.FirmNumber, target[0], transaction_, 1);
                 }
             return string.Format("99{0} instruction(s) {1} successfully.", vRows.Count, done);
         }

@@ -80,8 +80,7 @@ namespace DataAccessLayer.Transactions.Demat
                             action == "U" ? null : CurModUser.LoginName, vDispatchDate == default(DateTime) || action != "V" ? (object)null : vDispatchDate.Date,
                             action == "R" && f.Length > 2 ? f[2].Trim() : null);
                         if (action != "R")
-                            AddToHolding(c, t, CurModUser.FirmNumber, Convert.ToString(dr["CCLIENTBOID"]), Convert.ToString(dr["CISINCODE"]),
-                                (short)(Convert.ToString(dr["CLOCKINSTATUS"]) == "Y" ? 15 : 11), (action == "U" ? -1 : 1) * Convert.ToDecimal(dr["NTOTALQUANTITY"]));
+                            VerifyHolding(c, t, CurModUser.FirmNumber, "DematRequest", tran, action == "U" ? -1 : 1);
                         n++;
                     }
                     if (n == 0)
@@ -94,6 +93,20 @@ namespace DataAccessLayer.Transactions.Demat
             {
                 return ex.Message;
             }
+        }
+
+        /// <summary>
+        /// The holding change of verifying (vSign 1) or unverifying (-1) the request of DematRequest
+        /// or RematRequest: a demat adds its quantity to the client's balance (lock-in, type 15, when
+        /// locked in), a remat takes it out of his free balance.
+        /// </summary>
+        internal static void VerifyHolding(NpgsqlConnection c, NpgsqlTransaction t, int firm, string vTable, long tran, int vSign)
+        {
+            bool demat = vTable == "DematRequest";
+            DataRow dr = GetDataTable(c, t, vTable, "SELECT CCLIENTBOID, CISINCODE, NTOTALQUANTITY, " + (demat ? "COALESCE(CLOCKINSTATUS, 'N')" : "'N'")
+                + " AS CLOCKINSTATUS FROM " + vTable + " WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1", firm, tran).Rows[0];
+            AddToHolding(c, t, firm, Convert.ToString(dr["CCLIENTBOID"]), Convert.ToString(dr["CISINCODE"]), (short)(Convert.ToString(dr["CLOCKINSTATUS"]) == "Y" ? 15 : 11),
+                (demat ? vSign : -vSign) * Convert.ToDecimal(dr["NTOTALQUANTITY"]));
         }
 
         /// <summary>

@@ -82,8 +82,7 @@ namespace DataAccessLayer.Transactions.Remat
                         ExecuteNonQuery(c, t, "UPDATE RematRequest SET CSTATUSFLAG = @p2, CCHECKER = @p3, CREJECTIONREASON = @p4 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1",
                             CurModUser.FirmNumber, tran, action == "U" ? "A" : action, action == "U" ? null : CurModUser.LoginName, action == "R" && f.Length > 2 ? f[2].Trim() : null);
                         if (action != "R")
-                            Demat.dalDematVerifyUnverifyReject.AddToHolding(c, t, CurModUser.FirmNumber, Convert.ToString(dr["CCLIENTBOID"]), Convert.ToString(dr["CISINCODE"]),
-                                11, (action == "U" ? 1 : -1) * Convert.ToDecimal(dr["NTOTALQUANTITY"]));
+                            Demat.dalDematVerifyUnverifyReject.VerifyHolding(c, t, CurModUser.FirmNumber, "RematRequest", tran, action == "U" ? -1 : 1);
                         n++;
                     }
                     if (n == 0)
