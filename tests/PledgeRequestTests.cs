@@ -127,6 +127,39 @@ namespace BusinessLogicLayer.Tests
             Assert.Contains("saved", bll.savePledgeRequest(Pledge("502", 100)));
         }
 
+        /// <summary>
+        /// Saves the pledge, verified by the checker and accepted for the pledgee; its order number.
+        /// </summary>
+        private static string Accepted(string slip, double quantity)
+        {
+            new bllPledgeRequest(TestDb.User()).savePledgeRequest(Pledge(slip, quantity));
+            string order = Transaction(slip).ToString();
+            new bllPledgeList(Checker("verify.txt", order)).GetVerifyPledgeResult("verify.txt", "V", Model.Settings.Pledge.Newpledge);
+            var confirm = new bllPledgeConfirmation(TestDb.User());
+            var loaded = TestDb.Unpack<modPledgeConfirmation>(confirm.getUnPledgeConfirmation(new modPledgeConfirmation { CINSTNO_PLEDGEORDERNO = order, CACTION = "Add" }));
+            loaded.CACCEPTED_REJECTED = "A";
+            confirm.SaveUnPledgeConfirmation(loaded);
+            return order;
+        }
+
+        [Fact]
+        public void ClosedAndInvokedPledgesLeaveTheHoldingWhatTheClientOwns()
+        {
+            TestDb.Exec("UPDATE Holding SET NFREEBALANCE = 500, NLEDBALANCE = 500");
+            string order = Accepted("501", 150), msg;
+            new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(UnpledgeInvocationTests.Slip(800, 50, order), out msg);
+            new bllUnPledgeConfirmation(TestDb.User()).SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "A" });
+            Assert.Equal("500.000 500.000", TestDb.Scalar("SELECT NFREEBALANCE || ' ' || NLEDBALANCE FROM Holding"));
+            var bll = new bllPledgeRequest(TestDb.User());
+            Assert.Contains("more than the free holding 400", TestDb.Refused(() => bll.savePledgeRequest(Pledge("502", 401))));
+
+            new bllPledgeInvocation(TestDb.User()).savePledgeInvocation(UnpledgeInvocationTests.Slip(801, 30, order), out msg);
+            var invocation = new bllInvocationConfirmation(TestDb.User());
+            invocation.SaveInvokConfirm(Assert.Single(TestDb.Unpack<List<modInvocationConfirmation>>(invocation.getInvokConfirm(Client))));
+            Assert.Equal("470.000 470.000", TestDb.Scalar("SELECT NFREEBALANCE || ' ' || NLEDBALANCE FROM Holding"));
+            Assert.Contains("more than the free holding 400", TestDb.Refused(() => bll.savePledgeRequest(Pledge("502", 401))));
+        }
+
         [Fact]
         public void PledgeConfirmationAcceptsOrRejectsVerifiedOrders()
         {

@@ -25,12 +25,12 @@ namespace BusinessLogicLayer.Tests
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static modUnPledgeClosure Slip(long slipNo, double qty)
+        internal static modUnPledgeClosure Slip(long slipNo, double qty, string order = "5001")
         {
             return new modUnPledgeClosure
             {
                 SlipNumber = slipNo, CCLIENTBOID = Pledgor, ClosureType = "Normal", ClosureDate = new DateTime(2026, 5, 2), ExecutionDate = new DateTime(2026, 5, 1),
-                GridData = new List<modUnPledgeClosureGrid> { new modUnPledgeClosureGrid { CPLEDGEORDERNO = "5001", CISINCODE = Isin, CLOSUREQTY = qty } }
+                GridData = new List<modUnPledgeClosureGrid> { new modUnPledgeClosureGrid { CPLEDGEORDERNO = order, CISINCODE = Isin, CLOSUREQTY = qty } }
             };
         }
 
@@ -78,7 +78,7 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void ConfirmedClosureGoesBackToTheFreeBalance()
+        public void ClosureIsConfirmedOnce()
         {
             string msg;
             new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(Slip(800, 40), out msg);
@@ -89,7 +89,6 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(40, detail.NQUANTITY);
 
             Assert.Equal("Unpledge closure confirmed.", confirm.SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "A" }));
-            Assert.Equal(90, Holding("NFREEBALANCE"));
             Assert.Throws<FaultException>(() => confirm.SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "R" }));
             Assert.Throws<FaultException>(() => confirm.getPledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 999 }));
         }

@@ -20,10 +20,12 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// The quantity of the pledgor's ISIN held by pledges still open: not rejected by the checker
-        /// or the pledgee, and neither closed nor invoked (DCLOSUREDATE set).
+        /// or the pledgee, nor closed (DCLOSUREDATE set), less their confirmed closures and invocations.
         /// </summary>
-        internal const string OpenPledgeSql = @"SELECT COALESCE(SUM(NQUANTITY), 0) FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND CPLEDGORBOID = @p1
-            AND CISINCODE = @p2 AND NFILETYPE = 908 AND COALESCE(CSTATUS, 'A') <> 'R' AND COALESCE(CACCEPTED_REJECTED, '') <> 'R' AND DCLOSUREDATE IS NULL";
+        internal const string OpenPledgeSql = @"SELECT COALESCE(SUM(P.NQUANTITY - COALESCE((SELECT SUM(X.NQUANTITY) FROM PledgeInstruction X WHERE X.NFIRMNUMBER = P.NFIRMNUMBER
+                AND X.NFILETYPE IN (910, 916) AND X.CINSTRUCTIONREFERENCENO = P.CINSTRUCTIONREFERENCENO AND X.CISINCODE = P.CISINCODE AND X.CACCEPTED_REJECTED = 'A'), 0)), 0)
+            FROM PledgeInstruction P WHERE P.NFIRMNUMBER = @p0 AND P.CPLEDGORBOID = @p1 AND P.CISINCODE = @p2 AND P.NFILETYPE = 908 AND COALESCE(P.CSTATUS, 'A') <> 'R'
+            AND COALESCE(P.CACCEPTED_REJECTED, '') <> 'R' AND P.DCLOSUREDATE IS NULL";
 
         /// <summary>
         /// The client's free holding of the ISIN at its latest holding date less its open pledges.

@@ -6,8 +6,8 @@ using Model.User;
 namespace DataAccessLayer.Transactions
 {
     /// <summary>
-    /// The pledgee's answer to an unpledge closure slip (PledgeInstruction 910): accepted rows give
-    /// their quantity back to the pledgor's free balance.
+    /// The pledgee's answer to an unpledge closure slip (PledgeInstruction 910): accepted rows no
+    /// longer count as pledged; the free balance, which a pledge leaves as it is, does not change.
     /// </summary>
     public class dalUnPledgeConfirmation : dalBase
     {
@@ -30,7 +30,7 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// CACCEPTED_REJECTED "R" rejects the slip's pending rows with CREJECTEDNOTES; anything
-        /// else accepts them and credits the pledgor's latest holding.
+        /// else accepts them.
         /// </summary>
         public string SaveUnPledgeConfirmation(modPledgeConfirmation vmodPledgeConfirmation)
         {
@@ -42,9 +42,6 @@ namespace DataAccessLayer.Transactions
                     CurModUser.FirmNumber, vmodPledgeConfirmation.NSLIPNO, bReject ? "R" : "A", bReject ? vmodPledgeConfirmation.CREJECTEDNOTES : null, CurModUser.LoginName);
                 if (dt.Rows.Count == 0)
                     return "02No pending closure on this slip.";
-                if (!bReject)
-                    foreach (DataRow dr in dt.Rows)
-                        GetDataTable(con, tran, "H", HoldingSql("NFREEBALANCE = NFREEBALANCE + @p3"), CurModUser.FirmNumber, dr["CPLEDGORBOID"], dr["CISINCODE"], dr["NQUANTITY"]);
                 return bReject ? "99Unpledge closure rejected." : "99Unpledge closure confirmed.";
             });
         }
