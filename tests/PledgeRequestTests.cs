@@ -2,8 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
+using BusinessLogicLayer.MainReports.ClientWiseDetails;
+using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.Transactions;
+using CYLEDOR.MainReports.ClientWiseDetails;
 using Model;
+using Model.MainReports;
+using Model.MISReports;
 using Model.Masters;
 using Model.Settings;
 using Model.Transactions;
@@ -158,6 +163,20 @@ namespace BusinessLogicLayer.Tests
             invocation.SaveInvokConfirm(Assert.Single(TestDb.Unpack<List<modInvocationConfirmation>>(invocation.getInvokConfirm(Client))));
             Assert.Equal("470.000 470.000", TestDb.Scalar("SELECT NFREEBALANCE || ' ' || NLEDBALANCE FROM Holding"));
             Assert.Contains("more than the free holding 400", TestDb.Refused(() => bll.savePledgeRequest(Pledge("502", 401))));
+        }
+
+        [Fact]
+        public void ACheckerRejectedPledgeIsNeitherClosedNorReported()
+        {
+            new bllPledgeRequest(TestDb.User()).savePledgeRequest(Pledge("501", 100));
+            string order = Transaction("501").ToString(), msg;
+            new bllPledgeList(Checker("reject.txt", order + ",1,Wrong agreement")).SavePledgeReject("R", "reject.txt");
+            Assert.Contains("not found", TestDb.Refused(() => new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(UnpledgeInvocationTests.Slip(800, 10, order), out msg)));
+
+            DateTime to = DateTime.Today.AddDays(1);
+            Assert.Null(TestDb.Unpack<List<modPledgeInformation>>(new bllPledgeInfo(TestDb.User()).getPledgeInfo(new modPledgeInfoCriteria { FromDate = PledgeDate, ToDate = to })));
+            Assert.Equal("Pledge Report Details Not Found", TestDb.Refused(() => new bllPledgeReport(TestDb.User()).getPledgeData(new modpledgeReport { FromDate = PledgeDate, ToDate = to })));
+            Assert.Equal("No Records Found.", TestDb.Refused(() => new bllPledgeTransactionStatement(TestDb.User()).getPledgeDetails(new modPledgeTransactionParam { FromDate = PledgeDate, ToDate = to })));
         }
 
         [Fact]

@@ -17,10 +17,10 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("TRUNCATE PledgeInstruction, Holding, UserSettings CASCADE");
             TestDb.Exec("INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p0, 'Pledge Ltd') ON CONFLICT DO NOTHING", Isin);
             TestDb.Exec("INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, @p0, 'Asha Rao') ON CONFLICT DO NOTHING", Pledgor);
-            // Pledge order 5001: 100 shares of the pledgor, accepted by the pledgee.
+            // Pledge order 5001: 100 shares of the pledgor, verified and accepted by the pledgee.
             TestDb.Exec(@"INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NSUBTRANSACTION, NSERIALNO, NFILETYPE, CINSTRUCTIONREFERENCENO, CPLEDGORBOID,
                     CPLEDGEECLIENTID, CPLEDGEEDPID, CPLEDGORDPID, CISINCODE, NQUANTITY, DDATEOFPLEDGE, CAGREEMENTNO, CSTATUS, CACCEPTED_REJECTED)
-                VALUES (1, 10, 1, 700, 908, '5001', @p0, '2200000000000002', 'IN300002', 'IN300001', @p1, 100, '2026-04-01', 'AG1', 'A', 'A')", Pledgor, Isin);
+                VALUES (1, 10, 1, 700, 908, '5001', @p0, '2200000000000002', 'IN300002', 'IN300001', @p1, 100, '2026-04-01', 'AG1', 'V', 'A')", Pledgor, Isin);
             TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES (1, @p0, @p1, '2026-04-01', 50, 150)", Pledgor, Isin);
             CYLEDOR.Global.IsBranch = "N";
         }

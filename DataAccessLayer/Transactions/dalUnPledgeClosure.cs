@@ -16,7 +16,8 @@ namespace DataAccessLayer.Transactions
     {
         public dalUnPledgeClosure(modUsers oUser) : base(oUser) { }
 
-        // Lines of pledge orders with their closed and invoked quantities, on PledgeInstruction P: @p0 firm.
+        // Lines of verified pledge orders the pledgee accepted, with their closed and invoked quantities,
+        // on PledgeInstruction P: @p0 firm.
         internal const string OrderSql = @"SELECT P.CAGREEMENTNO, P.CISINCODE, COALESCE(I.CCOMPANYNAME, '') AS ISINNAME,
                 COALESCE((SELECT SUM(X.NQUANTITY) FROM PledgeInstruction X WHERE X.NFIRMNUMBER = P.NFIRMNUMBER AND X.NFILETYPE = 910
                     AND X.CINSTRUCTIONREFERENCENO = P.CINSTRUCTIONREFERENCENO AND X.CISINCODE = P.CISINCODE AND COALESCE(X.CACCEPTED_REJECTED, 'A') <> 'R'), 0) AS CLOSEDQTY,
@@ -26,7 +27,7 @@ namespace DataAccessLayer.Transactions
                 P.DDATEOFPLEDGE, P.DLOCKINDATE, P.NLOCKINCODE, P.NQUANTITY, P.NSUBTRANSACTION, P.NTRANSACTION
             FROM PledgeInstruction P
             LEFT JOIN ISINMaster I ON I.CISINCODE = P.CISINCODE
-            WHERE P.NFIRMNUMBER = @p0 AND P.NFILETYPE = 908 AND COALESCE(P.CACCEPTED_REJECTED, 'A') <> 'R' AND ";
+            WHERE P.NFIRMNUMBER = @p0 AND P.NFILETYPE = 908 AND P.CSTATUS = 'V' AND P.CACCEPTED_REJECTED = 'A' AND ";
 
         public DataTable getPledgeOrderInfo(modUnPledgeClosure objUnpledge, string _PledgeOrderNo)
         {
