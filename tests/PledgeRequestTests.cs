@@ -41,7 +41,7 @@ namespace BusinessLogicLayer.Tests
         private static modPledgeRequest Pledge(string slip, double quantity, string action = "I")
         {
             return new modPledgeRequest { CACTION = action, NSLIPNO = slip, CCLIENTBOID = Client, CPLEDGEEDPID = "IN300900", CPLEDGEECLIENTID = "IN30090010000001",
-                DDATEOFPLEDGE = PledgeDate, DPLEDGERELEASEDATE = PledgeDate.AddYears(1), CAGREEMENTNO = "AGR-1", NLOCKINCODE = 1, CISINCODE = Isin, NQUANTITY = quantity };
+                DDATEOFPLEDGE = PledgeDate, DPLEDGERELEASEDATE = PledgeDate.AddYears(1), CAGREEMENTNO = "AGR-1", NLOCKINCODE = 1, DLOCKINDATE = PledgeDate.AddMonths(6), CISINCODE = Isin, NQUANTITY = quantity };
         }
 
         private static long Transaction(string slip)
@@ -105,6 +105,7 @@ namespace BusinessLogicLayer.Tests
             var pending = Assert.Single(TestDb.Unpack<List<modPledgeRequest>>(list.getPledgeList("908", PledgeDate, Model.Settings.Pledge.Newpledge, "IN300001")));
             Assert.Equal("Ravi Pledgor", pending.CCLIENTNAME);
             Assert.Equal(60.0, pending.NQUANTITY);
+            Assert.Equal(new object[] { "IPO lock-in", PledgeDate.AddMonths(6) }, new object[] { pending.CLOCKINDESCRIPTION, pending.DLOCKINDATE });
             Assert.Equal(PledgeDate, Assert.Single(TestDb.Unpack<List<modPledgeDates>>(list.getPledgeDate(null))).pledgeDate);
 
             var maker = Checker("own.txt", tran.ToString());
