@@ -84,6 +84,17 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void EditingAPledgeKeepsItsOrderNumber()
+        {
+            var bll = new bllPledgeRequest(TestDb.User());
+            bll.savePledgeRequest(Pledge("501", 10));
+            bll.savePledgeRequest(Pledge("502", 10));
+            long order = Transaction("501");
+            Assert.Contains("saved", bll.savePledgeRequest(Pledge("501", 20, "U")));
+            Assert.Equal(order + " 20", TestDb.Scalar("SELECT CINSTRUCTIONREFERENCENO || ' ' || NQUANTITY FROM PledgeInstruction WHERE NSERIALNO = 501"));
+        }
+
+        [Fact]
         public void PledgeRequestRefusesUsedStoppedAndUnknownSlips()
         {
             var bll = new bllPledgeRequest(TestDb.User());

@@ -114,7 +114,7 @@ namespace DataAccessLayer.Transactions
         /// <summary>
         /// Saves the pledge of the slip ("I" new; "U"/"Edit" replaces the slip's lines while still
         /// entered) for the client the slip was issued to, refusing more than the free holding (the
-        /// holding less open pledges). The pledge order number is the transaction number.
+        /// holding less open pledges). The pledge order number is the transaction number, kept by an edit.
         /// </summary>
         public string savePledgeRequest(modPledgeRequest vmodPledgeRequest)
         {
@@ -145,12 +145,13 @@ namespace DataAccessLayer.Transactions
                     return "02Serial No is Stopped Due to" + Convert.ToString(stop.Rows[0][0]);
                 DataTable used = GetDataTable(c, t, "PledgeInstruction", @"SELECT COUNT(*) AS NCOUNT, COUNT(*) FILTER (WHERE COALESCE(CSTATUS, 'A') <> 'A') AS NDONE
                     FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND NFILETYPE = 908 AND NSERIALNO = @p1", firm, slip);
-                long count = Convert.ToInt64(used.Rows[0]["NCOUNT"]), done = Convert.ToInt64(used.Rows[0]["NDONE"]);
+                long count = Convert.ToInt64(used.Rows[0]["NCOUNT"]), done = Convert.ToInt64(used.Rows[0]["NDONE"]), transaction = 0;
                 if (dalClientInstruction.IsEdit(m.CACTION))
                 {
                     if (count == 0 || done > 0)
                         return "03Slip no. is not exists or Already Verified.Cannot Edit";
-                    ExecuteNonQuery(c, t, "DELETE FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND NFILETYPE = 908 AND NSERIALNO = @p1", firm, slip);
+                    transaction = Convert.ToInt64(GetDataTable(c, t, "PledgeInstruction", "DELETE FROM PledgeInstruction WHERE NFIRMNUMBER = @p0 AND NFILETYPE = 908 AND NSERIALNO = @p1 RETURNING NTRANSACTION",
+                        firm, slip).Rows[0][0]);
                 }
                 else if (count > 0)
                     return "04Instruction for this Serial No Already Exist";
@@ -161,7 +162,8 @@ namespace DataAccessLayer.Transactions
                 if (qty > free)
                     return string.Format("08Quantity {0} of {1} is more than the free holding {2} of {3}.", qty.ToString("0.###", CultureInfo.InvariantCulture),
                         m.CISINCODE.Trim(), free.ToString("0.###", CultureInfo.InvariantCulture), owner);
-                long transaction = Convert.ToInt64(GetDataTable(c, t, "PledgeInstruction", "SELECT COALESCE(MAX(NTRANSACTION), 0) + 1 FROM PledgeInstruction").Rows[0][0]);
+                if (transaction == 0)
+                    transaction = Convert.ToInt64(GetDataTable(c, t, "PledgeInstruction", "SELECT COALESCE(MAX(NTRANSACTION), 0) + 1 FROM PledgeInstruction").Rows[0][0]);
                 Command(c, t, @"INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NSUBTRANSACTION, NSERIALNO, NFILETYPE, CINSTRUCTIONREFERENCENO, NORDERREFNO,
                         CPLEDGORBOID, CPLEDGORDPID, CPLEDGEEDPID, CPLEDGEECLIENTID, CISINCODE, NQUANTITY, DTRANSACTIONDATE, DDATEOFPLEDGE, DPLEDGERELEASEDATE,
                         CAGREEMENTNO, NLOCKINCODE, DLOCKINDATE, CMAKER, CSTATUS, CSTATUSFLAG, CPLEDGETYPE)
