@@ -2,8 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.ServiceModel;
+using BusinessLogicLayer.MainReports.ClientWiseDetails;
+using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.Transactions;
+using CYLEDOR.MainReports.ClientWiseDetails;
 using Model;
+using Model.MainReports;
+using Model.MISReports;
 using Model.Masters;
 using Model.Settings;
 using Model.Transactions;
@@ -36,7 +41,7 @@ namespace BusinessLogicLayer.Tests
         private static modPledgeRequest Pledge(string slip, double quantity, string action = "I")
         {
             return new modPledgeRequest { CACTION = action, NSLIPNO = slip, CCLIENTBOID = Client, CPLEDGEEDPID = "IN300900", CPLEDGEECLIENTID = "IN30090010000001",
-                DDATEOFPLEDGE = PledgeDate, DPLEDGERELEASEDATE = PledgeDate.AddYears(1), CAGREEMENTNO = "AGR-1", NLOCKINCODE = 1, CISINCODE = Isin, NQUANTITY = quantity };
+                DDATEOFPLEDGE = PledgeDate, DPLEDGERELEASEDATE = PledgeDate.AddYears(1), CAGREEMENTNO = "AGR-1", NLOCKINCODE = 1, DLOCKINDATE = PledgeDate.AddMonths(6), CISINCODE = Isin, NQUANTITY = quantity };
         }
 
         private static long Transaction(string slip)
@@ -79,6 +84,17 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void EditingAPledgeKeepsItsOrderNumber()
+        {
+            var bll = new bllPledgeRequest(TestDb.User());
+            bll.savePledgeRequest(Pledge("501", 10));
+            bll.savePledgeRequest(Pledge("502", 10));
+            long order = Transaction("501");
+            Assert.Contains("saved", bll.savePledgeRequest(Pledge("501", 20, "U")));
+            Assert.Equal(order + " 20", TestDb.Scalar("SELECT CINSTRUCTIONREFERENCENO || ' ' || NQUANTITY FROM PledgeInstruction WHERE NSERIALNO = 501"));
+        }
+
+        [Fact]
         public void PledgeRequestRefusesUsedStoppedAndUnknownSlips()
         {
             var bll = new bllPledgeRequest(TestDb.User());
@@ -100,6 +116,7 @@ namespace BusinessLogicLayer.Tests
             var pending = Assert.Single(TestDb.Unpack<List<modPledgeRequest>>(list.getPledgeList("908", PledgeDate, Model.Settings.Pledge.Newpledge, "IN300001")));
             Assert.Equal("Ravi Pledgor", pending.CCLIENTNAME);
             Assert.Equal(60.0, pending.NQUANTITY);
+            Assert.Equal(new object[] { "IPO lock-in", PledgeDate.AddMonths(6) }, new object[] { pending.CLOCKINDESCRIPTION, pending.DLOCKINDATE });
             Assert.Equal(PledgeDate, Assert.Single(TestDb.Unpack<List<modPledgeDates>>(list.getPledgeDate(null))).pledgeDate);
 
             var maker = Checker("own.txt", tran.ToString());
@@ -125,6 +142,53 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Wrong agreement", TestDb.Scalar("SELECT CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = @p0", tran));
             Assert.Contains("no longer pending", Assert.Throws<FaultException>(() => list.SavePledgeReject("R", "reject.txt")).Message);
             Assert.Contains("saved", bll.savePledgeRequest(Pledge("502", 100)));
+        }
+
+        /// <summary>
+        /// Saves the pledge, verified by the checker and accepted for the pledgee; its order number.
+        /// </summary>
+        private static string Accepted(string slip, double quantity)
+        {
+            new bllPledgeRequest(TestDb.User()).savePledgeRequest(Pledge(slip, quantity));
+            string order = Transaction(slip).ToString();
+            new bllPledgeList(Checker("verify.txt", order)).GetVerifyPledgeResult("verify.txt", "V", Model.Settings.Pledge.Newpledge);
+            var confirm = new bllPledgeConfirmation(TestDb.User());
+            var loaded = TestDb.Unpack<modPledgeConfirmation>(confirm.getUnPledgeConfirmation(new modPledgeConfirmation { CINSTNO_PLEDGEORDERNO = order, CACTION = "Add" }));
+            loaded.CACCEPTED_REJECTED = "A";
+            confirm.SaveUnPledgeConfirmation(loaded);
+            return order;
+        }
+
+        [Fact]
+        public void ClosedAndInvokedPledgesLeaveTheHoldingWhatTheClientOwns()
+        {
+            TestDb.Exec("UPDATE Holding SET NFREEBALANCE = 500, NLEDBALANCE = 500");
+            string order = Accepted("501", 150), msg;
+            new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(UnpledgeInvocationTests.Slip(800, 50, order), out msg);
+            new bllUnPledgeConfirmation(TestDb.User()).SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "A" });
+            Assert.Equal("500.000 500.000", TestDb.Scalar("SELECT NFREEBALANCE || ' ' || NLEDBALANCE FROM Holding"));
+            var bll = new bllPledgeRequest(TestDb.User());
+            Assert.Contains("more than the free holding 400", TestDb.Refused(() => bll.savePledgeRequest(Pledge("502", 401))));
+
+            new bllPledgeInvocation(TestDb.User()).savePledgeInvocation(UnpledgeInvocationTests.Slip(801, 30, order), out msg);
+            var invocation = new bllInvocationConfirmation(TestDb.User());
+            invocation.SaveInvokConfirm(Assert.Single(TestDb.Unpack<List<modInvocationConfirmation>>(invocation.getInvokConfirm(Client))));
+            Assert.Equal("470.000 470.000", TestDb.Scalar("SELECT NFREEBALANCE || ' ' || NLEDBALANCE FROM Holding"));
+            Assert.Contains("more than the free holding 400", TestDb.Refused(() => bll.savePledgeRequest(Pledge("502", 401))));
+        }
+
+        [Fact]
+        public void ACheckerRejectedPledgeIsNeitherClosedNorReported()
+        {
+            new bllPledgeRequest(TestDb.User()).savePledgeRequest(Pledge("501", 100));
+            string order = Transaction("501").ToString(), msg;
+            new bllPledgeList(Checker("reject.txt", order + ",1,Wrong agreement")).SavePledgeReject("R", "reject.txt");
+            Assert.Contains("not found", TestDb.Refused(() => new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(UnpledgeInvocationTests.Slip(800, 10, order), out msg)));
+
+            DateTime to = DateTime.Today.AddDays(1);
+            Assert.Null(TestDb.Unpack<List<modPledgeInformation>>(new bllPledgeInfo(TestDb.User()).getPledgeInfo(new modPledgeInfoCriteria { FromDate = PledgeDate, ToDate = to })));
+            Assert.Equal("Pledge Report Details Not Found", TestDb.Refused(() => new bllPledgeReport(TestDb.User()).getPledgeData(new modpledgeReport { FromDate = PledgeDate, ToDate = to })));
+            Assert.Equal("No Records Found.", TestDb.Refused(() => new bllPledgeTransactionStatement(TestDb.User()).getPledgeDetails(new modPledgeTransactionParam { FromDate = PledgeDate, ToDate = to })));
         }
 
         [Fact]

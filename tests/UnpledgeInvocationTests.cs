@@ -17,20 +17,20 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec("TRUNCATE PledgeInstruction, Holding, UserSettings CASCADE");
             TestDb.Exec("INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p0, 'Pledge Ltd') ON CONFLICT DO NOTHING", Isin);
             TestDb.Exec("INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, @p0, 'Asha Rao') ON CONFLICT DO NOTHING", Pledgor);
-            // Pledge order 5001: 100 shares of the pledgor, accepted by the pledgee.
+            // Pledge order 5001: 100 shares of the pledgor, verified and accepted by the pledgee.
             TestDb.Exec(@"INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NSUBTRANSACTION, NSERIALNO, NFILETYPE, CINSTRUCTIONREFERENCENO, CPLEDGORBOID,
                     CPLEDGEECLIENTID, CPLEDGEEDPID, CPLEDGORDPID, CISINCODE, NQUANTITY, DDATEOFPLEDGE, CAGREEMENTNO, CSTATUS, CACCEPTED_REJECTED)
-                VALUES (1, 10, 1, 700, 908, '5001', @p0, '2200000000000002', 'IN300002', 'IN300001', @p1, 100, '2026-04-01', 'AG1', 'A', 'A')", Pledgor, Isin);
+                VALUES (1, 10, 1, 700, 908, '5001', @p0, '2200000000000002', 'IN300002', 'IN300001', @p1, 100, '2026-04-01', 'AG1', 'V', 'A')", Pledgor, Isin);
             TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES (1, @p0, @p1, '2026-04-01', 50, 150)", Pledgor, Isin);
             CYLEDOR.Global.IsBranch = "N";
         }
 
-        private static modUnPledgeClosure Slip(long slipNo, double qty)
+        internal static modUnPledgeClosure Slip(long slipNo, double qty, string order = "5001")
         {
             return new modUnPledgeClosure
             {
                 SlipNumber = slipNo, CCLIENTBOID = Pledgor, ClosureType = "Normal", ClosureDate = new DateTime(2026, 5, 2), ExecutionDate = new DateTime(2026, 5, 1),
-                GridData = new List<modUnPledgeClosureGrid> { new modUnPledgeClosureGrid { CPLEDGEORDERNO = "5001", CISINCODE = Isin, CLOSUREQTY = qty } }
+                GridData = new List<modUnPledgeClosureGrid> { new modUnPledgeClosureGrid { CPLEDGEORDERNO = order, CISINCODE = Isin, CLOSUREQTY = qty } }
             };
         }
 
@@ -78,7 +78,7 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
-        public void ConfirmedClosureGoesBackToTheFreeBalance()
+        public void ClosureIsConfirmedOnce()
         {
             string msg;
             new bllUnPledgeClosure(TestDb.User()).saveUnPledgeClosure(Slip(800, 40), out msg);
@@ -89,7 +89,6 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(40, detail.NQUANTITY);
 
             Assert.Equal("Unpledge closure confirmed.", confirm.SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "A" }));
-            Assert.Equal(90, Holding("NFREEBALANCE"));
             Assert.Throws<FaultException>(() => confirm.SavePledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 800, CACCEPTED_REJECTED = "R" }));
             Assert.Throws<FaultException>(() => confirm.getPledgeConfirmationDetail(new modPledgeConfirmation { NSLIPNO = 999 }));
         }

@@ -43,8 +43,8 @@ namespace BusinessLogicLayer.Tests
                 INSERT INTO DematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CDRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CREQUESTTYPE, CMAKER, CCHECKER, CSTATUSFLAG) VALUES
                 (21, 1, @p0, @p1, 'DRF1', 5, '2026-06-01', 'LockIn', 'maker1', NULL, 'A'),
                 (22, 1, @p0, @p1, 'DRF2', 100, '2026-06-01', NULL, 'maker1', 'checker1', 'V');
-                INSERT INTO RematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CREQUESTTYPE, CMAKER, CSTATUSFLAG) VALUES
-                (31, 1, @p0, @p1, 'RRF1', 3, '2026-06-01', 'LoanOfferInitiate', 'maker1', 'A')", Client, Isin);
+                INSERT INTO RematRequest (NTRANSACTION, NFIRMNUMBER, CCLIENTBOID, CISINCODE, CRRFNUMBER, NTOTALQUANTITY, DENTRYDATE, CMAKER, CSTATUSFLAG) VALUES
+                (31, 1, @p0, @p1, 'RRF1', 3, '2026-06-01', 'maker1', 'A')", Client, Isin);
             CYLEDOR.Global.IsBranch = "N";
         }
 
@@ -160,6 +160,14 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("V CHECKER1", TestDb.Scalar("SELECT CSTATUS || ' ' || UPPER(CCHECKER) FROM ClientInstruction WHERE NTRANSACTION = 6"));
             Assert.Equal("V", TestDb.Scalar("SELECT CSTATUSFLAG FROM DematRequest WHERE NTRANSACTION = 21"));
             Assert.Equal("R Signature mismatch", TestDb.Scalar("SELECT CSTATUS || ' ' || CREJECTIONREASON FROM PledgeInstruction WHERE NTRANSACTION = 11"));
+        }
+
+        [Fact]
+        public void AllVerifyMovesTheHoldingOfDematAndRematAsTheirApprovalsDo()
+        {
+            var rows = AllVerifyRows("checker1", InstructionType.LockIn, InstructionType.LoanOfferInitiate);
+            Assert.Equal("992 instruction(s) verified successfully.", new bllAllVerifyInstruction(TestDb.User("checker1")).SaveAllDetails(Save("VerifyList", rows)));
+            Assert.Equal(77m, TestDb.Scalar("SELECT NFREEBALANCE FROM Holding WHERE NBENACCOUNTTYPE = 11")); // 75 + demat 5 - remat 3
         }
 
         [Fact]
