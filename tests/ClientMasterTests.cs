@@ -173,6 +173,7 @@ namespace BusinessLogicLayer.Tests
                     VALUES (1, @p0, 'INE000A01011', 'R1', 123456789012, 2, 'Market Lot', 5, '2025-05-20');
                 DELETE FROM BillMaster WHERE CCLIENTBOID = @p0;
                 INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE) VALUES (1, 9201, @p0, '2025-09-30');
+                INSERT INTO CompanyMaster (NFIRMNUMBER, CDPID, CCOMPANYNAME) VALUES (1, 'IN300001', 'Sample DP') ON CONFLICT DO NOTHING;
                 INSERT INTO CompanyParameter (NFIRMNUMBER, CLDFIRMNUMBER) VALUES (1, 'LD7') ON CONFLICT (NFIRMNUMBER) DO UPDATE SET CLDFIRMNUMBER = 'LD7'", Boid);
             using (var ld = new Npgsql.NpgsqlConnection(System.Configuration.ConfigurationManager.AppSettings["LDConnectionString"]))
             {
