@@ -145,7 +145,7 @@ namespace BusinessLogicLayer.Tests
             var outlook = Process.Start(new ProcessStartInfo(Path.Combine(folder, "OUTLOOK")) { UseShellExecute = false });
             try
             {
-                Thread.Sleep(500);
+                for (int i = 0; i < 100 && Process.GetProcessesByName("OUTLOOK").Length == 0; i++) Thread.Sleep(100);
                 Assert.Equal("", new bllSendMail(TestDb.User()).setSendMail(mail));
                 for (int i = 0; i < 100 && !File.Exists(log); i++) Thread.Sleep(100);
                 Assert.Equal("/c ipm.note /m client@example.com&cc=branch@example.com&bcc=&subject=Statement " + marker + " /a /tmp/stmt 1.html",
