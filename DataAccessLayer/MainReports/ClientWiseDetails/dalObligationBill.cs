@@ -15,12 +15,10 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public dalObligationBill(modUsers oUser) : base(oUser) { }
 
         // Charge lines of the period (@p0 firm, @p1 from, @p2 to) with their taxes and line total.
-        private const string Lines = @"WITH L AS (
+        private static readonly string Lines = @"WITH L AS (
                 SELECT T.CCLIENTBOID, T.DTRANSACTIONDATE, CAST(T.NNSDLDPMTRANSACTIONNO AS TEXT) AS NNSDLDPMTRANSACTIONNO, T.CISINCODE, T.NQUANTITY,
                     COALESCE(R.CLOSINGRATE, 0) AS NRATE, T.CMARKETCODE, T.CSETTLEMENTNO, COALESCE(M.CNEWFEESDESCRIPTION, M.CFEESDESCRIPTION) AS CNEWFEESDESCRIPTION,
-                    ROUND(CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT
-                        ELSE LEAST(GREATEST(T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0) * COALESCE(M.NPERCENTAGE, 0) / 100, COALESCE(M.NMINIMUM, 0)),
-                            CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END, 2) AS NMARKETCHARGES,
+                    ROUND(" + Transactions.BillDataGeneration.dalBillPrepartion.Charge("T.NQUANTITY * COALESCE(R.CLOSINGRATE, 0)") + @", 2) AS NMARKETCHARGES,
                     CAST(0 AS NUMERIC) AS NADDITIONALCHARGES, CASE WHEN M.CAPPLYSERVICETAX = 'N' THEN 0 ELSE 1 END AS NTAXED
                 FROM ClientTransaction T
                 JOIN FeesClientDetails F ON F.CCLIENTBOID = T.CCLIENTBOID AND F.DFROMDATE <= T.DTRANSACTIONDATE AND (F.DTODATE IS NULL OR F.DTODATE >= T.DTRANSACTIONDATE)

@@ -148,7 +148,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// The charge of charge line M on a value: its fixed amount, else its percentage of the
         /// value within its minimum and maximum (no maximum when 0).
         /// </summary>
-        private static string Charge(string value)
+        internal static string Charge(string value)
         {
             return @"CASE WHEN COALESCE(M.NFIXEDAMOUNT, 0) > 0 THEN M.NFIXEDAMOUNT ELSE LEAST(GREATEST(" + value + @" * COALESCE(M.NPERCENTAGE, 0) / 100,
                 COALESCE(M.NMINIMUM, 0)), CASE WHEN COALESCE(M.NMAXIMUM, 0) > 0 THEN M.NMAXIMUM ELSE 'Infinity'::NUMERIC END) END";
