@@ -38,7 +38,7 @@ namespace DataAccessLayer
                         (SELECT F.CFEESMAINCODE FROM FeesClientDetails F WHERE F.CCLIENTBOID = Q.CCLIENTBOID AND F.DFROMDATE <= CURRENT_DATE
                             AND (F.DTODATE IS NULL OR F.DTODATE >= CURRENT_DATE) ORDER BY F.DFROMDATE DESC LIMIT 1) AS FEESCODE,
                         TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS CLASTTRAN,
-                        TO_CHAR((SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1), 'DD/MM/YYYY') AS CLASTBILL,
+                        TO_CHAR(" + Transactions.dalPayInInstruction.LastBill("@p0", "@p1") + @", 'DD/MM/YYYY') AS CLASTBILL,
                         CASE WHEN Q.DACCOUNTOPENINGDATE < CURRENT_DATE - 365 AND (T.DLASTTRAN IS NULL OR T.DLASTTRAN < CURRENT_DATE - 365)
                             THEN 'Y' ELSE 'N' END AS DORMANT,
                         CAST(0 AS NUMERIC) AS NLDBALANCE,

@@ -33,7 +33,7 @@ namespace DataAccessLayer.Transactions
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS CStatusCode, CAST(0 AS DOUBLE PRECISION) AS nldfinance,
                     " + dalAccountClosureInstructions.DPBalance + @" AS ndpfinance,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS CDormant,
-                    T.DLASTTRAN AS CLastTran, (SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1) AS CLastBill,
+                    T.DLASTTRAN AS CLastTran, " + dalPayInInstruction.LastBill("@p0", "@p1") + @" AS CLastBill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS CStatus,
                     (SELECT COUNT(*) || '~' || COALESCE(TRIM_SCALE(SUM(X.NQUANTITY)), 0) FROM ClientInstruction X WHERE " + Pending + @"
                         AND X.NFILETYPE IN (904, 925)) AS noofinstandtotqty

@@ -58,7 +58,7 @@ namespace DataAccessLayer.Transactions
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS Statuscode, CAST(0 AS DOUBLE PRECISION) AS Ldbalance,
                     COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L
                         WHERE L.NFIRMNUMBER = I.NFIRMNUMBER AND L.CACCOUNTCODE = I.CCLIENTBOID), 0) AS dpfinance,
-                    T.DLASTTRAN AS Lasttran, (SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = I.NFIRMNUMBER AND CCLIENTBOID = I.CCLIENTBOID) AS Lastbill,
+                    T.DLASTTRAN AS Lasttran, " + dalPayInInstruction.LastBill("I.NFIRMNUMBER", "I.CCLIENTBOID") + @" AS Lastbill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS ClientStatus,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS Dormant,
                     (SELECT COUNT(*) || '~' || COALESCE(TRIM_SCALE(SUM(X.NQUANTITY)), 0) FROM ClientInstruction X WHERE X.NFIRMNUMBER = I.NFIRMNUMBER

@@ -36,18 +36,26 @@ namespace DataAccessLayer.Transactions
         internal const string LineStatus = "CASE WHEN X.NBATCHNO IS NOT NULL THEN 'E' ELSE COALESCE(X.CSTATUS, 'A') END";
 
         /// <summary>
+        /// The date of the client's latest bill (the SQL expressions of its firm and BO id given).
+        /// </summary>
+        internal static string LastBill(string vFirm, string vBoid)
+        {
+            return "(SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = " + vFirm + " AND CCLIENTBOID = " + vBoid + ")";
+        }
+
+        /// <summary>
         /// The slip in the books issued to its client with the client's status, balance, dormancy
         /// and the instructions already on it ("count~quantity"); dates as dd/MM/yyyy text,
         /// "99/99/9999" for a book with no issue date. NFOUND (column 0) is 1.
         /// </summary>
-        internal const string SlipHeader = @"SELECT 1 AS NFOUND, B.CCLIENTBOID, COALESCE(C.CCLIENTNAME, '') AS CCLIENTNAME, COALESCE(B.CSTATUS, '') AS CSTATUS,
+        internal static readonly string SlipHeader = @"SELECT 1 AS NFOUND, B.CCLIENTBOID, COALESCE(C.CCLIENTNAME, '') AS CCLIENTNAME, COALESCE(B.CSTATUS, '') AS CSTATUS,
                 COALESCE(B.CDISFORMAT, 'Y') AS CDISFORMAT, COALESCE(TO_CHAR(B.DISSUEDON, 'DD/MM/YYYY'), '99/99/9999') AS DISSUEDATE,
                 COALESCE(C.CCLIENTSTATUS || '-' || S.CDPSTATUSDESCRIPTION, C.CCLIENTSTATUS, '') AS CLIENTSTATUS,
                 COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '0') AS CSTATUSCODE, C.CLDCLIENTCODE,
                 (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
                     WHERE L.NFIRMNUMBER = B.NFIRMNUMBER AND L.CACCOUNTCODE = B.CCLIENTBOID) AS DPFINANCE,
                 TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS LASTTRAN,
-                TO_CHAR((SELECT MAX(DBILLDATE) FROM BillMaster WHERE NFIRMNUMBER = B.NFIRMNUMBER AND CCLIENTBOID = B.CCLIENTBOID), 'DD/MM/YYYY') AS LASTBILL,
+                TO_CHAR(" + LastBill("B.NFIRMNUMBER", "B.CCLIENTBOID") + @", 'DD/MM/YYYY') AS LASTBILL,
                 CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS DORMANT,
                 (SELECT COUNT(*) || '~' || CAST(COALESCE(SUM(X.NQUANTITY), 0) AS BIGINT) FROM ClientInstruction X
                     WHERE X.NFIRMNUMBER = @p0 AND X.NSERIALNO = @p1 AND X.CSLIPBOOKTAG = @p2 AND TRIM(X.CSERIALNOPFX) = @p3) AS NOOFINSTANDTOTQTY
