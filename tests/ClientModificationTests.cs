@@ -172,6 +172,27 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void AVerifiedEditedRequestChangesOnlyWhatItAsks()
+        {
+            AddClient(Boid, "Kiran Rao", "opener", "V");
+            TestDb.Exec(@"UPDATE ClientMaster SET N2NDNOMINEEGUARDIANSAME1ST = 'N', N3RDNOMINEEGUARDIANSAME1ST = 'N',
+                CALTERNATEEMAILID = 'kiran.alt@mail.test', CTHRECEIVEANNUALREPORTS = '1'");
+            var modification = new bllClientModification(User("maker"));
+            var request = TestDb.Unpack<List<modClientModofication>>(modification.GetClientModificationOnAdd(Boid)).Single();
+            request.CREFERENCENO = "8001";
+            modification.ConfigClientModification(request);
+            var edit = TestDb.Unpack<List<modClientModofication>>(modification.GetClientModification(8001, Boid)).Single();
+            edit.CCLIENTEMAILID = "kiran@mail.test";
+            edit.CCLIENTMOBILENO = "9800000001";
+            modification.ConfigClientModification(edit);
+            new bllClientModifyVerifyReject(User("checker")).SaveBoModifyVerifyReject(WriteFile("decisions.txt", edit.NTRANSACTIONNO + ",V"));
+
+            var client = (modClientMaster)TestDb.Unpack<ListContainer>(new bllClientMaster(User("checker")).GetClientMaster(0, null, null, null, false, false))[0];
+            Assert.Equal("kiran@mail.test|9800000001|kiran.alt@mail.test|1|False|False", string.Join("|", client.CEMAILADDRESS, client.CCLIENTMOBILENO,
+                client.CALTEMAILADDRESS, client.CTHRECEIVEANNUALREPORTS, client.ISSHSAMEASFIRSTNOMINEE, client.ISTHSAMEASFIRSTNOMINEE));
+        }
+
+        [Fact]
         public void TheMakerCannotDecideHisRequestAndARejectLeavesTheClient()
         {
             AddClientWithLinks();
