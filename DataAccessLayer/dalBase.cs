@@ -102,6 +102,28 @@ namespace DataAccessLayer
         }
 
         /// <summary>
+        /// InTransaction for a save that answers a status: a refusal (a status other than "99") is
+        /// thrown as Refused, so what the work wrote before it is rolled back, and answered.
+        /// </summary>
+        protected string SaveInTransaction(Func<NpgsqlConnection, NpgsqlTransaction, string> work)
+        {
+            try
+            {
+                return InTransaction((connection, transaction) =>
+                {
+                    string status = work(connection, transaction);
+                    if (Model.ExceptionFormating.HasError(status))
+                        throw new Refused(status);
+                    return status;
+                });
+            }
+            catch (Refused ex)
+            {
+                return ex.Message;
+            }
+        }
+
+        /// <summary>
         /// One page (rows after CurrentRowNo) of a master list with its NROWNO and TOTALCOUNT,
         /// filtered on one of the listed fields with one of the listed operators.
         /// </summary>

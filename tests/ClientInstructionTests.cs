@@ -120,6 +120,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Instruction for this Serial No Already Exist",
                 TestDb.Refused(() => slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1002, CSERIALNOPFX = "" }, out status)));
 
+            Assert.Equal("Quantity 900 of INE000A01011 is more than the free holding 100.", TestDb.Refused(() => slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "900")))));
             slips.saveClientInstruction(Slip(1002, "U", Off(IsinA, "20"), Off(IsinB, "5")));
             Assert.Equal("2~25", TestDb.Scalar("SELECT COUNT(*) || '~' || TRIM_SCALE(SUM(NQUANTITY)) FROM ClientInstruction WHERE NSERIALNO = 1002"));
 
@@ -205,6 +206,8 @@ namespace BusinessLogicLayer.Tests
             combined.saveClientCombinedInstruction(slip);
             header = (modClientCombinedInstructions)((ListContainer)combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal(3, header.INSTRUCTIONMODEID);
+            slip.INTERDEPOSITORY[0].QUANTITY = "900";
+            Assert.StartsWith("Quantity 900", TestDb.Refused(() => combined.saveClientCombinedInstruction(slip)));
 
             TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1");
             Assert.Equal("Slip No is Already Exported/Verified.Cannot Edit",
@@ -259,6 +262,7 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Slip No 3001 saved successfully.", poa.savedetails(POASlip("I",
                 new modPOAInstruction { BOID = Client, ISINCODE = IsinA, NQUANTITY = 25, COTHERDPID = "IN300002", COTHERCLIENTBOID = "IN30000210000009" })));
+            Assert.StartsWith("Quantity 900", TestDb.Refused(() => poa.savedetails(POASlip("U", new modPOAInstruction { BOID = Client, ISINCODE = IsinA, NQUANTITY = 900 }))));
 
             var saved = Assert.Single(TestDb.Unpack<List<modAfterSaveInst>>(poa.instructiondetails(POASlip("U"))));
             Assert.Equal(new object[] { "Alpha Ltd", 25d, "Asha Rao", 3001L }, new object[] { saved.Cisinname, saved.Nquantity, saved.CBONAME, saved.NSLIPNO });
@@ -296,6 +300,9 @@ namespace BusinessLogicLayer.Tests
             var header = (modInterDepositoryInstructions)loaded[2];
             Assert.Equal(new object[] { "Trust POA Services", new DateTime(2026, 5, 2), Execution, 1500d, "1201090000000001" },
                 new object[] { header.CCLIENTNAME, header.ISSUEDATE, header.EXECUTIONDATE, header.CONSIDARATIONAMOUNT, header.CCDSLCLIENTID });
+            slip.CACTION = "U";
+            slip.CCDSLCLIENTID = "1201090000000009";
+            Assert.StartsWith("12Target client", poa.ConfigInterDPPOA(slip));
             Assert.Equal("Instruction for this Serial No Already Exist",
                 TestDb.Refused(() => poa.getSerialData(new modInterDepositoryInstructions { SLIPNO = 4001, CSERIALNOPFX = "" }, false)));
         }

@@ -90,6 +90,7 @@ namespace BusinessLogicLayer.Tests
             bll.savePledgeRequest(Pledge("501", 10));
             bll.savePledgeRequest(Pledge("502", 10));
             long order = Transaction("501");
+            Assert.Equal("Quantity 900 of INE000P01011 is more than the free holding 90 of IN30000110000021.", TestDb.Refused(() => bll.savePledgeRequest(Pledge("501", 900, "U"))));
             Assert.Contains("saved", bll.savePledgeRequest(Pledge("501", 20, "U")));
             Assert.Equal(order + " 20", TestDb.Scalar("SELECT CINSTRUCTIONREFERENCENO || ' ' || NQUANTITY FROM PledgeInstruction WHERE NSERIALNO = 501"));
         }

@@ -92,6 +92,8 @@ namespace BusinessLogicLayer.Tests
             Assert.EndsWith("books 13 to 14 of tag L.", saved);
             long second = long.Parse(saved.Split(' ')[1]);
             Assert.EndsWith("books 13 to 16 of tag L.", SaveInward(2001, 2020, 0, second, 5));
+            Assert.Equal("Slips of 1011 to 1030 are already received in book 12.", TestDb.Refused(() => SaveInward(1011, 1030, 0, second, 5)));
+            Assert.Equal(6L, TestDb.Scalar("SELECT COUNT(*) FROM SlipBook"));
 
             Assign(11, ClientA);
             Assert.Equal("Books of this inward are already issued or destroyed: it cannot be changed.", TestDb.Refused(() => SaveInward(1001, 1020, 11, first, 5)));

@@ -271,7 +271,7 @@ namespace DataAccessLayer.Transactions
                 return "09Enter at least one instruction.";
             if (m.EXECUTIONDATE == default(DateTime))
                 return "10Enter the execution date.";
-            return InTransaction((c, t) =>
+            return SaveInTransaction((c, t) =>
             {
                 string owner = m.CCLIENTBOID;
                 DateTime? issuedOn;

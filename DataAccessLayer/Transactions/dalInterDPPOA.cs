@@ -51,7 +51,7 @@ namespace DataAccessLayer.Transactions
             if (m.EXECUTIONDATE == default(DateTime))
                 return "10Enter the execution date.";
             string target = (m.CCDSLCLIENTID ?? string.Empty).Trim();
-            return InTransaction((c, t) =>
+            return SaveInTransaction((c, t) =>
             {
                 string poa = m.CCLIENTBOID;
                 DateTime? issuedOn;

@@ -69,7 +69,7 @@ namespace DataAccessLayer.Transactions
             if (m.DEXECUTIONDATE == default(DateTime))
                 return "10Enter the execution date.";
             string tag = (m.CSLIPBOOKTAG ?? string.Empty).Trim();
-            return InTransaction((c, t) =>
+            return SaveInTransaction((c, t) =>
             {
                 string poa = m.CCLIENTBOID;
                 DateTime? issuedOn;

@@ -130,7 +130,7 @@ namespace DataAccessLayer.Transactions
                 return "11Enter the date of pledge.";
             if (m.DPLEDGERELEASEDATE.HasValue && m.DPLEDGERELEASEDATE.Value.Date < m.DDATEOFPLEDGE.Date)
                 return "12The release date is before the date of pledge.";
-            return InTransaction((c, t) =>
+            return SaveInTransaction((c, t) =>
             {
                 int firm = CurModUser.FirmNumber;
                 DataTable book = GetDataTable(c, t, "SlipBookIssue", @"SELECT CCLIENTBOID FROM SlipBookIssue WHERE NFIRMNUMBER = @p0 AND CSLIPBOOKTAG = @p1

@@ -87,7 +87,7 @@ namespace DataAccessLayer.Masters.Slipbook
             int firm = CurModUser.FirmNumber;
             try
             {
-                return InTransaction((connection, transaction) =>
+                return SaveInTransaction((connection, transaction) =>
                 {
                     object bookType = Command(connection, transaction, "SELECT CSLIPBOOK FROM SlipBookTagMaster WHERE CSLIPBOOKTAG = @p0", new object[] { tag }).ExecuteScalar();
                     if (bookType == null)
