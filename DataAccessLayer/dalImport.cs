@@ -736,7 +736,7 @@ namespace DataAccessLayer
                 return error;
             try
             {
-                return InTransaction((connection, transaction) =>
+                return SaveInTransaction((connection, transaction) =>
                 {
                     int count = 0;
                     foreach (string line in lines.Where(l => l.Trim().Length > 0))

@@ -472,6 +472,9 @@ namespace BusinessLogicLayer.Tests
 
             Upload("poatarget2.csv", "IMPPOA8,CDSL01,IN565999,IN300001,1");
             Assert.Equal("POA not found in the POA master.", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imPOATargetMpping, "poatarget2.csv", out result)).Message);
+            Upload("poatarget3.csv", "IMPPOA9,CDSL02,IN565999,IN300001,2", "IMPPOA9,CDSL03");
+            Assert.StartsWith("Line 2", Assert.Throws<FaultException>(() => Import<object>(modTypes.ImportTypes.imPOATargetMpping, "poatarget3.csv", out result)).Message);
+            Assert.Equal("1", Scalar("SELECT COUNT(*) FROM POATargetClientMapping WHERE CPOAID = 'IMPPOA9'"));
         }
 
         [Fact]
