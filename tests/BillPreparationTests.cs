@@ -119,8 +119,12 @@ namespace BusinessLogicLayer.Tests
             // a BSDA tariff charges the slab of the holding's value, 10 x 500: 20 + 1.80 + 1.80
             TestDb.Exec("INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE000A01011', '2026-04-30', 500)");
             new bllBSDAMaster(user).saveBSDAValuationdata(new List<modFeesCodes> { new modFeesCodes { CFEESMAINCODE = "SILVR", CISBSDA = true } },
-                new List<modBSDAMaster> { new modBSDAMaster { NVALUATIONTO = 50000, NCHARGES = 20, DSTARTDATE = new DateTime(2026, 1, 1) } });
+                new List<modBSDAMaster> { new modBSDAMaster { NVALUATIONTO = 50000, NCHARGES = 20, DSTARTDATE = new DateTime(2026, 1, 1) },
+                    new modBSDAMaster { NVALUTIONFROM = 50001, NVALUATIONTO = 200000, NCHARGES = 25, DSTARTDATE = new DateTime(2026, 1, 1) } });
             Assert.Equal(23.6, Assert.Single(Prepare(From, out message)).nBillAmount, 2);
+            // a value with paise, 10 x 5000.07, is taken to the whole rupee above: 25 + 2.25 + 2.25
+            TestDb.Exec("UPDATE ClosingRateMaster SET CLOSINGRATE = 5000.07 WHERE DTRANSACTIONDATE = '2026-04-30'");
+            Assert.Equal(29.5, Assert.Single(Prepare(From, out message)).nBillAmount, 2);
         }
 
         private static modClientDetailsX CombinedBill(modUsers user)

@@ -121,16 +121,20 @@ namespace BusinessLogicLayer.Tests
         public void InterestIsChargedOnDebitBalancesForTheDaysTheyStand()
         {
             TestDb.Exec(@"INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NLEDGERDEBITAMT, NLEDGERCREDITAMT) VALUES
-                (1, '" + ClientA + @"', '2026-03-31', 'OP1', 1000, 0), (1, '" + ClientA + @"', '2026-04-10', 'JV1', 0, 400), (1, '" + ClientA + @"', '2026-04-21', 'JV2', 0, 1000)");
+                (1, '" + ClientA + @"', '2026-03-31', 'OP1', 1000, 0), (1, '" + ClientA + @"', '2026-04-10', 'JV1', 0, 400), (1, '" + ClientA + @"', '2026-04-21', 'JV2', 0, 1000),
+                (1, '" + ClientB + @"', '2026-03-20', 'OP2', 3000, 0); UPDATE ClientMaster SET NRATEOFINTEREST = 12 WHERE CCLIENTBOID = '" + ClientB + "'");
             var rows = TestDb.Unpack<List<modInterestCalculation>>(new ClientWise.bllInterestCalculation(TestDb.User()).getInterestCalculationDetails(
                 new modInterestCalculationParam { FromDate = new DateTime(2026, 4, 1), ToDate = new DateTime(2026, 4, 30) }));
-            Assert.Equal(2, rows.Count);
-            Assert.Equal(1000, rows[0].NOPENING);
-            Assert.Equal(600, rows[0].NBALANCE);
-            // 600 at 18% a year for the 11 days to the next entry.
-            Assert.Equal(Math.Round(600 * 18 / 36500.0 * 11, 2), rows[0].NINTAMOUNT);
-            Assert.Equal(-400, rows[1].NBALANCE);
-            Assert.Null(rows[1].NINTAMOUNT);
+            Assert.Equal(4, rows.Count);
+            // the 1000 brought in at 18% a year for the 9 days from the from-date, then 600 for the 11 days to the next entry.
+            Assert.Equal(new object[] { new DateTime(2026, 4, 1), 1000.0, null, Math.Round(1000 * 18 / 36500.0 * 9, 2) }, new object[] { rows[0].DLEDGERDATE, rows[0].NOPENING, rows[0].NDEBITAMT, rows[0].NINTAMOUNT });
+            Assert.Equal(1000, rows[1].NOPENING);
+            Assert.Equal(600, rows[1].NBALANCE);
+            Assert.Equal(Math.Round(600 * 18 / 36500.0 * 11, 2), rows[1].NINTAMOUNT);
+            Assert.Equal(-400, rows[2].NBALANCE);
+            Assert.Null(rows[2].NINTAMOUNT);
+            // a client with no entry in the period: 3000 at 12% for the 30 days.
+            Assert.Equal(new object[] { ClientB, 29.59 }, new object[] { rows[3].CACCOUNTCODE, rows[3].NINTAMOUNT });
         }
 
         [Fact]

@@ -67,6 +67,11 @@ namespace BusinessLogicLayer.Tests
             var inMay = Assert.Single((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMasterRpt(new modChargeMaster { CFEESMAINCODE = "NEW", DCHARGESTARTDATE = new DateTime(2026, 5, 15) })));
             Assert.Equal(12.0, inMay.NFIXEDAMOUNT);
             Assert.Equal(3, ((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMasterRpt(new modChargeMaster()))).Count);
+
+            // a line put in before a later one ends the day before it
+            SaveCharge("NEW", 901, "Debit", new DateTime(2026, 5, 1), 13, "Y");
+            var inAugust = Assert.Single((List<modChargeMaster>)TestDb.Unpack<object>(charges.getChargesMasterRpt(new modChargeMaster { CFEESMAINCODE = "NEW", DCHARGESTARTDATE = new DateTime(2026, 8, 15) })));
+            Assert.Equal(15.0, inAugust.NFIXEDAMOUNT);
         }
 
         [Fact]

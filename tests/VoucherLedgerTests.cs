@@ -143,6 +143,25 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void AnEditOfAVoucherDatedInALockedPeriodIsRefused()
+        {
+            SaveReceipt(new DateTime(2026, 5, 16), 1200);
+            var entry = new bllPaymentEntry(TestDb.User());
+            var jv = new modJournalVoucher { CMUACT = "I", CSERIESCODE = "JV", DJOURNALDATE = new DateTime(2026, 4, 20), JOURNALDETAILS = new List<modJournalVoucherDetails> {
+                new modJournalVoucherDetails { CACCOUNTCODE = Client, NJOURNALDEBIT = 1180 }, new modJournalVoucherDetails { CACCOUNTCODE = "FEES", NJOURNALCREDIT = 1180 } } };
+            entry.SaveJournalVoucher(jv);
+            TestDb.Exec("INSERT INTO DataLockDates (NFIRMNUMBER, DCBRECDATE, DJVDATE) VALUES (1, '2026-05-31', '2026-04-30')");
+            jv.CMUACT = "U";
+            jv.CJOURNALVOUCHER = "JVJV    000001";
+            jv.DJOURNALDATE = new DateTime(2026, 5, 21);
+            Assert.Equal("Data is locked up to 30/04/2026.", TestDb.Refused(() => entry.SaveJournalVoucher(jv)));
+            var receipt = Receipt(new DateTime(2026, 6, 10), 1200, Line(Client, 0, 1200));
+            receipt.CMUACT = "U";
+            receipt.CDOCUMENT = "BRHB    000001";
+            Assert.Equal("Data is locked up to 31/05/2026.", TestDb.Refused(() => entry.SavePaymentDetail(receipt)));
+        }
+
+        [Fact]
         public void AccountLookUpsFindLedgerAccountsClientsAndClientBanks()
         {
             var entry = new bllPaymentEntry(TestDb.User());
@@ -277,6 +296,32 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("02Clearance date 01/05/2026 of voucher BRHB    000001 is before its date.", reco.saveManualReco("reco.txt"));
             Assert.Equal("Reconcile details not found.", Assert.Throws<FaultException>(() =>
                 reco.getManualRecoDetails(new modManualReco { CACCOUNTCODE = "CASH01" }, out opening, out bankBalance)).Message);
+        }
+
+        [Fact]
+        public void AReconciledVoucherIsNotEditedAndUndoingItOnTheManualScreenFreesItsStatementLine()
+        {
+            SavePayment(new DateTime(2026, 6, 5), 500, "000777");
+            TestDb.Exec("INSERT INTO BankStatement (CBANKCODE, NENTRYNUMBER, DTRANDATE, CCHEQUENO, CPARTICULARS, NDEBITAMOUNT) VALUES ('HDFC01', 3, '2026-06-08', '000777', 'CHQ Drawings', 500)");
+            var auto = new bllAutoReconciliation(TestDb.User());
+            var bank = (List<modBankStatementAutoReco>)((ListContainer)auto.getAutoReconciliation("HDFC01", "C").Unpacked())[0];
+            Assert.Equal("991 statement lines reconciled.", auto.SaveReco(new modAutoReconciliation { CACCOUNTCODE = "HDFC01", BANKSTATEMENT = bank }));
+
+            var payment = Receipt(new DateTime(2026, 6, 5), 550, Line("FEES", 550, 0));
+            payment.CSERIESCODE = "HBP";
+            payment.CDEBITCREDIT = "C";
+            payment.CMUACT = "U";
+            payment.CDOCUMENT = "BPHBP   000001";
+            Assert.Equal("1 voucher(s) are reconciled with the bank statement: unreconcile them first.", TestDb.Refused(() => new bllPaymentEntry(TestDb.User()).SavePaymentDetail(payment)));
+
+            var user = TestDb.User();
+            user.COUTPUTFOLDERPATH = Path.Combine(Path.GetTempPath(), "vouchertests");
+            Directory.CreateDirectory(user.COUTPUTFOLDERPATH);
+            File.WriteAllLines(Path.Combine(user.COUTPUTFOLDERPATH, "undo.txt"), new[] { "BPHBP   000001," });
+            Assert.Equal("991 vouchers reconciled.", new bllManualReconcilation(user).saveManualReco("undo.txt"));
+            bank = (List<modBankStatementAutoReco>)((ListContainer)auto.getAutoReconciliation("HDFC01", "C").Unpacked())[0];
+            Assert.Equal("BPHBP   000001", Assert.Single(bank).CVOUCHERNUMBER);
+            Assert.Equal("991 statement lines reconciled.", auto.SaveReco(new modAutoReconciliation { CACCOUNTCODE = "HDFC01", BANKSTATEMENT = bank }));
         }
 
         [Fact]

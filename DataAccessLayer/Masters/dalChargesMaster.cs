@@ -49,7 +49,8 @@ namespace DataAccessLayer.Masters
         /// <summary>
         /// Saves the tariff with its flags (a default tariff takes the default from the others) and
         /// adds or replaces the charge line of its fee code and start date; an earlier line of the
-        /// fee code still in force then ends the day before.
+        /// fee code still in force then ends the day before, and a line without an end date ends the
+        /// day before the next later line of the fee code starts.
         /// </summary>
         public string SaveCharges(modChargeMaster _ChargeMaster)
         {
@@ -80,9 +81,10 @@ namespace DataAccessLayer.Masters
                     command.ExecuteNonQuery();
                 using (NpgsqlCommand command = Command(connection, transaction, @"INSERT INTO ChargesMaster (CFEESMAINCODE, NFEESCODE, CFEESDESCRIPTION, NFIXEDAMOUNT, NMINIMUM, NMAXIMUM, NPERCENTAGE,
                     NPERCERTIFICATE, CCERTQTY, NMULTIPLEOFF, NFREE, DCHARGESTARTDATE, DCHARGESENDDATE, COPERATOR)
-                    VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13)
+                    VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, COALESCE(CAST(@p12 AS DATE), (SELECT MIN(DCHARGESTARTDATE) - 1 FROM ChargesMaster
+                        WHERE CFEESMAINCODE = @p0 AND NFEESCODE = @p1 AND DCHARGESTARTDATE > @p11)), @p13)
                     ON CONFLICT (CFEESMAINCODE, NFEESCODE, DCHARGESTARTDATE) DO UPDATE SET CFEESDESCRIPTION = @p2, NFIXEDAMOUNT = @p3, NMINIMUM = @p4,
-                    NMAXIMUM = @p5, NPERCENTAGE = @p6, NPERCERTIFICATE = @p7, CCERTQTY = @p8, NMULTIPLEOFF = @p9, NFREE = @p10, DCHARGESENDDATE = @p12, COPERATOR = @p13",
+                    NMAXIMUM = @p5, NPERCENTAGE = @p6, NPERCERTIFICATE = @p7, CCERTQTY = @p8, NMULTIPLEOFF = @p9, NFREE = @p10, DCHARGESENDDATE = EXCLUDED.DCHARGESENDDATE, COPERATOR = @p13",
                     new object[] { code, _ChargeMaster.NFEESCODE, _ChargeMaster.CFEESDESCRIPTION, _ChargeMaster.NFIXEDAMOUNT, _ChargeMaster.NMINIMUM, _ChargeMaster.NMAXIMUM,
                         _ChargeMaster.NPERCENTAGE, _ChargeMaster.NPERCERTIFICATE, _ChargeMaster.CCERTQTY, _ChargeMaster.NMULTIPLEOFF, _ChargeMaster.NFREE,
                         _ChargeMaster.DCHARGESTARTDATE.Date, endDate, CurModUser.LoginName }))

@@ -108,7 +108,8 @@ namespace DataAccessLayer.Transactions
         /// Adds ("I") or replaces ("U", by CDOCUMENT) a cash/bank voucher with its lines and
         /// postings. Refused: a voucher whose debits (the account's side for a receipt, and the
         /// lines' debits) differ from its credits, an unknown account or series, a date outside
-        /// the year or on or before the lock date of receipts/payments.
+        /// the year or on or before the lock date of receipts/payments, an edit of a voucher so
+        /// dated or reconciled with the bank statement.
         /// </summary>
         public string SavePaymentDetail(modPaymentEntry vmodPaymentEntry)
         {
@@ -142,6 +143,13 @@ namespace DataAccessLayer.Transactions
                         side == "D" ? "R" : "P", CurModUser.LoginName }).ToArray();
                     if (vmodPaymentEntry.CMUACT == "U")
                     {
+                        DataTable saved = GetDataTable(connection, transaction, "CashBankVoucher", @"SELECT DCASHBANKDATE, CDEBITCREDIT, NBANKRECO FROM CashBankVoucher
+                            WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1 AND CSERIESCODE = @p2 AND CVOUCHERNUMBER = @p3 FOR UPDATE", key);
+                        error = saved.Rows.Count == 0 ? null : Convert.ToInt32(saved.Rows[0]["NBANKRECO"]) != 0
+                            ? "021 voucher(s) are reconciled with the bank statement: unreconcile them first." : CheckVoucher(connection, transaction, (DateTime)saved.Rows[0]["DCASHBANKDATE"],
+                            (string)saved.Rows[0]["CDEBITCREDIT"] == "D" ? "DCBRECDATE" : "DCBPAYDATE", new string[0]);
+                        if (error != null)
+                            return error;
                         if (Command(connection, transaction, @"UPDATE CashBankVoucher SET DCASHBANKDATE = @p4, CACCOUNTCODE = @p5, CBRANCHCODE = @p6, NVOUCHERAMOUNT = @p7,
                             CCHEQUENUMBER = @p8, CDEBITCREDIT = @p9, CCONTRAENTRY = @p10, CRECEIPTPAYMENT = @p11, CLASTMODIFIEDBY = @p12
                             WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1 AND CSERIESCODE = @p2 AND CVOUCHERNUMBER = @p3", header).ExecuteNonQuery() == 0)
@@ -181,7 +189,7 @@ namespace DataAccessLayer.Transactions
         /// <summary>
         /// Adds ("I") or replaces ("U", by CJOURNALVOUCHER) a journal voucher and its postings.
         /// Refused: lines whose debits differ from their credits, an unknown account or series, a
-        /// date outside the year or on or before the JV lock date.
+        /// date outside the year or on or before the JV lock date, an edit of a voucher so dated.
         /// </summary>
         public string SaveJournalVoucher(modJournalVoucher vmodJournalVoucher)
         {
@@ -206,6 +214,11 @@ namespace DataAccessLayer.Transactions
                     object[] key = { CurModUser.FirmNumber, CurModUser.FinancialYear, series, voucher };
                     if (vmodJournalVoucher.CMUACT == "U")
                     {
+                        object saved = Command(connection, transaction, @"SELECT MIN(DJOURNALDATE) FROM JournalVoucher WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1
+                            AND CSERIESCODE = @p2 AND CJOURNALVOUCHER = @p3", key).ExecuteScalar();
+                        error = saved is DateTime ? CheckVoucher(connection, transaction, (DateTime)saved, "DJVDATE", new string[0]) : null;
+                        if (error != null)
+                            return error;
                         if (Command(connection, transaction, @"DELETE FROM JournalVoucher WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1 AND CSERIESCODE = @p2
                             AND CJOURNALVOUCHER = @p3", key).ExecuteNonQuery() == 0)
                             return string.Format("02Voucher {0} not found.", voucher);

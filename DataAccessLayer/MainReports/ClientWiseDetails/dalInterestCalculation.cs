@@ -9,7 +9,8 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public dalInterestCalculation(modUsers oUser) : base(oUser) { }
 
         /// <summary>
-        /// One row per client and ledger date of the period: opening, the day's debits and credits,
+        /// One row per client and ledger date of the period (the from-date's row opens with the
+        /// balance brought into the period): opening, the day's debits and credits,
         /// the closing balance (debit positive) and the interest on a debit balance for the days
         /// it stands (to the next ledger date or the end of the period), at the given rate or else
         /// the client's rate a year.
@@ -17,10 +18,11 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public DataTable getInterestDetails(modInterestCalculationParam vParam)
         {
             return GetDataTable("InterestCalculation",
-                "WITH D AS (SELECT L.CACCOUNTCODE, L.DLEDGERDATE, SUM(L.NLEDGERDEBITAMT) AS NDEBITAMT, SUM(L.NLEDGERCREDITAMT) AS NCREDITAMT " +
+                "WITH D AS (SELECT L.CACCOUNTCODE, GREATEST(L.DLEDGERDATE, CAST(@p1 AS DATE)) AS DLEDGERDATE, SUM(CASE WHEN L.DLEDGERDATE >= @p1 THEN L.NLEDGERDEBITAMT ELSE 0 END) AS NDEBITAMT, " +
+                " SUM(CASE WHEN L.DLEDGERDATE >= @p1 THEN L.NLEDGERCREDITAMT ELSE 0 END) AS NCREDITAMT, SUM(CASE WHEN L.DLEDGERDATE < @p1 THEN L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT ELSE 0 END) AS NBROUGHT " +
                 " FROM Ledger L JOIN ClientMaster C ON C.NFIRMNUMBER = L.NFIRMNUMBER AND C.CCLIENTBOID = L.CACCOUNTCODE " +
-                " WHERE L.NFIRMNUMBER = @p0 AND L.DLEDGERDATE <= CAST(@p2 AS DATE) AND (@p3 = '' OR L.CACCOUNTCODE >= @p3) AND (@p4 = '' OR L.CACCOUNTCODE <= @p4) GROUP BY L.CACCOUNTCODE, L.DLEDGERDATE), " +
-                "R AS (SELECT D.*, SUM(NDEBITAMT - NCREDITAMT) OVER (PARTITION BY CACCOUNTCODE ORDER BY DLEDGERDATE) AS NBALANCE, " +
+                " WHERE L.NFIRMNUMBER = @p0 AND L.DLEDGERDATE <= CAST(@p2 AS DATE) AND (@p3 = '' OR L.CACCOUNTCODE >= @p3) AND (@p4 = '' OR L.CACCOUNTCODE <= @p4) GROUP BY L.CACCOUNTCODE, GREATEST(L.DLEDGERDATE, CAST(@p1 AS DATE))), " +
+                "R AS (SELECT D.*, SUM(NBROUGHT + NDEBITAMT - NCREDITAMT) OVER (PARTITION BY CACCOUNTCODE ORDER BY DLEDGERDATE) AS NBALANCE, " +
                 " LEAD(DLEDGERDATE) OVER (PARTITION BY CACCOUNTCODE ORDER BY DLEDGERDATE) AS DNEXTDATE FROM D) " +
                 "SELECT R.CACCOUNTCODE, C.CCLIENTNAME, C.CBRANCHCODE, C.CFAMILYCODE, R.DLEDGERDATE, R.NBALANCE - R.NDEBITAMT + R.NCREDITAMT AS NOPENING, R.NDEBITAMT, R.NCREDITAMT, R.NBALANCE, " +
                 " ROUND(CASE WHEN R.NBALANCE > 0 THEN R.NBALANCE * (CASE WHEN @p5 > 0 THEN @p5 ELSE COALESCE(C.NRATEOFINTEREST, 0) END) / 36500 " +

@@ -51,9 +51,10 @@ namespace DataAccessLayer.Transactions.BankReconciliation
 
         /// <summary>
         /// Reads the file (in the user's output folder) the screen wrote, one voucher a line as
-        /// "voucher number,clearance date dd/MM/yyyy" (a blank date clears it again), and sets the
-        /// clearance dates in one transaction; a voucher number of several years is taken in this
-        /// year first. Refused: an unknown voucher, a bad date or one before the voucher's date.
+        /// "voucher number,clearance date dd/MM/yyyy" (a blank date clears it again and frees the
+        /// bank statement line matched to it), and sets the clearance dates in one transaction; a
+        /// voucher number of several years is taken in this year first. Refused: an unknown
+        /// voucher, a bad date or one before the voucher's date.
         /// </summary>
         public string saveManualReco(string FileName)
         {
@@ -77,7 +78,7 @@ namespace DataAccessLayer.Transactions.BankReconciliation
                         DateTime date = DateTime.MinValue;
                         if (cleared != string.Empty && !DateTime.TryParseExact(cleared, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
                             throw new DataException(string.Format("02Clearance date {0} of voucher {1} is not a date.", cleared, voucher));
-                        DataTable found = GetDataTable(connection, transaction, "CashBankVoucher", @"SELECT CTID::TEXT AS CROWID, DCASHBANKDATE FROM CashBankVoucher
+                        DataTable found = GetDataTable(connection, transaction, "CashBankVoucher", @"SELECT CTID::TEXT AS CROWID, DCASHBANKDATE, CACCOUNTCODE FROM CashBankVoucher
                             WHERE NFIRMNUMBER = @p0 AND CVOUCHERNUMBER = @p1 ORDER BY (CFINANCIALYEAR = @p2) DESC, DCASHBANKDATE DESC LIMIT 1",
                             CurModUser.FirmNumber, voucher, CurModUser.FinancialYear);
                         if (found.Rows.Count == 0)
@@ -87,6 +88,9 @@ namespace DataAccessLayer.Transactions.BankReconciliation
                         Command(connection, transaction, "UPDATE CashBankVoucher SET NBANKRECO = @p1, CCLEARANCEDATE = NULLIF(@p2, '') WHERE CTID = @p0::TID",
                             new object[] { found.Rows[0]["CROWID"], cleared == string.Empty ? 0 : date.Year * 10000 + date.Month * 100 + date.Day, cleared })
                             .ExecuteNonQuery();
+                        if (cleared == string.Empty)
+                            Command(connection, transaction, "UPDATE BankStatement SET CVOUCHERNUMBER = NULL, NBANKRECO = 0 WHERE NFIRMNUMBER = @p0 AND CBANKCODE = @p1 AND CVOUCHERNUMBER = @p2",
+                                new object[] { CurModUser.FirmNumber, found.Rows[0]["CACCOUNTCODE"], voucher }).ExecuteNonQuery();
                         count++;
                     }
                     return string.Format("99{0} vouchers reconciled.", count);
