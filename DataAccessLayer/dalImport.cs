@@ -316,6 +316,7 @@ namespace DataAccessLayer
             // The line's own columns, and the refusal of the screen's own checks (null = none).
             Func<NpgsqlConnection, string[], Dictionary<string, object>> columns;
             Func<NpgsqlConnection, string[], string> check = (c, f) => null;
+            int batch = Convert.ToInt32(ExecuteScalar("SELECT COALESCE(MAX(NIMPBATCHNO), 0) + 1 FROM ClientInstruction WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber));
             switch (importFile.FileType)
             {
                 case modTypes.ImportTypes.imImpInterSettTransFile:
@@ -348,7 +349,7 @@ namespace DataAccessLayer
                         { "CSETTLEMENTNO", Transactions.dalPayInInstruction.Text(f[5]) }, { "COTHERDPID", Transactions.dalPayInInstruction.Code(f[6]) },
                         { "NSERIALNO", f[7].Length == 0 ? 0L : long.Parse(f[7]) }, { "CBOINSTRUCTIONREF", Transactions.dalPayInInstruction.Text(f[8]) },
                         { "CINTERNO", Transactions.dalPayInInstruction.Text(f[9]) } };
-                    // A slip given must be in a book issued to the client, and not stopped.
+                    // A slip given must be in a book issued to the client, not stopped, and with no instructions but this run's.
                     check = (c, f) =>
                     {
                         long slip;
@@ -360,7 +361,11 @@ namespace DataAccessLayer
                         if (dt.Rows.Count == 0 || Convert.ToString(dt.Rows[0]["CCLIENTBOID"]) != f[0])
                             return "02Slip No does not Exist in the Master";
                         string stop = Transactions.dalPayInInstruction.StopReason(c, null, CurModUser.FirmNumber, slip, tag, string.Empty);
-                        return stop == string.Empty ? null : "03Serial No is Stopped Due to" + stop;
+                        if (stop != string.Empty)
+                            return "03Serial No is Stopped Due to" + stop;
+                        return Convert.ToInt64(Command(c, null, "SELECT COUNT(*) FROM ClientInstruction WHERE " + Transactions.dalPayInInstruction.SlipLines
+                            + " AND NIMPBATCHNO IS DISTINCT FROM @p4", new object[] { CurModUser.FirmNumber, slip, tag, string.Empty, batch }).ExecuteScalar()) > 0
+                            ? "04Instruction for this Serial No Already Exist" : null;
                     };
                     break;
                 case modTypes.ImportTypes.imPayOutTransFile:
@@ -395,7 +400,6 @@ namespace DataAccessLayer
                     vResultMsg = "01This file type cannot be imported here.";
                     return new DataTable("Import");
             }
-            int batch = Convert.ToInt32(ExecuteScalar("SELECT COALESCE(MAX(NIMPBATCHNO), 0) + 1 FROM ClientInstruction WHERE NFIRMNUMBER = @p0", CurModUser.FirmNumber));
             return ImportLines(importFile, fields, f => Date(f[2]) == null ? "Execution date must be dd/MM/yyyy." : !(Rate(f[3]) > 0)
                 ? "Quantity must be a number above zero." : null, (connection, f) =>
             {

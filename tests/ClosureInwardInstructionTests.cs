@@ -52,14 +52,15 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void AccountClosureMovesEachFreeHoldingAndClosesTheAccount()
         {
+            IssueBook();
             var closure = new bllAccountClosureInstructions(TestDb.User());
-            Assert.Equal("Account closure instruction saved. Transaction No. 1", closure.SetProcedure(Closure(Client, 501)));
+            Assert.Equal("Account closure instruction saved. Transaction No. 1", closure.SetProcedure(Closure(Client, 101)));
 
             Assert.Equal("INE000A01011 100.000 IN30000210000009|INE000B01012 40.000 IN30000210000009", TestDb.Scalar(@"SELECT STRING_AGG(CISINCODE || ' ' ||
-                NQUANTITY || ' ' || COTHERCLIENTBOID, '|' ORDER BY NSUBTRANSACTION) FROM ClientInstruction WHERE NSERIALNO = 501 AND CSLIPBOOKTAG = 'L'"));
+                NQUANTITY || ' ' || COTHERCLIENTBOID, '|' ORDER BY NSUBTRANSACTION) FROM ClientInstruction WHERE NSERIALNO = 101 AND CSLIPBOOKTAG = 'L'"));
             Assert.Equal("05 2026-06-03", TestDb.Scalar("SELECT CCLIENTSTATUS || ' ' || DACCOUNTCLOSUREDATE FROM ClientMaster WHERE CCLIENTBOID = @p0", Client));
 
-            var loaded = Assert.Single(TestDb.Unpack<List<modAccountClosureInstructions>>(closure.EditAccDetails(new modAccountClosureInstructions { IMUACT = "U", Slipno1 = 501 })));
+            var loaded = Assert.Single(TestDb.Unpack<List<modAccountClosureInstructions>>(closure.EditAccDetails(new modAccountClosureInstructions { IMUACT = "U", Slipno1 = 101 })));
             Assert.Equal(new[] { false, true, false }, new[] { loaded.FirstHolder, loaded.SecondHolder, loaded.ThirdHolder });
             Assert.Equal("3", loaded.TransferReason);
             Assert.Equal(1, loaded.TransactionNO);
@@ -75,23 +76,46 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void AccountClosureRefusesAUsedSlipAFrozenOrClosedAccountAndAnExportedEdit()
         {
+            IssueBook();
             var closure = new bllAccountClosureInstructions(TestDb.User());
-            Assert.Equal("Client is freezed for Court order", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Frozen, 501))).Message);
-            Assert.Equal("This Account is Closed.", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Closed, 501))).Message);
+            Assert.Equal("Client is freezed for Court order", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Frozen, 101))).Message);
+            Assert.Equal("This Account is Closed.", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Closed, 101))).Message);
 
-            closure.SetProcedure(Closure(Client, 501));
+            closure.SetProcedure(Closure(Client, 101));
             TestDb.Exec("UPDATE ClientMaster SET CCLIENTSTATUS = '01' WHERE CCLIENTBOID = @p0", Client);
-            Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Client, 501))).Message);
-            var noTarget = Closure(Client, 502);
+            Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => closure.SetProcedure(Closure(Client, 101))).Message);
+            var noTarget = Closure(Client, 102);
             noTarget.OtherClientID = "";
             Assert.Equal("Enter the other DP ID and client ID to transfer the holding to.", Assert.Throws<FaultException>(() => closure.SetProcedure(noTarget)).Message);
 
             TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1 WHERE NSUBTRANSACTION = 2");
-            var edit = Closure(Client, 501);
+            var edit = Closure(Client, 101);
             edit.IMUACT = "U";
             edit.TransactionNO = 1;
             Assert.Equal("Slip No is Already Exported or Verified.Cannot Edit", Assert.Throws<FaultException>(() => closure.SetProcedure(edit)).Message);
             Assert.Equal("Record Not Found", Assert.Throws<FaultException>(() => closure.EditAccDetails(new modAccountClosureInstructions { Slipno1 = 777 })).Message);
+        }
+
+        [Fact]
+        public void AccountClosureRunsTheSlipHoldingAndTargetChecksOfTheEntryScreens()
+        {
+            IssueBook();
+            TestDb.Exec(@"INSERT INTO SlipBookIssue (NFIRMNUMBER, CCLIENTBOID, CSLIPBOOKTAG, NBOOKNUMBER, NSTARTCHEQUENO, NENDCHEQUENO, NTOTALCHEQUES)
+                VALUES (1, @p0, 'L', 2, 6001, 6050, 50); INSERT INTO StopSlip (NFIRMNUMBER, CCLIENTBOID, CSLIPBOOKTAG, NSTARTCHEQUENO, NENDCHEQUENO, CREMARKS)
+                VALUES (1, @p1, 'L', 120, 125, 'Lost')", Frozen, Client);
+            Line(1, 904, null, 1, 30);
+            var closure = new bllAccountClosureInstructions(TestDb.User());
+            Assert.Equal("Slip no. not found in Master", TestDb.Refused(() => closure.SetProcedure(Closure(Client, 6019))));
+            Assert.Equal("Serial No is Stopped Due toLost", TestDb.Refused(() => closure.SetProcedure(Closure(Client, 122))));
+            Assert.Equal("Quantity 100 of INE000A01011 is more than the free holding 70.", TestDb.Refused(() => closure.SetProcedure(Closure(Client, 105))));
+
+            TestDb.Exec("UPDATE ClientInstruction SET NBATCHNO = 1");
+            closure.SetProcedure(Closure(Client, 105));
+            var edit = Closure(Client, 105);
+            edit.IMUACT = "U";
+            edit.TransactionNO = 2;
+            edit.OtherDPID = " ";
+            Assert.Equal("Enter the other DP ID and client ID to transfer the holding to.", TestDb.Refused(() => closure.SetProcedure(edit)));
         }
 
         [Fact]

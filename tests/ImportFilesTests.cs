@@ -558,6 +558,12 @@ namespace BusinessLogicLayer.Tests
                 new[] { rows[1].Reason, rows[2].Reason, rows[3].Reason });
             Assert.Equal("99000101|S|906|IN300002|BO1", Scalar(@"SELECT NSERIALNO || '|' || CSLIPBOOKTAG || '|' || NFILETYPE || '|' || COTHERDPID || '|' || CBOINSTRUCTIONREF
                 FROM ClientInstruction WHERE CINTERNO = 'IMPPI1'"));
+
+            TestDb.Exec("UPDATE Holding SET NFREEBALANCE = 1000 WHERE CCLIENTBOID = @p0", Client);
+            string result;
+            var again = TestDb.Unpack<List<modImportPayIn>>(new bllImportFiles(TestDb.User()).InsertImportTransaction(new modImportFiles
+                { FileType = modTypes.ImportTypes.imPayInTransFile, icfilename = "payin.csv" }, null, out result));
+            Assert.Equal("Instruction for this Serial No Already Exist", again[0].Reason);
         }
 
         [Fact]

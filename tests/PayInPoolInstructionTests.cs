@@ -52,12 +52,12 @@ namespace BusinessLogicLayer.Tests
             return (ListContainer)PayIn().getSerialNoDetail(slip, tag, action, "", "", out bp, out status).Data;
         }
 
-        private static string SavePayIn(long slip, double quantity, Model.Settings.Action action = Model.Settings.Action.Add, string isin = Alpha)
+        private static string SavePayIn(long slip, double quantity, Model.Settings.Action action = Model.Settings.Action.Add, string isin = Alpha, bool scanned = true)
         {
             return PayIn().SavePayinInst(new modPayInInstruction
             {
                 NSLIPNO = slip, INSTRUCTIONTYPE = 904, DISSUEDATE = new DateTime(2026, 5, 5), DEXECUTIONDATE = new DateTime(2026, 5, 6), INSTRUCTIONMODEID = 1,
-                ScannedImage = new byte[] { 1, 2, 3 },
+                ScannedImage = scanned ? new byte[] { 1, 2, 3 } : null,
                 PAYINDETAILS = new List<modPayInInstDetail> { new modPayInInstDetail { CISINCODE = isin, NQUANTITY = quantity, CMARKETCODE = "N", CCCID = "NSCCL", CSETTLEMENTNO = "2026085" } }
             }, action);
         }
@@ -88,6 +88,28 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => LoadPayIn(101, "S", Model.Settings.Action.Add)).Message);
             Assert.Equal("Instruction for this Serial No Already Exist", Assert.Throws<FaultException>(() => SavePayIn(101, 10)).Message);
+        }
+
+        [Fact]
+        public void EditedPayInAndClientSlipsKeepTheScansFiledThroughTheScanScreen()
+        {
+            TestDb.Exec("INSERT INTO SlipBookIssue (NFIRMNUMBER, CCLIENTBOID, CSLIPBOOKTAG, NBOOKNUMBER, NSTARTCHEQUENO, NENDCHEQUENO, NTOTALCHEQUES) VALUES (1, @p0, 'L', 9, 101, 150, 50)", Pool);
+            SavePayIn(101, 60);
+            var client = new bllClientInstruction(TestDb.User());
+            var slip = new modClientInstruction { CACTION = "I", SLIPNO = 110, CSERIALNOPFX = "", EXECUTIONDATE = new DateTime(2026, 5, 6), ONMARKET = new List<modOnMarket>(),
+                OFFMARKET = new List<modOffMarket> { new modOffMarket { CISINCODE = Beta, NQUANTITY = "10", COTHERDPID = "IN300002", COTHERCLIENTBOID = "IN30000210000009" } } };
+            client.saveClientInstruction(slip);
+            var scan = new bllInstructionsScan(TestDb.User());
+            var param = new InstructionsScanParam { DFROMDATE = new DateTime(2026, 5, 1), DTODATE = new DateTime(2026, 5, 31) };
+            param.INSTRUCTIONLIST = TestDb.Unpack<List<modInstructionsScan>>(scan.GetInstrutionsDetails(param));
+            param.INSTRUCTIONLIST.ForEach(s => { s.CSTATUS = "Success"; s.CFILENAME = s.CSERIALNO + ".tif"; s.PSCANNEDIMAGE = new byte[] { 1 }; });
+            scan.SetInstrutionsDetails(param);
+
+            SavePayIn(102, 10);
+            SavePayIn(101, 50, Model.Settings.Action.Modify, scanned: false);
+            slip.CACTION = "U";
+            client.saveClientInstruction(slip);
+            Assert.Equal(new[] { "101.tif", "", "110.tif" }, TestDb.Unpack<List<modInstructionsScan>>(scan.GetInstrutionsDetails(param)).ConvertAll(s => s.CFILENAME));
         }
 
         [Fact]

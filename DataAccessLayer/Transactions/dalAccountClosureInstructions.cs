@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Model.Transactions;
 using Model.User;
 
@@ -47,10 +49,11 @@ namespace DataAccessLayer.Transactions
         }
 
         /// <summary>
-        /// "I" enters the instruction on slip Slipno1 (used once) for a client that is neither
-        /// frozen nor closed, and closes the account on the execution date; "U" edits the
-        /// instruction TransactionNO while every line is still entered ("A", LineStatus). "99" and
-        /// the message.
+        /// "I" enters the instruction on slip Slipno1 (of a book issued to the client, neither stopped
+        /// nor used) for a client that is neither frozen nor closed and whose other instructions
+        /// leave its free holding whole (dalPayInInstruction.CheckHolding), and closes the account
+        /// on the execution date; "U" edits the instruction TransactionNO while every line is still
+        /// entered ("A", LineStatus). Both need the target while there is a holding. "99" and the message.
         /// </summary>
         public string SetProcedure(modAccountClosureInstructions vmodAccountClosureInstructions)
         {
@@ -65,6 +68,9 @@ namespace DataAccessLayer.Transactions
                 m.InstructionType == 0 ? 940 : m.InstructionType, m.Slipno1, CurModUser.LoginName };
             return InTransaction((connection, transaction) =>
             {
+                DataTable free = GetDataTable(connection, transaction, "Holding", FreeHolding, values);
+                if ((Convert.ToString(values[5]) == string.Empty || Convert.ToString(values[6]) == string.Empty) && free.Rows.Count > 0)
+                    return "12Enter the other DP ID and client ID to transfer the holding to.";
                 if (m.IMUACT == "U")
                 {
                     DataTable lines = GetDataTable(connection, transaction, "ClientInstruction", "SELECT " + dalPayInInstruction.LineStatus + @" AS CSTATUSFLAG FROM ClientInstruction X
@@ -85,12 +91,14 @@ namespace DataAccessLayer.Transactions
                 if (error != null)
                     return error;
                 ExecuteNonQuery(connection, transaction, "LOCK TABLE ClientInstruction IN SHARE ROW EXCLUSIVE MODE");
-                if (Convert.ToInt64(Command(connection, transaction, @"SELECT COUNT(*) FROM ClientInstruction WHERE NFIRMNUMBER = @p0
-                    AND NSERIALNO = @p12 AND CSLIPBOOKTAG = 'L' AND TRIM(CSERIALNOPFX) = ''", values).ExecuteScalar()) > 0)
-                    return "04Instruction for this Serial No Already Exist";
-                if ((Convert.ToString(values[5]) == string.Empty || Convert.ToString(values[6]) == string.Empty)
-                    && GetDataTable(connection, transaction, "Holding", FreeHolding, values).Rows.Count > 0)
-                    return "12Enter the other DP ID and client ID to transfer the holding to.";
+                string owner = Convert.ToString(values[1]);
+                DateTime? issuedOn;
+                error = dalClientInstruction.CheckSlip(connection, transaction, CurModUser.FirmNumber, dalClientInstruction.SlipBookTag, m.Slipno1, string.Empty, "I",
+                    ref owner, out issuedOn) ?? (free.Rows.Count == 0 ? null : dalPayInInstruction.CheckHolding(connection, transaction, new dalPayInInstruction.CurrentSlip
+                    { FirmNumber = CurModUser.FirmNumber, SlipNo = m.Slipno1, SlipBookTag = dalClientInstruction.SlipBookTag, Prefix = string.Empty, ClientBOID = owner },
+                    free.Rows.Cast<DataRow>().Select(r => new KeyValuePair<string, decimal>(Convert.ToString(r["CISINCODE"]), Convert.ToDecimal(r["NFREEBALANCE"])))));
+                if (error != null)
+                    return error;
                 values[2] = Convert.ToInt64(Command(connection, transaction, "SELECT COALESCE(MAX(NTRANSACTION), 0) + 1 FROM ClientInstruction",
                     new object[0]).ExecuteScalar());
                 Command(connection, transaction, @"INSERT INTO ClientInstruction (NFIRMNUMBER, NTRANSACTION, NSUBTRANSACTION, NSERIALNO, CSERIALNOPFX,

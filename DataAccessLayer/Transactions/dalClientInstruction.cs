@@ -212,6 +212,7 @@ namespace DataAccessLayer.Transactions
             List<string> columns = line.Keys.ToList();
             Command(c, t, string.Format("INSERT INTO ClientInstruction ({0}) VALUES ({1})", string.Join(", ", columns),
                 string.Join(", ", columns.Select((k, i) => "@p" + i))), columns.Select(k => line[k]).ToArray()).ExecuteNonQuery();
+            dalPayInInstruction.KeepScan(c, t, line);
             return transaction;
         }
 

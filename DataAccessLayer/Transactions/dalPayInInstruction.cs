@@ -231,7 +231,20 @@ namespace DataAccessLayer.Transactions
                 string[] columns = line.Keys.ToArray();
                 Command(connection, transaction, string.Format("INSERT INTO ClientInstruction ({0}) VALUES ({1})", string.Join(", ", columns),
                     string.Join(", ", columns.Select((c, i) => "@p" + i))), columns.Select(c => line[c]).ToArray()).ExecuteNonQuery();
+                KeepScan(connection, transaction, line);
             }
+        }
+
+        /// <summary>
+        /// A scan of the line's slip filed under a transaction no longer on file (an edit saves the
+        /// lines anew) is filed under the line's transaction.
+        /// </summary>
+        internal static void KeepScan(NpgsqlConnection connection, NpgsqlTransaction transaction, Dictionary<string, object> vLine)
+        {
+            Command(connection, transaction, @"UPDATE InstructionScan S SET NTRANSACTION = @p1 WHERE S.NFIRMNUMBER = @p0 AND S.CSERIALNO = CAST(@p2 AS TEXT)
+                AND S.CSLIPBOOKTAG = @p3 AND TRIM(S.CSERIALNOPFX) = @p4
+                AND NOT EXISTS (SELECT 1 FROM ClientInstruction X WHERE X.NFIRMNUMBER = S.NFIRMNUMBER AND X.NTRANSACTION = S.NTRANSACTION)",
+                new object[] { vLine["NFIRMNUMBER"], vLine["NTRANSACTION"], vLine["NSERIALNO"], vLine["CSLIPBOOKTAG"], vLine["CSERIALNOPFX"] }).ExecuteNonQuery();
         }
 
         /// <summary>
