@@ -27,6 +27,7 @@ namespace BusinessLogicLayer.Tests
         {
             TestDb.Exec(@"TRUNCATE DematRequest, DematCertificate, RematRequest CASCADE;
                 DELETE FROM Holding WHERE CCLIENTBOID = @p0;
+                DELETE FROM PledgeInstruction WHERE CPLEDGORBOID = @p0;
                 INSERT INTO RTAMaster (CRTACODE, CRTANAME, CCONTACTPERSON, CCITY) VALUES ('RTA16', 'Link Registry', 'Mr Shah', 'Mumbai')
                     ON CONFLICT (CRTACODE) DO UPDATE SET CRTANAME = EXCLUDED.CRTANAME, CCONTACTPERSON = EXCLUDED.CCONTACTPERSON, CCITY = EXCLUDED.CCITY;
                 INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME, NFACEVALUE, CRTACODE) VALUES (@p1, 'Delta Demat Ltd', 10, 'RTA16')
@@ -225,6 +226,47 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("RRF No RRF201 is not verified or is already rejected.",
                 Assert.Throws<FaultException>(() => rejection.SetRematRejection(new List<modRematRejectionTrn> { open }, "A")).Message);
             Assert.Equal("Remat rejection details not found", Assert.Throws<FaultException>(() => rejection.getRematRejectionDetails(new modRematRejectionTrn())).Message);
+        }
+
+        [Fact]
+        public void ARematVerificationLeavesThePledgedSharesAlone()
+        {
+            // 480 held, 100 of them pledged and accepted: 380 are free for a remat.
+            TestDb.Exec(@"INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, @p1, 11, '2026-05-31', 480);
+                INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NFILETYPE, CINSTRUCTIONREFERENCENO, CPLEDGORBOID, CISINCODE, NQUANTITY, CSTATUS, CACCEPTED_REJECTED)
+                SELECT 1, COALESCE(MAX(NTRANSACTION), 0) + 1, 908, 'RM1', @p0, @p1, 100, 'V', 'A' FROM PledgeInstruction", Client, Isin);
+            long big = SaveRemat("RRF300", 9300, 450), fits = SaveRemat("RRF301", 9301, 380);
+            var checker = User("checker");
+            var approval = new bllRematVerifyUnverifyReject(checker);
+            Assert.Equal("Not enough balance of " + Isin + " for client " + Client + ".", TestDb.Refused(() => approval.SetRematApproval(File(checker, big + ",V"), FormType.LoanOfferInitiate)));
+            approval.SetRematApproval(File(checker, fits + ",V"), FormType.LoanOfferInitiate);
+            Assert.Equal(100m, Balance(11));
+        }
+
+        [Fact]
+        public void AnUnverifyIsRefusedWhileARegistrarRejectionIsSaved()
+        {
+            TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, @p1, 11, '2026-05-31', 200), (1, @p0, @p1, 15, '2026-05-31', 30)", Client, Isin);
+            long demat = SaveDemat("DRF600", true, 40), remat = SaveRemat("RRF600", 9600, 45);
+            var checker = User("checker");
+            var demats = new bllDematVerifyUnverifyReject(checker);
+            var remats = new bllRematVerifyUnverifyReject(checker);
+            var dematRejection = new Transactions.Demat.bllDematRejection(checker);
+            var rematRejection = new bllRematRejectionTrn(checker);
+            var rematRejected = new List<modRematRejectionTrn> { new modRematRejectionTrn { CDRFNUMBER = "RRF600", NREJECTEDQUANTITY = 15 } };
+            demats.SetDematApproval(default(DateTime), File(checker, demat + ",V"), FormType.LockIn);
+            remats.SetRematApproval(File(checker, remat + ",V"), FormType.LoanOfferInitiate);
+            dematRejection.SetDematRejection(File(checker, "DRF600,15"), "A");
+            rematRejection.SetRematRejection(rematRejected, "A");
+
+            Assert.Equal("DRF No DRF600 has a registrar rejection; delete it first.", TestDb.Refused(() => demats.SetDematApproval(default(DateTime), File(checker, demat + ",U"), FormType.LockIn)));
+            Assert.Equal("RRF No RRF600 has a registrar rejection; delete it first.", TestDb.Refused(() => remats.SetRematApproval(File(checker, remat + ",U"), FormType.LoanOfferInitiate)));
+            Assert.Equal(new[] { 55m, 170m }, new[] { Balance(15), Balance(11) });
+            dematRejection.SetDematRejection(File(checker, "DRF600"), "D");
+            rematRejection.SetRematRejection(rematRejected, "D");
+            demats.SetDematApproval(default(DateTime), File(checker, demat + ",U"), FormType.LockIn);
+            remats.SetRematApproval(File(checker, remat + ",U"), FormType.LoanOfferInitiate);
+            Assert.Equal(new[] { 30m, 200m }, new[] { Balance(15), Balance(11) });
         }
 
         /// <summary>

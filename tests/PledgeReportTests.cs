@@ -37,12 +37,13 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec(@"INSERT INTO PledgeInstruction (NFIRMNUMBER, NTRANSACTION, NFILETYPE, CINSTRUCTIONREFERENCENO, CPLEDGORBOID, CPLEDGORDPID, CPLEDGEEDPID,
                 CPLEDGEECLIENTID, CISINCODE, NQUANTITY, DEXECUTIONDATE, DDATEOFPLEDGE, DPLEDGERELEASEDATE, CAGREEMENTNO, CACCEPTED_REJECTED)
                 VALUES (1, @p0, @p1, @p2, @p3, 'IN300001', 'IN300002', @p4, @p5, @p6, @p7, @p7, @p8, 'AG1', @p9)",
-                tran, type, order, BoA, BoB, Isin, qty, date, new DateTime(2026, 5, 1), ar);
+                tran, type, order, BoA, BoB, Isin, qty, date, new DateTime(2026, 5, 1), (object)ar ?? DBNull.Value);
         }
 
         [Fact]
         public void PledgeInformationValuesTheQuantityStillPledged()
         {
+            Pledge(5, 910, "PO1", D2, 10, null); // not yet confirmed by the pledgee
             var list = TestDb.Unpack<List<modPledgeInformation>>(new bllPledgeInfo(TestDb.User()).getPledgeInfo(
                 new modPledgeInfoCriteria { FromDate = D1, ToDate = D3 }));
             var row = Assert.Single(list);
@@ -76,6 +77,8 @@ namespace BusinessLogicLayer.Tests
         public void PledgeReportCountsClosedInvokedAndCurrent()
         {
             Pledge(4, 908, "PO2", D2, 40, "R");
+            Pledge(5, 910, "PO1", D2, 10, null); // closure and invocation not yet confirmed by the pledgee
+            Pledge(6, 916, "PO1", D3, 5, null);
             var container = TestDb.Unpack<ListContainer>(new bllPledgeReport(TestDb.User()).getPledgeData(new modpledgeReport { FromDate = D1, ToDate = D3 }));
             var row = Assert.Single((List<PledgeReport>)container[0]);
             Assert.Equal(new[] { 100d, 30, 20, 50 }, new[] { row.Qty, row.CLosedQty, row.INvokedQty, row.CurrQty });

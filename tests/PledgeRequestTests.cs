@@ -178,6 +178,24 @@ namespace BusinessLogicLayer.Tests
         }
 
         [Fact]
+        public void APledgeDecisionStandsWhileTheOrderHasAnInvocation()
+        {
+            string order = Accepted("501", 100), msg;
+            new bllPledgeInvocation(TestDb.User()).savePledgeInvocation(UnpledgeInvocationTests.Slip(801, 20, order), out msg);
+            var confirm = new bllPledgeConfirmation(TestDb.User());
+            var loaded = TestDb.Unpack<modPledgeConfirmation>(confirm.getUnPledgeConfirmation(new modPledgeConfirmation { CINSTNO_PLEDGEORDERNO = order, CACTION = "Edit" }));
+            loaded.CACCEPTED_REJECTED = "R";
+            loaded.CREJECTEDNOTES = "Limit exceeded";
+            Assert.Contains("already closed or invoked", TestDb.Refused(() => confirm.SaveUnPledgeConfirmation(loaded)));
+            // Once the pledgee rejects the invocation, the decision may change.
+            var invocation = new bllInvocationConfirmation(TestDb.User());
+            var pending = Assert.Single(TestDb.Unpack<List<modInvocationConfirmation>>(invocation.getInvokConfirm(Client)));
+            pending.CSTATUSFLAG = "R";
+            invocation.SaveInvokConfirm(pending);
+            Assert.Contains("rejected", confirm.SaveUnPledgeConfirmation(loaded));
+        }
+
+        [Fact]
         public void ACheckerRejectedPledgeIsNeitherClosedNorReported()
         {
             new bllPledgeRequest(TestDb.User()).savePledgeRequest(Pledge("501", 100));

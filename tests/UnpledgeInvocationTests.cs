@@ -34,9 +34,9 @@ namespace BusinessLogicLayer.Tests
             };
         }
 
-        private static double Holding(string column)
+        private static double Holding(string column, short type = 11)
         {
-            return Convert.ToDouble(TestDb.Scalar("SELECT " + column + " FROM Holding WHERE CCLIENTBOID = @p0", Pledgor));
+            return Convert.ToDouble(TestDb.Scalar("SELECT " + column + " FROM Holding WHERE CCLIENTBOID = @p0 AND NBENACCOUNTTYPE = @p1", Pledgor, type));
         }
 
         [Fact]
@@ -114,11 +114,13 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("801", msg);
             Assert.Equal(25, Assert.Single(TestDb.Unpack<List<modUnPledgeClosureGrid>>(invocation.getInvocationOrderInfo(new modUnPledgeClosure(), "5001"))).NINVQTY);
 
+            TestDb.Exec("INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NLEDBALANCE) VALUES (1, @p0, @p1, 15, '2026-04-01', 30)", Pledgor, Isin);
             var confirm = new bllInvocationConfirmation(TestDb.User());
             var pending = Assert.Single(TestDb.Unpack<List<modInvocationConfirmation>>(confirm.getInvokConfirm(Pledgor)));
             Assert.Equal(new[] { 25, 916, 801 }, new[] { pending.NQUANTITY, pending.NFILETYPE, pending.NSERIALNO });
             Assert.Equal("Invocation confirmed.", confirm.SaveInvokConfirm(pending));
             Assert.Equal(125, Holding("NLEDBALANCE"));
+            Assert.Equal(30, Holding("NLEDBALANCE", 15)); // the lock-in balance is not invoked
             Assert.Empty(TestDb.Unpack<List<modInvocationConfirmation>>(confirm.getInvokConfirm(Pledgor)));
             Assert.Equal("Invocation not found or already confirmed.", confirm.SaveInvokConfirm(pending));
         }

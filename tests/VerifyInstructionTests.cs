@@ -165,9 +165,10 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void AllVerifyMovesTheHoldingOfDematAndRematAsTheirApprovalsDo()
         {
+            TestDb.Exec("UPDATE Holding SET NFREEBALANCE = 375"); // 75 free beside the 300 pledged
             var rows = AllVerifyRows("checker1", InstructionType.LockIn, InstructionType.LoanOfferInitiate);
             Assert.Equal("992 instruction(s) verified successfully.", new bllAllVerifyInstruction(TestDb.User("checker1")).SaveAllDetails(Save("VerifyList", rows)));
-            Assert.Equal(77m, TestDb.Scalar("SELECT NFREEBALANCE FROM Holding WHERE NBENACCOUNTTYPE = 11")); // 75 + demat 5 - remat 3
+            Assert.Equal(377m, TestDb.Scalar("SELECT NFREEBALANCE FROM Holding WHERE NBENACCOUNTTYPE = 11")); // 375 + demat 5 - remat 3
         }
 
         [Fact]

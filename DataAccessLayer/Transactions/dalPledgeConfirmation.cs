@@ -41,7 +41,8 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// Accepts ('A') or rejects ('R', with notes) the pledge; a rejected pledge no longer holds
-        /// the pledgor's holding. Only verified pledges, and only once unless CACTION is "Edit".
+        /// the pledgor's holding. Only verified pledges, and only once unless CACTION is "Edit"; never
+        /// while the order has a closure or invocation that is not rejected.
         /// </summary>
         public string SavePledgeConfirmationDetail(modPledgeConfirmation vmodPledgeConfirmation)
         {
@@ -53,11 +54,12 @@ namespace DataAccessLayer.Transactions
                 return "02Enter the rejection notes.";
             int done = ExecuteNonQuery(@"UPDATE PledgeInstruction SET CACCEPTED_REJECTED = @p3, CREJECTIONREASON = @p4, DEXECUTIONDATE = CURRENT_DATE
                 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND NSUBTRANSACTION = @p2 AND NFILETYPE = 908 AND CSTATUS = 'V'
-                    AND (@p5 = 'Edit' OR CACCEPTED_REJECTED IS NULL)",
+                    AND (@p5 = 'Edit' OR CACCEPTED_REJECTED IS NULL) AND NOT EXISTS (SELECT 1 FROM PledgeInstruction X WHERE X.NFIRMNUMBER = @p0
+                    AND X.NFILETYPE IN (910, 916) AND X.CINSTRUCTIONREFERENCENO = PledgeInstruction.CINSTRUCTIONREFERENCENO AND COALESCE(X.CACCEPTED_REJECTED, '') <> 'R')",
                 CurModUser.FirmNumber, Convert.ToInt64(m.NTRANSACTION), Convert.ToInt32(m.NSUBTRANSACTION == 0 ? 1 : m.NSUBTRANSACTION), ar,
                 ar == "R" ? m.CREJECTEDNOTES.Trim() : null, m.CACTION ?? string.Empty);
             if (done == 0)
-                return "03Pledge order not found or already confirmed.";
+                return "03Pledge order not found, already confirmed, or already closed or invoked.";
             return string.Format("99Pledge order {0} {1} successfully.", m.CINSTNO_PLEDGEORDERNO, ar == "A" ? "accepted" : "rejected");
         }
     }

@@ -10,7 +10,8 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public dalPledgeInfo(modUsers oUser) : base(oUser) { }
 
         // Pledge orders of PledgeInstruction X (creation rows, 908/909, not rejected) with their
-        // closed (910/911) and invoked (916/917) quantities up to @p2: CLOSEDQTY, INVQTY, CURRQTY.
+        // closed (910/911) and invoked (916/917) quantities accepted by the pledgee up to @p2:
+        // CLOSEDQTY, INVQTY, CURRQTY.
         internal const string Orders = @"SELECT X.*, COALESCE(M.CLOSEDQTY, 0) AS CLOSEDQTY, COALESCE(M.INVQTY, 0) AS INVQTY,
                 X.NQUANTITY - COALESCE(M.CLOSEDQTY, 0) - COALESCE(M.INVQTY, 0) AS CURRQTY, M.DLASTCLOSURE
             FROM PledgeInstruction X
@@ -19,7 +20,7 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
                     MAX(CASE WHEN Y.NFILETYPE IN (910, 911) THEN COALESCE(Y.DCLOSUREDATE, Y.DEXECUTIONDATE, Y.DTRANSACTIONDATE) END) AS DLASTCLOSURE
                 FROM PledgeInstruction Y
                 WHERE Y.NFIRMNUMBER = X.NFIRMNUMBER AND Y.CINSTRUCTIONREFERENCENO = X.CINSTRUCTIONREFERENCENO AND Y.NFILETYPE IN (910, 911, 916, 917)
-                AND COALESCE(Y.CACCEPTED_REJECTED, 'A') <> 'R' AND COALESCE(Y.CSTATUS, 'A') <> 'R' AND COALESCE(Y.DEXECUTIONDATE, Y.DTRANSACTIONDATE, Y.DDATEOFPLEDGE) <= @p2) M ON TRUE
+                AND Y.CACCEPTED_REJECTED = 'A' AND COALESCE(Y.CSTATUS, 'A') <> 'R' AND COALESCE(Y.DEXECUTIONDATE, Y.DTRANSACTIONDATE, Y.DDATEOFPLEDGE) <= @p2) M ON TRUE
             WHERE X.NFIRMNUMBER = @p0 AND X.NFILETYPE IN (908, 909) AND COALESCE(X.CACCEPTED_REJECTED, 'A') <> 'R' AND COALESCE(X.CSTATUS, 'A') <> 'R'";
 
         /// <summary>

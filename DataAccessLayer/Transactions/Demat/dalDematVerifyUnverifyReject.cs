@@ -45,8 +45,8 @@ namespace DataAccessLayer.Transactions.Demat
         /// <summary>
         /// Applies the lines of the file (in the user's output folder) "NTRANSACTION,ACTION[,reason]"
         /// to the requests of the form: V verifies an entered request and adds its quantity to the
-        /// client's holding, U unverifies a verified one and takes it back, R rejects an entered
-        /// one. A checker may not approve his own entry. All lines or none.
+        /// client's holding, U unverifies a verified one without a registrar rejection and takes it
+        /// back, R rejects an entered one. A checker may not approve his own entry. All lines or none.
         /// </summary>
         public string SetDematApproval(DateTime vDispatchDate, string vFileName, FormType vReport)
         {
@@ -68,11 +68,13 @@ namespace DataAccessLayer.Transactions.Demat
                         if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
                             throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
                         DataTable row = GetDataTable(c, t, "DematRequest", @"SELECT CDRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG,
-                            COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS FROM DematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 FOR UPDATE",
+                            COALESCE(CLOCKINSTATUS, 'N') AS CLOCKINSTATUS, DREJECTIONDATE FROM DematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 FOR UPDATE",
                             CurModUser.FirmNumber, tran, vReport.ToString());
                         if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
                             throw new Refused(string.Format("03Demat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
                         DataRow dr = row.Rows[0];
+                        if (action == "U" && dr["DREJECTIONDATE"] != DBNull.Value)
+                            throw new Refused(string.Format("07DRF No {0} has a registrar rejection; delete it first.", dr["CDRFNUMBER"]));
                         if (action != "U" && string.Equals(Convert.ToString(dr["CMAKER"]), CurModUser.LoginName, StringComparison.OrdinalIgnoreCase))
                             throw new Refused(string.Format("04DRF No {0} was entered by you; another user must check it.", dr["CDRFNUMBER"]));
                         ExecuteNonQuery(c, t, @"UPDATE DematRequest SET CSTATUSFLAG = @p2, CCHECKER = @p3, DDISPATCHDATE = COALESCE(@p4, DDISPATCHDATE),
@@ -121,7 +123,7 @@ namespace DataAccessLayer.Transactions.Demat
                 ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE)
                 DO UPDATE SET NFREEBALANCE = Holding.NFREEBALANCE + EXCLUDED.NFREEBALANCE, NLEDBALANCE = Holding.NLEDBALANCE + EXCLUDED.NLEDBALANCE
                 RETURNING NFREEBALANCE", firm, boid, isin, type, quantity);
-            if (Convert.ToDecimal(dt.Rows[0]["NFREEBALANCE"]) < 0)
+            if (Convert.ToDecimal(dt.Rows[0]["NFREEBALANCE"]) < 0 || (type == 11 && quantity < 0 && dalPledgeRequest.FreeHolding(c, t, firm, boid, isin) < 0))
                 throw new Refused(string.Format("06Not enough balance of {0} for client {1}.", isin, boid));
         }
     }

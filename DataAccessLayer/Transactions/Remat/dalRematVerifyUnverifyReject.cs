@@ -50,7 +50,8 @@ namespace DataAccessLayer.Transactions.Remat
         /// Applies the lines of the file (in the user's output folder) "NTRANSACTION,ACTION[,reason]"
         /// to the requests of the form: V verifies an entered request and takes its quantity out of
         /// the client's free balance (refused when the balance is short), U unverifies a verified
-        /// one and gives it back, R rejects an entered one. Not by the maker. All lines or none.
+        /// one without a registrar rejection and gives it back, R rejects an entered one. Not by the
+        /// maker. All lines or none.
         /// </summary>
         public string SetRematApproval(string vFileName, FormType vReport)
         {
@@ -71,12 +72,14 @@ namespace DataAccessLayer.Transactions.Remat
                         string action = f.Length > 1 ? f[1].Trim().ToUpper() : string.Empty;
                         if (!long.TryParse(f[0].Trim(), out tran) || (action != "V" && action != "U" && action != "R"))
                             throw new Refused(string.Format("02Invalid line in {0}: {1}", vFileName, line));
-                        DataTable row = GetDataTable(c, t, "RematRequest", @"SELECT CRRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG
+                        DataTable row = GetDataTable(c, t, "RematRequest", @"SELECT CRRFNUMBER, CCLIENTBOID, CISINCODE, NTOTALQUANTITY, CMAKER, COALESCE(CSTATUSFLAG, 'A') AS CSTATUSFLAG, DREJECTIONDATE
                             FROM RematRequest WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1 AND COALESCE(CREQUESTTYPE, NULLIF(@p2, 'LockIn')) = @p2 FOR UPDATE",
                             CurModUser.FirmNumber, tran, vReport.ToString());
                         if (row.Rows.Count == 0 || Convert.ToString(row.Rows[0]["CSTATUSFLAG"]) != (action == "U" ? "V" : "A"))
                             throw new Refused(string.Format("03Remat request {0} is not {1}.", tran, action == "U" ? "verified" : "pending"));
                         DataRow dr = row.Rows[0];
+                        if (action == "U" && dr["DREJECTIONDATE"] != DBNull.Value)
+                            throw new Refused(string.Format("07RRF No {0} has a registrar rejection; delete it first.", dr["CRRFNUMBER"]));
                         if (action != "U" && string.Equals(Convert.ToString(dr["CMAKER"]), CurModUser.LoginName, StringComparison.OrdinalIgnoreCase))
                             throw new Refused(string.Format("04RRF No {0} was entered by you; another user must check it.", dr["CRRFNUMBER"]));
                         ExecuteNonQuery(c, t, "UPDATE RematRequest SET CSTATUSFLAG = @p2, CCHECKER = @p3, CREJECTIONREASON = @p4 WHERE NFIRMNUMBER = @p0 AND NTRANSACTION = @p1",
