@@ -18,7 +18,7 @@ namespace DataAccessLayer
         private const string TypeOfSecurities = "CASE {0} WHEN 1 THEN 'EQUITY' WHEN 2 THEN 'DEBENTURES' WHEN 3 THEN 'BONDS' WHEN 4 THEN 'UNITS' ELSE 'OTHERS' END";
 
         /// <summary>
-        /// Every section of one client, in this order: clientdetails, clientholding (the last
+        /// Every section of one client, in this order: clientdetails, clientholding (the current
         /// holding date), clienttransaction (from DFROMDATE, with an "Opening Balance" row per ISIN
         /// that had a balance before it), clientledger (with the running balance), clientinstruction
         /// (slip books issued), clientfees (a heading row with the tariff in force, then its
@@ -62,7 +62,7 @@ namespace DataAccessLayer
                     LEFT JOIN LATERAL (SELECT CLOSINGRATE, DTRANSACTIONDATE FROM ClosingRateMaster WHERE CISINCODE = H.CISINCODE
                         AND DTRANSACTIONDATE <= H.DHOLDINGDATE ORDER BY DTRANSACTIONDATE DESC LIMIT 1) R ON TRUE
                     WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1
-                    AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)
+                    AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"
                     ORDER BY H.NBENACCOUNTTYPE, I.CCOMPANYNAME", firm, boid));
 
                 ds.Tables.Add(GetDataTable(connection, null, "clienttransaction", @"SELECT * FROM (

@@ -47,6 +47,17 @@ namespace DataAccessLayer
             return filter;
         }
 
+        /// <summary>
+        /// The current holding date of the company (firm: its number in SQL), the one date that the
+        /// entry checks read and the jobs that change a holding change: its latest holding date up
+        /// to upTo (SQL) when given, else its latest, today while it has no holding at all.
+        /// </summary>
+        internal static string CurrentDate(string firm, string upTo = null)
+        {
+            return upTo == null ? "(SELECT COALESCE(MAX(DHOLDINGDATE), CURRENT_DATE) FROM Holding WHERE NFIRMNUMBER = " + firm + ")"
+                : "(SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = " + firm + " AND DHOLDINGDATE <= " + upTo + ")";
+        }
+
         public DataTable GetHoldingDate(DateTime StartDate, DateTime EndDate)
         {
             return GetDataTable("Holding", @"SELECT DISTINCT DHOLDINGDATE AS HOLDINGDATE FROM Holding

@@ -256,7 +256,8 @@ namespace DataAccessLayer
 
         /// <summary>
         /// DP holdings ("HoldDate,ClientBOId,ISINCode,Quantity,BLFlag,LockCode,LockinRelDate": B = free,
-        /// L = locked balance) and the statement of transactions ("BOID,Branch,TranDate,DPMTranNo,
+        /// L = a locked lot, added to the lock-in balance, type 15, as demat verification keeps it)
+        /// and the statement of transactions ("BOID,Branch,TranDate,DPMTranNo,
         /// DMTranNo,ISINCode,DC,CounterDP,Quantity,CounterBenID,Settlement,CCID,CMBPID,TranType", D = debit,
         /// C = credit, TranType of TransactionTypeMaster) of the company's clients; other types are refused.
         /// </summary>
@@ -291,12 +292,12 @@ namespace DataAccessLayer
             string[] fields = { "HoldDate", "ClientBOId", "ISINCode", "Quantity", "BLFlag", "LockCode", "LockinRelDate" };
             return ImportLines(importFile, fields, f => Date(f[0]) == null ? "Holding date must be dd/MM/yyyy." : Rate(f[3]) == null ? "Quantity must be a number."
                 : f[4] != "B" && f[4] != "L" ? "Balance flag must be B or L." : null, (connection, f) =>
-                ExecuteNonQuery(connection, null, @"INSERT INTO Holding (NFIRMNUMBER, CBRANCHCODE, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
-                    SELECT C.NFIRMNUMBER, C.CBRANCHCODE, C.CCLIENTBOID, I.CISINCODE, @p3, @p4, @p5 FROM ClientMaster C, ISINMaster I
+                ExecuteNonQuery(connection, null, @"INSERT INTO Holding (NFIRMNUMBER, CBRANCHCODE, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
+                    SELECT C.NFIRMNUMBER, C.CBRANCHCODE, C.CCLIENTBOID, I.CISINCODE, @p6, @p3, @p4, @p5 FROM ClientMaster C, ISINMaster I
                     WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1 AND I.CISINCODE = @p2
                     ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE) DO UPDATE SET
-                    NFREEBALANCE = CASE WHEN @p4 = 0 THEN Holding.NFREEBALANCE ELSE @p4 END, NLEDBALANCE = CASE WHEN @p5 = 0 THEN Holding.NLEDBALANCE ELSE @p5 END",
-                    CurModUser.FirmNumber, f[1], f[2], Date(f[0]), f[4] == "B" ? Rate(f[3]) : 0m, f[4] == "L" ? Rate(f[3]) : 0m), ref vResultMsg,
+                    NFREEBALANCE = CASE WHEN @p6 = 15 THEN Holding.NFREEBALANCE + @p4 ELSE @p4 END, NLEDBALANCE = CASE WHEN @p6 = 15 THEN Holding.NLEDBALANCE + @p5 ELSE @p5 END",
+                    CurModUser.FirmNumber, f[1], f[2], Date(f[0]), Rate(f[3]), f[4] == "L" ? Rate(f[3]) : 0m, (short)(f[4] == "L" ? 15 : 11)), ref vResultMsg,
                 "Client or ISIN not found.");
         }
 
@@ -793,17 +794,19 @@ namespace DataAccessLayer
             "INTER_DEPOSITORY_TRANSFER", "CM_POOL_TO_CM_POOL_TRANSFER", "DEFFERED_DELIVERY_ORDER", "ACCOUNT_FREEZING" };
 
         /// <summary>
-        /// Latest holding of each client and ISIN of the company: free balance as HOLDING, locked as
-        /// PLEDGE, their sum valued at the latest closing rate; the other balance types are 0.
+        /// Current holding of each client and ISIN of the company: the balances but lock-in as HOLDING,
+        /// the lock-in balance (type 15) as PLEDGE, their sum valued at the latest closing rate; the other balance
+        /// types are 0.
         /// </summary>
         public DataTable getTestRecords()
         {
-            return GetDataTable("Holding", string.Format(@"SELECT H.CBRANCHCODE, H.CCLIENTBOID, H.CISINCODE, H.NFREEBALANCE::INTEGER AS HOLDING,
-                H.NLEDBALANCE::INTEGER AS PLEDGE, {0}, (H.NFREEBALANCE + H.NLEDBALANCE)::INTEGER AS TOTAL_HOLDING,
-                COALESCE(R.CLOSINGRATE, 0)::DOUBLE PRECISION AS MARKET_RATE, ((H.NFREEBALANCE + H.NLEDBALANCE) * COALESCE(R.CLOSINGRATE, 0))::DOUBLE PRECISION AS MARKET_VALUE
+            return GetDataTable("Holding", string.Format(@"SELECT MAX(H.CBRANCHCODE) AS CBRANCHCODE, H.CCLIENTBOID, H.CISINCODE,
+                SUM(CASE WHEN H.NBENACCOUNTTYPE = 15 THEN 0 ELSE H.NFREEBALANCE END)::INTEGER AS HOLDING,
+                SUM(CASE WHEN H.NBENACCOUNTTYPE = 15 THEN H.NFREEBALANCE ELSE 0 END)::INTEGER AS PLEDGE, {0}, SUM(H.NFREEBALANCE)::INTEGER AS TOTAL_HOLDING,
+                COALESCE(R.CLOSINGRATE, 0)::DOUBLE PRECISION AS MARKET_RATE, (SUM(H.NFREEBALANCE) * COALESCE(R.CLOSINGRATE, 0))::DOUBLE PRECISION AS MARKET_VALUE
                 FROM Holding H LEFT JOIN LATERAL (SELECT CLOSINGRATE FROM ClosingRateMaster WHERE CISINCODE = H.CISINCODE ORDER BY DTRANSACTIONDATE DESC LIMIT 1) R ON TRUE
-                WHERE H.NFIRMNUMBER = @p0 AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding X WHERE X.NFIRMNUMBER = H.NFIRMNUMBER
-                AND X.CCLIENTBOID = H.CCLIENTBOID AND X.CISINCODE = H.CISINCODE) ORDER BY H.CCLIENTBOID, H.CISINCODE",
+                WHERE H.NFIRMNUMBER = @p0 AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"
+                GROUP BY H.CCLIENTBOID, H.CISINCODE, R.CLOSINGRATE ORDER BY H.CCLIENTBOID, H.CISINCODE",
                 string.Join(", ", BalanceColumns.Select(c => "0 AS " + c))), CurModUser.FirmNumber);
         }
 

@@ -112,7 +112,7 @@ namespace DataAccessLayer
             return GetDataTable("Holding", @"SELECT H.CISINCODE, COALESCE(I.CCOMPANYNAME, '') AS CCOMPANYNAME, SUM(H.NFREEBALANCE) AS NFREEBALANCE
                 FROM Holding H LEFT JOIN ISINMaster I ON I.CISINCODE = H.CISINCODE
                 WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1 AND (COALESCE(@p2, '') = '' OR H.CISINCODE = @p2)
-                    AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)
+                    AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"
                 GROUP BY H.CISINCODE, I.CCOMPANYNAME ORDER BY H.CISINCODE", CurModUser.FirmNumber, ClientBOID ?? string.Empty, isincode ?? string.Empty);
         }
     }

@@ -298,7 +298,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Last Reco date not found.", Assert.Throws<FaultException>(() => reco.getLastRecoDate()).Message);
             TestDb.Exec(@"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CDRCR, CRNQUANTITY, DRNQUANTITY) VALUES
                     (1, @p0, 1, @p1, DATE '2026-12-05', 'C', 50, 0), (1, @p0, 2, @p1, DATE '2026-12-06', 'D', 0, 10);
-                INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES (1, @p0, @p1, 11, DATE '2026-12-06', 30, 5)", Boid, Isin);
+                INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES (1, @p0, @p1, 11, DATE '2026-12-06', 30, 0),
+                    (1, @p0, @p1, 15, DATE '2026-12-06', 5, 5)", Boid, Isin);
 
             var diff = Assert.Single(TestDb.Unpack<List<modTranscationHoldingComparison>>(reco.getReconcileData(new modTranscationHoldingComparison { DASONDATE = new DateTime(2026, 12, 6) })));
             Assert.Equal(new object[] { Boid, "Esha Rao", "Export Ltd", 40d, 35d, 5d }, new object[] { diff.BoID, diff.ClientName, diff.ISINName, diff.TranQty, diff.HldQty, diff.Diff });

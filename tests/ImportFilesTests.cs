@@ -429,14 +429,18 @@ namespace BusinessLogicLayer.Tests
         public void DpHoldingsAreStoredForKnownClientsAndListedAsTestRecords()
         {
             TestDb.Exec("INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE999A01011', '2026-12-10', 10)");
-            Upload("hold.csv", "11/12/2026," + Client + "," + Isin + ",100,B,,", "11/12/2026," + Client + "," + Isin + ",20,L,01,31/12/2026",
-                "11/12/2026,1209990000009999," + Isin + ",5,B,,", "11/12/2026," + Client + "," + Isin + ",5,Z,,");
+            Upload("hold.csv", "11/12/2026," + Client + "," + Isin + ",100,B,,", "11/12/2026," + Client + "," + Isin + ",12,L,01,31/12/2026",
+                "11/12/2026,1209990000009999," + Isin + ",5,B,,", "11/12/2026," + Client + "," + Isin + ",5,Z,,", "11/12/2026," + Client + "," + Isin + ",8,L,21,31/12/2027");
             string result;
             var rows = Import<List<modImportTransactionHolding>>(modTypes.ImportTypes.imgTransactionsDPHoldings, "hold.csv", out result);
 
-            Assert.Equal(new[] { "Success", "Success", "Failed", "Failed" }, rows.ConvertAll(r => r.Result));
+            Assert.Equal(new[] { "Success", "Success", "Failed", "Failed", "Success" }, rows.ConvertAll(r => r.Result));
             Assert.Equal(new[] { "Client or ISIN not found.", "Balance flag must be B or L." }, new[] { rows[2].Reason, rows[3].Reason });
             Assert.Equal(result, rows[0].ErrorMessage);
+            // The locked lots add up to one lock-in balance, which the holding statement shows.
+            var statement = (List<Model.MainReports.modHoldingXReport>)((Model.ListContainer)new bllHolding(TestDb.User()).GetClientwiseHolding(new Model.MainReports.HoldingReportParam
+                { ReportType = Model.Settings.ReportType.Print, FromDate = new DateTime(2026, 12, 11), NoHolding = true }).Data)[0];
+            Assert.Equal(new[] { "Free Balance 100", "Lock-in 20" }, statement.ConvertAll(l => l.HOLDINGDES + " " + l.QTY));
 
             var holding = Assert.Single((List<Model.Files.modTest>)new bllImportFiles(TestDb.User()).getTestRecords2().Data);
             Assert.Equal(new[] { 100, 20, 120 }, new[] { holding.N4, holding.N7, holding.N41 });
@@ -558,6 +562,18 @@ namespace BusinessLogicLayer.Tests
                 new[] { rows[1].Reason, rows[2].Reason, rows[3].Reason });
             Assert.Equal("99000101|S|906|IN300002|BO1", Scalar(@"SELECT NSERIALNO || '|' || CSLIPBOOKTAG || '|' || NFILETYPE || '|' || COTHERDPID || '|' || CBOINSTRUCTIONREF
                 FROM ClientInstruction WHERE CINTERNO = 'IMPPI1'"));
+        }
+
+        [Fact]
+        public void APayInOfAClientMissingFromTheLatestHoldingFileIsRefused()
+        {
+            TestDb.Exec("INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, '1209990000000002', 'Other Client')");
+            Upload("hold.csv", "11/12/2026," + Client2 + "," + Isin + ",5,B,,");
+            string result;
+            Import<List<modImportTransactionHolding>>(modTypes.ImportTypes.imgTransactionsDPHoldings, "hold.csv", out result);
+            // The client held 100 on 10/12 and has no line in the 11/12 file: he sold out.
+            var rows = Instructions<modImportPayIn>(modTypes.ImportTypes.imPayInTransFile, "payin.csv", Client + "," + Isin + ",15/12/2026,50,NR,2026240,IN300002,,BO2,IMPPI2");
+            Assert.Equal("Quantity 50 of INE999A01011 is more than the free holding 0.", Assert.Single(rows).Reason);
         }
 
         [Fact]

@@ -5,6 +5,7 @@ using System.ServiceModel;
 using BusinessLogicLayer.MainReports.ClientWiseDetails;
 using BusinessLogicLayer.MISReports;
 using BusinessLogicLayer.Transactions;
+using BusinessLogicLayer.Transactions.Demat;
 using CYLEDOR.MainReports.ClientWiseDetails;
 using Model;
 using Model.MainReports;
@@ -12,6 +13,7 @@ using Model.MISReports;
 using Model.Masters;
 using Model.Settings;
 using Model.Transactions;
+using Model.Transactions.Demat;
 using Model.User;
 using Xunit;
 
@@ -81,6 +83,23 @@ namespace BusinessLogicLayer.Tests
             var refused = Assert.Throws<FaultException>(() => bll.savePledgeRequest(Pledge("502", 50)));
             Assert.Contains("more than the free holding 40", refused.Message);
             bll.savePledgeRequest(Pledge("502", 40));
+        }
+
+        [Fact]
+        public void ADematCreditOfANewIsinLeavesTheOtherHoldingsFreeForPledge()
+        {
+            TestDb.Exec(@"DELETE FROM DematRequest WHERE CDRFNUMBER = '4510022';
+                INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES ('INE000T01011', 'Teal Ltd') ON CONFLICT (CISINCODE) DO UPDATE SET CCOMPANYNAME = EXCLUDED.CCOMPANYNAME");
+            new bllDematEntry(TestDb.User("maker")).SetDematEntry(new modDematEntry { cDemtReqFormNo = "4510022", CCLIENTBOID = Client, cIsinCode = "INE000T01011",
+                SecurityType = "Equity", dDmtDate = PledgeDate, cLockInStatus = "N", lstCertificate = new List<modDematCertificateDetails> {
+                    new modDematCertificateDetails { nQunatity = 10, nCertificateNo = "C1", cFolioNo = "F1", nFromDistNo = 1, nToDistNo = 10 } } });
+            object demat = TestDb.Scalar("SELECT NTRANSACTION FROM DematRequest WHERE CDRFNUMBER = '4510022'");
+            new bllDematVerifyUnverifyReject(Checker("demat.txt", demat + ",V")).SetDematApproval(default(DateTime), "demat.txt", FormType.LoanOfferInitiate);
+
+            var bll = new bllPledgeRequest(TestDb.User());
+            var held = TestDb.Unpack<List<modHoldingDetail>>(bll.getPledgeHoldingDetail(Pledge("501", 0)));
+            Assert.Equal(new[] { "Pledge Ltd 100", "Teal Ltd 10" }, held.ConvertAll(h => h.SRCIPNAME + " " + h.HOLDING));
+            Assert.Contains("saved", bll.savePledgeRequest(Pledge("501", 60)));
         }
 
         [Fact]

@@ -16,14 +16,14 @@ namespace DataAccessLayer.Transactions
         public dalAccountClosureInstructions(modUsers oUser) : base(oUser) { }
 
         /// <summary>
-        /// Free balance (type 11) of the client's last holding date, with the ISIN's last closing
+        /// Free balance (type 11) of the client on the current holding date, with the ISIN's last closing
         /// rate on that date.
         /// </summary>
-        internal const string FreeHolding = @"SELECT H.CISINCODE, H.NFREEBALANCE, COALESCE(R.CLOSINGRATE, 0) AS CLOSINGRATE
+        internal static readonly string FreeHolding = @"SELECT H.CISINCODE, H.NFREEBALANCE, COALESCE(R.CLOSINGRATE, 0) AS CLOSINGRATE
             FROM Holding H LEFT JOIN LATERAL (SELECT CLOSINGRATE FROM ClosingRateMaster WHERE CISINCODE = H.CISINCODE
                 AND DTRANSACTIONDATE <= H.DHOLDINGDATE ORDER BY DTRANSACTIONDATE DESC LIMIT 1) R ON TRUE
             WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1 AND H.NBENACCOUNTTYPE = 11 AND H.NFREEBALANCE > 0
-            AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)";
+            AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0");
 
         /// <summary>
         /// The client's DP ledger balance (debit positive).

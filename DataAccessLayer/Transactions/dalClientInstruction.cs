@@ -233,7 +233,7 @@ namespace DataAccessLayer.Transactions
         }
 
         /// <summary>
-        /// The client's free holdings at its latest holding date, valued at the last closing rate.
+        /// The client's free holdings on the current holding date, valued at the last closing rate.
         /// </summary>
         public DataTable getHoldingDetail(string boid)
         {
@@ -243,7 +243,7 @@ namespace DataAccessLayer.Transactions
                 LEFT JOIN LATERAL (SELECT CLOSINGRATE FROM ClosingRateMaster WHERE CISINCODE = H.CISINCODE AND DTRANSACTIONDATE <= H.DHOLDINGDATE
                     ORDER BY DTRANSACTIONDATE DESC LIMIT 1) R ON TRUE
                 WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1 AND H.NBENACCOUNTTYPE = 11 AND H.NFREEBALANCE <> 0
-                    AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)
+                    AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"
                 ORDER BY srcipname", CurModUser.FirmNumber, (boid ?? string.Empty).Trim());
         }
 

@@ -68,15 +68,15 @@ namespace DataAccessLayer.Transactions
                 AND TRIM(B.CSERIALNOPFX) = @p3";
 
         /// <summary>
-        /// The free (or pool) holdings of a client (@p1) on its last holding date, valued at the last
+        /// The free (or pool) holdings of a client (@p1) on the current holding date, valued at the last
         /// closing rate.
         /// </summary>
-        internal const string HoldingSql = @"SELECT H.CISINCODE AS ISINCODE, COALESCE(I.CCOMPANYNAME, '') AS SRCIPNAME, SUM(H.NFREEBALANCE) AS HOLDING,
+        internal static readonly string HoldingSql = @"SELECT H.CISINCODE AS ISINCODE, COALESCE(I.CCOMPANYNAME, '') AS SRCIPNAME, SUM(H.NFREEBALANCE) AS HOLDING,
                 COALESCE(R.CLOSINGRATE, 0) AS CLOSINGRATE, ROUND(SUM(H.NFREEBALANCE) * COALESCE(R.CLOSINGRATE, 0), 2) AS VALUE, H.DHOLDINGDATE
             FROM Holding H LEFT JOIN ISINMaster I ON I.CISINCODE = H.CISINCODE
             LEFT JOIN LATERAL (SELECT CLOSINGRATE FROM ClosingRateMaster WHERE CISINCODE = H.CISINCODE ORDER BY DTRANSACTIONDATE DESC LIMIT 1) R ON TRUE
             WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1 AND H.NBENACCOUNTTYPE IN (11, 20)
-                AND H.DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)
+                AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"
             GROUP BY H.CISINCODE, I.CCOMPANYNAME, R.CLOSINGRATE, H.DHOLDINGDATE HAVING SUM(H.NFREEBALANCE) <> 0
             ORDER BY I.CCOMPANYNAME, H.CISINCODE";
 
@@ -181,7 +181,7 @@ namespace DataAccessLayer.Transactions
                     return "11Enter an ISIN and a quantity above zero on every line.";
                 decimal free = Convert.ToDecimal(Command(connection, transaction, @"SELECT
                     COALESCE((SELECT SUM(NFREEBALANCE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2 AND NBENACCOUNTTYPE IN (11, 20)
-                        AND DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)), 0)
+                        AND DHOLDINGDATE = " + dalHolding.CurrentDate("@p0") + @"), 0)
                     - COALESCE((SELECT SUM(NQUANTITY) FROM ClientInstruction X WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2
                         AND " + LineStatus + @" IN ('A', 'V') AND NOT (NSERIALNO = @p3 AND CSLIPBOOKTAG = @p4 AND TRIM(CSERIALNOPFX) = @p5)), 0)",
                     new object[] { vSlip.FirmNumber, vSlip.ClientBOID, isin.Key, vSlip.SlipNo, vSlip.SlipBookTag, Prefix(vSlip.Prefix) }).ExecuteScalar());

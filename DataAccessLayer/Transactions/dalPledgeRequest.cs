@@ -28,12 +28,12 @@ namespace DataAccessLayer.Transactions
             AND COALESCE(P.CACCEPTED_REJECTED, '') <> 'R' AND P.DCLOSUREDATE IS NULL";
 
         /// <summary>
-        /// The client's free holding of the ISIN at its latest holding date less its open pledges.
+        /// The client's free holding of the ISIN on the current holding date less its open pledges.
         /// </summary>
         internal static decimal FreeHolding(NpgsqlConnection c, NpgsqlTransaction t, int vFirm, string vBoid, string vIsin)
         {
             decimal free = Convert.ToDecimal(GetDataTable(c, t, "Holding", @"SELECT COALESCE(SUM(NFREEBALANCE), 0) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1
-                AND CISINCODE = @p2 AND NBENACCOUNTTYPE = 11 AND DHOLDINGDATE = (SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1)",
+                AND CISINCODE = @p2 AND NBENACCOUNTTYPE = 11 AND DHOLDINGDATE = " + dalHolding.CurrentDate("@p0"),
                 vFirm, vBoid, vIsin).Rows[0][0]);
             return free - Convert.ToDecimal(GetDataTable(c, t, "PledgeInstruction", OpenPledgeSql, vFirm, vBoid, vIsin).Rows[0][0]);
         }

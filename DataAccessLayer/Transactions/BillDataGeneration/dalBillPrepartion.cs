@@ -73,8 +73,8 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
         /// Bills dated ToDate, numbered after the last bill, for each client with a fee scheme in
         /// the period: the charges of its debit transactions, additional charges and AMC lines not yet
         /// on a bill; a client charged nothing gets no bill. An AMC line of the tariff in force on
-        /// ToDate is charged on the holding value of the last holding date of the period (the client's
-        /// specific charge, else the BSDA slab of a BSDA tariff for fee 900, else the line's charge);
+        /// ToDate is charged on the holding value of the company's last holding date up to ToDate (the
+        /// client's specific charge, else the BSDA slab of a BSDA tariff for fee 900, else the line's charge);
         /// none when the company excludes AMC, the client closed (unless the company charges closed
         /// clients) or, with the tariff's holding check, holds nothing.
         /// </summary>
@@ -122,8 +122,7 @@ namespace DataAccessLayer.Transactions.BillDataGeneration
                     CROSS JOIN LATERAL (SELECT COUNT(*) AS NHELD, COALESCE(SUM(H.NFREEBALANCE * COALESCE(R.CLOSINGRATE, 0)), 0) AS NVALUE FROM Holding H
                         LEFT JOIN ClosingRateMaster R ON R.CISINCODE = H.CISINCODE AND R.DTRANSACTIONDATE = H.DHOLDINGDATE
                         WHERE H.NFIRMNUMBER = C.NFIRMNUMBER AND H.CCLIENTBOID = C.CCLIENTBOID AND H.NFREEBALANCE > 0
-                            AND H.DHOLDINGDATE = (SELECT MAX(X.DHOLDINGDATE) FROM Holding X WHERE X.NFIRMNUMBER = C.NFIRMNUMBER AND X.CCLIENTBOID = C.CCLIENTBOID
-                                AND X.DHOLDINGDATE BETWEEN @p3 AND @p4)) V
+                            AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0", "@p4") + @") V
                     LEFT JOIN LATERAL (SELECT B.NCHARGES FROM BSDAMaster B WHERE K.CSELECT = '1' AND M.NFEESCODE = 900 AND B.CFEESMAINCODE = K.CFEESMAINCODE
                         AND V.NVALUE BETWEEN B.NHOLDINGVALUATIONFROM AND B.NHOLDINGVALUATIONTO AND B.DCHARGESTARTDATE <= @p4
                         AND (B.DCHARGEENDDATE IS NULL OR B.DCHARGEENDDATE >= @p4) ORDER BY B.DCHARGESTARTDATE DESC LIMIT 1) Z ON TRUE

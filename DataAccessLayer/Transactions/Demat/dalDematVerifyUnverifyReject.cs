@@ -110,14 +110,14 @@ namespace DataAccessLayer.Transactions.Demat
         }
 
         /// <summary>
-        /// Adds the quantity (less when negative) to the client's balance of the type on his
-        /// latest holding date for the ISIN (today when he has none); a balance may not go below
+        /// Adds the quantity (less when negative) to the client's balance of the type on the
+        /// company's current holding date (dalHolding.CurrentDate); a balance may not go below
         /// zero.
         /// </summary>
         internal static void AddToHolding(NpgsqlConnection c, NpgsqlTransaction t, int firm, string boid, string isin, short type, decimal quantity)
         {
             DataTable dt = GetDataTable(c, t, "Holding", @"INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
-                VALUES (@p0, @p1, @p2, @p3, COALESCE((SELECT MAX(DHOLDINGDATE) FROM Holding WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1 AND CISINCODE = @p2), CURRENT_DATE), @p4, @p4)
+                VALUES (@p0, @p1, @p2, @p3, " + dalHolding.CurrentDate("@p0") + @", @p4, @p4)
                 ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE)
                 DO UPDATE SET NFREEBALANCE = Holding.NFREEBALANCE + EXCLUDED.NFREEBALANCE, NLEDBALANCE = Holding.NLEDBALANCE + EXCLUDED.NLEDBALANCE
                 RETURNING NFREEBALANCE", firm, boid, isin, type, quantity);
