@@ -25,8 +25,7 @@ namespace BusinessLogicLayer.Tests
 
         public DematRematTests()
         {
-            TestDb.Exec(@"TRUNCATE DematRequest, DematCertificate, RematRequest CASCADE;
-                DELETE FROM Holding WHERE CCLIENTBOID = @p0;
+            TestDb.Exec(@"TRUNCATE DematRequest, DematCertificate, RematRequest, Holding CASCADE;
                 INSERT INTO RTAMaster (CRTACODE, CRTANAME, CCONTACTPERSON, CCITY) VALUES ('RTA16', 'Link Registry', 'Mr Shah', 'Mumbai')
                     ON CONFLICT (CRTACODE) DO UPDATE SET CRTANAME = EXCLUDED.CRTANAME, CCONTACTPERSON = EXCLUDED.CCONTACTPERSON, CCITY = EXCLUDED.CCITY;
                 INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME, NFACEVALUE, CRTACODE) VALUES (@p1, 'Delta Demat Ltd', 10, 'RTA16')
