@@ -32,7 +32,7 @@ namespace DataAccessLayer.Transactions
 
         /// <summary>
         /// CSTATUSFLAG "R" rejects the invocation; anything else confirms it and debits the
-        /// pledgor's latest holding.
+        /// pledgor's free holding on the current holding date.
         /// </summary>
         public string SaveInvokConfirm(modInvocationConfirmation objInvokConfirm)
         {
