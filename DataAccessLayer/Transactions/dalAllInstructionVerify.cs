@@ -103,14 +103,7 @@ namespace DataAccessLayer.Transactions
 
         internal string Save(List<modAllVerifyInstruction> vRows, Mode vMode)
         {
-            try
-            {
-                return InTransaction((connection, transaction) => Apply(connection, transaction, CurModUser, vRows, vMode));
-            }
-            catch (Refused ex)
-            {
-                return ex.Message;
-            }
+            return SaveInTransaction((connection, transaction) => Apply(connection, transaction, CurModUser, vRows, vMode));
         }
 
         public string SaveVerifyDetails(List<modAllVerifyInstruction> vVerifyList, List<InstructionType> vInstructionType)

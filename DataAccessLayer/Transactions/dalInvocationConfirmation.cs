@@ -47,7 +47,7 @@ namespace DataAccessLayer.Transactions
                     return "02Invocation not found or already confirmed.";
                 if (!bReject)
                     foreach (DataRow dr in dt.Rows)
-                        GetDataTable(con, tran, "H", dalUnPledgeConfirmation.HoldingSql("NFREEBALANCE = NFREEBALANCE - @p3, NLEDBALANCE = NLEDBALANCE - @p3") + " AND H.NBENACCOUNTTYPE = 11", CurModUser.FirmNumber, dr["CPLEDGORBOID"], dr["CISINCODE"], dr["NQUANTITY"]);
+                        GetDataTable(con, tran, "H", dalUnPledgeConfirmation.HoldingSql("NFREEBALANCE = NFREEBALANCE - @p3, NLEDBALANCE = NLEDBALANCE - @p3"), CurModUser.FirmNumber, dr["CPLEDGORBOID"], dr["CISINCODE"], dr["NQUANTITY"]);
                 return bReject ? "99Invocation rejected." : "99Invocation confirmed.";
             });
         }

@@ -85,7 +85,7 @@ namespace DataAccessLayer.Transactions
             List<string[]> lines = fileLines.Select(l => l.Split(',').Select(f => f.Trim()).ToArray()).Where(f => f[0].Length > 0).ToList();
             if (lines.Count == 0)
                 return string.Format("02No pledge in {0}.", vFileName);
-            return Refusable((c, t) =>
+            return SaveInTransaction((c, t) =>
             {
                 foreach (string[] f in lines)
                 {
@@ -103,12 +103,6 @@ namespace DataAccessLayer.Transactions
                 }
                 return string.Format("99{0} pledge(s) {1} successfully.", lines.Count, vStatus == "R" ? "rejected" : "verified");
             });
-        }
-
-        string Refusable(Func<Npgsql.NpgsqlConnection, Npgsql.NpgsqlTransaction, string> work)
-        {
-            try { return InTransaction(work); }
-            catch (Refused ex) { return ex.Message; }
         }
     }
 }

@@ -47,12 +47,12 @@ namespace DataAccessLayer.Transactions
         }
 
         /// <summary>
-        /// Changes the holding row of a client and ISIN on the current holding date: @p0 firm, @p1 client, @p2 ISIN.
+        /// Changes the free holding row (type 11) of a client and ISIN on the current holding date: @p0 firm, @p1 client, @p2 ISIN.
         /// </summary>
         internal static string HoldingSql(string setClause)
         {
             return @"UPDATE Holding H SET " + setClause + @" WHERE H.NFIRMNUMBER = @p0 AND H.CCLIENTBOID = @p1 AND H.CISINCODE = @p2
-                AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0");
+                AND H.NBENACCOUNTTYPE = 11 AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0");
         }
     }
 }
