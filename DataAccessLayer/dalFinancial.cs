@@ -19,15 +19,15 @@ namespace DataAccessLayer
         /// <summary>
         /// SQL for the balance (debit positive) of the account this financial year up to the date
         /// (both SQL expressions): the year's opening balance and the postings from the year's
-        /// start. @p0 must hold the firm and @p1 the financial year.
+        /// start. The firm and the financial year are SQL expressions too, @p0 and @p1 unless given.
         /// </summary>
-        internal static string BalanceSql(string account, string upTo)
+        internal static string BalanceSql(string account, string upTo, string firm = "@p0", string year = "@p1")
         {
             return string.Format(@"(COALESCE((SELECT SUM(CASE WHEN O.CDEBITCREDIT LIKE 'C%' THEN -O.NOPENING ELSE O.NOPENING END) FROM OpeningBalance O
-                    WHERE O.NFIRMNUMBER = @p0 AND O.CFINANCIALYEAR = @p1 AND O.CACCOUNTCODE = {0}), 0)
-                + COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L WHERE L.NFIRMNUMBER = @p0 AND L.CACCOUNTCODE = {0}
-                    AND L.DLEDGERDATE >= COALESCE((SELECT Y.DSTARTDATE FROM FinancialYear Y WHERE Y.NFIRMNUMBER = @p0 AND Y.CFINANCIALYEAR = @p1), DATE '-infinity')
-                    AND L.DLEDGERDATE <= {1}), 0))", account, upTo);
+                    WHERE O.NFIRMNUMBER = {2} AND O.CFINANCIALYEAR = {3} AND O.CACCOUNTCODE = {0}), 0)
+                + COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L WHERE L.NFIRMNUMBER = {2} AND L.CACCOUNTCODE = {0}
+                    AND L.DLEDGERDATE >= COALESCE((SELECT Y.DSTARTDATE FROM FinancialYear Y WHERE Y.NFIRMNUMBER = {2} AND Y.CFINANCIALYEAR = {3}), DATE '-infinity')
+                    AND L.DLEDGERDATE <= {1}), 0))", account, upTo, firm, year);
         }
 
         /// <summary>
