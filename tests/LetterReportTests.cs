@@ -180,20 +180,22 @@ namespace BusinessLogicLayer.Tests
         public void DisIssuanceLetterGivesOneEntryAClientWithItsBooks()
         {
             IssueBooks();
+            TestDb.Exec(@"INSERT INTO SlipBookIssue (NFIRMNUMBER, CCLIENTBOID, CSLIPBOOKTAG, NBOOKNUMBER, NSTARTCHEQUENO, NENDCHEQUENO, NTOTALCHEQUES, DISSUEDON, CDISFORMAT)
+                VALUES (1, @p0, 'N', 4, 131, 140, 10, DATE '2026-07-03', 'N'), (1, @p0, 'S', 5, 141, 150, 10, DATE '2026-07-03', 'N')", BoA);
             var param = new DisIssuanceParam { FromDate = new DateTime(2026, 7, 1), ToDate = new DateTime(2026, 7, 31) };
 
             var clients = Data<ListContainer>(new bllDisIssuance(SlipUser()).getDisIssuanceDetails(param)).GetSourceOfType<List<modDisIssuance>>(0);
             Assert.Equal(new[] { BoA, BoB }, clients.Select(c => c.CCLIENTBOID));
             Assert.Equal(new[] { 1, 2 }, clients.Select(c => c.INDEX));
-            Assert.Equal(new long[] { 101, 111 }, clients[0].SlipDetails.Select(s => s.NSTARTCHEQUENO));
-            Assert.Equal(new[] { 1, 2 }, clients[0].SlipDetails.Select(s => s.NSRNO));
+            Assert.Equal(new long[] { 101, 111, 131, 141 }, clients[0].SlipDetails.Select(s => s.NSTARTCHEQUENO));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, clients[0].SlipDetails.Select(s => s.NSRNO));
             Assert.Equal("Account Transfer", clients[0].SlipDetails[0].CBOOKTYPE);
             Assert.Equal("Letter Branch", clients[1].CBRANCHNAME);
 
             param.ToDate = new DateTime(2026, 7, 1);
             param.IsDeliveryInst = true;
             var withUnused = (List<modDisIssuance>)new bllDisIssuance(SlipUser()).getDisIssuanceXtraReport(param)["DisIssuance"];
-            Assert.Equal(new long?[] { 102, 111 }, Assert.Single(withUnused).UNUSEDDIS.Select(u => u.NSLIPNUMBERFROM));
+            Assert.Equal(new long?[] { 102, 111, 131, 141 }, Assert.Single(withUnused).UNUSEDDIS.Select(u => u.NSLIPNUMBERFROM));
 
             param.FromDate = param.ToDate = new DateTime(2026, 8, 1);
             Assert.Equal("Dis-Issuance Details Does Not Exist.", Assert.Throws<FaultException>(() => new bllDisIssuance(SlipUser()).getDisIssuanceDetails(param)).Message);

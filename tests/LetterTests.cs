@@ -148,9 +148,9 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void PoaActivationLetterListsClientsWhosePoaWasLinkedInThePeriod()
         {
-            TestDb.Exec(@"INSERT INTO POADetails (CCLIENTBOID, CHOLDERFLAG, CPOAID, CADDDELFLAG, DCREATIONDATE) VALUES
-                ('1208140000000001', 'F', 'L14POA', 'A', '2026-04-15'), ('1208140000000002', 'F', 'L14POA', 'D', '2026-04-15'),
-                ('1208140000000003', 'F', 'L14POA', 'A', '2026-03-15')");
+            TestDb.Exec(@"INSERT INTO POADetails (CCLIENTBOID, CHOLDERFLAG, CPOAID, CADDDELFLAG, DCREATIONDATE, CCHECKER) VALUES
+                ('1208140000000001', 'F', 'L14POA', 'A', '2026-04-15', 'checker'), ('1208140000000002', 'F', 'L14POA', 'D', '2026-04-15', 'checker'),
+                ('1208140000000002', 'S', 'L14POA', 'A', '2026-04-12', NULL), ('1208140000000003', 'F', 'L14POA', 'A', '2026-03-15', 'checker')");
 
             var rows = Unpack<modPoaActivation>(new bllPoaActivation(TestDb.User()).getPoaActivation(Param<PoaActivationParam>()));
             var row = Assert.Single(rows);

@@ -253,6 +253,7 @@ namespace BusinessLogicLayer.Tests
             Client(BoA, "Asha Rao", new DateTime(2025, 1, 1));
             Client(BoB, "Bala Iyer", new DateTime(2025, 1, 1));
             Client(BoC, "Chitra Das", new DateTime(2025, 1, 1), status: "05");
+            TestDb.Exec("UPDATE ClientMaster SET DACCOUNTCLOSUREDATE = DATE '2025-12-01' WHERE CCLIENTBOID = @p0", BoC);
             Transfer(1, BoA, 5, "D", BoB, 10, new DateTime(2025, 11, 1));
             Transfer(2, BoA, 5, "D", BoB, 10, new DateTime(2026, 1, 5));
             var param = new DormantAccountParamReport { DASONDATE = new DateTime(2025, 12, 31), NDORMANTDAYS = 180 };
@@ -264,6 +265,8 @@ namespace BusinessLogicLayer.Tests
             param.CDORMANTONLY = "Y";
             var dormant = Assert.Single(bll.getDormantAccount4Report(param));
             Assert.Equal(new object[] { BoB, new DateTime(2025, 12, 31), 180 }, new object[] { dormant.CCLIENTBOID, dormant.DCURRENTPERIOD, dormant.NDORMANTDAYS });
+            param.DASONDATE = new DateTime(2025, 11, 30);
+            Assert.Equal(new[] { BoB, BoC }, bll.getDormantAccount4Report(param).ConvertAll(a => a.CCLIENTBOID));
             Assert.Null(TestDb.Unpack<object>(bll.getDormantAccountReport(new DormantAccountParamReport { DASONDATE = new DateTime(2024, 12, 31), NDORMANTDAYS = 180 })));
         }
 

@@ -10,7 +10,7 @@ namespace DataAccessLayer.MainReports.Letters
         public dalPoaActivation(modUsers oUser) : base(oUser) { }
 
         /// <summary>
-        /// Clients with a POA link created (activated) in the period and not removed.
+        /// Clients with a POA link created in the period, verified (activated) and not removed.
         /// </summary>
         public DataTable getPoaActivation(PoaActivationParam vParam)
         {
@@ -21,7 +21,7 @@ namespace DataAccessLayer.MainReports.Letters
                   FROM POADetails D
                   JOIN ClientMaster C ON C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = D.CCLIENTBOID
                   LEFT JOIN BranchMaster B ON B.CBRANCHCODE = C.CBRANCHCODE
-                  WHERE COALESCE(D.CADDDELFLAG, 'A') <> 'D' AND D.DCREATIONDATE BETWEEN @p1 AND @p2" + dalHolding.ClientFilter(vParam, values) + @"
+                  WHERE COALESCE(D.CADDDELFLAG, 'A') <> 'D' AND D.CCHECKER IS NOT NULL AND D.DCREATIONDATE BETWEEN @p1 AND @p2" + dalHolding.ClientFilter(vParam, values) + @"
                   ORDER BY C.CCLIENTBOID",
                 values.ToArray());
         }

@@ -147,15 +147,16 @@ namespace BusinessLogicLayer.MainReports.Letters
         }
 
         /// <summary>
-        /// One entry per client, with its slip books attached. The cheque columns are dropped
-        /// before the distinct copy so rows that differ only by book collapse to one client row.
+        /// One entry per client, with its slip books attached. The cheque columns and the book type
+        /// are dropped before the distinct copy so rows that differ only by book collapse to one
+        /// client row.
         /// </summary>
         List<modDisIssuance> FillDisIssuance(System.Data.DataTable vDataTable)
         {
             List<modDisIssuance> mDisIssuance = null;
             if (vDataTable.Rows.Count == 0) return null;
             var columnNames = vDataTable.GetColumnNames().ToList();
-            columnNames.RemoveAll(x => x.ToLower() == "ntotalcheques" || x.ToLower() == "nstartchequeno" || x.ToLower() == "nendchequeno");
+            columnNames.RemoveAll(x => x.ToLower() == "ntotalcheques" || x.ToLower() == "nstartchequeno" || x.ToLower() == "nendchequeno" || x.ToLower() == "booktype");
             var dtData = vDataTable.DefaultView.ToTable(true, columnNames.ToArray());
             mDisIssuance = dtData.Rows.Cast<DataRow>().Select(dr =>
             {
@@ -180,16 +181,12 @@ namespace BusinessLogicLayer.MainReports.Letters
                 }; 
             }).ToList();
 
-            // Removes at most one neighbour per position, so three or more rows left for one BOID
-            // are not all collapsed. Example: A, A, A becomes A, A.
+            // Removes every following neighbour with the same BOID. Example: A, A, A becomes A.
             for (int dd = 0; dd < mDisIssuance.Count; dd++)
             {
-                if (mDisIssuance.Count > dd + 1)
+                while (mDisIssuance.Count > dd + 1 && mDisIssuance[dd].CCLIENTBOID == mDisIssuance[dd + 1].CCLIENTBOID)
                 {
-                    if (mDisIssuance[dd].CCLIENTBOID == mDisIssuance[dd + 1].CCLIENTBOID)
-                    {
-                        mDisIssuance.RemoveAt(dd + 1);
-                    }
+                    mDisIssuance.RemoveAt(dd + 1);
                 }
             }
 
