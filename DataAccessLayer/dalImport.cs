@@ -256,7 +256,8 @@ namespace DataAccessLayer
 
         /// <summary>
         /// DP holdings ("HoldDate,ClientBOId,ISINCode,Quantity,BLFlag,LockCode,LockinRelDate": B = free,
-        /// L = a locked lot, added to the lock-in balance, type 15, as demat verification keeps it)
+        /// L = a locked lot, type 15, as demat verification keeps it: the lots of a client, ISIN and date in one file add up to its lock-in
+        /// balance, which replaces the one of an earlier run)
         /// and the statement of transactions ("BOID,Branch,TranDate,DPMTranNo,
         /// DMTranNo,ISINCode,DC,CounterDP,Quantity,CounterBenID,Settlement,CCID,CMBPID,TranType", D = debit,
         /// C = credit, TranType of TransactionTypeMaster) of the company's clients; other types are refused.
@@ -290,14 +291,16 @@ namespace DataAccessLayer
                 return new DataTable("Import");
             }
             string[] fields = { "HoldDate", "ClientBOId", "ISINCode", "Quantity", "BLFlag", "LockCode", "LockinRelDate" };
+            HashSet<string> locked = new HashSet<string>();
             return ImportLines(importFile, fields, f => Date(f[0]) == null ? "Holding date must be dd/MM/yyyy." : Rate(f[3]) == null ? "Quantity must be a number."
                 : f[4] != "B" && f[4] != "L" ? "Balance flag must be B or L." : null, (connection, f) =>
                 ExecuteNonQuery(connection, null, @"INSERT INTO Holding (NFIRMNUMBER, CBRANCHCODE, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
                     SELECT C.NFIRMNUMBER, C.CBRANCHCODE, C.CCLIENTBOID, I.CISINCODE, @p6, @p3, @p4, @p5 FROM ClientMaster C, ISINMaster I
                     WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1 AND I.CISINCODE = @p2
                     ON CONFLICT (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE) DO UPDATE SET
-                    NFREEBALANCE = CASE WHEN @p6 = 15 THEN Holding.NFREEBALANCE + @p4 ELSE @p4 END, NLEDBALANCE = CASE WHEN @p6 = 15 THEN Holding.NLEDBALANCE + @p5 ELSE @p5 END",
-                    CurModUser.FirmNumber, f[1], f[2], Date(f[0]), Rate(f[3]), f[4] == "L" ? Rate(f[3]) : 0m, (short)(f[4] == "L" ? 15 : 11)), ref vResultMsg,
+                    NFREEBALANCE = CASE WHEN @p7 THEN Holding.NFREEBALANCE + @p4 ELSE @p4 END, NLEDBALANCE = CASE WHEN @p7 THEN Holding.NLEDBALANCE + @p5 ELSE @p5 END",
+                    CurModUser.FirmNumber, f[1], f[2], Date(f[0]), Rate(f[3]), f[4] == "L" ? Rate(f[3]) : 0m, (short)(f[4] == "L" ? 15 : 11),
+                    f[4] == "L" && !locked.Add(f[1] + "," + f[2] + "," + Date(f[0]))), ref vResultMsg,
                 "Client or ISIN not found.");
         }
 

@@ -156,15 +156,19 @@ namespace BusinessLogicLayer.Tests
         {
             Client(First, "Ramesh Shah", "HO", "2023-01-10");
             Client(Second, "Kavita Rao", "HO", "2023-01-10");
+            Client(Third, "Mohan Das", "HO", "2023-01-10");
+            // An imported free row keeps its ledger balance at 0; Third sold out before the company's holding of 31/03.
             TestDb.Exec(@"INSERT INTO ClientTransaction (NFIRMNUMBER, CCLIENTBOID, NNSDLDPMTRANSACTIONNO, CISINCODE, DTRANSACTIONDATE, CRNQUANTITY)
                     VALUES (1, @p1, 1, 'INE000000001', '2024-06-01', 10);
                 INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE) VALUES
-                    (1, @p0, 'INE000000001', '2024-01-31', 5, 5), (1, @p0, 'INE000000001', '2024-03-31', 10, 10);
-                INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE000000001', '2024-03-28', 12.5)", First, Second);
+                    (1, @p0, 'INE000000001', '2024-01-31', 5, 5), (1, @p0, 'INE000000001', '2024-03-31', 10, 0), (1, @p2, 'INE000000001', '2024-01-31', 8, 8);
+                INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE000000001', '2024-03-28', 12.5)", First, Second, Third);
             var report = new bllDormantAccount(TestDb.User());
             var period = new DormantAccountParam { DFROMDATE = new DateTime(2024, 4, 1), DTODATE = new DateTime(2024, 9, 30) };
 
-            var dormant = Assert.Single((List<modDormantAccount>)((ListContainer)report.getDormantAccount(period).Data)[0]);
+            var rows = (List<modDormantAccount>)((ListContainer)report.getDormantAccount(period).Data)[0];
+            Assert.Equal(new[] { 125.0, 0 }, rows.ConvertAll(r => r.nHoldingValue));
+            var dormant = rows[0];
             Assert.Equal(new object[] { First, new DateTime(2023, 1, 10), "Head Office", "Shah", 125.0 },
                 new object[] { dormant.cBoid, dormant.dAccountOpenDate, dormant.cBranchName, dormant.cFamilyName, dormant.nHoldingValue });
             Assert.Equal("tblReport", report.getDormantAccount4Report(period).TableName);

@@ -437,7 +437,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "Success", "Success", "Failed", "Failed", "Success" }, rows.ConvertAll(r => r.Result));
             Assert.Equal(new[] { "Client or ISIN not found.", "Balance flag must be B or L." }, new[] { rows[2].Reason, rows[3].Reason });
             Assert.Equal(result, rows[0].ErrorMessage);
-            // The locked lots add up to one lock-in balance, which the holding statement shows.
+            Import<List<modImportTransactionHolding>>(modTypes.ImportTypes.imgTransactionsDPHoldings, "hold.csv", out result);
+            // The locked lots add up to one lock-in balance, which the holding statement shows, the file imported again replacing it.
             var statement = (List<Model.MainReports.modHoldingXReport>)((Model.ListContainer)new bllHolding(TestDb.User()).GetClientwiseHolding(new Model.MainReports.HoldingReportParam
                 { ReportType = Model.Settings.ReportType.Print, FromDate = new DateTime(2026, 12, 11), NoHolding = true }).Data)[0];
             Assert.Equal(new[] { "Free Balance 100", "Lock-in 20" }, statement.ConvertAll(l => l.HOLDINGDES + " " + l.QTY));

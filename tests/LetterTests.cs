@@ -221,7 +221,7 @@ namespace BusinessLogicLayer.Tests
             TestDb.Exec(@"INSERT INTO ClosingRateMaster (CISINCODE, DTRANSACTIONDATE, CLOSINGRATE) VALUES ('INE814L01014', '2026-04-20', 12.5)
                     ON CONFLICT (CISINCODE, DTRANSACTIONDATE) DO UPDATE SET CLOSINGRATE = EXCLUDED.CLOSINGRATE;
                 INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) VALUES
-                    (1, '1208140000000002', 'INE814L01014', '2026-03-31', 10), (1, '1208140000000002', 'INE814L01014', '2026-04-25', 40)");
+                    (1, '1208140000000002', 'INE814L01014', '2026-03-31', 10), (1, '1208140000000002', 'INE814L01014', '2026-04-30', 40)");
 
             var rows = Unpack<modDormantLetter>(new bllDormantLetter(TestDb.User()).getDormantLetter(Param<DormantLetterParam>()));
             var row = Assert.Single(rows);

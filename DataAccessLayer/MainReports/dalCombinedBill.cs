@@ -54,8 +54,7 @@ namespace DataAccessLayer.MainReports
                                 ORDER BY R.DTRANSACTIONDATE DESC LIMIT 1), 0) AS CLRATE,
                             CAST(0 AS NUMERIC) AS CHARGES, 1 AS NORDER
                         FROM LB JOIN Holding H ON H.NFIRMNUMBER = LB.NFIRMNUMBER AND H.CCLIENTBOID = LB.CCLIENTBOID
-                            AND H.DHOLDINGDATE = (SELECT MAX(X.DHOLDINGDATE) FROM Holding X WHERE X.NFIRMNUMBER = LB.NFIRMNUMBER
-                                AND X.CCLIENTBOID = LB.CCLIENTBOID AND X.DHOLDINGDATE <= LB.DENDTRANSACTIONDATE)
+                            AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("LB.NFIRMNUMBER", "LB.DENDTRANSACTIONDATE") + @"
                         LEFT JOIN ISINMaster I ON I.CISINCODE = H.CISINCODE
                         GROUP BY LB.CCLIENTBOID, H.CISINCODE, I.CCOMPANYNAME, H.DHOLDINGDATE
                         UNION ALL

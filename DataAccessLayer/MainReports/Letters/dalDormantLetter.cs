@@ -11,7 +11,7 @@ namespace DataAccessLayer.MainReports.Letters
 
         /// <summary>
         /// Active accounts opened before ToDate with no depository transaction between FromDate and
-        /// ToDate, with the value of their last holding as on ToDate at the last closing rates.
+        /// ToDate, with the value of their holding on the company's holding date up to ToDate at the last closing rates.
         /// </summary>
         public DataTable getDormantLetter(DormantLetterParam vParam)
         {
@@ -21,8 +21,7 @@ namespace DataAccessLayer.MainReports.Letters
                     CAST(ROUND(COALESCE((SELECT SUM(H.NFREEBALANCE * COALESCE((SELECT R.CLOSINGRATE FROM ClosingRateMaster R
                                               WHERE R.CISINCODE = H.CISINCODE AND R.DTRANSACTIONDATE <= @p2 ORDER BY R.DTRANSACTIONDATE DESC LIMIT 1), 0))
                                          FROM Holding H WHERE H.NFIRMNUMBER = C.NFIRMNUMBER AND H.CCLIENTBOID = C.CCLIENTBOID
-                                           AND H.DHOLDINGDATE = (SELECT MAX(X.DHOLDINGDATE) FROM Holding X WHERE X.NFIRMNUMBER = C.NFIRMNUMBER
-                                                                   AND X.CCLIENTBOID = C.CCLIENTBOID AND X.DHOLDINGDATE <= @p2)), 0)) AS INTEGER) AS NVALUE,
+                                           AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0", "@p2") + @"), 0)) AS INTEGER) AS NVALUE,
                     C.DACCOUNTOPENINGDATE AS DOPENDATE, C.CCLIENTADDRESS1, C.CCLIENTADDRESS2, C.CCLIENTADDRESS3, C.CCLIENTADDRESS4,
                     C.CCLIENTPINCODE, C.CCLIENTTELEPHONENO
                   FROM ClientMaster C
