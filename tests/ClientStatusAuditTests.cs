@@ -279,11 +279,13 @@ namespace BusinessLogicLayer.Tests
             Assert.StartsWith("99", charges.SaveCharges(line));
             line.NFIXEDAMOUNT = 12.5;
             Assert.StartsWith("99", new bllChargesMaster(TestDb.User("checker")).SaveCharges(line));
+            line.DCHARGESTARTDATE = new DateTime(2024, 5, 1);
+            Assert.StartsWith("99", new bllChargesMaster(TestDb.User("senior")).SaveCharges(line));
             var report = new bllChargesMasterAuditReport(TestDb.User());
 
             Assert.Equal("Standard", Assert.Single(TestDb.Unpack<List<modChargesMasterAuditReport>>(report.getFessMainDetails())).CFEESMAINDESCRIPTION);
             var changes = TestDb.Unpack<List<modChargesMasterAuditReport>>(report.getFessRefreshDetails(new modChargesMasterAuditReport { CFEESMAINCODE = "STD" }, DateTime.Today, DateTime.Today));
-            Assert.Equal(new[] { "5 Transaction fee maker", "5 Transaction fee checker" }, changes.Select(c => c.NFEESCODE + " " + c.CNEWFEESDESCRIPTION + " " + c.COPERATOR));
+            Assert.Equal(new[] { "5 Transaction fee maker", "5 Transaction fee checker", "5 Transaction fee senior", "5 Transaction fee senior" }, changes.Select(c => c.NFEESCODE + " " + c.CNEWFEESDESCRIPTION + " " + c.COPERATOR));
 
             var fields = TestDb.Unpack<List<modOldNewSummaryReport>>(report.getFeesRowDetails("STD", 5, changes[1].DMODIFIEDDATE));
             Assert.Equal(new[] { "Fixed Amount 12.50$10.00", "Operator checker$maker" }, fields.Select(f => f.Description + " " + f.CombinedValue));
@@ -294,12 +296,14 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void RoleAndMenuRightGrantsOfAUserAreInTheTrail()
         {
-            TestDb.Exec("INSERT INTO MenuMaster (CCONTROLNAME, CCAPTIONPROMPT, NINDEXNUMBER, CMAINMENU) VALUES ('mnuClient', 'Client Master', 1, 'Masters')");
+            TestDb.Exec("INSERT INTO MenuMaster (CCONTROLNAME, CCAPTIONPROMPT, NINDEXNUMBER, CMAINMENU) VALUES ('mnuClient', 'Client Master', 1, 'Masters'), ('mnuBill', 'Bills', 2, 'Masters')");
             var users = new bllCreateUser(TestDb.User("admin"));
             Assert.Equal("Menu rights saved successfully.", users.InsertUpdateUser(new modCreateUser { UserName = "ravi", Password = "pw", ConfirmPassword = "pw", AdminRole = true },
                 new modMenu { MenuName = "mnuClient", IsAuthorized = true }));
             users.InsertUpdateUser(new modCreateUser { UserName = "sita", Password = "pw", ConfirmPassword = "pw", AdminRole = true }, null);
             users.InsertUpdateUser(new modCreateUser { UserName = "ravi", Password = "", ConfirmPassword = "", AdminRole = false }, null);
+            new bllSetupQuickLaunch(TestDb.User("ravi")).UpdateQuickLaunchOption(new List<modMenu> {
+                new modMenu { MenuName = "mnuClient", CQUICKLAUNCHID = "1" }, new modMenu { MenuName = "mnuBill", CQUICKLAUNCHID = "2" } });
             var report = new bllUserRightChanges(TestDb.User());
 
             Assert.Equal(new[] { "ravi", "sita" }, TestDb.Unpack<List<FillAllComboBox>>(report.getAllUsers()).Select(u => u.DISPLAYMEMBER));

@@ -56,7 +56,7 @@ namespace BusinessLogicLayer.Tests
         private static void Hold(string boid, string isin, DateTime date, decimal qty, short type = 11)
         {
             TestDb.Exec(@"INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, NBENACCOUNTTYPE, DHOLDINGDATE, NFREEBALANCE, NLEDBALANCE)
-                VALUES (1, @p0, @p1, @p2, @p3, @p4, @p5)", boid, isin, type, date, qty, qty + 1);
+                VALUES (1, @p0, @p1, @p2, @p3, @p4, @p5)", boid, isin, type, date, qty, qty == 0 ? 0 : qty + 1);
         }
 
         private static void Txn(string boid, long no, string isin, DateTime date, string drcr, decimal qty, string description = "Off Market Transfer")
@@ -80,6 +80,7 @@ namespace BusinessLogicLayer.Tests
             Hold(BoB, IsinY, D1, 20);
             Hold(BoB, IsinX, D1, 5, 14);
             Hold(BoA, IsinX, D3, 999);
+            Hold(BoC, IsinX, D1, 0);
 
             var rows = (List<modClientWiseHolding>)Data(new bllClientWiseHoldingPattern(TestDb.User()).getClientWiseHoldingPattern(
                 new modClientWiseHoldingPattern { ReportName = ReportName.ClientWiseHoldingPattern, DHOLDINGDATE = D2, NHOLDINGTYPE = 11 }));
@@ -172,6 +173,7 @@ namespace BusinessLogicLayer.Tests
             Rate(IsinX, D3, 1234.55m);
             Hold(BoA, IsinX, D3, 2000000);
             Hold(BoB, IsinZ, D3, 30);
+            Hold(BoB, IsinX, D3, 0);
             var report = new bllActiveInactiveISINHolder(TestDb.User());
 
             var active = Assert.Single((List<ActiceInactiveISINHolderDetails>)Data(report.getActiveInActiveISINHolderDetails(

@@ -75,9 +75,9 @@ namespace DataAccessLayer.Masters
                     CHOLDINGCHECK = @p3, NAMCCODE = @p4",
                     new object[] { code, _ChargeMaster.CFEESMAINDESCRIPTION, setAsDefault, _ChargeMaster.CHOLDINGCHECK == "Y" ? "Y" : "N", _ChargeMaster.NAMCCODE }))
                     command.ExecuteNonQuery();
-                using (NpgsqlCommand command = Command(connection, transaction, @"UPDATE ChargesMaster SET DCHARGESENDDATE = CAST(@p2 AS DATE) - 1
+                using (NpgsqlCommand command = Command(connection, transaction, @"UPDATE ChargesMaster SET DCHARGESENDDATE = CAST(@p2 AS DATE) - 1, COPERATOR = @p3
                     WHERE CFEESMAINCODE = @p0 AND NFEESCODE = @p1 AND DCHARGESTARTDATE < @p2 AND (DCHARGESENDDATE IS NULL OR DCHARGESENDDATE >= @p2)",
-                    new object[] { code, _ChargeMaster.NFEESCODE, _ChargeMaster.DCHARGESTARTDATE.Date }))
+                    new object[] { code, _ChargeMaster.NFEESCODE, _ChargeMaster.DCHARGESTARTDATE.Date, CurModUser.LoginName }))
                     command.ExecuteNonQuery();
                 using (NpgsqlCommand command = Command(connection, transaction, @"INSERT INTO ChargesMaster (CFEESMAINCODE, NFEESCODE, CFEESDESCRIPTION, NFIXEDAMOUNT, NMINIMUM, NMAXIMUM, NPERCENTAGE,
                     NPERCERTIFICATE, CCERTQTY, NMULTIPLEOFF, NFREE, DCHARGESTARTDATE, DCHARGESENDDATE, COPERATOR)

@@ -28,6 +28,7 @@ namespace DataAccessLayer.Utility
             {
                 return InTransaction((connection, transaction) =>
                 {
+                    ExecuteNonQuery(connection, transaction, "SELECT set_config('cyledor.username', @p0, TRUE)", vUser);
                     using (NpgsqlCommand command = Command(connection, transaction, "UPDATE UserMenuRights SET CQUICKLAUNCH = NULL WHERE COPERATOR = @p0", new object[] { vUser }))
                         command.ExecuteNonQuery();
                     foreach (modMenu vMenu in vMenus)
