@@ -42,12 +42,11 @@ namespace DataAccessLayer
                         CASE WHEN Q.DACCOUNTOPENINGDATE < CURRENT_DATE - 365 AND (T.DLASTTRAN IS NULL OR T.DLASTTRAN < CURRENT_DATE - 365)
                             THEN 'Y' ELSE 'N' END AS DORMANT,
                         CAST(0 AS NUMERIC) AS NLDBALANCE,
-                        (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
-                            WHERE L.NFIRMNUMBER = Q.NFIRMNUMBER AND L.CACCOUNTCODE = Q.CCLIENTBOID) AS NFINBALANCE
+                        " + dalFinancial.BalanceSql("@p1", "DATE 'infinity'", "@p0", "@p2") + @" AS NFINBALANCE
                     FROM (" + dalClientMaster.ClientSelect + @" WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1) Q
                     LEFT JOIN GroupMaster G ON G.CGROUPCODE = Q.CGROUPCODE
                     LEFT JOIN (SELECT MAX(DTRANSACTIONDATE) AS DLASTTRAN FROM ClientTransaction WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1) T ON TRUE",
-                    firm, boid);
+                    firm, boid, CurModUser.FinancialYear);
                 if (client.Rows.Count == 0)
                     return null;
                 client.Rows[0]["NLDBALANCE"] = new Transactions.dalClientInstruction(CurModUser).LdBalance(CurModUser.CLDCONNECTIONSTRING, boid);
@@ -84,8 +83,9 @@ namespace DataAccessLayer
 
                 ds.Tables.Add(GetDataTable(connection, null, "clientledger", @"SELECT CACCOUNTCODE, DLEDGERDATE AS LDATE, CLEDGERVOUCHERNUMBER AS LVOUCHERNUMBER,
                         BCODE, CBANKCHEQUENO AS BCHEQUENO, CLEDGERNARRATION AS LNARRATION, NLEDGERDEBITAMT AS DEBIT, NLEDGERCREDITAMT AS CREDIT,
-                        SUM(NLEDGERDEBITAMT - NLEDGERCREDITAMT) OVER (ORDER BY DLEDGERDATE, CLEDGERVOUCHERNUMBER, NENTRYCODE) AS NBALANCE, NENTRYCODE
-                    FROM Ledger WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = @p1 ORDER BY DLEDGERDATE, CLEDGERVOUCHERNUMBER, NENTRYCODE", firm, boid));
+                        " + dalFinancial.BalanceSql("@p1", "G.DLEDGERDATE - 1", "@p0", "@p2") + @"
+                            + SUM(NLEDGERDEBITAMT - NLEDGERCREDITAMT) OVER (PARTITION BY DLEDGERDATE ORDER BY CLEDGERVOUCHERNUMBER, NENTRYCODE) AS NBALANCE, NENTRYCODE
+                    FROM Ledger G WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = @p1 ORDER BY DLEDGERDATE, CLEDGERVOUCHERNUMBER, NENTRYCODE", firm, boid, CurModUser.FinancialYear));
 
                 ds.Tables.Add(GetDataTable(connection, null, "clientinstruction", @"SELECT S.DISSUEDON, S.NBOOKNUMBER, S.NSTARTCHEQUENO, S.NTOTALCHEQUES,
                         S.NTOTALCHEQUES AS NTOTALCHEQUES1, S.CSLIPBOOKTAG, S.NSTOP,

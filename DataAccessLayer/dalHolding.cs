@@ -110,13 +110,12 @@ namespace DataAccessLayer
         {
             DateTime holdingDate = HoldingDate(vHoldingReportParam);
             DateTime rateDate = vHoldingReportParam.ToDate != default(DateTime) ? vHoldingReportParam.ToDate.Date : holdingDate;
-            List<object> values = new List<object> { CurModUser.FirmNumber, holdingDate, rateDate };
+            List<object> values = new List<object> { CurModUser.FirmNumber, holdingDate, rateDate, CurModUser.FinancialYear };
             string filter = ClientFilter(vHoldingReportParam, values);
             string holdings = @"SELECT " + ClientColumns + @", H.NBENACCOUNTTYPE, H.CISINCODE, COALESCE(I.CCOMPANYNAME, H.CISINCODE) AS ISIN,
                     COALESCE(Y.CHOLDINGTYPEDESCRIPTION, '') AS HOLDINGDES, H.NFREEBALANCE AS QTY, COALESCE(R.CLOSINGRATE, 0) AS RATE,
                     ROUND(H.NFREEBALANCE * COALESCE(R.CLOSINGRATE, 0), 2) AS VALUE, H.DHOLDINGDATE, R.DTRANSACTIONDATE AS DCLOSINGDATE,
-                    (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
-                        WHERE L.NFIRMNUMBER = C.NFIRMNUMBER AND L.CACCOUNTCODE = C.CCLIENTBOID AND L.DLEDGERDATE <= @p1) AS BAL
+                    " + dalFinancial.BalanceSql("C.CCLIENTBOID", "@p1", "@p0", "@p3") + @" AS BAL
                 FROM Holding H JOIN (" + dalClientMaster.ClientSelect + @") C ON C.NFIRMNUMBER = H.NFIRMNUMBER AND C.CCLIENTBOID = H.CCLIENTBOID
                 LEFT JOIN ISINMaster I ON I.CISINCODE = H.CISINCODE
                 LEFT JOIN HoldingTypeMaster Y ON Y.NHOLDINGTYPE = H.NBENACCOUNTTYPE

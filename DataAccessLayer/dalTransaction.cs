@@ -28,7 +28,7 @@ namespace DataAccessLayer
         public DataSet GetTransactionRecords(TransactionReportParam transactionReportParam)
         {
             DateTime toDate = transactionReportParam.ToDate == default(DateTime) ? DateTime.MaxValue.Date : transactionReportParam.ToDate.Date;
-            List<object> values = new List<object> { CurModUser.FirmNumber, transactionReportParam.FromDate.Date, toDate };
+            List<object> values = new List<object> { CurModUser.FirmNumber, transactionReportParam.FromDate.Date, toDate, CurModUser.FinancialYear };
             string filter = dalHolding.ClientFilter(transactionReportParam, values);
             string lines = @"WITH O AS (SELECT T.CCLIENTBOID, T.CISINCODE, SUM(T.CRNQUANTITY - T.DRNQUANTITY) AS NOPENING
                     FROM ClientTransaction T JOIN ClientMaster C ON C.NFIRMNUMBER = T.NFIRMNUMBER AND C.CCLIENTBOID = T.CCLIENTBOID
@@ -56,8 +56,7 @@ namespace DataAccessLayer
             using (NpgsqlConnection connection = OpenConnection())
             {
                 ds.Tables.Add(GetDataTable(connection, null, "clientdetails", "SELECT " + dalHolding.ClientColumns + @",
-                        (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
-                            WHERE L.NFIRMNUMBER = C.NFIRMNUMBER AND L.CACCOUNTCODE = C.CCLIENTBOID AND L.DLEDGERDATE <= @p2) AS BAL
+                        " + dalFinancial.BalanceSql("C.CCLIENTBOID", "@p2", "@p0", "@p3") + @" AS BAL
                     FROM (" + dalClientMaster.ClientSelect + @") C
                     WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID IN (SELECT X.CCLIENTBOID FROM (" + lines + @") X) ORDER BY C.CCLIENTBOID", args));
                 ds.Tables.Add(GetDataTable(connection, null, "clienttransaction", "SELECT * FROM (" + lines + @") X

@@ -183,6 +183,9 @@ namespace BusinessLogicLayer.Tests
             }
             var user = TestDb.User();
             user.CLDCONNECTIONSTRING = System.Configuration.ConfigurationManager.AppSettings["LDConnectionString"];
+            user.FinancialYear = "2025-2026";
+            new BusinessLogicLayer.Masters.bllOpeningBalance(user).saveOpeningbal(new modBranchwiseOpeningBalance { CBRANCHCODE = "HO" },
+                new List<modBranchwiseOpeningBalance> { new modBranchwiseOpeningBalance { CACCOUNTCODE = Boid, NOPENING = 100 } });
             var request = new modClientInformation { ClientBOID = Boid, DFROMDATE = new DateTime(2025, 4, 1) };
             var all = new Package { Client = true, Holding = true, Transaction = true, Financial = true, Instruction = true, Fees = true, Demat = true, Remat = true };
 
@@ -191,7 +194,7 @@ namespace BusinessLogicLayer.Tests
             var client = Assert.Single((List<modClientInformation>)sections[0]);
             Assert.Equal(new[] { "Ramesh Shah", "STD", "01/06/2025", "Head Office" }, new[] { client.CCLIENTNAME, client.FeesCode, client.LastTran, client.BranchName });
             Assert.Equal(new[] { "500 Dr", "30/09/2025" }, new[] { client.LDBALANCE, client.LastBill });
-            Assert.Equal(18, client.NFINBALANCE);
+            Assert.Equal(118, client.NFINBALANCE);
             var holding = Assert.Single((List<modHoldingXReport>)sections[1]);
             Assert.Equal(new[] { 70.0, 10, 700 }, new[] { holding.QTY, holding.RATE, holding.VALUE });
             Assert.Equal(new DateTime(2025, 6, 27), holding.DCLOSINGDATE);
@@ -199,7 +202,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "Opening Balance 100.000", "Debit 70.000", "Opening Balance 0", "Credit 50.000" },
                 transactions.ConvertAll(t => t.CNSDLDESCRIPTION + " " + t.NQUANTITY));
             Assert.Equal(new DateTime(2025, 4, 1), transactions[2].DTRANSACTIONDATE);
-            Assert.Equal(new double?[] { 118, 18 }, ((List<modFinancialLadger>)sections[3]).ConvertAll(l => l.NBALANCE));
+            Assert.Equal(new double?[] { 218, 118 }, ((List<modFinancialLadger>)sections[3]).ConvertAll(l => l.NBALANCE));
             var book = Assert.Single((List<modInstructionDetails>)sections[4]);
             Assert.Equal("2", book.USED);
             Assert.Equal(6, book.Balance);

@@ -34,7 +34,7 @@ namespace BusinessLogicLayer.Tests
         /// promoter of Beta. Holdings on 30/04: Asha 100 Alpha free and 50 Beta pledged, Ravi 10
         /// Alpha and 40 Beta in a pool; on 31/05 only Asha's 120 Alpha. Asha's Alpha: 80 in
         /// March, 30 in and 10 out in April; Beta 50 in. IPO of Beta on 20/04: Ravi 40, the HUF 15.
-        /// Asha owes 100 from March, 500 billed and 200 paid in April.
+        /// Asha owes 100 as the year's opening balance, 500 billed and 200 paid in April.
         /// </summary>
         private static void Save()
         {
@@ -63,9 +63,11 @@ namespace BusinessLogicLayer.Tests
                     (1, @p0, 1003, @p3, 3, '2026-04-12', 'Delivery Out', 0, 10, 10), (1, @p0, 1004, @p4, 1, '2026-04-08', 'Demat', 50, 0, 50),
                     (1, @p2, 2001, @p4, 9, '2026-04-20', 'IPO', 40, 0, 40), (1, @p1, 3001, @p4, 9, '2026-04-20', 'IPO', 15, 0, 15);
                 INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NLEDGERDEBITAMT, NLEDGERCREDITAMT, CLEDGERNARRATION) VALUES
-                    (1, @p0, '2026-03-31', 'O1', 100, 0, 'Bill'), (1, @p0, '2026-04-10', 'B1', 500, 0, 'Bill'), (1, @p0, '2026-04-20', 'R1', 0, 200, 'Receipt');
+                    (1, @p0, '2026-04-10', 'B1', 500, 0, 'Bill'), (1, @p0, '2026-04-20', 'R1', 0, 200, 'Receipt');
                 INSERT INTO ReportNotes (NFIRMNUMBER, NCODE, CNOTE1) VALUES (1, 1, 'Holding note'), (1, 2, 'Transaction note')",
                 Asha, AshaHuf, Ravi, Alpha, Beta);
+            new BusinessLogicLayer.Masters.bllOpeningBalance(TestDb.User()).saveOpeningbal(new Model.Masters.modBranchwiseOpeningBalance { CBRANCHCODE = "HO" },
+                new List<Model.Masters.modBranchwiseOpeningBalance> { new Model.Masters.modBranchwiseOpeningBalance { CACCOUNTCODE = Asha, NOPENING = 100 } });
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace BusinessLogicLayer.Tests
 
         /// <summary>
         /// Two clients of the head office; Asha holds Alpha (free) and Beta (pledged), Ravi some
-        /// Alpha, on 30/04; Alpha also on 31/05; rates on a few days; Asha owes 300.
+        /// Alpha, on 30/04; Alpha also on 31/05; rates on a few days; Asha owes 400 (100 the year's opening).
         /// </summary>
         private static void SaveHoldings()
         {
@@ -44,6 +44,8 @@ namespace BusinessLogicLayer.Tests
                     (@p2, '2026-04-29', 10.5), (@p2, '2026-04-30', 11), (@p3, '2026-04-28', 20), (@p2, '2026-05-29', 12);
                 INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NLEDGERDEBITAMT, NLEDGERCREDITAMT) VALUES
                     (1, @p0, '2026-04-10', 'B1', 500, 0), (1, @p0, '2026-04-20', 'R1', 0, 200)", Asha, Ravi, Alpha, Beta);
+            new BusinessLogicLayer.Masters.bllOpeningBalance(TestDb.User()).saveOpeningbal(new Model.Masters.modBranchwiseOpeningBalance { CBRANCHCODE = "HO" },
+                new List<Model.Masters.modBranchwiseOpeningBalance> { new Model.Masters.modBranchwiseOpeningBalance { CACCOUNTCODE = Asha, NOPENING = 100 } });
         }
 
         /// <summary>
@@ -104,7 +106,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { 1100.0, 1000.0, 110.0 }, lines.ConvertAll(l => l.VALUE));
             Assert.Equal("Pledged", lines[1].HOLDINGDES);
             Assert.Equal("Alpha Ltd", lines[0].ISIN);
-            Assert.Equal(300.0, lines[0].BAL);
+            Assert.Equal(400.0, lines[0].BAL);
             Assert.Equal("Head Office", lines[0].CBRANCHNAME);
             Assert.Equal("Mira Shah", lines[0].CNOMINEENAME);
             Assert.Equal(bllHelper.MaskPANNumber("ABCDE1234F", 2, 3), lines[0].CITPANNUMBER);
@@ -124,7 +126,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { "Asha Shah", "Ravi Rao" }, clients.ConvertAll(c => c.CCLIENTNAME));
             Assert.Equal(bllHelper.MaskEmailId("asha.shah@mail.com", 1, 1), clients[0].CEMAILADDRESS);
             Assert.Equal(3, ((List<modClientwiseHoldingDetails>)container[1]).Count);
-            Assert.Equal(new[] { 300.0, 0.0 }, ((List<modHoldingLadger>)container[2]).ConvertAll(l => l.BAL));
+            Assert.Equal(new[] { 400.0, 0.0 }, ((List<modHoldingLadger>)container[2]).ConvertAll(l => l.BAL));
             Assert.StartsWith("Holding note 1" + Environment.NewLine + Environment.NewLine + "Holding note 2", (string)container[3]);
             Assert.Equal(3, ((ListContainer)new bllHolding(TestDb.User()).GetClientwiseHoldingOld(Statement(ReportType.Print, April30)).Data).Count);
         }
@@ -211,7 +213,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("", lines[1].DRNQUANTITY);
             Assert.Equal("Delivery Out", lines[2].CTRANTYPEDESCRIPTION);
             Assert.All(lines, l => Assert.Equal(1, l.INDEX));
-            Assert.Equal(300.0, lines[0].NBAL);
+            Assert.Equal(400.0, lines[0].NBAL);
             Assert.StartsWith("Transaction note 1" + Environment.NewLine + Environment.NewLine, (string)container[container.Indexer["Notes"]]);
         }
 
@@ -225,7 +227,7 @@ namespace BusinessLogicLayer.Tests
             { ReportType = ReportType.All, FromDate = new DateTime(2026, 4, 1), ToDate = April30 }).Data;
 
             var client = Assert.Single((List<modReportClients>)container[0]);
-            Assert.Equal(300.0, client.NBAL);
+            Assert.Equal(400.0, client.NBAL);
             Assert.Equal(bllHelper.MaskPANNumber("ABCDE1234F", 2, 3), client.CPANCARD);
             var lines = (List<modTransaction>)container[1];
             Assert.Equal(new[] { "80", "0", "0", "0" }, new[] { lines[0].NQUANTITY, lines[1].DRNQUANTITY, lines[3].NQUANTITY, lines[3].CRNQUANTITY });

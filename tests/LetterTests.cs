@@ -5,6 +5,7 @@ using BusinessLogicLayer.MainReports.Letters;
 using Model;
 using Model.Helper;
 using Model.MainReports.Letters;
+using Model.Masters;
 using Model.Settings;
 using Xunit;
 
@@ -38,6 +39,7 @@ namespace BusinessLogicLayer.Tests
                     CSPEEDEPASSUSER = EXCLUDED.CSPEEDEPASSUSER, DSPEEDEACTDATE = EXCLUDED.DSPEEDEACTDATE, CNOMINEENAME = EXCLUDED.CNOMINEENAME;
                 DELETE FROM ClientTransaction WHERE CCLIENTBOID LIKE '120814%';
                 DELETE FROM Ledger WHERE CACCOUNTCODE LIKE '120814%';
+                DELETE FROM OpeningBalance WHERE CACCOUNTCODE LIKE '120814%';
                 DELETE FROM POADetails WHERE CCLIENTBOID LIKE '120814%';
                 DELETE FROM InternalRejection WHERE CCLIENTBOID LIKE '120814%';
                 DELETE FROM ClientMasterAudit WHERE CCLIENTBOID LIKE '120814%';
@@ -107,18 +109,21 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void DebitIntimationListsAccountsWithDuesAsOnTheDate()
         {
+            new BusinessLogicLayer.Masters.bllOpeningBalance(TestDb.User()).saveOpeningbal(new modBranchwiseOpeningBalance { CBRANCHCODE = "L14" }, new List<modBranchwiseOpeningBalance> {
+                new modBranchwiseOpeningBalance { CACCOUNTCODE = C1, NOPENING = 500 }, new modBranchwiseOpeningBalance { CACCOUNTCODE = C2, NOPENING = 200, CDEBITCREDIT = "Credit" } });
             TestDb.Exec(@"INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, NLEDGERDEBITAMT, NLEDGERCREDITAMT) VALUES
-                (1, '1208140000000001', '2026-04-02', 'B1', 500, 0), (1, '1208140000000001', '2026-04-20', 'R1', 0, 150),
-                (1, '1208140000000002', '2026-04-02', 'B2', 300, 0), (1, '1208140000000002', '2026-04-03', 'R2', 0, 300),
-                (1, '1208140000000003', '2026-05-02', 'B3', 900, 0)");
+                (1, '1208140000000001', '2026-11-10', 'B1', 300, 0), (1, '1208140000000001', '2026-11-20', 'R1', 0, 600), (1, '1208140000000002', '2026-11-05', 'B2', 150, 0),
+                (1, '1208140000000003', '2026-11-15', 'B3', 75.50, 0), (1, '1208140000000003', '2026-12-01', 'B4', 100, 0)");
+            var param = Param<DebitIntimationParam>();
+            param.ToDate = new DateTime(2026, 11, 30);
 
-            var rows = Unpack<modDebitIntimation>(new bllDebitIntimation(TestDb.User()).getDebitIntimation(Param<DebitIntimationParam>(), new modEmailSender()));
-            var row = Assert.Single(rows);
-            Assert.Equal(C1, row.CACCOUNTCODE);
-            Assert.Equal(350, row.NBAL);
-            Assert.Equal("10/01/2020", row.dAccountopeningDate);
-            Assert.Equal(To, row.ASONDATE);
-            Assert.Equal(350, ((List<modDebitIntimation>)new bllDebitIntimation(TestDb.User()).getDebitIntimationXtraReport(Param<DebitIntimationParam>())["DebitIntimation"])[0].NBAL);
+            var rows = Unpack<modDebitIntimation>(new bllDebitIntimation(TestDb.User()).getDebitIntimation(param, new modEmailSender()));
+            Assert.Equal(new[] { C1, C3 }, rows.ConvertAll(r => r.CACCOUNTCODE));
+            Assert.Equal(new[] { 200, 75.5 }, rows.ConvertAll(r => r.NBAL));
+            Assert.Equal("10/01/2020", rows[0].dAccountopeningDate);
+            Assert.Equal(param.ToDate, rows[0].ASONDATE);
+            param.ToDate = new DateTime(2026, 10, 31);
+            Assert.Equal(500, Assert.Single((List<modDebitIntimation>)new bllDebitIntimation(TestDb.User()).getDebitIntimationXtraReport(param)["DebitIntimation"]).NBAL);
         }
 
         [Fact]

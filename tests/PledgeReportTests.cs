@@ -7,6 +7,7 @@ using CYLEDOR.MainReports.ClientWiseDetails;
 using Model;
 using Model.MainReports;
 using Model.MISReports;
+using Model.Masters;
 using Xunit;
 
 namespace BusinessLogicLayer.Tests
@@ -21,7 +22,7 @@ namespace BusinessLogicLayer.Tests
 
         public PledgeReportTests()
         {
-            TestDb.Exec("TRUNCATE PledgeInstruction, ClosingRateMaster, Ledger, ISINMaster, ClientMaster CASCADE");
+            TestDb.Exec("TRUNCATE PledgeInstruction, ClosingRateMaster, Ledger, OpeningBalance, ISINMaster, ClientMaster CASCADE");
             TestDb.Exec("INSERT INTO BPMaster (CBPID, CBPNAME) VALUES ('IN300001', 'Pledgor DP'), ('IN300002', 'Pledgee DP') ON CONFLICT DO NOTHING");
             CYLEDOR.Global.IsBranch = "N";
             TestDb.Exec("INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES (@p0, 'Pledge Ltd')", Isin);
@@ -61,7 +62,12 @@ namespace BusinessLogicLayer.Tests
         [Fact]
         public void PledgeTransactionStatementRunsTheBalance()
         {
-            var container = TestDb.Unpack<ListContainer>(new bllPledgeTransactionStatement(TestDb.User()).getPledgeDetails(
+            var user = TestDb.User();
+            user.FinancialYear = "2025-2026";
+            TestDb.Exec("INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office') ON CONFLICT DO NOTHING");
+            new BusinessLogicLayer.Masters.bllOpeningBalance(user).saveOpeningbal(new modBranchwiseOpeningBalance { CBRANCHCODE = "HO" },
+                new List<modBranchwiseOpeningBalance> { new modBranchwiseOpeningBalance { CACCOUNTCODE = BoA, NOPENING = 250 } });
+            var container = TestDb.Unpack<ListContainer>(new bllPledgeTransactionStatement(user).getPledgeDetails(
                 new modPledgeTransactionParam { FromDate = D2, ToDate = D3 }));
             var rows = (List<modPledgeTransactionStatement>)container[0];
             Assert.Equal(3, rows.Count);
@@ -69,6 +75,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(new[] { 100d, 70, 50 }, rows.ConvertAll(r => r.NQUANTITY));
             Assert.Equal("Pledge Invocation", rows[2].CTRANTYPEDESCRIPTION);
             Assert.Equal("Asha Rao", rows[0].CCLIENTNAME);
+            Assert.Equal(250, rows[0].BAL);
             Assert.Throws<FaultException>(() => new bllPledgeTransactionStatement(TestDb.User()).getPledgeDetails(
                 new modPledgeTransactionParam { FromDate = D1, ToDate = D3, FromClientCode = BoB, ToClientCode = BoB }));
         }

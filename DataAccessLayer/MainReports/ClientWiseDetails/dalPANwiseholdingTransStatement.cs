@@ -20,14 +20,13 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public DataSet getPANwiseDetails(modPANwiseHoldingCriteria modPANwise)
         {
             object[] values = { CurModUser.FirmNumber, modPANwise.FromDate, modPANwise.ToDate, (modPANwise.CITPANNUMBER ?? string.Empty).Trim().ToUpper(),
-                modPANwise.HoldingDate };
+                modPANwise.HoldingDate, CurModUser.FinancialYear };
             const string accounts = "T.CCLIENTBOID IN (SELECT CCLIENTBOID FROM ClientMaster WHERE NFIRMNUMBER = @p0 AND UPPER(CITPANNUMBER) = @p3)";
             DataSet ds = new DataSet();
             using (NpgsqlConnection connection = OpenConnection())
             {
                 ds.Tables.Add(GetDataTable(connection, null, "clientdetails", @"SELECT Q.*,
-                        COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L
-                            WHERE L.NFIRMNUMBER = Q.NFIRMNUMBER AND L.CACCOUNTCODE = Q.CCLIENTBOID AND L.DLEDGERDATE <= @p2), 0) AS BAL
+                        " + dalFinancial.BalanceSql("Q.CCLIENTBOID", "@p2", "@p0", "@p5") + @" AS BAL
                     FROM (" + dalTransactionHoldingFinance.ClientHeader + @" WHERE C.NFIRMNUMBER = @p0 AND UPPER(C.CITPANNUMBER) = @p3) Q
                     ORDER BY Q.CCLIENTBOID", values));
                 if (modPANwise.ReportName == ReportName.DP595)

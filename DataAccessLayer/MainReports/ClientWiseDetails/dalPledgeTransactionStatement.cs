@@ -19,7 +19,7 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         public DataSet getPledgeTransactionDetails(modPledgeTransactionParam vParam)
         {
             object[] values = { CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date,
-                (vParam.FromClientCode ?? string.Empty).Trim(), (vParam.ToClientCode ?? string.Empty).Trim() };
+                (vParam.FromClientCode ?? string.Empty).Trim(), (vParam.ToClientCode ?? string.Empty).Trim(), CurModUser.FinancialYear };
             const string movements = @"WITH M AS (
                     SELECT X.NFIRMNUMBER, X.CPLEDGORBOID AS CCLIENTBOID, X.CISINCODE, X.NFILETYPE, X.NTRANSACTION, X.CINSTRUCTIONREFERENCENO,
                         COALESCE(X.DEXECUTIONDATE, X.DTRANSACTIONDATE, X.DDATEOFPLEDGE) AS DTRANSACTIONDATE,
@@ -47,8 +47,7 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
             using (NpgsqlConnection connection = OpenConnection())
             {
                 ds.Tables.Add(GetDataTable(connection, null, "clientdetails", movements + @"
-                    SELECT Q.*, COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L
-                            WHERE L.NFIRMNUMBER = Q.NFIRMNUMBER AND L.CACCOUNTCODE = Q.CCLIENTBOID AND L.DLEDGERDATE <= @p2), 0)::numeric AS BAL
+                    SELECT Q.*, " + dalFinancial.BalanceSql("Q.CCLIENTBOID", "@p2", "@p0", "@p5") + @"::numeric AS BAL
                     FROM (" + dalTransactionHoldingFinance.ClientHeader + @" WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID IN (SELECT CCLIENTBOID FROM S)) Q
                     ORDER BY Q.CCLIENTBOID", values));
                 ds.Tables.Add(GetDataTable(connection, null, "clienttransaction", movements + @"

@@ -64,7 +64,7 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         {
             const string clients = "(@p3 = '' OR {0} >= @p3) AND (@p4 = '' OR {0} <= @p4)";
             object[] values = { CurModUser.FirmNumber, modParam.FromDate, modParam.ToDate, (modParam.FromClientCode ?? string.Empty).Trim(),
-                (modParam.ToClientCode ?? string.Empty).Trim() };
+                (modParam.ToClientCode ?? string.Empty).Trim(), CurModUser.FinancialYear };
             DataSet ds = new DataSet();
             using (NpgsqlConnection connection = OpenConnection())
             {
@@ -76,16 +76,20 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
                     WHERE " + string.Format(clients, "H.CCLIENTBOID") + " ORDER BY H.CCLIENTBOID, H.NBENACCOUNTTYPE, H.CISINCODE", values));
                 ds.Tables.Add(GetDataTable(connection, null, "clienttransaction", "SELECT * FROM (" + Statement(string.Format(clients, "T.CCLIENTBOID")) +
                     ") S ORDER BY S.CCLIENTBOID, S.CISINCODE, S.ORD, S.DTRANSACTIONDATE, S.NNSDLDPMTRANSACTIONNO", values));
-                ds.Tables.Add(GetDataTable(connection, null, "clientledger", @"WITH W AS (
-                        SELECT L.*, SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) OVER (PARTITION BY L.CACCOUNTCODE
+                ds.Tables.Add(GetDataTable(connection, null, "clientledger", @"WITH O AS (
+                        SELECT K.NFIRMNUMBER, K.CACCOUNTCODE, " + dalFinancial.BalanceSql("K.CACCOUNTCODE", "CAST(@p1 AS DATE) - 1", "@p0", "@p5") + @" AS NRUNNING
+                        FROM (SELECT NFIRMNUMBER, CACCOUNTCODE FROM Ledger WHERE DLEDGERDATE <= @p2
+                            UNION SELECT NFIRMNUMBER, CACCOUNTCODE FROM OpeningBalance WHERE CFINANCIALYEAR = @p5) K
+                        WHERE K.NFIRMNUMBER = @p0 AND " + string.Format(clients, "K.CACCOUNTCODE") + @"),
+                    W AS (
+                        SELECT L.*, O.NRUNNING + SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) OVER (PARTITION BY L.CACCOUNTCODE
                             ORDER BY L.DLEDGERDATE, L.CLEDGERVOUCHERNUMBER, L.NENTRYCODE) AS NRUNNING
-                        FROM Ledger L WHERE L.NFIRMNUMBER = @p0 AND L.DLEDGERDATE <= @p2 AND " + string.Format(clients, "L.CACCOUNTCODE") + @"),
+                        FROM Ledger L JOIN O ON O.NFIRMNUMBER = L.NFIRMNUMBER AND O.CACCOUNTCODE = L.CACCOUNTCODE WHERE L.DLEDGERDATE BETWEEN @p1 AND @p2),
                     S AS (
                         SELECT O.NFIRMNUMBER, O.CACCOUNTCODE, CAST(@p1 AS DATE) AS LDATE, ''::varchar AS LVOUCHERNUMBER, 'Opening Balance'::varchar AS LNARRATION,
                             GREATEST(O.NRUNNING, 0) AS DEBIT, GREATEST(-O.NRUNNING, 0) AS CREDIT, O.NRUNNING, NULL::varchar AS BCODE, NULL::varchar AS BCHEQUENO,
                             0 AS NENTRYCODE, 0 AS ORD
-                        FROM (SELECT DISTINCT ON (CACCOUNTCODE) * FROM W WHERE DLEDGERDATE < @p1
-                            ORDER BY CACCOUNTCODE, DLEDGERDATE DESC, CLEDGERVOUCHERNUMBER DESC, NENTRYCODE DESC) O
+                        FROM O
                         WHERE O.NRUNNING <> 0
                         UNION ALL
                         SELECT NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, CLEDGERNARRATION, NLEDGERDEBITAMT, NLEDGERCREDITAMT, NRUNNING,

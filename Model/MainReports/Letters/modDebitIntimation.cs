@@ -31,7 +31,7 @@ namespace Model.MainReports.Letters
         public string CCLIENTTELEPHONENO { get; set; }
         public string CCLIENTFAXNO { get; set; }
         public string CCLIENTPINCODE { get; set; }
-        public int NBAL { get; set; }
+        public double NBAL { get; set; }
         public string dAccountopeningDate { get; set; }
         public string CEMAILADDRESS { get; set; }
         public DateTime? DDATEOFBIRTH { get; set; }

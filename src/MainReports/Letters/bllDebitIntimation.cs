@@ -131,7 +131,6 @@ namespace BusinessLogicLayer.MainReports.Letters
             }
             else
             {
-                // The BAL column is read as Int32 into NBAL.
                 oListModel = vDataTable.Rows.Cast<DataRow>().Select(dr => new modDebitIntimation
                 {
                     INDEX = ApplyIndex(dr.GetString("CACCOUNTCODE")),
@@ -145,7 +144,7 @@ namespace BusinessLogicLayer.MainReports.Letters
                     CCLIENTTELEPHONENO = dr.GetString("CCLIENTTELEPHONENO"),
                     CCLIENTFAXNO =dr.GetString("CCLIENTFAXNO"),
                     CCLIENTPINCODE = dr.GetString("CCLIENTPINCODE"),
-                    NBAL = dr.GetInt32("BAL"),
+                    NBAL = dr.GetDouble("BAL"),
                     dAccountopeningDate = dr.GetString("DACCOUNTOPENINGDATE"),
                     CEMAILADDRESS = dr.GetString("CEMAILADDRESS"),
                     DDATEOFBIRTH = dr.GetNullableDateTime("DDATEOFBIRTH"),
