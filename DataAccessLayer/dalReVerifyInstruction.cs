@@ -52,7 +52,7 @@ namespace DataAccessLayer
                         + " ORDER BY X.NTRANSACTION", CurModUser.FirmNumber);
                 default:
                     return GetDataTable("ClientInstruction", dalVerifyInstruction.LinesSql + dalVerifyInstruction.TypeFilter(VerifyInstruction.InstructionType)
-                        + LineHighValue + " ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber);
+                        + LineHighValue + " ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber, CurModUser.FinancialYear);
             }
         }
 

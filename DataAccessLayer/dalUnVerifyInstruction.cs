@@ -32,7 +32,7 @@ namespace DataAccessLayer
         public DataTable GetUnVerifyInstruction(modVerifyInstruction VerifyInstruction)
         {
             return GetDataTable("ClientInstruction", dalVerifyInstruction.LinesSql + TypeFilter(VerifyInstruction.InstructionType) + Undone
-                + " ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber);
+                + " ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber, CurModUser.FinancialYear);
         }
 
         public string GetUnVerifyInstructionResult(modVerifyInstruction VerifyInstruction)

@@ -62,11 +62,11 @@ namespace DataAccessLayer
             }
         }
 
-        // Every column the verify lists read, on ClientInstruction X: @p0 firm.
-        internal const string LinesSql = @"SELECT CAST(X.NSERIALNO AS TEXT) AS NSERIALNO, X.CCLIENTBOID, COALESCE(C.CCLIENTNAME, '') AS CCLIENTNAME,
+        // Every column the verify lists read, on ClientInstruction X: @p0 firm, @p1 the user's financial year.
+        internal static readonly string LinesSql = @"SELECT CAST(X.NSERIALNO AS TEXT) AS NSERIALNO, X.CCLIENTBOID, COALESCE(C.CCLIENTNAME, '') AS CCLIENTNAME,
                 X.DEXECUTIONDATE, X.CISINCODE, COALESCE(I.CCOMPANYNAME, '') AS CCOMPANYNAME, X.NQUANTITY, COALESCE(M.CMARKETTYPEDESC, '') AS CMARKETTYPEDESC,
                 X.CSETTLEMENTNO, X.CMAKER, X.CCHECKER, X.CRECHECKER, X.CCBMPID, X.CCMID, X.CCCID, X.NTRANSACTION, X.NSUBTRANSACTION, X.CSLIPBOOKTAG, X.NFILETYPE,
-                COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L WHERE L.NFIRMNUMBER = X.NFIRMNUMBER AND L.CACCOUNTCODE = X.CCLIENTBOID), 0) AS LEDGERBAL,
+                " + dalFinancial.BalanceSql("X.CCLIENTBOID", "DATE 'infinity'") + @" AS LEDGERBAL,
                 COALESCE(X.CCBMPID, X.COTHERDPID, '') AS DPCMNAME, X.COTHERDPID, X.COTHERCLIENTBOID, X.CTARGETCLIENTID, X.COTHERSETTLEMENT,
                 X.COTHERMARKETCODE, X.COTHERSETTLEMENTNO, X.CFROMMARKETCODE, X.CFROMSETTLEMENTNO, X.CTOMARKETCODE, X.CTOSETTLEMENTNO,
                 X.CINSTRUCTIONREFERENCENO, X.CPOOLACCOUNTNO, COALESCE(X.NCONSIDERATION, 0) AS NCONSIDERATION,
@@ -84,7 +84,7 @@ namespace DataAccessLayer
         public DataTable GetVerifyInstruction(modVerifyInstruction VerifyInstruction, int entryMethod)
         {
             return GetDataTable("ClientInstruction", LinesSql + TypeFilter(VerifyInstruction.InstructionType) +
-                " AND X.CSTATUS = 'A' AND X.CCHECKER IS NULL ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber);
+                " AND X.CSTATUS = 'A' AND X.CCHECKER IS NULL ORDER BY X.NTRANSACTION, X.NSUBTRANSACTION", CurModUser.FirmNumber, CurModUser.FinancialYear);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace BusinessLogicLayer.Tests
 
         public BillSummaryTests()
         {
-            TestDb.Exec(@"TRUNCATE BillMaster, BillDetail, Ledger, FeesClientDetails, ClientMaster CASCADE");
+            TestDb.Exec(@"TRUNCATE BillMaster, BillDetail, Ledger, FeesClientDetails, ClientMaster, FinancialYear CASCADE");
             TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('PN', 'Pune') ON CONFLICT DO NOTHING;
                 INSERT INTO FamilyMaster (CFAMILYCODE, CFAMILYNAME, CBRANCHCODE) VALUES ('F1', 'Shah family', 'PN') ON CONFLICT (CFAMILYCODE) DO UPDATE SET CFAMILYNAME = EXCLUDED.CFAMILYNAME, CBRANCHCODE = EXCLUDED.CBRANCHCODE;
                 INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('GOLD', 'Gold'), ('BASIC', 'Basic') ON CONFLICT DO NOTHING;

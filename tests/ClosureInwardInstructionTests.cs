@@ -21,7 +21,7 @@ namespace BusinessLogicLayer.Tests
         public ClosureInwardInstructionTests()
         {
             TestDb.Exec(@"TRUNCATE ClientMaster, Holding, ClosingRateMaster, Ledger, ClientInstruction, SlipBookIssue, StopSlip, InwardInstruction,
-                AccountClosureRequest, CompanyParameter CASCADE");
+                AccountClosureRequest, CompanyParameter, OpeningBalance CASCADE");
             TestDb.Exec(@"INSERT INTO ISINMaster (CISINCODE, CCOMPANYNAME) VALUES ('INE000A01011', 'Alpha Ltd'), ('INE000B01012', 'Beta Ltd')
                 ON CONFLICT DO NOTHING;
                 INSERT INTO ReasonMaster (CREASONTYPE, NFILETYPE, NREASONCODE, CREASONDESCRIPTION) VALUES ('T', 940, 1, 'Closure at the request of the client'),
@@ -141,6 +141,29 @@ namespace BusinessLogicLayer.Tests
             var reasons = TestDb.Unpack<List<FillAllComboBox>>(closure.getTransferReasonDetails());
             Assert.Equal("1", reasons[0].StringValueMember);
             Assert.Equal("Transmission on the death of a holder", reasons.Find(r => r.StringValueMember == "3").DISPLAYMEMBER);
+        }
+
+        [Fact]
+        public void TheInstructionScreensShowTheDPBalanceWithTheYearsOpening()
+        {
+            IssueSlipBooks();
+            SlipLine(1, "S", 201, 904, "NR");
+            TestDb.Exec(@"UPDATE ClientInstruction SET CSTATUS = 'A', CMAKER = 'maker1';
+                INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office') ON CONFLICT DO NOTHING");
+            new Masters.bllOpeningBalance(TestDb.User()).saveOpeningbal(new Model.Masters.modBranchwiseOpeningBalance { CBRANCHCODE = "HO" }, new List<Model.Masters.modBranchwiseOpeningBalance>
+                { new Model.Masters.modBranchwiseOpeningBalance { CACCOUNTCODE = Client, NOPENING = 400, CDEBITCREDIT = "Debit" } });
+
+            // The 400 Dr opening less the 250 Cr posted in May.
+            string bp, status;
+            var payIn = (modPayInInstruction)((Model.ListContainer)new bllPayInInstruction(TestDb.User()).getSerialNoDetail(205, "S", Model.Settings.Action.Add, "", "", out bp, out status).Data)[0];
+            var combined = (modClientCombinedInstructions)((Model.ListContainer)new bllClientCombinedInstructions(TestDb.User()).getAllSerialDetail(
+                new modClientCombinedInstructions { CACTION = "I", SLIPNO = 505, CSERIALNOPFX = "" }, out status).Data)[0];
+            var closure = Assert.Single(TestDb.Unpack<List<modAccountClosureInstructions>>(new bllAccountClosureInstructions(TestDb.User()).getFinance(
+                new modAccountClosureInstructions { CCLIENTBOID = Client })));
+            var verify = ((Model.ListContainer)new bllVerifyInstruction(TestDb.User()).GetVerifyInstruction(new modVerifyInstruction { InstructionType = Model.Settings.InstructionType.PAY_IN }, 0).Data)
+                .GetSourceOfType<List<VInstructionPayIn>>(0);
+            Assert.Equal(new object[] { 150d, 150d, 150d, "Dr", "150.00" }, new object[] { payIn.DPFINANCE, combined.DPFINANCE, closure.DPFINANCE, closure.FINANCIALBALANCEDP,
+                Assert.Single(verify).LedgerBal });
         }
 
         /// <summary>

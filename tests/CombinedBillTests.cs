@@ -4,6 +4,8 @@ using System.ServiceModel;
 using Model;
 using Model.MainReports;
 using Model.MainReports.Masters;
+using Model.Masters;
+using Model.Transactions.BillDataGeneration;
 using BusinessLogicLayer.MainReports;
 using BusinessLogicLayer.MainReports.Masters;
 using Xunit;
@@ -14,7 +16,7 @@ namespace BusinessLogicLayer.Tests
     {
         public CombinedBillTests()
         {
-            TestDb.Exec("TRUNCATE FeesClientDetails, ChargesMaster, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes CASCADE");
+            TestDb.Exec("TRUNCATE FeesClientDetails, ChargesMaster, ClientMaster, BillMaster, BillDetail, ClientTransaction, Holding, Ledger, ReportNotes, OpeningBalance, AdditionalCharges, FinancialYear CASCADE");
             TestDb.Exec(@"INSERT INTO FeesCodeMaster (CFEESMAINCODE, CFEESMAINDESCRIPTION) VALUES ('STD', 'Standard'), ('GOLD', 'Gold')
                 ON CONFLICT DO NOTHING");
             CYLEDOR.Global.IsBranch = "N";
@@ -78,6 +80,28 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(-40, ledger.NFINBALANCE);
             Assert.Equal(157.5, ledger.NNETDUEAMOUNT);
             Assert.StartsWith("Pay within 15 days" + Environment.NewLine + "Thank you", (string)report["GlobalBillNotes"]);
+        }
+
+        [Fact]
+        public void TheBillsPreviousBalanceAddsTheYearsOpeningBalance()
+        {
+            SaveBill();
+            TestDb.Exec(@"INSERT INTO BranchMaster (CBRANCHCODE, CBRANCHNAME) VALUES ('HO', 'Head Office') ON CONFLICT DO NOTHING;
+                INSERT INTO CompanyMaster (NFIRMNUMBER, CDPID, CCOMPANYNAME) VALUES (1, 'IN300001', 'Sample DP') ON CONFLICT DO NOTHING;
+                INSERT INTO FinancialYear VALUES (1, '2026-2027', '2026-04-01', '2027-03-31');
+                INSERT INTO AdditionalCharges (CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NMANUALRATE) VALUES (@p0, '2026-04-12', 950, 15)", Boid);
+            new Masters.bllOpeningBalance(TestDb.User()).saveOpeningbal(new modBranchwiseOpeningBalance { CBRANCHCODE = "HO" },
+                new List<modBranchwiseOpeningBalance> { new modBranchwiseOpeningBalance { CACCOUNTCODE = Boid, NOPENING = 500, CDEBITCREDIT = "Debit" } });
+
+            // The year's opening, 500 Dr, stands for the 50 Dr posted in March, the year before.
+            var combined = new bllCombinedBill(TestDb.User()).getCombinedBillRecord(new modCombinedBillParam { ReportType = Model.Settings.ReportType.XtraReport });
+            Assert.Equal(500, Assert.Single((List<modClientDetailsX>)combined["CombinedBill"]).CombinedBillDetails[0].NOPENINGBALANCE);
+            var global = new bllGlobalBillX(TestDb.User()).getGlobalBillRecords(new GlobalBillReportParam { ReportName = Model.Settings.ReportName.GlobalBill,
+                FromDate = new DateTime(2026, 4, 1), ToDate = new DateTime(2026, 4, 30), IsAccountingInformation = true });
+            Assert.Equal(500, Assert.Single(Assert.Single((List<modClientDetailsX>)global["GlobalBill"]).BillInformation).OPENING);
+            var obligation = TestDb.Unpack<ListContainer>(new MainReports.ClientWiseDetails.bllObligationBill(TestDb.User()).getObligationReport(
+                new BillPreparationParam { FromDate = new DateTime(2026, 4, 1), ToDate = new DateTime(2026, 4, 30) }));
+            Assert.Equal(500, Assert.Single((List<modObligationBill>)obligation[0]).NPREVIOUSBAL);
         }
 
         [Fact]

@@ -158,6 +158,9 @@ namespace BusinessLogicLayer.Tests
         public void ClientBalancesAreTransferredIntoLDAndClearedInTheDP()
         {
             SetUpTransfer();
+            // Client 2's year: 25 Cr opening and the 50 Cr posted.
+            new Masters.bllOpeningBalance(User()).saveOpeningbal(new Model.Masters.modBranchwiseOpeningBalance { CBRANCHCODE = "PN" }, new List<Model.Masters.modBranchwiseOpeningBalance>
+                { new Model.Masters.modBranchwiseOpeningBalance { CACCOUNTCODE = Client2, NOPENING = 25, CDEBITCREDIT = "Credit" } });
             var transfer = new bllFinancialTransferToLD(User());
 
             var screen = TestDb.Unpack<ListContainer>(transfer.getJVDetails(LDConnectionString));
@@ -177,12 +180,12 @@ namespace BusinessLogicLayer.Tests
             };
             string saved = transfer.saveFinancialDetails(request);
             Assert.StartsWith("99FinancialTransferToLD", saved);
-            Assert.Equal(new[] { Client1 + ",L1,Client 1,300.00,JVJV    000005,LJV/11", Client2 + ",L2,Client 2,-50.00,JVJV    000005,LJV/11", Client4 + ",L9,Client 4,70.00,Not transferred: LD code not found," },
+            Assert.Equal(new[] { Client1 + ",L1,Client 1,300.00,JVJV    000005,LJV/11", Client2 + ",L2,Client 2,-75.00,JVJV    000005,LJV/11", Client4 + ",L9,Client 4,70.00,Not transferred: LD code not found," },
                 File.ReadAllLines(Path.Combine(Folder, saved.Substring(2))));
-            Assert.Equal("1000000000000001 0.00 300.00|1000000000000002 50.00 0.00|LDCTRL 250.00 0.00", DP(@"SELECT STRING_AGG(CACCOUNTCODE || ' ' || NJOURNALDEBIT || ' ' || NJOURNALCREDIT, '|' ORDER BY NLINENO)
+            Assert.Equal("1000000000000001 0.00 300.00|1000000000000002 75.00 0.00|LDCTRL 225.00 0.00", DP(@"SELECT STRING_AGG(CACCOUNTCODE || ' ' || NJOURNALDEBIT || ' ' || NJOURNALCREDIT, '|' ORDER BY NLINENO)
                 FROM JournalVoucher WHERE CJOURNALVOUCHER = 'JVJV    000005'"));
             Assert.Equal(0m, DP("SELECT SUM(NLEDGERDEBITAMT - NLEDGERCREDITAMT) FROM Ledger WHERE CACCOUNTCODE = '" + Client1 + "'"));
-            Assert.Equal("L1 300.00 0.00|L2 0.00 50.00|DPACC 0.00 250.00", Scalar(LDConnectionString, "SELECT STRING_AGG(OOWNCODE || ' ' || DEBIT || ' ' || CREDIT, '|' ORDER BY LINENO) FROM JournalVoucher WHERE VOUCHERNO = 11"));
+            Assert.Equal("L1 300.00 0.00|L2 0.00 75.00|DPACC 0.00 225.00", Scalar(LDConnectionString, "SELECT STRING_AGG(OOWNCODE || ' ' || DEBIT || ' ' || CREDIT, '|' ORDER BY LINENO) FROM JournalVoucher WHERE VOUCHERNO = 11"));
             Assert.Equal((5, 11), ((int)DP("SELECT NLASTSERIESNO FROM VoucherSeries WHERE CSERIESCODE = 'JV'"), (int)Scalar(LDConnectionString, "SELECT LASTSERIESNO FROM JVSeries")));
 
             // The cleared balances are not transferred twice.

@@ -15,7 +15,7 @@ namespace BusinessLogicLayer.Tests
 
         public GlobalBillTests()
         {
-            TestDb.Exec("TRUNCATE BillMaster, BillDetail CASCADE");
+            TestDb.Exec("TRUNCATE BillMaster, BillDetail, FinancialYear CASCADE");
             TestDb.Exec(@"DELETE FROM Holding WHERE CCLIENTBOID = @p0; DELETE FROM ClientTransaction WHERE CCLIENTBOID = @p0;
                 DELETE FROM Ledger WHERE CACCOUNTCODE = @p0;
                 INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CCLIENTSTATUS) VALUES (1, @p0, 'Gita Iyer', '01') ON CONFLICT DO NOTHING", Boid);

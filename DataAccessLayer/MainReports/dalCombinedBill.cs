@@ -16,8 +16,8 @@ namespace DataAccessLayer.MainReports
             ORDER BY CCLIENTBOID, DBILLDATE DESC, NBILLNUMBER DESC) ";
 
         /// <summary>
-        /// Combined bill pack of every client's latest bill: clientdetails (with OPENING, the ledger
-        /// balance before the bill period), billdetails (the charge lines per fee code and the bill's GST), transactionstatement (holding on the period end and the period's transactions
+        /// Combined bill pack of every client's latest bill: clientdetails (with OPENING, the balance
+        /// on the day before the bill period), billdetails (the charge lines per fee code and the bill's GST), transactionstatement (holding on the period end and the period's transactions
         /// with their charges), financialdetails (ledger lines of the period) and reportnotes.
         /// </summary>
         public DataSet getCombinedBillRecord(modCombinedBillParam vCombinedBillParam)
@@ -27,10 +27,9 @@ namespace DataAccessLayer.MainReports
             using (NpgsqlConnection connection = OpenConnection())
             {
                 ds.Tables.Add(GetDataTable(connection, null, "clientdetails", LastBill + "SELECT " + dalHolding.ClientColumns + @", C.CCLIENTFAXNO,
-                        COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L WHERE L.NFIRMNUMBER = LB.NFIRMNUMBER
-                            AND L.CACCOUNTCODE = LB.CCLIENTBOID AND L.DLEDGERDATE < LB.DSTARTTRANSACTIONDATE), 0) AS OPENING
+                        " + dalFinancial.BalanceSql("LB.CCLIENTBOID", "LB.DSTARTTRANSACTIONDATE - 1") + @" AS OPENING
                     FROM LB JOIN (" + dalClientMaster.ClientSelect + @") C ON C.NFIRMNUMBER = LB.NFIRMNUMBER AND C.CCLIENTBOID = LB.CCLIENTBOID
-                    ORDER BY C.CCLIENTBOID", firm));
+                    ORDER BY C.CCLIENTBOID", firm, CurModUser.FinancialYear));
                 ds.Tables.Add(GetDataTable(connection, null, "billdetails", LastBill + @", F AS (
                         SELECT LB.CCLIENTBOID, D.NFEESCODE AS NORDER, COALESCE(" + dalGlobalBill.FeeDescription("D.NFEESCODE") + @", 'Charges ' || D.NFEESCODE) AS CFEESDESCRIPTION,
                             SUM(D.NCHARGES) AS TOTAL, LB.NCGSTVALUE + LB.NSGSTVALUE + LB.NUGSTVALUE + LB.NIGSTVALUE AS TAX, LB.CGSTNUMBER, LB.CCLBRSERVICESTATE

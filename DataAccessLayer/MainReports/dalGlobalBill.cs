@@ -74,6 +74,7 @@ namespace DataAccessLayer.MainReports
                         ROUND(UPTO * NUGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NUGSTPERCENT / 100, 2) AS NUGSTVALUE,
                         ROUND(UPTO * NIGSTPERCENT / 100, 2) - ROUND((UPTO - TAXABLE) * NIGSTPERCENT / 100, 2) AS NIGSTVALUE FROM BC),
                 BT AS (SELECT NFIRMNUMBER, NBILLNUMBER, NBILLAMOUNT AS TOTAL FROM GB) ";
+            values.Add(CurModUser.FinancialYear);
             object[] v = values.ToArray();
             DataSet ds = new DataSet();
             ds.Tables.Add(GetDataTable(connection, transaction, "clientdetails", bills + "SELECT " + dalHolding.ClientColumns + @", C.CCLIENTFAXNO, C.CCLIENTGSTNO,
@@ -90,8 +91,7 @@ namespace DataAccessLayer.MainReports
                 FROM BL JOIN GB ON GB.NFIRMNUMBER = BL.NFIRMNUMBER AND GB.NBILLNUMBER = BL.NBILLNUMBER
                 ORDER BY BL.CCLIENTBOID, GB.NBILLNUMBER, BL.NFEESCODE", v));
             ds.Tables.Add(GetDataTable(connection, transaction, "accountinginformation", bills + @"SELECT GB.DBILLDATE, GB.CCLIENTBOID,
-                    COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L WHERE L.NFIRMNUMBER = GB.NFIRMNUMBER
-                        AND L.CACCOUNTCODE = GB.CCLIENTBOID AND L.DLEDGERDATE < GB.DSTARTTRANSACTIONDATE), 0) AS OPENING,
+                    " + dalFinancial.BalanceSql("GB.CCLIENTBOID", "GB.DSTARTTRANSACTIONDATE - 1", "@p0", "@p" + (v.Length - 1)) + @" AS OPENING,
                     COALESCE((SELECT SUM(T.TOTAL) FROM BillMaster P JOIN BT T ON T.NFIRMNUMBER = P.NFIRMNUMBER AND T.NBILLNUMBER = P.NBILLNUMBER
                         WHERE P.NFIRMNUMBER = GB.NFIRMNUMBER AND P.CCLIENTBOID = GB.CCLIENTBOID
                         AND P.DBILLDATE BETWEEN GB.DSTARTTRANSACTIONDATE AND GB.DBILLDATE), 0) AS PREVBILL,

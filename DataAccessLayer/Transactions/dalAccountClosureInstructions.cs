@@ -28,10 +28,13 @@ namespace DataAccessLayer.Transactions
             AND H.DHOLDINGDATE = " + dalHolding.CurrentDate("@p0");
 
         /// <summary>
-        /// The client's DP ledger balance (debit positive).
+        /// The client's DP balance (debit positive) of the user's financial year: @p0 firm, @p1 client
+        /// and the year the parameter given.
         /// </summary>
-        internal const string DPBalance = @"(SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
-            WHERE L.NFIRMNUMBER = @p0 AND L.CACCOUNTCODE = @p1)";
+        internal static string DPBalance(string vYear)
+        {
+            return dalFinancial.BalanceSql("@p1", "DATE 'infinity'", "@p0", vYear);
+        }
 
         public DataTable getTransferReasonDetails()
         {
@@ -123,10 +126,10 @@ namespace DataAccessLayer.Transactions
                 AND CSLIPBOOKTAG = 'L' AND CACCOUNTCLOSUREFLAG IS NOT NULL LIMIT 1", CurModUser.FirmNumber, vmodAccountClosureInstructions.Slipno1));
             return GetDataTable("ClientInstruction", @"SELECT DISTINCT ON (I.NTRANSACTION) I.NSERIALNO, I.CCLIENTBOID, I.DDATEOFISSUE, I.DEXECUTIONDATE,
                     I.COTHERDPID, I.COTHERCLIENTBOID, I.NTRANSFERREASONCODE AS NREASONCODE, I.CISLOOSESLIP, I.CDEMISEINDICATORFLAG, I.NTRANSACTION,
-                    I.CACCOUNTCLOSUREFLAG, CAST(@p3 AS NUMERIC) AS ldfinance, " + DPBalance + @" AS dpfinance
+                    I.CACCOUNTCLOSUREFLAG, CAST(@p3 AS NUMERIC) AS ldfinance, " + DPBalance("@p4") + @" AS dpfinance
                 FROM ClientInstruction I WHERE I.NFIRMNUMBER = @p0 AND I.CCLIENTBOID = @p1 AND I.NSERIALNO = @p2 AND I.CSLIPBOOKTAG = 'L'
                 AND I.CACCOUNTCLOSUREFLAG IS NOT NULL ORDER BY I.NTRANSACTION, I.NSUBTRANSACTION",
-                CurModUser.FirmNumber, boid, vmodAccountClosureInstructions.Slipno1, LDBalance(boid));
+                CurModUser.FirmNumber, boid, vmodAccountClosureInstructions.Slipno1, LDBalance(boid), CurModUser.FinancialYear);
         }
 
         /// <summary>
@@ -135,9 +138,9 @@ namespace DataAccessLayer.Transactions
         public DataTable getFinance(modAccountClosureInstructions vmodAccountClosureInstructions)
         {
             string boid = (vmodAccountClosureInstructions.CCLIENTBOID ?? string.Empty).Trim();
-            return GetDataTable("Finance", @"SELECT CAST(@p2 AS NUMERIC) AS ldfinance, " + DPBalance + @" AS dpfinance,
+            return GetDataTable("Finance", @"SELECT CAST(@p2 AS NUMERIC) AS ldfinance, " + DPBalance("@p3") + @" AS dpfinance,
                 (SELECT COALESCE(SUM(F.NFREEBALANCE * F.CLOSINGRATE), 0) FROM (" + FreeHolding + ") F) AS holdingvalue",
-                CurModUser.FirmNumber, boid, LDBalance(boid));
+                CurModUser.FirmNumber, boid, LDBalance(boid), CurModUser.FinancialYear);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace DataAccessLayer.Transactions
             object[] client = Client(vClientCloseInstruction);
             DataTable dt = GetDataTable("ClientMaster", @"SELECT C.CCLIENTBOID AS Cclientboid, COALESCE(C.CCLIENTNAME, '') AS Cclientname,
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS CStatusCode, CAST(0 AS DOUBLE PRECISION) AS nldfinance,
-                    " + dalAccountClosureInstructions.DPBalance + @" AS ndpfinance,
+                    " + dalAccountClosureInstructions.DPBalance("@p2") + @" AS ndpfinance,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS CDormant,
                     T.DLASTTRAN AS CLastTran, " + dalPayInInstruction.LastBill("@p0", "@p1") + @" AS CLastBill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS CStatus,
@@ -39,7 +39,7 @@ namespace DataAccessLayer.Transactions
                         AND X.NFILETYPE IN (904, 925)) AS noofinstandtotqty
                 FROM ClientMaster C LEFT JOIN ClientStatusMaster S ON S.CDPSTATUS = C.CCLIENTSTATUS
                 LEFT JOIN LATERAL (SELECT MAX(DTRANSACTIONDATE) AS DLASTTRAN FROM ClientTransaction WHERE NFIRMNUMBER = @p0 AND CCLIENTBOID = @p1) T ON TRUE
-                WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1", client);
+                WHERE C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = @p1", client[0], client[1], CurModUser.FinancialYear);
             foreach (DataRow dr in dt.Rows)
                 dr["nldfinance"] = new dalAccountClosureInstructions(CurModUser).LDBalance(Convert.ToString(client[1]));
             return dt;

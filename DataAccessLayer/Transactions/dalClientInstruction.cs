@@ -56,8 +56,7 @@ namespace DataAccessLayer.Transactions
         {
             DataTable dt = GetDataTable("SlipBookIssue", @"SELECT I.CCLIENTBOID AS Cclientboid, COALESCE(C.CCLIENTNAME, '') AS Cclientname,
                     COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '') AS Statuscode, CAST(0 AS DOUBLE PRECISION) AS Ldbalance,
-                    COALESCE((SELECT SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) FROM Ledger L
-                        WHERE L.NFIRMNUMBER = I.NFIRMNUMBER AND L.CACCOUNTCODE = I.CCLIENTBOID), 0) AS dpfinance,
+                    " + dalFinancial.BalanceSql("I.CCLIENTBOID", "DATE 'infinity'", "@p0", "@p4") + @" AS dpfinance,
                     T.DLASTTRAN AS Lasttran, " + dalPayInInstruction.LastBill("I.NFIRMNUMBER", "I.CCLIENTBOID") + @" AS Lastbill,
                     COALESCE(C.CCLIENTSTATUS, '00') || '-' || COALESCE(S.CDPSTATUSDESCRIPTION, '') AS ClientStatus,
                     CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS Dormant,
@@ -70,7 +69,7 @@ namespace DataAccessLayer.Transactions
                 LEFT JOIN LATERAL (SELECT MAX(DTRANSACTIONDATE) AS DLASTTRAN FROM ClientTransaction
                     WHERE NFIRMNUMBER = I.NFIRMNUMBER AND CCLIENTBOID = I.CCLIENTBOID) T ON TRUE
                 WHERE I.NFIRMNUMBER = @p0 AND I.CSLIPBOOKTAG = @p1 AND I.CSERIALNOPFX = @p2 AND @p3 BETWEEN I.NSTARTCHEQUENO AND I.NENDCHEQUENO",
-                CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo);
+                CurModUser.FirmNumber, vTag, dalPayInInstruction.Prefix(vPrefix), vSlipNo, CurModUser.FinancialYear);
             foreach (DataRow dr in dt.Rows)
                 dr["Ldbalance"] = LdBalance(vLDConnection, Convert.ToString(dr["Cclientboid"]));
             return dt;

@@ -50,7 +50,7 @@ namespace DataAccessLayer.Transactions
         {
             DataTable dt;
             using (NpgsqlConnection connection = OpenConnection())
-                dt = dalPayInInstruction.GetSlip(connection, null, CurModUser.FirmNumber, vmodInst.SLIPNO, Tag, vmodInst.CSERIALNOPFX);
+                dt = dalPayInInstruction.GetSlip(connection, null, CurModUser.FirmNumber, vmodInst.SLIPNO, Tag, vmodInst.CSERIALNOPFX, CurModUser.FinancialYear);
             dt.Columns["CSTATUSCODE"].ColumnName = "STATUSCODE";
             dt.Columns["DISSUEDATE"].ColumnName = "ISSUEDATE";
             dt.Columns.Add("LDFINANCE", typeof(decimal));

@@ -52,8 +52,7 @@ namespace DataAccessLayer.Transactions
                 COALESCE(B.CDISFORMAT, 'Y') AS CDISFORMAT, COALESCE(TO_CHAR(B.DISSUEDON, 'DD/MM/YYYY'), '99/99/9999') AS DISSUEDATE,
                 COALESCE(C.CCLIENTSTATUS || '-' || S.CDPSTATUSDESCRIPTION, C.CCLIENTSTATUS, '') AS CLIENTSTATUS,
                 COALESCE(CAST(C.NCUSTOMERSTATUSCODE AS TEXT), '0') AS CSTATUSCODE, C.CLDCLIENTCODE,
-                (SELECT COALESCE(SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT), 0) FROM Ledger L
-                    WHERE L.NFIRMNUMBER = B.NFIRMNUMBER AND L.CACCOUNTCODE = B.CCLIENTBOID) AS DPFINANCE,
+                " + dalFinancial.BalanceSql("B.CCLIENTBOID", "DATE 'infinity'", "@p0", "@p4") + @" AS DPFINANCE,
                 TO_CHAR(T.DLASTTRAN, 'DD/MM/YYYY') AS LASTTRAN,
                 TO_CHAR(" + LastBill("B.NFIRMNUMBER", "B.CCLIENTBOID") + @", 'DD/MM/YYYY') AS LASTBILL,
                 CASE WHEN T.DLASTTRAN IS NULL THEN 'E' WHEN T.DLASTTRAN < CURRENT_DATE - 365 THEN 'Y' ELSE 'N' END AS DORMANT,
@@ -86,11 +85,12 @@ namespace DataAccessLayer.Transactions
             LEFT JOIN InstructionModeMaster D ON D.NINSTRUCTIONMODE = X.NINSTRUCTIONMODE ";
 
         /// <summary>
-        /// The issued slip with its header, or an empty table.
+        /// The issued slip with its header (DPFINANCE in the financial year given), or an empty table.
         /// </summary>
-        internal static DataTable GetSlip(NpgsqlConnection connection, NpgsqlTransaction transaction, int vFirmNumber, long? vSlipNo, string vSlipBookTag, string vPrefix)
+        internal static DataTable GetSlip(NpgsqlConnection connection, NpgsqlTransaction transaction, int vFirmNumber, long? vSlipNo, string vSlipBookTag, string vPrefix,
+            string vFinancialYear = null)
         {
-            return GetDataTable(connection, transaction, "SlipBookIssue", SlipHeader, vFirmNumber, vSlipNo, vSlipBookTag, Prefix(vPrefix));
+            return GetDataTable(connection, transaction, "SlipBookIssue", SlipHeader, vFirmNumber, vSlipNo, vSlipBookTag, Prefix(vPrefix), vFinancialYear);
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace DataAccessLayer.Transactions
         {
             using (NpgsqlConnection connection = OpenConnection())
             {
-                DataTable dt = GetSlip(connection, null, CurModUser.FirmNumber, vSlipNo, vSlipBookTag, vPrefix);
+                DataTable dt = GetSlip(connection, null, CurModUser.FirmNumber, vSlipNo, vSlipBookTag, vPrefix, CurModUser.FinancialYear);
                 dt.Columns["NOOFINSTANDTOTQTY"].ColumnName = "CNOOFINST_TOTQTY";
                 return dt;
             }

@@ -30,7 +30,7 @@ namespace DataAccessLayer.Transactions
         {
             DataTable dt;
             using (NpgsqlConnection connection = OpenConnection())
-                dt = dalPayInInstruction.GetSlip(connection, null, vFirmNumber, vSlipNo, vTag, vPrefix);
+                dt = dalPayInInstruction.GetSlip(connection, null, vFirmNumber, vSlipNo, vTag, vPrefix, CurModUser.FinancialYear);
             dt.Columns["CSTATUSCODE"].ColumnName = "NCUSTOMERSTATUSCODE";
             dt.Columns["NOOFINSTANDTOTQTY"].ColumnName = "CTOTALQUANTITY";
             dt.Columns["DORMANT"].ColumnName = "CDORMANT";

@@ -62,7 +62,7 @@ namespace DataAccessLayer.Utility
         }
 
         /// <summary>
-        /// Transfers the ledger balance of the user's year of every client marked for the transfer
+        /// Transfers the balance (opening and postings) of the user's year of every client marked for the transfer
         /// (CFINANCETRANSFER 'Y') whose LD code is an account of the LD firm: one DP journal
         /// voucher clears the clients' balances against the DP account, and one LD journal voucher
         /// carries them to the clients' LD accounts against the LD account. Both are dated today
@@ -90,13 +90,11 @@ namespace DataAccessLayer.Utility
                         CurModUser.FirmNumber, account);
                     if (dpAccount.Rows.Count == 0)
                         return string.Format("03Account {0} not found.", account);
-                    DataTable clients = GetDataTable(connection, transaction, "ClientMaster", @"SELECT C.CCLIENTBOID, C.CLDCLIENTCODE, C.CCLIENTNAME, C.CBRANCHCODE,
-                        SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) AS NBALANCE
+                    DataTable clients = GetDataTable(connection, transaction, "ClientMaster", @"SELECT * FROM (SELECT C.CCLIENTBOID, C.CLDCLIENTCODE, C.CCLIENTNAME, C.CBRANCHCODE,
+                        " + dalFinancial.BalanceSql("C.CCLIENTBOID", "Y.DENDDATE") + @" AS NBALANCE
                         FROM ClientMaster C JOIN FinancialYear Y ON Y.NFIRMNUMBER = C.NFIRMNUMBER AND Y.CFINANCIALYEAR = @p1
-                        JOIN Ledger L ON L.NFIRMNUMBER = C.NFIRMNUMBER AND L.CACCOUNTCODE = C.CCLIENTBOID AND L.DLEDGERDATE BETWEEN Y.DSTARTDATE AND Y.DENDDATE
-                        WHERE C.NFIRMNUMBER = @p0 AND C.CFINANCETRANSFER = 'Y' AND TRIM(COALESCE(C.CLDCLIENTCODE, '')) <> ''
-                        GROUP BY C.CCLIENTBOID, C.CLDCLIENTCODE, C.CCLIENTNAME, C.CBRANCHCODE HAVING SUM(L.NLEDGERDEBITAMT - L.NLEDGERCREDITAMT) <> 0
-                        ORDER BY C.CCLIENTBOID", CurModUser.FirmNumber, CurModUser.FinancialYear);
+                        WHERE C.NFIRMNUMBER = @p0 AND C.CFINANCETRANSFER = 'Y' AND TRIM(COALESCE(C.CLDCLIENTCODE, '')) <> '') X WHERE NBALANCE <> 0
+                        ORDER BY CCLIENTBOID", CurModUser.FirmNumber, CurModUser.FinancialYear);
                     object today = Command(connection, transaction, "SELECT LEAST(CURRENT_DATE, DENDDATE) FROM FinancialYear WHERE NFIRMNUMBER = @p0 AND CFINANCIALYEAR = @p1",
                         new object[] { CurModUser.FirmNumber, CurModUser.FinancialYear }).ExecuteScalar();
                     if (today == null)

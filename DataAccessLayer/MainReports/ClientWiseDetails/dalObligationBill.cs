@@ -55,8 +55,8 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
         }
 
         /// <summary>
-        /// The charge lines with the client's address, the ledger balance before the period and the
-        /// payments (credits) received in it.
+        /// The charge lines with the client's address, the balance on the day before the period and
+        /// the payments (credits) received in it.
         /// </summary>
         public DataTable getObligationReport(BillPreparationParam vParam)
         {
@@ -65,13 +65,13 @@ namespace DataAccessLayer.MainReports.ClientWiseDetails
                     O.NQUANTITY, O.NRATE, O.NMARKETCHARGES, O.NADDITIONALCHARGES, O.NSERVICETAX, O.NSWACHABHARATCESS, O.NKRISHIKALYANCESS,
                     C.CCLIENTADDRESS1, C.CCLIENTADDRESS2, C.CCLIENTADDRESS3, C.CCLIENTADDRESS4, C.CCLIENTPINCODE, C.CCLIENTTELEPHONENO,
                     C.CBRANCHCODE, C.CFAMILYCODE, C.CGROUPCODE, C.CSECONDHOLDERNAME, C.CTHIRDHOLDERNAME,
-                    COALESCE((SELECT SUM(NLEDGERDEBITAMT - NLEDGERCREDITAMT) FROM Ledger WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = O.CCLIENTBOID AND DLEDGERDATE < @p1), 0) AS NPREVIOUSBALANCE,
+                    " + dalFinancial.BalanceSql("C.CCLIENTBOID", "CAST(@p1 AS DATE) - 1", "@p0", "@p3") + @" AS NPREVIOUSBALANCE,
                     CAST(0 AS NUMERIC) AS NOTHERADJUSTMENTS,
                     COALESCE((SELECT SUM(NLEDGERCREDITAMT) FROM Ledger WHERE NFIRMNUMBER = @p0 AND CACCOUNTCODE = O.CCLIENTBOID AND DLEDGERDATE BETWEEN @p1 AND @p2), 0) AS NPAYMENTRECEIVED,
                     O.NCGSTVALUE, O.NSGSTVALUE, O.NUGSTVALUE, O.NIGSTVALUE
                 FROM O JOIN ClientMaster C ON C.NFIRMNUMBER = @p0 AND C.CCLIENTBOID = O.CCLIENTBOID LEFT JOIN ISINMaster I ON I.CISINCODE = O.CISINCODE
                 ORDER BY O.CCLIENTBOID, O.DTRANSACTIONDATE, O.NNSDLDPMTRANSACTIONNO",
-                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date);
+                CurModUser.FirmNumber, vParam.FromDate.Date, vParam.ToDate.Date, CurModUser.FinancialYear);
         }
     }
 }
