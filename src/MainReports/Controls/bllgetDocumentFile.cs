@@ -85,7 +85,7 @@ namespace BusinessLogicLayer.MainReports.Controls
             try
             {
                 vMessage = string.Empty;
-                Stream fileStream = new FileStream(path, FileMode.Open);
+                Stream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
                 // The buffer is sized to the file length, so one read normally gets the whole
                 // file. The loop still copies any further reads.
                 byte[] buffer = new byte[fileStream.Length];
