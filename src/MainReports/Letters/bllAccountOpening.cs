@@ -90,8 +90,8 @@ namespace BusinessLogicLayer.MainReports.Letters
                 string FeeDesc;
                 // When several rows share the latest date, the first one in table order supplies
                 // the code and the description. Both are trimmed before they are joined.
-                FeeCode = dt.AsEnumerable().Where(x => x.Field<string>("CCLIENTBOID") == clientcode && x.Field<DateTime?>("DTODATE") == maxDate).FirstOrDefault().Field<string>("CFEESMAINCODE").Trim();
-                FeeDesc = dt.AsEnumerable().Where(x => x.Field<string>("CCLIENTBOID") == clientcode && x.Field<DateTime?>("DTODATE") == maxDate).FirstOrDefault().Field<string>("Cfeesmaindescription").Trim();
+                FeeCode = (dt.AsEnumerable().Where(x => x.Field<string>("CCLIENTBOID") == clientcode && x.Field<DateTime?>("DTODATE") == maxDate).Select(x => x.Field<string>("CFEESMAINCODE")).FirstOrDefault() ?? string.Empty).Trim();
+                FeeDesc = (dt.AsEnumerable().Where(x => x.Field<string>("CCLIENTBOID") == clientcode && x.Field<DateTime?>("DTODATE") == maxDate).Select(x => x.Field<string>("Cfeesmaindescription")).FirstOrDefault() ?? string.Empty).Trim();
 
                 strFees = string.Format("{0}|{1}", FeeCode, FeeDesc);
              
@@ -335,13 +335,13 @@ namespace BusinessLogicLayer.MainReports.Letters
             // the name to tell slip-book rows from power-of-attorney rows.
             DataTable dataTblSlipBook = objdalAccountOpening.getSlipBookNo(vAccountOpeningParam);
             dataTblSlipBook.TableName = "tblSlipBook";
-            if (dataTblSlipBook.Rows.Count > 0)
+            if (dataTblSlipBook.Rows.Count > 0 && lstAccountOpening != null)
             {
                 lstAccountOpening.ForEach(p => MergeSlipBookData(dataTblSlipBook, p, true));
             }
             // The POA table keeps its own name, so its rows take the power-of-attorney branch and
             // are pipe-joined per holder.
-            if (mDataSet.Tables["POAdetails"].Rows.Count > 0)
+            if (mDataSet.Tables["POAdetails"].Rows.Count > 0 && lstAccountOpening != null)
                 lstAccountOpening.ForEach(p => MergeSlipBookData(mDataSet.Tables["POAdetails"], p, true));
 
             // The empty check runs after the merges, so a "Record not found" message comes only
