@@ -170,6 +170,16 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(29.5 + 21.24, Assert.Single(pack.GetSourceOfKey<List<modGlobalBillSummary>>("BillSummary")).NBILLVALUE, 2);
             Assert.Equal(10, Assert.Single(pack.GetSourceOfKey<List<modGlobalBillHoldingStatement>>("HoldingStatement")).QTY);
             Assert.Contains(pack.GetSourceOfType<List<modGlobalBillNotes>>(0), n => n.GlobalReportType == ReportName.HoldingStatement && n.Notes.StartsWith("Holding note"));
+
+            TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME, CCLIENTSTATUS) VALUES (1, 'IN30000120000002', 'Hari Rao', '01') ON CONFLICT DO NOTHING;
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NBILLAMOUNT)
+                    VALUES (1, 8, 'IN30000120000002', '2026-04-30', '2026-04-01', '2026-04-30', 118);
+                INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES) VALUES
+                    (1, 8, 'IN30000120000002', '2026-04-30', 900, 100), (1, 8, 'IN30000120000002', '2026-04-30', 901, 18)");
+            var request = BillRequest(ReportType.Excel);
+            request.ToClientCode = "IN30000120000002";
+            var lines = ((ListContainer)new bllGlobalBill(TestDb.User()).getGlobalBillRecord(request).Data).GetSourceOfKey<List<modGlobalBillDetails>>("BillDetails");
+            Assert.Equal(new[] { "100", "900 IN30000120000002", "901 IN30000120000002" }, lines.ConvertAll(l => l.NFEESCODE + (l.CCLIENTBOID == Boid ? "" : " " + l.CCLIENTBOID)));
         }
 
         [Fact]

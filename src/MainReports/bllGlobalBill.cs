@@ -239,18 +239,20 @@ namespace BusinessLogicLayer.MainReports
             DataTable tbl = dt.Clone();
             if (reportName == ReportName.HoldingStatement)
             {
-                // CopyToDataTable throws when no row matches, so a notes table that lacks this
-                // NCODE ends in an exception rather than an empty string.
+                // A notes table that lacks this NCODE gives an empty string.
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 1)) return string.Empty;
                 tbl = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 1).CopyToDataTable();
                 return this.FillNotes(this.getXtraReportsNotes(tbl));
             }
             else if (reportName == ReportName.TransactionStatement)
             {
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 2)) return string.Empty;
                 tbl = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 2).CopyToDataTable();
                 return this.FillNotes(this.getXtraReportsNotes(tbl));
             }
             else if (reportName == ReportName.GlobalBill)
             {
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 3)) return string.Empty;
                 tbl = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 3).CopyToDataTable();
                 return this.FillNotes(this.getXtraReportsNotes(tbl));
             }
@@ -1117,12 +1119,12 @@ namespace BusinessLogicLayer.MainReports
                 }
                
 
-                // Applies the same rule as the per-client bill details, but over every client's
-                // rows at once. A single zero-value 900 row for any client removes codes 900 to
-                // 904 for all clients in the list.
+                // Applies the same rule as the per-client bill details to each client in the
+                // list. A zero-value 900 row removes codes 900 to 904 for that client only.
                 if (modGlobalBillDetails.Any(x => x.NFEESCODE == 900 && x.NBILLVALUE == 0.0))
                 {
-                    modGlobalBillDetails.RemoveAll(x => x.NFEESCODE == 900 || x.NFEESCODE == 901 || x.NFEESCODE == 902 || x.NFEESCODE == 903 || x.NFEESCODE == 904);
+                    var zeroFeeBoids = new HashSet<string>(modGlobalBillDetails.Where(x => x.NFEESCODE == 900 && x.NBILLVALUE == 0.0).Select(x => x.CCLIENTBOID));
+                    modGlobalBillDetails.RemoveAll(x => zeroFeeBoids.Contains(x.CCLIENTBOID) && (x.NFEESCODE == 900 || x.NFEESCODE == 901 || x.NFEESCODE == 902 || x.NFEESCODE == 903 || x.NFEESCODE == 904));
                 }
             }
             catch (Exception ex)
