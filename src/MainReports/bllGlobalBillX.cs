@@ -591,7 +591,7 @@ namespace BusinessLogicLayer.MainReports
 
         /// <summary>
         /// Empty or missing note tables give an empty string. If a requested NCODE has no rows,
-        /// CopyToDataTable throws InvalidOperationException on the empty sequence. NCODE must be a
+        /// an empty string is returned as well. NCODE must be a
         /// short column, or Field&lt;short&gt; throws.
         /// </summary>
         public string FillReportNotes(DataTable dt, Model.Settings.ReportName reportName)
@@ -603,16 +603,22 @@ namespace BusinessLogicLayer.MainReports
             DataTable dtnote = dt.Clone();
             if (reportName == Model.Settings.ReportName.Holding)
             {
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 1))
+                    return string.Empty;
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 1).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));
             }
             else if (reportName == Model.Settings.ReportName.Transaction)
             {
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 2))
+                    return string.Empty;
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 2).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));
             }
             else if (reportName == Model.Settings.ReportName.Global_Bill || reportName == Model.Settings.ReportName.CombinedBill)
             {
+                if (!dt.AsEnumerable().Any(p => p.Field<short>("NCODE") == 3))
+                    return string.Empty;
                 dtnote = dt.AsEnumerable().Where(p => p.Field<short>("NCODE") == 3).CopyToDataTable();
                 return FillNotes(getXtraReportsNotes(dtnote));
             }
