@@ -47,9 +47,10 @@ namespace BusinessLogicLayer.Masters.ViewDetail
             oList = getIsin();
             // This overwrites whatever ISIN code the caller passed in, so the detail shown is
             // always the one for the first row of the list.
-            vmodISINMaster.CISINCODE = oList.ElementAt(0).CISINCODE;
+            bool hasRows = oList != null && oList.Count > 0;
+            if (hasRows) vmodISINMaster.CISINCODE = oList.ElementAt(0).CISINCODE;
 
-            obj.Add(getIsinDetail(vmodISINMaster));
+            obj.Add(hasRows ? getIsinDetail(vmodISINMaster) : null);
             obj.Add(oList);
 
             return bllBase.ZipWithSerialization(obj);
