@@ -48,6 +48,13 @@ namespace BusinessLogicLayer.Masters.ViewDetail
 
 
             oList = getPOA();
+            if (oList == null)
+            {
+                obj.Add((modPOAMasterCorporate)null);
+                obj.Add((List<modPOAMasterCorporate>)null);
+                obj.Add(oList);
+                return bllBase.ZipWithSerialization(obj);
+            }
             // The caller's POA id is replaced by the first list entry's id before the detail is
             // loaded.
             vmodPOAMasterCorporate.CPOAID = oList.ElementAt(0).CPOAID;
