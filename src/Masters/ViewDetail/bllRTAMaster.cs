@@ -43,7 +43,8 @@ namespace BusinessLogicLayer.Masters.ViewDetail
             List<Model.Masters.ViewDetails.modRTAMaster> oList = new List<Model.Masters.ViewDetails.modRTAMaster>();
             oList = getRTA();
             // The caller's RTA code is overwritten with the first list entry's code.
-            vmodRTAMaster.CRTACODE = oList.ElementAt(0).CRTACODE;
+            if (oList != null && oList.Count > 0)
+                vmodRTAMaster.CRTACODE = oList.ElementAt(0).CRTACODE;
             obj.Add(oList);
             obj.Add(getRTADetail(vmodRTAMaster));
 
