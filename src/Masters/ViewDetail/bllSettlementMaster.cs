@@ -27,9 +27,15 @@ namespace BusinessLogicLayer.Masters.ViewDetail
         public MODEL_SETTINGS.modZipClass getAllSettlementDetail(MODEL_MASTERS_VIEW_DETAILS.modSettlementMaster vmodSettlementMaster) {
             ListContainer objListContainer = new ListContainer();           
             List<MODEL_MASTERS_VIEW_DETAILS.modSettlementMaster> lstSettlementMaster = new List<MODEL_MASTERS_VIEW_DETAILS.modSettlementMaster>();
-            // getSettlement returns null when no rows exist, so ElementAt(0) below throws in that
-            // case instead of returning an empty result.
+            // getSettlement returns null when no rows exist; in that case a null detail and an
+            // empty settlement list are returned.
             lstSettlementMaster = getSettlement();             
+            if (lstSettlementMaster == null)
+            {
+                objListContainer.Add((MODEL_MASTERS_VIEW_DETAILS.modSettlementMaster)null);
+                objListContainer.Add(new List<MODEL_MASTERS_VIEW_DETAILS.modSettlementMaster>());
+                return bllBase.ZipWithSerialization(objListContainer);
+            }
             // The caller's object is overwritten with the keys of the first listed settlement, so
             // any keys it arrived with are ignored.
             vmodSettlementMaster.CCCID = lstSettlementMaster.ElementAt(0).CCCID;
