@@ -197,9 +197,8 @@ namespace BusinessLogicLayer
         }
         public static string GetStringWithoutTrim(this DbDataRecord vDbDataRecord, int vColumnName)
         {
-            // This overload reads through the typed GetString, unlike the name-based overload
-            // which passes the raw object.
-            return ModelConverters.StringWithoutTrim(vDbDataRecord.GetString(vColumnName));
+            // Like the name-based overload, this passes the raw object.
+            return ModelConverters.StringWithoutTrim(vDbDataRecord[vColumnName]);
         }
         public static string GetStringWithoutTrim(this DbDataRecord vDbDataRecord, string vColumnName)
         {
@@ -300,8 +299,8 @@ namespace BusinessLogicLayer
             }
         }
         /// <summary>
-        /// Found columns go through the non-nullable DateTime converter, so a present but empty
-        /// value does not produce null here.
+        /// Found columns go through the nullable DateTime converter, so a present but empty
+        /// value produces null here.
         /// </summary>
         public static DateTime? TryGetNullableDateTime(this DbDataRecord vDbDataRecord, string vColumnName, string[] vColumns)
         {
@@ -309,11 +308,11 @@ namespace BusinessLogicLayer
             {
                 if (vDbDataRecord.GetType() == typeof(string))
                 {
-                    return ModelConverters.DateTime(Convert.ToString(vDbDataRecord[vColumnName]));
+                    return ModelConverters.NullableDateTime(Convert.ToString(vDbDataRecord[vColumnName]));
                 }
                 else
                 {
-                    return ModelConverters.DateTime(vDbDataRecord[vColumnName]);
+                    return ModelConverters.NullableDateTime(vDbDataRecord[vColumnName]);
                 }
             }
             else
