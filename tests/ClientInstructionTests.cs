@@ -145,6 +145,7 @@ namespace BusinessLogicLayer.Tests
 
             var frozen = (modClientInstruction)((ListContainer)slips.getAllSerialDetail(new modClientInstruction { CACTION = "I", SLIPNO = 1011, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal("Client is freezed for Court order", frozen.CISFREEZE);
+            Assert.Equal(new DateTime(2026, 5, 1), frozen.ISSUEDATE);
             Assert.Equal("Client is freezed for Court order", TestDb.Refused(() => slips.saveClientInstruction(Slip(1011, "I", Off(IsinA, "1")))));
 
             Assert.Equal("Quantity 45 of INE000B01012 is more than the free holding 40.",

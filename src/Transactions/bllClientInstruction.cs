@@ -90,8 +90,11 @@ namespace BusinessLogicLayer.Transactions
                 if (oModClientInstruction != null)
                 {
                     oModClientInstruction.INSTRUCTIONMODEID = this._instructionid;
-                    oModClientInstruction.EXECUTIONDATE = this.executiondate;
-                    oModClientInstruction.ISSUEDATE = this.issuedate;
+                    if (oListmodOffMarket.Count > 0 || oListmodOnMarket.Count > 0)
+                    {
+                        oModClientInstruction.EXECUTIONDATE = this.executiondate;
+                        oModClientInstruction.ISSUEDATE = this.issuedate;
+                    }
                     oModClientInstruction.CONSIDARATIONAMOUNT = considarationAmt;
                 }
 
