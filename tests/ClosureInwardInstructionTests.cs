@@ -367,6 +367,7 @@ namespace BusinessLogicLayer.Tests
             var header = (modCommonInstructionParam)loaded[0];
             Assert.Equal(new object[] { Client, 5, "Gift", 1500L }, new object[] { header.CCLIENTBOID, header.NTRANCTIONNOEDIT, header.COFFTRANSFERREASON,
                 header.OFFCONSIDARATIONAMOUNT });
+            Assert.Equal(new object[] { 1, new DateTime(2026, 6, 2), new DateTime(2026, 6, 1) }, new object[] { header.INSTRUCTIONMODEID, header.DEXECUTIONDATE, header.DISSUEDATE });
             Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { 1, 2, 3, 4 }.Select(i => ((System.Collections.ICollection)loaded[i]).Count));
             Assert.Equal("IN001002", loaded[5]);
         }

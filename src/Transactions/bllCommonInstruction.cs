@@ -285,6 +285,15 @@ namespace BusinessLogicLayer.Transactions
                         vSerialNoDetailClientCombined.NTRANCTIONNOEDIT = Convert.ToInt32(InterDepositoryDetailsList[0].NTRANSACTION);
                     }
 
+                    // These values are written before the parameter object is built, so that
+                    // object carries them.
+                    if (vSerialNoDetailClientCombined != null)
+                    {
+                        vSerialNoDetailClientCombined.INSTRUCTIONMODEID = modeValue;
+                        vSerialNoDetailClientCombined.EXECUTIONDATE = vExecDate;
+                        vSerialNoDetailClientCombined.ISSUEDATE = vInstructionDate;
+                    }
+
                     modCommonInstructionParam vClientCombinedCommonInstructionParam = SetParametersValue((object)vSerialNoDetailClientCombined, InstructionType.CombinedDebitCredit);
                     // _BOID is reset from the combined parameter. This replaces the value
                     // FillOnMarketDetail stored, and the holding and CCID lookups below use it.
@@ -300,15 +309,6 @@ namespace BusinessLogicLayer.Transactions
                     container.Add(OffMarketList);
                     container.Add(InterDepositoryDetailsList);
                     container.Add(new dalInterDepositoryInstructions(CurModUser).getCCID(_BOID));
-
-                    // These values are written after the parameter object was built, so that
-                    // object keeps the values copied at conversion time.
-                    if (vSerialNoDetailClientCombined != null)
-                    {
-                        vSerialNoDetailClientCombined.INSTRUCTIONMODEID = modeValue;
-                        vSerialNoDetailClientCombined.EXECUTIONDATE = vExecDate;
-                        vSerialNoDetailClientCombined.ISSUEDATE = vInstructionDate;
-                    }
                 }
             }
             else
