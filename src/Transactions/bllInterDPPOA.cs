@@ -72,8 +72,8 @@ namespace BusinessLogicLayer.Transactions
                     ListContainer.Add(getSerialNoDetailEdit(mmodInterDepositoryInstructions));
                     ListContainer.Add(_dalInterDepositoryInstructions.getCCID(boid));
                     // The values saved on the slip replace the master's, so edits show what was
-                    // entered. With no saved slip they keep today's date, mode 0, and the amount
-                    // and client ID left over from an earlier call on this instance.
+                    // entered. With no saved slip they keep today's date, mode 0, a zero amount
+                    // and no client ID.
                     if (objSerialDetails != null)
                     {
                         objSerialDetails.ISSUEDATE = issuedate;
@@ -182,6 +182,8 @@ namespace BusinessLogicLayer.Transactions
             issuedate = DateTime.Today;
             executiondate = DateTime.Today;
             instmode = 0;
+            mConsidarationAmount = 0;
+            CCDSLCLIENTID = null;
             dalInterDPPOA _dalInterDPPOA = new dalInterDPPOA(CurrUser);
             _dt = _dalInterDPPOA.getSerailDetailEdit(modInterDepositoryInstructions);
             if (_dt.Rows.Count > 0)
