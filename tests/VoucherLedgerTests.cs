@@ -44,12 +44,12 @@ namespace BusinessLogicLayer.Tests
                 NAMOUNT = amount, CCHEQUENUMBER = "500100", CDEBITCREDIT = "D", PAYMENTDETAILS = new List<modPaymentDetaill>(lines) };
         }
 
-        private static modPaymentDetaill Line(string account, int debit, int credit, string narration = "Fees received", string cheque = null)
+        private static modPaymentDetaill Line(string account, double debit, double credit, string narration = "Fees received", string cheque = null)
         {
             return new modPaymentDetaill { CACCOUNTCODE = account, NDEBITAMOUNT = debit, NCREDITAMOUNT = credit, CNARRATION = narration, CCHEQUE = cheque };
         }
 
-        private static string SaveReceipt(DateTime date, int amount)
+        private static string SaveReceipt(DateTime date, double amount)
         {
             return new bllPaymentEntry(TestDb.User()).SavePaymentDetail(Receipt(date, amount, Line(Client, 0, amount)));
         }
@@ -106,6 +106,9 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Voucher Details already Exist",
                 Assert.Throws<FaultException>(() => entry.getAllPaymentDetailEdit(new modPaymentEntry { CMUACT = "I", CSERIESCODE = "HB", NLASTSERIESNO = 1 })).Message);
             Assert.Empty((ListContainer)entry.getAllPaymentDetailEdit(new modPaymentEntry { CMUACT = "I", CSERIESCODE = "HB", NLASTSERIESNO = 2 }).Unpacked());
+            SaveReceipt(new DateTime(2026, 5, 5), 20.5);
+            var paise = (ListContainer)entry.getAllPaymentDetailEdit(new modPaymentEntry { CMUACT = "U", CSERIESCODE = "HB", NLASTSERIESNO = 2 }).Unpacked();
+            Assert.Equal(20.5, Assert.Single((List<modPaymentDetaill>)paise[1]).NCREDITAMOUNT);
         }
 
         [Fact]

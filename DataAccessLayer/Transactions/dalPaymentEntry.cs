@@ -120,8 +120,8 @@ namespace DataAccessLayer.Transactions
             if (lines.Count == 0 || vmodPaymentEntry.NAMOUNT <= 0)
                 return "02The voucher has no amount or no lines.";
             decimal amount = Math.Round((decimal)vmodPaymentEntry.NAMOUNT, 2);
-            decimal debits = lines.Sum(l => (decimal)l.NDEBITAMOUNT) + (side == "D" ? amount : 0);
-            decimal credits = lines.Sum(l => (decimal)l.NCREDITAMOUNT) + (side == "C" ? amount : 0);
+            decimal debits = lines.Sum(l => Math.Round((decimal)l.NDEBITAMOUNT, 2)) + (side == "D" ? amount : 0);
+            decimal credits = lines.Sum(l => Math.Round((decimal)l.NCREDITAMOUNT, 2)) + (side == "C" ? amount : 0);
             if (lines.Any(l => l.NDEBITAMOUNT < 0 || l.NCREDITAMOUNT < 0) || debits != credits)
                 return string.Format("02Voucher does not balance: debits {0:0.00}, credits {1:0.00}.", debits, credits);
             try
@@ -168,14 +168,15 @@ namespace DataAccessLayer.Transactions
                     for (int i = 0; i < lines.Count; i++)
                     {
                         modPaymentDetaill line = lines[i];
-                        string lineSide = DebitCredit(line.CDEBITCREDIT, line.NDEBITAMOUNT, line.NCREDITAMOUNT);
+                        decimal debit = Math.Round((decimal)line.NDEBITAMOUNT, 2), credit = Math.Round((decimal)line.NCREDITAMOUNT, 2);
+                        string lineSide = DebitCredit(line.CDEBITCREDIT, debit, credit);
                         Command(connection, transaction, @"INSERT INTO CashBankVoucherDetail (NFIRMNUMBER, CFINANCIALYEAR, CSERIESCODE, CVOUCHERNUMBER, NLINENO,
                             CACCOUNTCODE, NDEBITAMOUNT, NCREDITAMOUNT, CDEBITCREDIT, CBANKCODE, CRECEIPTCHEQUENO, CBANKACCOUNTNUMBER, CENTRYDESCRIPTION)
                             VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12)", key.Concat(new object[] { i + 1,
-                            line.CACCOUNTCODE.Trim(), line.NDEBITAMOUNT, line.NCREDITAMOUNT, lineSide, line.CBANKCODE, line.CCHEQUE, line.CACCOUNT, line.CNARRATION }).ToArray())
+                            line.CACCOUNTCODE.Trim(), debit, credit, lineSide, line.CBANKCODE, line.CCHEQUE, line.CACCOUNT, line.CNARRATION }).ToArray())
                             .ExecuteNonQuery();
                         Post(connection, transaction, key, vmodPaymentEntry.DVOUCHERDATE, vmodPaymentEntry.CBRANCHCODE, i + 1, line.CACCOUNTCODE.Trim(),
-                            line.NDEBITAMOUNT, line.NCREDITAMOUNT, line.CNARRATION, account, string.IsNullOrWhiteSpace(line.CCHEQUE) ? vmodPaymentEntry.CCHEQUENUMBER : line.CCHEQUE);
+                            debit, credit, line.CNARRATION, account, string.IsNullOrWhiteSpace(line.CCHEQUE) ? vmodPaymentEntry.CCHEQUENUMBER : line.CCHEQUE);
                     }
                     return string.Format("99Voucher {0} saved successfully.", voucher);
                 });

@@ -93,8 +93,8 @@ namespace Model.Transactions
     {
         public string CACCOUNTCODE { get; set; }
         public string CACCOUNTNAME { get; set; }
-        public int NDEBITAMOUNT { get; set; }
-        public int NCREDITAMOUNT { get; set; }
+        public double NDEBITAMOUNT { get; set; }
+        public double NCREDITAMOUNT { get; set; }
         public string CDEBITCREDIT { get; set; }
         public string CBANKCODE { get; set; }
         public string CCHEQUE { get; set; }

@@ -220,7 +220,7 @@ namespace BusinessLogicLayer.Transactions
         }
 
         /// <summary>
-        /// Loads the line items of one payment voucher. Debit and credit amounts are read as Int32
+        /// Loads the line items of one payment voucher. Debit and credit amounts are read as Double
         /// into the detail model.
         /// </summary>
         public List<modPaymentDetaill> getPaymentEntryDetail(modPaymentEntry vmodPaymentEntry)
@@ -235,8 +235,8 @@ namespace BusinessLogicLayer.Transactions
             {
                 CACCOUNTCODE = dr.GetString("CACCOUNTCODE"),
                 CACCOUNTNAME = dr.GetString("CACCOUNTNAME"),
-                NDEBITAMOUNT = dr.GetInt32("NDEBITAMOUNT"),
-                NCREDITAMOUNT = dr.GetInt32("NCREDITAMOUNT"),
+                NDEBITAMOUNT = dr.GetDouble("NDEBITAMOUNT"),
+                NCREDITAMOUNT = dr.GetDouble("NCREDITAMOUNT"),
                 CDEBITCREDIT = dr.GetString("CDEBITCREDIT"),
                 CBANKCODE = dr.GetString("CBANKCODE"),
                 CCHEQUE = dr.GetString("CRECEIPTCHEQUENO"),
