@@ -158,8 +158,8 @@ namespace BusinessLogicLayer.Transactions
                                  CINSTRUCTIONTYPEDESCRIPTION = dr.GetString("CINSTRUCTIONTYPE"),
                                  CLOCKEDTYPEDESCRIPTION = dr.GetString("CLOCKINDESCRIPTION"),
 
-                                 DPLEDGERELEASEDATE = dr.GetDateTime("DPLEDGERELEASEDATE"),
-                                 DLOCKINDATE = dr.GetDateTime("DLOCKINDATE"),
+                                 DPLEDGERELEASEDATE = dr.GetNullableDateTime("DPLEDGERELEASEDATE"),
+                                 DLOCKINDATE = dr.GetNullableDateTime("DLOCKINDATE"),
                                  CISINCODE = dr.GetString("CISINCODE"),
                                  NQUANTITY = (double)dr.GetInt32("NQUANTITY"),
                                  CVERIFY = dr.GetString("CVERIFY"),
