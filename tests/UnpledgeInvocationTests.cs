@@ -60,6 +60,9 @@ namespace BusinessLogicLayer.Tests
             var line = Assert.Single((List<modUnPledgeClosureGrid>)slip[1]);
             Assert.Equal(new[] { 40.0, 40 }, new[] { line.CLOSUREQTY, line.CLOSEDQTY });
             Assert.Equal(Pledgor, line.CPLEDGORBOID);
+            TestDb.Exec("UPDATE PledgeInstruction SET NIMPBATCHNO = 1 WHERE NSERIALNO = 800");
+            slip = TestDb.Unpack<ListContainer>(closure.getPledgeDetailAccSlip(new modUnPledgeClosure { SlipNumber = 800 }));
+            Assert.Equal("IN300001", Assert.Single((List<modUnPledgeClosureGrid>)slip[1]).CPLEDGORDPID);
 
             Assert.Throws<FaultException>(() => closure.getSlipNumber(800));
             closure.getSlipNumber(801);

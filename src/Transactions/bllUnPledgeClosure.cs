@@ -116,7 +116,7 @@ namespace BusinessLogicLayer.Transactions
                                             CLOSEDQTY = dr.GetDouble("CLOSEDQTY"),
                                             CISINNAME = dr.GetString("ISINNAME"),
                                             CPLEDGORBOID = dr.GetString("Cpledgorboid"),
-                                            CPLEDGORDPID = dr.GetString("cpledgeedpid"),
+                                            CPLEDGORDPID = dr.GetString("Cpledgordpid"),
                                             DDATEOFPLEDGE = dr.GetNullableDateTime("DDATEOFPLEDGE"),
                                             DLOCKINDATE = dr.GetNullableDateTime("DLOCKINDATE"),
                                             NINVQTY = dr.GetDouble("INVQTY"),
