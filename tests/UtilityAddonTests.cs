@@ -249,6 +249,7 @@ namespace BusinessLogicLayer.Tests
 
             var poa = TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION, user.CLDCONNECTIONSTRING));
             Assert.Equal(new[] { "U", "M" }, poa.ConvertAll(p => p.MATCH_UNMATCH));
+            Assert.Equal(new[] { "Y", "N" }, poa.ConvertAll(p => p.POA));
             Assert.Equal(("Y", "Active", "Active"), (poa[0].CPOWEROFATTORNEY, poa[0].LDSTATUS, poa[0].CDPSTATUSDESCRIPTION));
             var pan = TestDb.Unpack<List<modPanPOACrossVerification>>(bll.getDetails(from, to, "F1", ReportName.PANPOAVERIFICATION_P, user.CLDCONNECTIONSTRING));
             Assert.Equal(new[] { "M", "U" }, pan.ConvertAll(p => p.MATCH_UNMATCH));

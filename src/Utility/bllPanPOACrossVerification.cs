@@ -66,7 +66,7 @@ namespace BusinessLogicLayer.Utility
                                 {
                                     CCLIENTBOID = dr.GetString("CCLIENTBOID"),
                                     CCLIENTNAME = dr.GetString("CCLIENTNAME"),
-                                    POA = String.IsNullOrEmpty(dr.GetString("CCLIENTBOID")) ? "Y" : "N",
+                                    POA = dr.GetString("CPOWEROFATTORNEY") == "Y" ? "Y" : "N",
                                     CDPSTATUSDESCRIPTION = dr.GetString("CDPSTATUSDESCRIPTION"),
                                     FIRMNUMBER = dr.GetString("FIRMNUMBER"),
                                     CLDCLIENTCODE = dr.GetString("CLDCLIENTCODE"),
