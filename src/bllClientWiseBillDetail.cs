@@ -59,12 +59,12 @@ namespace BusinessLogicLayer
             //FilterBillZeroAmount Related Charged 900
             if (listobj.Any(x => x.NFEESCODE == 900 && x.NVALUE == 0))
             {
-                listobj.RemoveAll(x =>
+                listobj.RemoveAll(x => x.NVALUE == 0 && (
                     !(x.NFEESCODE != 900 &&
                     x.NFEESCODE != 901 &&
                     x.NFEESCODE != 902 &&
                     x.NFEESCODE != 903) ||
-                    x.NFEESCODE == 904);
+                    x.NFEESCODE == 904));
             }
 
             // Only branch logins are logged, with method name, list type and row count on separate
