@@ -196,12 +196,10 @@ namespace BusinessLogicLayer
             // Seeds OldName with the first row's account so the balance of that account starts
             // from the current result (0 on a fresh instance) instead of being reset.
             OldName = vDataTable.Rows[0]["CACCOUNTCODE"].ToString();
-            // Rows are ordered by date only, while INDEX and NBALANCE both restart on each change
-            // of account code. If accounts interleave in date order, the same account gets fresh
-            // numbers and a balance restarted from zero. The balance and index are computed in
-            // this sorted order, because ToList runs the select row by row.
+            // Rows keep the data layer's order, each account's lines together and by date, since
+            // INDEX and NBALANCE both restart on each change of account code. The balance and
+            // index are computed in this order, because ToList runs the select row by row.
             ladger = (from DataRow dr in vDataTable.Rows
-                      orderby dr.GetDateTime("LDATE")
                       select new modFinancialLadger()
                       {
                           INDEX = ApplyIndex(dr.GetString("CACCOUNTCODE")),
@@ -386,7 +384,7 @@ namespace BusinessLogicLayer
                               LNARRATION = dr.GetString("LNARRATION"),
                               DEBIT = dr.GetNullableDouble("DEBIT", 2),
                               CREDIT = dr.GetNullableDouble("CREDIT", 2),
-                              NBALANCE = dr.GetInt32("NBALANCE"),
+                              NBALANCE = dr.GetDouble("NBALANCE"),
                               BCODE = dr.GetString("BCODE"),
                               BCHEQUENO = dr.GetString("BCHEQUENO"),
                               NFIRMNUMBER = dr.GetInt32("NFIRMNUMBER"),

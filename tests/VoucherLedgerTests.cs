@@ -232,6 +232,12 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Asha Shah", Assert.Single((List<modReportClients>)new bllFinacial(TestDb.User()).getFinancialClientDetails(param).Unpacked()).CCLIENTNAME);
             Assert.Equal(new[] { new DateTime(2026, 7, 1), new DateTime(2026, 6, 1), new DateTime(2026, 5, 4) },
                 ((List<modFromToDate>)new bllFinacial(TestDb.User()).GetFinancialDate(TestDb.User()).Unpacked()).ConvertAll(d => d.Date));
+
+            TestDb.Exec("INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, 'IN30000110000002', 'Ravi Rao')");
+            new bllPaymentEntry(TestDb.User()).SavePaymentDetail(Receipt(new DateTime(2026, 6, 15), 50, Line("IN30000110000002", 0, 50)));
+            param.ReportType = ReportType.Ladger;
+            var both = (List<modFinancialLadger>)((ListContainer)new bllFinacial(TestDb.User()).getFinancialRecord(param).Unpacked())[1];
+            Assert.Equal(new double?[] { -1000, -700, -900, 0, -50 }, both.ConvertAll(l => l.NBALANCE));
         }
 
         [Fact]
