@@ -589,7 +589,7 @@ namespace BusinessLogicLayer
             DataTable DT = getXtraReportsNotes(1);
             // A DataTable can belong to only one DataSet, so the notes table is copied before it
             // is added to DS.
-            NoteDT = DT.Copy();
+            if (DT != null) NoteDT = DT.Copy();
             // The "Notes" name is the key under which the notes table is read back from the data
             // set.
             NoteDT.TableName = "Notes";
@@ -599,11 +599,11 @@ namespace BusinessLogicLayer
 
         /// <summary>
         /// Narrows the query to the first client of dt by setting both the from and to code to its
-        /// BOID. This changes the caller's parameter object. dt must hold at least one row.
+        /// BOID. This changes the caller's parameter object. When dt is null, the parameter's own codes are used.
         /// </summary>
         public List<modClientwiseHoldingDetails> GetClientHolding(HoldingReportParam vHoldingReportParam, DataTable dt = null)
         {
-            vHoldingReportParam.FromClientCode = vHoldingReportParam.ToClientCode = Convert.ToString(dt.Rows[0]["CCLIENTBOID"]);
+            if (dt != null) vHoldingReportParam.FromClientCode = vHoldingReportParam.ToClientCode = Convert.ToString(dt.Rows[0]["CCLIENTBOID"]);
             DataSet DSHolding = null;
             ListContainer LstRes = new ListContainer();
             dalHolding dalHold = new dalHolding(CurModUser);

@@ -189,6 +189,8 @@ namespace BusinessLogicLayer.Tests
             var single = (ListContainer)holding.getSingleClientHolding(new HoldingReportParam { FromDate = April30, IsListFill = true, ClientID = Ravi }).Data;
             var ravis = Assert.Single((List<modClientwiseHoldingDetails>)Assert.Single(single));
             Assert.Equal(110.0, ravis.VALUE);
+            var listed = (ListContainer)holding.ClientwiseHoldingScreen(new HoldingReportParam { FromDate = April30, IsListFill = true, FromClientCode = Ravi, ToClientCode = Ravi }).Data;
+            Assert.Equal(110.0, Assert.Single((List<modClientwiseHoldingDetails>)Assert.Single(listed)).VALUE);
             var screen = (ListContainer)holding.GetClienScreenHolding(new HoldingReportParam { FromDate = April30, FromClientCode = Ravi, ToClientCode = Ravi }).Data;
             Assert.Equal(Ravi, Assert.Single((List<modClientwiseHoldingDetails>)Assert.Single(screen)).CCLIENTBOID);
 
