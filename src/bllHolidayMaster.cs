@@ -54,7 +54,7 @@ namespace BusinessLogicLayer
             dalHolidayMaster oHolidayMaster = new dalHolidayMaster(CurModUser);
             // The date is passed as text in day/month/year form, e.g. 5 March 2024 becomes
             // "05/03/2024". The data layer relies on this order.
-            string message = oHolidayMaster.ConfigHolidayMaster(EntryCode, FinancialYear, HolidayDate.ToString("dd/MM/yyyy"), HolidayDescription);
+            string message = oHolidayMaster.ConfigHolidayMaster(EntryCode, FinancialYear, HolidayDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), HolidayDescription);
             if (ExceptionFormating.HasError(message)) ExceptionFormating.SendException(message);
             return message;
         }
