@@ -49,10 +49,9 @@ namespace BusinessLogicLayer
             // one on the built list.
             if (lines == null || lines.Count() == 0)
                 ExceptionFormating.SendMessage("Records not found.");
-            // The last element of the split array is never read. When the file ends with a
-            // newline, that element is the empty piece after it, so every real line is still
-            // visited.
-            for (int i = 0; i < lines.Length - 1; i++)
+            // Every element of the split array is read. When the file ends with a newline, the
+            // last element is the empty piece after it, which the length check below skips.
+            for (int i = 0; i < lines.Length; i++)
             {
                 if (lines[i].Length > 0)
                 {
@@ -160,8 +159,8 @@ namespace BusinessLogicLayer
                     string[] charRecords = lines.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                     if (charRecords == null || charRecords.Count() == 0)
                         ExceptionFormating.SendMessage("Records not found.");
-                    // As above, the final split element is skipped. A file without a trailing
-                    // newline therefore loses its last record.
+                    // The final split element, the empty piece after the output file's last
+                    // newline, is skipped.
                     for (int i = 0; i < charRecords.Length - 1; i++)
                     {
                         if (charRecords[i].Length > 0)
@@ -1256,7 +1255,7 @@ namespace BusinessLogicLayer
             if (lines == null || lines.Count() == 0)
                 ExceptionFormating.SendMessage("Records not found.");
 
-            for (int i = 0; i < lines.Length - 1; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
                 if (lines[i].Length > 0)
                 {

@@ -99,6 +99,9 @@ namespace BusinessLogicLayer.Tests
 
             Assert.Equal(new[] { Client, "X" }, rows.ConvertAll(r => r.ClientBOID));
             Assert.Equal("F2", rows[0].NewFeesCode);
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Downloads", "feelast.csv"), Client + ",F1,F3,01/10/2026");
+            Assert.Equal("F3", Assert.Single((List<modImportFeesCodeChange>)new bllImportFiles(TestDb.User()).getOpeningImportData(
+                new modImportFiles { icfilename = "feelast.csv", icsrcfile = "feelast" }).Data).NewFeesCode);
         }
 
         [Fact]
