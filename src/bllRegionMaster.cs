@@ -31,9 +31,8 @@ namespace BusinessLogicLayer
             ListContainer arrLContainer = new ListContainer();
             dalRegionMaster oRegionMaster = new dalRegionMaster(CurModUser);
             DataTable dt = oRegionMaster.RegionMaster();
-            // Because of the &&, this only reaches Rows when dt is null, so an empty table never
-            // triggers the message.
-            if (dt == null && dt.Rows.Count == 0) ExceptionFormating.SendMessage("Record not found");
+            // A missing or empty table triggers the message.
+            if (dt == null || dt.Rows.Count == 0) ExceptionFormating.SendMessage("Record not found");
             arrLContainer.Add(FillRegion(dt));
             arrLContainer.Add(getZonalList());
             return bllBase.ZipWithSerialization(arrLContainer);
