@@ -105,8 +105,8 @@ namespace BusinessLogicLayer
 
                     // Five minutes, in milliseconds: 60 * 5 * 1000 = 300000.
                     objSMTPClient.Timeout = (60 * 5 * 1000);
-                    // The handler runs after SendAsync returns, so an error set here usually lands
-                    // after rETURN has already been returned and is not seen by the caller.
+                    // Send is synchronous and does not raise this event; a failed send throws and
+                    // the catch below records the error in rETURN.
                     objSMTPClient.SendCompleted += (s, obj) =>
                     {
 
@@ -114,9 +114,9 @@ namespace BusinessLogicLayer
                             rETURN = obj.Error.Message;
                     };
                     objMessage = this.CreateMessage(vEmailSender);
-                    // The message passed to SendAsync is a second one built by CreateMessage,
+                    // The message passed to Send is a second one built by CreateMessage,
                     // separate from objMessage.
-                    objSMTPClient.SendAsync(this.CreateMessage(vEmailSender), null);
+                    objSMTPClient.Send(this.CreateMessage(vEmailSender));
                 }
                 else
                 {
@@ -148,16 +148,15 @@ namespace BusinessLogicLayer
                 if (string.IsNullOrWhiteSpace(client.Host))
                 {
                     CYLEDOR.BLL.NSDLException.WriteContent("Invalid Host Defined", this.CurModUser.LoginName, false);
-                    // Here a missing host returns an empty string, which callers cannot tell apart
-                    // from success; only the log records it.
-                    return "";
+                    // A missing host is logged and returned as the error text.
+                    return "Invalid Host Defined";
                 }
                 client.Timeout = (60 * 5 * 1000);
                 client.SendCompleted +=
                     new System.Net.Mail.SendCompletedEventHandler(smtpClient_SendCompleted);
 
                 System.Net.Mail.MailMessage msg = this.CreateMessage(vEmailSender);
-                client.SendAsync(this.CreateMessage(vEmailSender), null);
+                client.Send(this.CreateMessage(vEmailSender));
             }
             catch (Exception Ex)
             {
