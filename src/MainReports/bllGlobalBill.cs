@@ -1121,11 +1121,8 @@ namespace BusinessLogicLayer.MainReports
 
                 // Applies the same rule as the per-client bill details to each client in the
                 // list. A zero-value 900 row removes codes 900 to 904 for that client only.
-                if (modGlobalBillDetails.Any(x => x.NFEESCODE == 900 && x.NBILLVALUE == 0.0))
-                {
-                    var zeroFeeBoids = new HashSet<string>(modGlobalBillDetails.Where(x => x.NFEESCODE == 900 && x.NBILLVALUE == 0.0).Select(x => x.CCLIENTBOID));
-                    modGlobalBillDetails.RemoveAll(x => zeroFeeBoids.Contains(x.CCLIENTBOID) && (x.NFEESCODE == 900 || x.NFEESCODE == 901 || x.NFEESCODE == 902 || x.NFEESCODE == 903 || x.NFEESCODE == 904));
-                }
+                var zeroFeeBoids = new HashSet<string>(modGlobalBillDetails.Where(x => x.NFEESCODE == 900 && x.NBILLVALUE == 0.0).Select(x => x.CCLIENTBOID));
+                modGlobalBillDetails.RemoveAll(x => zeroFeeBoids.Contains(x.CCLIENTBOID) && (x.NFEESCODE == 900 || x.NFEESCODE == 901 || x.NFEESCODE == 902 || x.NFEESCODE == 903 || x.NFEESCODE == 904));
             }
             catch (Exception ex)
             {
