@@ -105,14 +105,8 @@ namespace BusinessLogicLayer
 
                     // Five minutes, in milliseconds: 60 * 5 * 1000 = 300000.
                     objSMTPClient.Timeout = (60 * 5 * 1000);
-                    // Send is synchronous and does not raise this event; a failed send throws and
-                    // the catch below records the error in rETURN.
-                    objSMTPClient.SendCompleted += (s, obj) =>
-                    {
-
-                        if (obj.Error != null)
-                            rETURN = obj.Error.Message;
-                    };
+                    // Send is synchronous; a failed send throws and the catch below records the
+                    // error in rETURN.
                     objMessage = this.CreateMessage(vEmailSender);
                     // The message passed to Send is a second one built by CreateMessage,
                     // separate from objMessage.
@@ -152,8 +146,6 @@ namespace BusinessLogicLayer
                     return "Invalid Host Defined";
                 }
                 client.Timeout = (60 * 5 * 1000);
-                client.SendCompleted +=
-                    new System.Net.Mail.SendCompletedEventHandler(smtpClient_SendCompleted);
 
                 System.Net.Mail.MailMessage msg = this.CreateMessage(vEmailSender);
                 client.Send(this.CreateMessage(vEmailSender));
@@ -163,16 +155,6 @@ namespace BusinessLogicLayer
                 ErrorMessage = Ex.Message;
             }
             return ErrorMessage;
-        }
-
-        /// <summary>
-        /// Detaches itself after one completion so a reused client does not fire this handler
-        /// twice.
-        /// </summary>
-        private void smtpClient_SendCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
-        {
-            System.Net.Mail.SmtpClient client = (System.Net.Mail.SmtpClient)sender;
-            client.SendCompleted -= new System.Net.Mail.SendCompletedEventHandler(smtpClient_SendCompleted);
         }
 
         private System.Net.Mail.MailMessage CreateMessage(Model.Helper.modEmailSender vEmailSender)
