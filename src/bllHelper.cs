@@ -58,7 +58,8 @@ namespace BusinessLogicLayer
 
             GetAuthenticationToken(out UserName, out Password, out Domain);
 
-            LogonUser(UserName, (string.IsNullOrWhiteSpace(Domain)) ? vPath : Domain, Password, 9, 0, ref logonToken);
+            if (!LogonUser(UserName, (string.IsNullOrWhiteSpace(Domain)) ? vPath : Domain, Password, 9, 0, ref logonToken))
+                return false;
 
             WindowsImpersonationContext App_Owner = WindowsIdentity.Impersonate(logonToken);
             return true;
@@ -244,9 +245,9 @@ namespace BusinessLogicLayer
             if (dt.Rows.Count > 0)
             {
                 bool bXModuleOption = false;
+                oUserRoles = new Model.Helper.modUserRoles();
                 foreach (DataRow dr in dt.Rows)
                 {
-                    oUserRoles = new Model.Helper.modUserRoles();
                     if (System.Convert.ToString(dr[0]).ToUpper() == "DBA" || //Or if he is admin or DBA or RoleName contains "ALL"
                         System.Convert.ToString(dr[0]).ToUpper() == "CYLEDOR_ADMIN" ||
                         System.Convert.ToString(dr[0]).ToUpper().EndsWith("ALL"))
@@ -257,19 +258,13 @@ namespace BusinessLogicLayer
                     if (System.Convert.ToString(dr[0]).ToUpper().EndsWith("ADD"))
                     {
                         oUserRoles.bAllowAdd = bXModuleOption = true;
-                        oUserRoles.bAllowEdit = false;
-                        oUserRoles.bAllowDelete = false;
                     }
                     if (System.Convert.ToString(dr[0]).ToUpper().EndsWith("EDIT"))
                     {
-                        oUserRoles.bAllowAdd = false;
                         oUserRoles.bAllowEdit = bXModuleOption = true;
-                        oUserRoles.bAllowDelete = false;
                     }
                     if (System.Convert.ToString(dr[0]).ToUpper().EndsWith("DEL"))
                     {
-                        oUserRoles.bAllowAdd = false;
-                        oUserRoles.bAllowEdit = false;
                         oUserRoles.bAllowDelete = bXModuleOption = true;
                     }
                 }
@@ -313,16 +308,16 @@ namespace BusinessLogicLayer
             string[] columnExclude = vExcludeColumn.Split(',');
             foreach (string name in columnExclude)
             {
-                if (dt.Columns.Contains("Item"))
-                    dt.Columns.Remove("Item");
+                if (dt.Columns.Contains(name))
+                    dt.Columns.Remove(name);
             }
             //Rows
             foreach (TSource item in vListData)
             {
-                var values = new object[propInfo.Length - 1];
-                for (int i = 0; i < propInfo.Length - 1; i++)
+                var values = new object[dt.Columns.Count];
+                for (int i = 0; i < dt.Columns.Count; i++)
                 {
-                    values[i] = propInfo[i].GetValue(item, null);
+                    values[i] = typeof(TSource).GetProperty(dt.Columns[i].ColumnName).GetValue(item, null);
                 }
                 dt.Rows.Add(values);
             }

@@ -307,6 +307,7 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("4 Hill Road    411001", Assert.Single(plain.GetSourceOfType<List<modDematPending>>(0)).CADDRESS);
             var drn = (ListContainer)letter.getDematPending(new DematPendingParam { ReportType1 = ReportType1.DrnPending }).Data;
             Assert.Equal("500", Assert.Single(drn.GetSourceOfType<List<modDematPendingDetail>>(0)).CDRFNO);
+            Assert.Null(Assert.Single(drn.GetSourceOfType<List<modDematPending>>(0)).DCLOSEDATE);
             Assert.Equal("Pending", Assert.Single((List<modDematPending>)letter.getDematPendingXtraReport(new DematPendingParam())["DematPending"]).CSTATUS);
             Assert.Equal("Demat Pending Details Does Not Exist.", Assert.Throws<FaultException>(() => letter.getDematPending4Report(new DematPendingParam { ToDate = new DateTime(2026, 5, 1) })).Message);
         }

@@ -27,6 +27,8 @@ namespace BusinessLogicLayer.Tests
             Assert.True(add.bAllowAdd && !add.bAllowEdit && !add.bAllowDelete);
             var del = Rights("ZONE", "ZONEDEL");
             Assert.True(!del.bAllowAdd && !del.bAllowEdit && del.bAllowDelete);
+            var addEdit = Rights("ZONE", "ZONEADD", "ZONEEDIT");
+            Assert.True(addEdit.bAllowAdd && addEdit.bAllowEdit && !addEdit.bAllowDelete);
             var all = Rights("ZONE", "ZONEALL");
             Assert.True(all.bAllowAdd && all.bAllowEdit && all.bAllowDelete);
             var dba = Rights("ZONE", "DBA");
@@ -39,6 +41,16 @@ namespace BusinessLogicLayer.Tests
             var open = Rights("BRANCH");
             Assert.True(open.bAllowAdd && open.bAllowEdit && open.bAllowDelete);
             Assert.Null(Rights("ZONE"));
+        }
+
+        [Fact]
+        public void AListBecomesATableWithEveryPropertyButTheExcludedColumns()
+        {
+            var table = bllHelper.ConvertListToDataTable(new List<Model.Transactions.modInstructionsScan> {
+                new Model.Transactions.modInstructionsScan { CSERIALNO = "7", CSTATUS = "Success" } }, "PSCANNEDIMAGE,CROWID");
+
+            Assert.False(table.Columns.Contains("PSCANNEDIMAGE") || table.Columns.Contains("CROWID"));
+            Assert.Equal("Success", table.Rows[0]["CSTATUS"]);
         }
 
         [Fact]

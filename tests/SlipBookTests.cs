@@ -171,6 +171,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal("Book 11 verified.", verify.SaveVerifyBook(book));
             Assert.Equal("Book 11 is already verified.", TestDb.Refused(() => verify.SaveVerifyBook(book)));
             Assert.Equal("No Records found.", TestDb.Refused(() => verify.getVerifyBooks(April1, April2)));
+            TestDb.Exec("UPDATE SlipBookIssue SET CCHECKER = NULL, CSTARTCHEQUENO = 'A0000001001' WHERE NBOOKNUMBER = 11");
+            Assert.Equal("A0000001001", Assert.Single(TestDb.Unpack<List<modVerifySlipBook>>(verify.getVerifyBooks(April1, April2))).NSTARTCHEQUENO);
         }
 
         [Fact]

@@ -162,8 +162,8 @@ namespace BusinessLogicLayer.Tests
             Assert.Null(TestDb.Unpack<List<modFeesCodes>>(bsda.getBSDAFeesDescription()));
 
             TestDb.Exec("INSERT INTO FeesCodeMaster (CFEESMAINCODE) VALUES ('BSDA')");
-            bsda.saveBSDAValuationdata(new List<modFeesCodes> { new modFeesCodes { CFEESMAINCODE = "BSDA", CISBSDA = true } },
-                new List<modBSDAMaster> { new modBSDAMaster { NVALUTIONFROM = 500, NVALUATIONTO = 100, DSTARTDATE = new DateTime(2026, 4, 1) } });
+            Assert.Equal("A slab needs a start date, and its ranges and dates in order.", TestDb.Refused(() => bsda.saveBSDAValuationdata(new List<modFeesCodes> { new modFeesCodes { CFEESMAINCODE = "BSDA", CISBSDA = true } },
+                new List<modBSDAMaster> { new modBSDAMaster { NVALUTIONFROM = 500, NVALUATIONTO = 100, DSTARTDATE = new DateTime(2026, 4, 1) } })));
 
             Assert.False(Assert.Single(TestDb.Unpack<List<modFeesCodes>>(bsda.getBSDAFeesDescription())).CISBSDA);
             Assert.Empty(TestDb.Unpack<List<modBSDAMaster>>(bsda.getValuationDetails("BSDA")));

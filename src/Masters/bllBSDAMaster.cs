@@ -139,8 +139,9 @@ namespace BusinessLogicLayer.Masters
 
 
            
-            // The string result from the data layer is not examined; the caller always receives
-            // the fee code list reloaded after the save.
+            // A refused save is sent as an exception; otherwise the caller receives the fee code
+            // list reloaded after the save.
+            if (ExceptionFormating.HasError(result)) ExceptionFormating.SendException(result);
             return  getBSDAFeesDescription();
 
         }
@@ -154,8 +155,9 @@ namespace BusinessLogicLayer.Masters
        
             dalBSDAMaster dalBSDA = new dalBSDAMaster(CurrUser);
             result = dalBSDA.UpdateBSDAValuation(vmodFeescodes, vlistmodBSDAMaster);
-            // As with saving, the update result is ignored and the refreshed fee code list is
-            // returned.
+            // As with saving, a refused update is sent as an exception, and otherwise the
+            // refreshed fee code list is returned.
+            if (ExceptionFormating.HasError(result)) ExceptionFormating.SendException(result);
             return getBSDAFeesDescription(); 
         }
     }

@@ -101,9 +101,9 @@ namespace BusinessLogicLayer.MainReports.Letters
         }
 
         /// <summary>
-        /// Maps client master rows to report models. An empty table, and any exception during
-        /// mapping, give null rather than an empty list, so callers must handle null. Only rows
-        /// with CCLIENTSTATUS '01' are kept.
+        /// Maps client master rows to report models. An empty table gives null rather than an
+        /// empty list, so callers must handle null, and an exception during mapping is sent as a
+        /// message. Only rows with CCLIENTSTATUS '01' are kept.
         /// </summary>
         private List<modAccountOpening> FillmodAccountOpening(DataTable vDataTable, DataTable vFeesCode,bool xtraReport = false)
         {
@@ -307,8 +307,9 @@ namespace BusinessLogicLayer.MainReports.Letters
                 }
                 return lstAccountOpening;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionFormating.SendMessage(ex.Message);
                 return null;
             }
         }

@@ -163,9 +163,9 @@ namespace BusinessLogicLayer.MainReports.Letters
             return lst_modDematPending;
         }
         /// <summary>
-        /// Same mapping as FillDematPending, but it uses the non-nullable getters for the dates and
-        /// quantities. A row whose getter cannot return a value ends in the catch, so the caller
-        /// gets null and a SendMessage call instead of a list.
+        /// Same mapping as FillDematPending, but it uses the non-nullable getters for the setup date
+        /// and the quantities, so a missing quantity gives 0; a request not yet closed has no
+        /// close date.
         /// </summary>
         private List<modDematPending> FillDematPendingMaster(DataTable vDataTable)
         {
@@ -186,7 +186,7 @@ namespace BusinessLogicLayer.MainReports.Letters
                                               CISINCODE = dr.GetString("CISINCODE"),
                                               CISINNAME = dr.GetString("CISINNAME"),
                                               DSETUPDATE = dr.GetDateTime("DSETUPDATE"),
-                                              DCLOSEDATE = dr.GetDateTime("DCLOSEDATE"),
+                                              DCLOSEDATE = dr.GetNullableDateTime("DCLOSEDATE"),
                                               NREQUESTEDQUANTITY = dr.GetInt32("NREQUESTEDQUANTITY"),
                                               NACCEPTEDQUANTITY = dr.GetInt32("NACCEPTEDQUANTITY"),
                                               NREJECTEDQUANTITY = dr.GetInt32("NREJECTEDQUANTITY"),

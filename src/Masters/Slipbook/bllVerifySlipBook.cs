@@ -66,16 +66,14 @@ namespace BusinessLogicLayer.Masters.Slipbook
         }
 
         /// <summary>
-        /// Returns null or empty input unchanged. Shorter input is zero-filled to 10 digits and
-        /// then prefixed with two spaces, for example "123" gives "  0000000123".
+        /// Returns null or empty input unchanged. Input of up to 10 characters is zero-filled to 10
+        /// digits and then prefixed with two spaces, for example "123" gives "  0000000123".
         /// </summary>
         public string CheckSlipBook(string ChequeNo)
         {
             if (!string.IsNullOrEmpty(ChequeNo))
             {
-                // An input of 11 characters makes the zero count negative, and the string
-                // constructor throws for that.
-                if (ChequeNo.Length < 12)
+                if (ChequeNo.Length < 11)
                 {
                     return string.Format("  {0}{1}", new string('0', 10 - ChequeNo.Length), ChequeNo);
                 }
