@@ -80,6 +80,16 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(-40, ledger.NFINBALANCE);
             Assert.Equal(157.5, ledger.NNETDUEAMOUNT);
             Assert.StartsWith("Pay within 15 days" + Environment.NewLine + "Thank you", (string)report["GlobalBillNotes"]);
+
+            // a client with holding and ledger rows but no fee lines takes no charges or bill of the client before it
+            TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, @p0, 'Hari Das');
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE) VALUES (1, 12, @p0, '2026-04-30', '2026-04-01', '2026-04-30');
+                INSERT INTO Holding (NFIRMNUMBER, CCLIENTBOID, CISINCODE, DHOLDINGDATE, NFREEBALANCE) VALUES (1, @p0, 'INE000G01011', '2026-04-30', 7);
+                INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, CLEDGERDEBITCREDIT, NLEDGERDEBITAMT) VALUES (1, @p0, '2026-04-20', 'JV2', 'D', 30)", "IN30000150000002");
+            var second = ((List<modClientDetailsX>)new bllCombinedBill(TestDb.User()).getCombinedBillRecord(new modCombinedBillParam { ReportType = Model.Settings.ReportType.XtraReport })["CombinedBill"])[1];
+            Assert.Null(second.CombinedBillDetails);
+            Assert.Equal(0, Assert.Single(second.CombinedBillTrans).NTRANTOTAL);
+            Assert.Equal(30, Assert.Single(second.CombinedBillFinancial).NNETDUEAMOUNT);
         }
 
         [Fact]
@@ -117,6 +127,19 @@ namespace BusinessLogicLayer.Tests
             Assert.Equal(bllHolding.FormateNotes("Delivery out to settlement 2026071", 28), trans[0].CPARTICULARS);
             Assert.Equal(157.5, Assert.Single((List<modCombinedBillFinancial>)container[3]).NNETDUEAMOUNT);
             Assert.StartsWith("Pay within 15 days", (string)container[4]);
+
+            // a second client's lines carry its own bill, opening and ledger: 100 + 20 Dr before April + 30 Dr in April
+            TestDb.Exec(@"INSERT INTO ClientMaster (NFIRMNUMBER, CCLIENTBOID, CCLIENTNAME) VALUES (1, @p0, 'Hari Das');
+                INSERT INTO BillMaster (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DBILLDATE, DSTARTTRANSACTIONDATE, DENDTRANSACTIONDATE, NBILLAMOUNT) VALUES (1, 12, @p0, '2026-04-30', '2026-04-01', '2026-04-30', 100);
+                INSERT INTO BillDetail (NFIRMNUMBER, NBILLNUMBER, CCLIENTBOID, DTRANSACTIONDATE, NFEESCODE, NCHARGES) VALUES (1, 12, @p0, '2026-04-30', 900, 100);
+                INSERT INTO Ledger (NFIRMNUMBER, CACCOUNTCODE, DLEDGERDATE, CLEDGERVOUCHERNUMBER, CLEDGERDEBITCREDIT, NLEDGERDEBITAMT) VALUES
+                    (1, @p0, '2026-03-31', 'JV2', 'D', 20), (1, @p0, '2026-04-20', 'JV3', 'D', 30)", "IN30000150000002");
+            container = (ListContainer)new bllCombinedBill(TestDb.User()).getCombinedBillRecordFile(new modCombinedBillParam { ReportType = Model.Settings.ReportType.Email }).Data;
+            Assert.Equal(new[] { 1, 2 }, ((List<modClientDetailsX>)container[0]).ConvertAll(c => c.INDEX));
+            var bill = ((List<modCombinedBillDetails>)container[1]).FindAll(b => b.CCLIENTBOID == "IN30000150000002");
+            Assert.Equal(new[] { 100.0, 20.0 }, new[] { Assert.Single(bill).NCURRENTTOTAL, bill[0].NOPENINGBALANCE });
+            Assert.Equal(147.5, ((List<modCombinedBillDetails>)container[1])[0].NCURRENTTOTAL);
+            Assert.Equal(new[] { 157.5, 150.0 }, ((List<modCombinedBillFinancial>)container[3]).ConvertAll(f => f.NNETDUEAMOUNT));
         }
 
         [Fact]

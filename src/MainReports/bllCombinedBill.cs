@@ -73,12 +73,13 @@ namespace BusinessLogicLayer.MainReports
             // output sends one nested list per client.
             if (vCombinedBillParam.ReportType == Model.Settings.ReportType.Email)
             {
-                // Without a BOID filter, the totals are computed over the whole table. Opening
-                // balance and current bill come from whichever row was filled last.
+                // The lists are filled client by client, so that each client's totals use its own
+                // opening balance, bill and charges, and then joined into one list each.
                 listC.Add(FillCombinedBillClientRecord(ds));
-                listC.Add(FillCombinedBill(ds.Tables["billdetails"]));
-                listC.Add(FillCombinedTrans(ds.Tables["transactionstatement"]));
-                listC.Add(FillCombinedFinancial(ds.Tables["financialdetails"]));
+                var clients = FillCombinedBillRecord(ds);
+                listC.Add(clients.Where(c => c.CombinedBillDetails != null).SelectMany(c => c.CombinedBillDetails).ToList());
+                listC.Add(clients.Where(c => c.CombinedBillTrans != null).SelectMany(c => c.CombinedBillTrans).ToList());
+                listC.Add(clients.Where(c => c.CombinedBillFinancial != null).SelectMany(c => c.CombinedBillFinancial).ToList());
             }
             else
                 listC.Add(FillCombinedBillRecord(ds));
@@ -100,8 +101,10 @@ namespace BusinessLogicLayer.MainReports
                 ds.Tables["clientdetails"].AsEnumerable().ToList().ForEach(p =>
                 {
                     // Read before the initializer below so that FillBill and FillFinance see this
-                    // client's opening balance.
+                    // client's opening balance. Other charges and current bill start at 0, so a
+                    // client without fee rows does not take the previous client's.
                     _OpeningBalance = p.GetDouble("OPENING");
+                    _OtherCharges = _CurrentBill = 0;
                     ClientDetailsList.Add(new Model.MainReports.modClientDetailsX()
                     {
                         INDEX = ApplyIndex(p.GetString("CCLIENTBOID")),
@@ -302,8 +305,7 @@ namespace BusinessLogicLayer.MainReports
             Gross = List.Sum(p => p.NCHARGES);
             List.ForEach(p =>
             {
-                // If FillBill found no rows for this client, the value left from the previous
-                // client is used.
+                // If FillBill found no rows for this client, the other charges are 0.
                 p.NOTHERCHARGER = _OtherCharges;
                 p.NTRANTOTAL = Gross + _OtherCharges;
             });
