@@ -207,6 +207,14 @@ namespace BusinessLogicLayer.Tests
             combined.saveClientCombinedInstruction(slip);
             header = (modClientCombinedInstructions)((ListContainer)combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2001, CSERIALNOPFX = "" }, out status).Data)[0];
             Assert.Equal(3, header.INSTRUCTIONMODEID);
+            // An on-market-only slip keeps its own mode and dates, and each line its own buyer.
+            combined.saveClientCombinedInstruction(new modClientCombinedInstructions { CACTION = "I", SLIPNO = 2002, CSERIALNOPFX = "", ISSUEDATE = new DateTime(2026, 6, 2),
+                EXECUTIONDATE = Execution.AddDays(1), INSTRUCTIONMODEID = 3, ONMARKET = new List<string> { "CM Desk", "Desk Two" }.ConvertAll(b => new modClientCombinedOnMarket {
+                    CISINCODE = IsinA, NQUANTITY = "1", CMARKETCODE = "01", CCCID = CC, modbuyersdetailsOn = new modBuyersDetails { NMODEOFPAYMENT = 1, CBUYERSNAMES = b } }) });
+            loaded = (ListContainer)combined.getAllSerialDetail(new modClientCombinedInstructions { CACTION = "U", SLIPNO = 2002, CSERIALNOPFX = "" }, out status).Data;
+            header = (modClientCombinedInstructions)loaded[0];
+            Assert.Equal(new object[] { 3, Execution.AddDays(1), new DateTime(2026, 6, 2) }, new object[] { header.INSTRUCTIONMODEID, header.EXECUTIONDATE, header.ISSUEDATE });
+            Assert.Equal(new[] { "CM Desk", "Desk Two" }, ((List<modClientCombinedOnMarket>)loaded[2]).ConvertAll(o => o.modbuyersdetailsOn.CBUYERSNAMES));
             slip.INTERDEPOSITORY[0].QUANTITY = "900";
             Assert.StartsWith("Quantity 900", TestDb.Refused(() => combined.saveClientCombinedInstruction(slip)));
 

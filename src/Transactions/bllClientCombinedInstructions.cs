@@ -66,8 +66,8 @@ namespace BusinessLogicLayer.Transactions
 
                 // These three loaders must run in this order. Each one overwrites _instructionid,
                 // executiondate and issuedate from its own first row. getInterDepository runs last
-                // and resets both dates to today when it finds no rows, so the dates copied at
-                // 105–106 come from the inter-depository part or are today's date.
+                // and, except on an update, resets both dates to today when it finds no rows, so the
+                // dates copied at 127–128 come from the last part with rows or are today's date.
                 List<Model.Transactions.modClientCombinedOnMarket> oOnMarket = getOnMarket(vClientCombinedInstructions);
                 List<Model.Transactions.modClientCombinedOffMarket> oOffMarket = getOffMarket(vClientCombinedInstructions);
                 List<Model.Transactions.modClientInterDepository> oInterDep = getInterDepository(vClientCombinedInstructions);
@@ -152,13 +152,11 @@ namespace BusinessLogicLayer.Transactions
                     string Freeze, Reason, BOFreeze;
                     string BOReason = string.Empty;
 
-                    // All four values hinge on the first column of the row. If that column is
-                    // DBNull, every flag and reason becomes empty and the account is treated as
-                    // not frozen.
-                    Freeze = dtStatus.Rows[0][0] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cfreezeaccount"]);
-                    Reason = dtStatus.Rows[0][0] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cfreezereason"]);
-                    BOFreeze = dtStatus.Rows[0][0] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cbackofficefreeze"]);
-                    BOReason = dtStatus.Rows[0][0] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cbackofficefreezereason"]);
+                    // Each value is read from its own column; a DBNull column becomes empty.
+                    Freeze = dtStatus.Rows[0]["Cfreezeaccount"] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cfreezeaccount"]);
+                    Reason = dtStatus.Rows[0]["Cfreezereason"] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cfreezereason"]);
+                    BOFreeze = dtStatus.Rows[0]["Cbackofficefreeze"] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cbackofficefreeze"]);
+                    BOReason = dtStatus.Rows[0]["Cbackofficefreezereason"] == DBNull.Value ? string.Empty : Convert.ToString(dtStatus.Rows[0]["Cbackofficefreezereason"]);
                     // A freeze on either the depository side or the back-office side is enough.
                     // The depository reason is preferred, and the back-office reason is used only
                     // when the depository reason is blank. Example: Freeze "N", BOFreeze "Y",
@@ -350,7 +348,7 @@ namespace BusinessLogicLayer.Transactions
                              CMarketType = dr.GetString("market"),
                              NINSTRUCTIONMODE = dr.GetDouble("NINSTRUCTIONMODE"),
                              ENTRYDATE = dr.GetNullableDateTime("EntryDate"),
-                             modbuyersdetailsOn = FillBuyer(dt.Select(string.Format("NMODEOFPAYMENT = '{0}'", dr.GetString("NMODEOFPAYMENT"))))
+                             modbuyersdetailsOn = FillBuyer(new[] { dr })
                          }).ToList();
                 // The header fields take their values from the first row only. Later rows with
                 // different values are ignored.
@@ -493,11 +491,11 @@ namespace BusinessLogicLayer.Transactions
                     Model.ExceptionFormating.SendMessage("Slip No is Already Exported/Verified.Cannot Edit");
                 }
             }
-            else
+            else if (vmodClientCombinedInstructions.CACTION != "U")
             {
                 // When there are no inter-depository rows, the shared dates become today and the
-                // mode becomes 0. Because this loader runs last, these values replace any dates
-                // set by the other parts.
+                // mode becomes 0. An update keeps the values the on-market or off-market part set,
+                // as getAllSerialDetail refuses an update with no rows in any part.
                 issuedate = DateTime.Today;
                 executiondate = DateTime.Today;
                 _instructionid = 0;
