@@ -312,12 +312,13 @@ namespace BusinessLogicLayer
                     dt.Columns.Remove(name);
             }
             //Rows
+            propInfo = propInfo.Where(pi => dt.Columns.Contains(pi.Name)).ToArray();
             foreach (TSource item in vListData)
             {
-                var values = new object[dt.Columns.Count];
-                for (int i = 0; i < dt.Columns.Count; i++)
+                var values = new object[propInfo.Length];
+                for (int i = 0; i < propInfo.Length; i++)
                 {
-                    values[i] = typeof(TSource).GetProperty(dt.Columns[i].ColumnName).GetValue(item, null);
+                    values[i] = propInfo[i].GetValue(item, null);
                 }
                 dt.Rows.Add(values);
             }
